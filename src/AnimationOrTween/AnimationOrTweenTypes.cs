@@ -1,0 +1,25 @@
+namespace AnimationOrTween
+{
+    /// <summary>
+    /// Signed values: -1 reverse, 0 toggle, +1 forward; DisableCondition below uses the same signs.
+    /// </summary>
+    public enum Direction
+    {
+        Reverse = -1,
+        Toggle = 0,
+        Forward = 1,
+    }
+
+    public enum DisableCondition
+    {
+        DisableAfterReverse = -1,
+        DoNotDisable = 0,
+        DisableAfterForward = 1,
+    }
+
+    public enum EnableCondition
+    {
+        DoNothing = 0,
+        EnableThenPlay = 1,
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Declares no members; all behaviour is inherited from HorizontalAccordionTab.
+/// </summary>
+public class DockAccordionTab : HorizontalAccordionTab
+{
+    #region MONO
+
+    #endregion MONO
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Declares no members; all behaviour is inherited from UIDragDropItem.
+/// </summary>
+public class DockIcon : UIDragDropItem
+{
+    #region MONO
+
+    #endregion MONO
+}

@@ -1,0 +1,14 @@
+using Evmelio.Api.Events;
+using Evmelio.Api.Events.Tournament;
+using Evmelio.Api.Events.Chronicle;
+using Gaw.Tournament;
+using Gaw.Tournament.Events;
+using Evmelio.Manager;
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to DockUnitIcon and inherits all of its behaviour.
+/// </summary>
+public class DockTournamentUnitIcon : DockUnitIcon
+{
+}

@@ -1,0 +1,37 @@
+using System;
+using Evmelio.Api.Common;
+
+namespace Evmelio.Api.Events.Chronicle {
+
+/// <summary>
+/// Reply to giving up a mission. The asset name starts out empty rather than null.
+/// </summary>
+public class GiveUp : ResponseBase
+{
+
+	private GameUser _user;
+	private String _assetName = String.Empty;
+	
+	public GiveUp ()
+	{
+	}
+	
+	public GameUser user {
+		get {
+			return this._user;
+		}
+		set {
+			this._user = value;
+		}
+	}
+	
+	public String asset_name {
+		get {
+			return this._assetName;
+		}
+		set {
+			this._assetName = value;
+		}
+	}
+}
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+using Evmelio.Api;
+using Evmelio.Api.Common;
+using Evmelio.Api.Events.Chronicle;
+using Evmelio.Manager;
+using Evmelio.Util;
+
+namespace Evmelio.Chronicle.State005
+{
+	/// <summary>
+	/// Starts a mission by sending a Create request for the chosen area and stage, and moves the
+	/// chronicle to STATE_100 when the response arrives.
+	/// </summary>
+	public class MissionStartButton : UIButton
+	{
+		[SerializeField] private Area _areaData;
+		[SerializeField] private Stage _stageData;
+
+		public Area areaData
+		{
+			set
+			{
+				this._areaData = value;
+			}
+			
+			get
+			{
+				return this._areaData;
+			}
+		}
+		public Stage stageData
+		{
+			set
+			{
+				this._stageData = value;
+			}
+			
+			get
+			{
+				return this._stageData;
+			}
+		}
+		
+		
+		public void OnClick()
+		{
+			if (this._areaData == null){ return; }
+			if (this._stageData == null){ return; }
+
+			object[] option = new object[2];
+			option[0] = this._areaData.area_id;
+			option[1] = this._stageData.stage_id;
+
+			// A listener is added on every click, so each extra click registers another one, and a
+			// later response may change state more than once.
+			ApiManager.AddResponseListener< Create >( this.OnCreateResponse );
+			ApiManager.StartRequest<Create>(null, option, true, true);
+		}
+
+		private void OnCreateResponse(ResponseBase response)
+		{
+			ChronicleManager.ChangeState(ChronicleManager.STATE.STATE_100);
+		}
+	}
+}

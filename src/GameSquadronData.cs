@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using Core;
+using ZenriTor;
+
+/// <summary>
+/// Declares no fields or methods, so instances carry no state.
+/// </summary>
+public class GameSquadronData
+{
+}

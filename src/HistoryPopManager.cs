@@ -1,0 +1,106 @@
+using UnityEngine;
+using System.Collections;
+using FenvaTo;
+using FenvaTo.ServerRequest;
+using FenvaTo.Web;
+using Evmelio.Common;
+using Evmelio.Manager;
+using System.Collections.Generic;
+
+/// <summary>
+/// Loads the background text for the stored detail unit from the server and shows it in a scrolling
+/// label.
+/// </summary>
+public class HistoryPopManager : MonoBehaviour {
+	public string user_unit_id;				//選ばれたユニットID
+	private string history_text;
+
+	bool isShowing = false;
+	public Animator animator;
+
+	void Start() {
+		Toggle();
+		// This key differs from dock_user_unit_id used by the other popups.
+		user_unit_id = PlayerPrefs.GetString("detail_dock_user_unit_id", "0");
+
+		IList units;	//ドックレスポンスから値を取ってくるぞよ
+		units = DockResponseManager.units;
+
+		foreach(IDictionary Mescresponse in units) {
+			if(Mescresponse["user_unit_id"].ToString() == user_unit_id) {
+				// The server is asked by unit_id, not by the user's own unit id.
+				HistorySet (Mescresponse["unit_id"].ToString());
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Lets a caller load the text for a given unit without going through the stored id.
+	/// </summary>
+	public void SetData (IDictionary unit_)
+	{
+		string unit_id = unit_["unit_id"].ToString();
+		HistorySet (unit_id);
+	}
+
+	void HistorySet(string unit_id) {
+		string apiPath = "/api/user/index";
+		// Only the second assignment is used; the path ends with the unit id.
+		apiPath = "/api/unit/text/" + unit_id;
+
+		var serverRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiPath, ResponseType.Text, 0, 30f, true);
+		serverRequest.SuccessRequestEvent += (req, jsonResponse) =>
+		{
+			DockResponse m_response = new DockResponse();
+			m_response.error = new Error();
+
+			IDictionary error = req.Error;
+			// The code is a boxed long from the JSON parser and must be unboxed as long before
+			// narrowing to int.
+			m_response.error.error_code = (int)(long)error["error_code"];
+			m_response.error.error_message = (string)error["error_message"];
+			UnityEngine.Debug.Log("errorCode: " + m_response.error.error_code);
+
+			if (m_response.error.error_code != 0 &&
+				m_response.error.error_message != string.Empty) {
+				SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(
+					m_response.error.error_code,
+					m_response.error.error_message,
+					null,
+					string.Empty);
+			}else{
+				// A "text" value that is not a string gives null here and the label becomes empty.
+				history_text = jsonResponse["text"] as string;
+				gameObject.transform.Find("Container/Body/Scroll View/Label").GetComponent<UILabel>().text = history_text;
+			}
+		};
+
+		serverRequest.FailRequestEvent += (loginRequest, reason) =>
+		{
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+		};
+
+		StartCoroutine(serverRequest.Request(null));
+	}
+
+
+	public void Toggle() {
+		if(!isShowing) {
+			gameObject.transform.localPosition = new Vector3(0, 0, 0);
+			animator.SetTrigger("start");
+			isShowing = true;
+		}else{
+			animator.SetTrigger("close");
+			isShowing = false;
+		}
+	}
+
+	public void removeMenu() {
+		SoundManager.Instance.LoadAndPlayUISE(SoundDivExtentions.GetSoundName(SoundDiv.SE_CLOSE_POPUP), SingletonMonoBehaviour<AudioClipLoader>.Instance);
+		gameObject.transform.localPosition = new Vector3(1000, 0, 0);
+		GameObject.FindWithTag("MSDetailPopPanel").transform.Find("Popup").gameObject.SetActive(true);
+		// Destroys the panel tagged HistoryPopPanel after showing the unit detail popup again.
+		Destroy(GameObject.FindGameObjectWithTag("HistoryPopPanel"));
+	}
+}
