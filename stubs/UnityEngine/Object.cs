@@ -1,0 +1,260 @@
+// Part of the Unity engine stand-in: engine objects, Instantiate and Destroy.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int nextId;
+		readonly int instanceId = ++nextId;
+		internal bool destroyed;
+		internal bool dontDestroyOnLoad;
+
+		string nameValue;
+
+		// A component shares the name of its game object.
+		public string name
+		{
+			get { return this is Component c && c.owner != null ? c.owner.name : nameValue; }
+			set { if (this is Component c && c.owner != null) c.owner.name = value; else nameValue = value; }
+		}
+
+		public int GetInstanceID () { return instanceId; }
+
+		public override string ToString () { return (name ?? "") + " (" + GetType ().FullName + ")"; }
+
+		public override bool Equals (object other) { return other is Object o ? this == o : other == null && destroyed; }
+
+		public override int GetHashCode () { return instanceId; }
+
+		static bool IsNull (Object o) { return (object)o == null || o.destroyed; }
+
+		// As in Unity, a destroyed object compares equal to null.
+		public static bool operator == (Object a, Object b)
+		{
+			bool an = IsNull (a), bn = IsNull (b);
+			if (an || bn) return an && bn;
+			return ReferenceEquals (a, b);
+		}
+
+		public static bool operator != (Object a, Object b) { return !(a == b); }
+
+		public static implicit operator bool (Object o) { return !IsNull (o); }
+
+		public static void Destroy (Object obj) { Destroy (obj, 0f); }
+
+		public static void Destroy (Object obj, float t)
+		{
+			if (!IsNull (obj)) Host.ScheduleDestroy (obj, Time.time + t);
+		}
+
+		public static void DestroyImmediate (Object obj) { Host.DestroyNow (obj); }
+
+		public static void DestroyImmediate (Object obj, bool allowDestroyingAssets) { Host.DestroyNow (obj); }
+
+		public static void DontDestroyOnLoad (Object target)
+		{
+			if (IsNull (target)) return;
+			target.dontDestroyOnLoad = true;
+			if (target is Component c) c.gameObject.dontDestroyOnLoad = true;
+		}
+
+		public static T Instantiate<T> (T original) where T : Object { return (T)Instantiate ((Object)original, null); }
+
+		public static T Instantiate<T> (T original, Transform parent) where T : Object { return (T)Instantiate ((Object)original, parent); }
+
+		public static T Instantiate<T> (T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate ((Object)original, parent); }
+
+		public static Object Instantiate (Object original) { return Instantiate (original, (Transform)null); }
+
+		public static Object Instantiate (Object original, Transform parent)
+		{
+			if (IsNull (original)) throw new ArgumentException ("The Object you want to instantiate is null.");
+			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+			if (source == null) {
+				Object copy = (Object)original.MemberwiseClone ();
+				copy.Reset (original.name + "(Clone)");
+				return copy;
+			}
+			var map = new Dictionary<Object, Object> ();
+			GameObject clone = CloneTree (source, map);
+			clone.name = source.name + "(Clone)";
+			foreach (var pair in map) {
+				if (pair.Key is Component) CopyFields (pair.Key, pair.Value, map);
+			}
+			clone.transform.CopyPlacement (source.transform);
+			Host.AddTree (clone);
+			if (parent != null) clone.transform.SetParent (parent, false);
+			clone.Activate ();
+			return original is GameObject ? clone : map [original];
+		}
+
+		void Reset (string newName)
+		{
+			name = newName;
+			destroyed = false;
+			dontDestroyOnLoad = false;
+		}
+
+		static GameObject CloneTree (GameObject source, Dictionary<Object, Object> map)
+		{
+			var go = new GameObject (source.name, true);
+			go.activeSelfValue = source.activeSelfValue;
+			go.tag = source.tag;
+			go.layer = source.layer;
+			map [source] = go;
+			map [source.transform] = go.transform;
+			foreach (Component c in source.components) {
+				if (c is Transform) continue;
+				var copy = (Component)c.MemberwiseClone ();
+				copy.Reset (c.name);
+				copy.ResetComponent (go);
+				go.components.Add (copy);
+				map [c] = copy;
+			}
+			foreach (Transform child in source.transform.children) {
+				GameObject childCopy = CloneTree (child.gameObject, map);
+				childCopy.transform.parentValue = go.transform;
+				go.transform.children.Add (childCopy.transform);
+				childCopy.transform.CopyPlacement (child);
+			}
+			return go;
+		}
+
+		// Copies the fields that derived classes declare, pointing references into the copied tree at the copies.
+		static void CopyFields (Object from, Object to, Dictionary<Object, Object> map)
+		{
+			for (Type t = from.GetType (); t != null && t != typeof (MonoBehaviour) && t != typeof (Behaviour) && t != typeof (Component) && t != typeof (Transform); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					f.SetValue (to, Remap (f.GetValue (from), map));
+				}
+			}
+		}
+
+		static object Remap (object value, Dictionary<Object, Object> map)
+		{
+			if (value is Object o) return map.TryGetValue (o, out Object m) ? m : value;
+			if (value is Array a && typeof (Object).IsAssignableFrom (a.GetType ().GetElementType ())) {
+				var copy = (Array)a.Clone ();
+				for (int i = 0; i < copy.Length; i++) copy.SetValue (Remap (copy.GetValue (i), map), i);
+				return copy;
+			}
+			if (value is IList list && value.GetType ().IsGenericType && typeof (Object).IsAssignableFrom (value.GetType ().GetGenericArguments () [0])) {
+				var copy = (IList)Activator.CreateInstance (value.GetType ());
+				foreach (object item in list) copy.Add (Remap (item, map));
+				return copy;
+			}
+			return value;
+		}
+
+		public static T FindObjectOfType<T> () where T : Object
+		{
+			foreach (Object o in Host.LiveObjects (typeof (T))) return (T)o;
+			return null;
+		}
+
+		public static Object FindObjectOfType (Type type)
+		{
+			foreach (Object o in Host.LiveObjects (type)) return o;
+			return null;
+		}
+
+		public static T[] FindObjectsOfType<T> () where T : Object
+		{
+			var list = new List<T> ();
+			foreach (Object o in Host.LiveObjects (typeof (T))) list.Add ((T)o);
+			return list.ToArray ();
+		}
+
+		public static Object[] FindObjectsOfType (Type type)
+		{
+			return new List<Object> (Host.LiveObjects (type)).ToArray ();
+		}
+	}
+
+	public class Component : Object
+	{
+		internal GameObject owner;
+
+		public GameObject gameObject { get { return owner; } }
+
+		public Transform transform { get { return owner?.transform; } }
+
+		public string tag { get { return owner.tag; } set { owner.tag = value; } }
+
+		internal virtual void ResetComponent (GameObject go) { owner = go; }
+
+		public bool CompareTag (string tag) { return owner.CompareTag (tag); }
+
+		public T GetComponent<T> () { return owner.GetComponent<T> (); }
+
+		public Component GetComponent (Type type) { return owner.GetComponent (type); }
+
+		public Component GetComponent (string type) { return owner.GetComponent (type); }
+
+		public T[] GetComponents<T> () { return owner.GetComponents<T> (); }
+
+		public Component[] GetComponents (Type type) { return owner.GetComponents (type); }
+
+		public T GetComponentInChildren<T> () { return owner.GetComponentInChildren<T> (); }
+
+		public T GetComponentInChildren<T> (bool includeInactive) { return owner.GetComponentInChildren<T> (includeInactive); }
+
+		public T[] GetComponentsInChildren<T> () { return owner.GetComponentsInChildren<T> (); }
+
+		public T[] GetComponentsInChildren<T> (bool includeInactive) { return owner.GetComponentsInChildren<T> (includeInactive); }
+
+		public T GetComponentInParent<T> () { return owner.GetComponentInParent<T> (); }
+
+		public T[] GetComponentsInParent<T> () { return owner.GetComponentsInParent<T> (); }
+
+		public T[] GetComponentsInParent<T> (bool includeInactive) { return owner.GetComponentsInParent<T> (includeInactive); }
+
+		public void SendMessage (string methodName) { owner.SendMessage (methodName); }
+
+		public void SendMessage (string methodName, object value) { owner.SendMessage (methodName, value); }
+
+		public void SendMessage (string methodName, object value, SendMessageOptions options) { owner.SendMessage (methodName, value, options); }
+
+		public void SendMessage (string methodName, SendMessageOptions options) { owner.SendMessage (methodName, null, options); }
+
+		public void BroadcastMessage (string methodName) { owner.BroadcastMessage (methodName); }
+
+		public void BroadcastMessage (string methodName, object parameter) { owner.BroadcastMessage (methodName, parameter); }
+
+		public void BroadcastMessage (string methodName, object parameter, SendMessageOptions options) { owner.BroadcastMessage (methodName, parameter, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool enabledValue = true;
+
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set {
+				if (enabledValue == value) return;
+				bool was = isActiveAndEnabled;
+				enabledValue = value;
+				if (was != isActiveAndEnabled) Host.ChangeEnabled (this, !was);
+			}
+		}
+
+		public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy && !destroyed; } }
+
+		internal override void ResetComponent (GameObject go)
+		{
+			base.ResetComponent (go);
+			if (this is MonoBehaviour m) m.ResetBehaviour ();
+		}
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1,
+	}
+}
