@@ -1,9 +1,9 @@
 using Evmelio.Api;
 using Evmelio.Api.Common;
 using Evmelio.Manager;
-using Gaw.Remote;
 using UnityEngine;
 using UnityEngine.Events;
+using Evmelio.Common;
 
 public class AccountRestrictionMeasuresManager : MonoBehaviour
 {

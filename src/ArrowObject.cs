@@ -1,5 +1,3 @@
-using FenvaTo.DataStore;
-using GundamNetwork;
 using UnityEngine;
 using DG.Tweening;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Evmelio.Common;
 
 public class ArvSkillView : MonoBehaviour {
 

@@ -84,7 +84,7 @@ public class AttackSkillCutin : MonoBehaviour {
 		//　ダミーのテクスチャ(キャラ画像)を表示
 		AssetManager.OnLoadComplete callback = (object obj, ConnectResponceInfo info) => {
 			
-			if( ConnectResponceInfo.STATUS_CODE_SUCCESS != info.statusCode ) {
+			if( ConnectResponceInfo.STATUS_CODE.OK != info.statusCode ) {
 				Debug.LogWarning("---------- LoadMetaData_CallBack error ----------");
 				Debug.LogWarning("    statusCode:" + info.statusCode);
 				Debug.LogWarning("    infoText:" + info.infoText);

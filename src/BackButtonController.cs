@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Evmelio.Common;
-using Gaw.Webview;
 
 /// <summary>
 /// Class to manage the action taken when back button (hardware button or upper bar button) is being pressed. (GNR-973)

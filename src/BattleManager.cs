@@ -1,5 +1,5 @@
 using UnityEngine;
-using MonoFlow;
+using Gamelogic;
 
 /// <summary>
 /// Has no members of its own. All behaviour comes from GLMonoBehaviour.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Evmelio.Common;
 using MiniJSON;
 using Debug = UnityEngine.Debug;
+using Evmelio.Manager.Battle;
 
 /// <summary>
 /// Battle scene controller. Start loads the setup, map and portraits; the battle begins only after
@@ -278,7 +279,7 @@ public class BattleSceneScript : MonoBehaviour
             System.Action<object, ConnectResponceInfo> mapDownloadCallBack =
                 delegate(object obj, ConnectResponceInfo info)
                 {
-                    if (info.statusCode == STATUS_TYPES.NO_ERROR)
+                    if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
                     {
                         BattleSceneScript._BackgroundGameObject
                             = Instantiate((Object)obj, Vector3.zero, Quaternion.identity) as GameObject;
@@ -313,7 +314,7 @@ public class BattleSceneScript : MonoBehaviour
             System.Action<object, ConnectResponceInfo> mapTextureDownloadCallBack =
                 delegate(object obj, ConnectResponceInfo info)
                 {
-                    if (info.statusCode == STATUS_TYPES.NO_ERROR)
+                    if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
                     {
                         BattleSceneScript._MainTexture = obj as Texture;
                         this.MapTexture.mainTexture = BattleSceneScript._MainTexture;
@@ -346,7 +347,7 @@ public class BattleSceneScript : MonoBehaviour
                 {
                     // A skybox or lighting load that fails only logs an error. No flag waits on
                     // it, so the battle still starts without it.
-                    if (info.statusCode != STATUS_TYPES.NO_ERROR)
+                    if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
                     {
                         Debug.LogError("---------- skyboxMaterialDownload_CallBack error ---------- ");
                         Debug.LogError("    statusCode:" + info.statusCode);
@@ -378,7 +379,7 @@ public class BattleSceneScript : MonoBehaviour
             System.Action<object, ConnectResponceInfo> renderSettingsDownloadCallBack =
                 delegate(object obj, ConnectResponceInfo info)
                 {
-                    if (info.statusCode != STATUS_TYPES.NO_ERROR)
+                    if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
                     {
                         Debug.LogError("---------- renderSettingsDownload_CallBack error ---------- ");
                         Debug.LogError("    statusCode:" + info.statusCode);

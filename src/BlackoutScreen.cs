@@ -1,6 +1,4 @@
 using DG.Tweening;
-using FenvaTo.DataStore;
-using GundamNetwork;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using FenvaTo;
 using FenvaTo.ServerRequest;
+using Evmelio.Common;
 
 /// <summary>
 /// Scripted briefing. Each data entry is one image plus a list of lines, advanced by clicks, and

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Evmelio.Manager;
 using Evmelio.Api.Events.Chronicle;
 using Evmelio.Chronicle;
-using Evmelio.Chronicle.Events;
 using Evmelio.Common;
 using MiniJSON;
 using FenvaTo;

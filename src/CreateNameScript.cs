@@ -250,9 +250,9 @@ public class CreateNameScript : MonoBehaviour {
 						{
 							if(goTeltarel) 
 							{
-								goTeltarel.GetComponentInParent<TeltaRelJSON>().StopBgm();
-								goTeltarel.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-								DestroyImmediate(goTeltarel.GetComponentInParent<TeltaRelJSON>().gameObject);
+								goTeltarel.GetComponentInParent<UpperBarJSON>().StopBgm();
+								goTeltarel.GetComponentInParent<UpperBarJSON>().IsResult(false);
+								DestroyImmediate(goTeltarel.GetComponentInParent<UpperBarJSON>().gameObject);
 							}
 							LoadTargetControl.LoadTarget(_next_scene,false,true,true);
 							DestroyImmediate(gameObject);
@@ -261,9 +261,9 @@ public class CreateNameScript : MonoBehaviour {
 						{
 							if(goTeltarel) 
 							{
-								goTeltarel.GetComponentInParent<TeltaRelJSON>().StopBgm();
-								goTeltarel.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-								DestroyImmediate(goTeltarel.GetComponentInParent<TeltaRelJSON>().gameObject);
+								goTeltarel.GetComponentInParent<UpperBarJSON>().StopBgm();
+								goTeltarel.GetComponentInParent<UpperBarJSON>().IsResult(false);
+								DestroyImmediate(goTeltarel.GetComponentInParent<UpperBarJSON>().gameObject);
 							}
 							LoadTargetControl.LoadTarget("unity:HomeScene",false,true,true);
 							DestroyImmediate(gameObject);

@@ -2,14 +2,16 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using Evmelio.Manager.Battle;
+using Evmelio.Controller.Battle;
 
 public class DisplayControlManager : MonoBehaviour
 {
     private const string YOULOSE_PATH = "Prefabs/Battle/Window/YOULOSE";
     private const string YOUWIN_PATH = "Prefabs/Battle/Window/YOUWIN";
     private const string DRAW_PATH = "Prefabs/Battle/Window/DRAW";
-    public CameraAnimationEvent _playerCameraAnimationEvent;
-    public CameraAnimationEvent _enemyCameraAnimationEvent;
+    public CameraAnimationEventController _playerCameraAnimationEvent;
+    public CameraAnimationEventController _enemyCameraAnimationEvent;
     
     public GameObject _skipAll;
 
@@ -374,7 +376,7 @@ public class DisplayControlManager : MonoBehaviour
         Camera3D_Manager.instance.AnimationPlay_Attack(attackObjMS, cameraAnimClip, modelAnimClip, 88.0f);
         #endregion
         
-        CameraAnimationEvent cameraAttackAnimationEvent = attackObjMS.isFriend? instance._playerCameraAnimationEvent: instance._enemyCameraAnimationEvent;
+        CameraAnimationEventController cameraAttackAnimationEvent = attackObjMS.isFriend? instance._playerCameraAnimationEvent: instance._enemyCameraAnimationEvent;
 
         // Each handler replaces its event with an empty delegate when it fires, so it runs at most
         // once per attack even if the clip raises the event again.

@@ -3,13 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Evmelio.Util;
-using Gaw.Datamanager;
 using Evmelio.Manager;
 using Evmelio.Common;
-using Evmelio.Util.Web;
-using WebAccessLookup = Gaw.Datamanager.WebAccessLookup;
-using AccsessModeDiv = Gaw.Network.AccsessModeDiv;
-using ApiLookup = Gaw.Network.ApiLookup;
 
 /// <summary>
 /// Screen for using training items to raise a unit's or a pilot's level cap; it lists owned items

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Gaw.Datamanager;
 using Evmelio.Common;
-using Evmelio.Util.Web;
-using AccsessModeDiv = Gaw.Network.AccsessModeDiv;
-using ApiLookup = Gaw.Network.ApiLookup;
-using WebAccessLookup = Gaw.Datamanager.WebAccessLookup;
 using Evmelio.Manager;
 
 /// <summary>

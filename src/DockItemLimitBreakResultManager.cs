@@ -217,7 +217,7 @@ public class DockItemLimitBreakResultManager : MonoBehaviour
 		{
 			int no = 0;
 
-			foreach (Skill skill in unit.skills)
+			foreach (Evmelio.Api.TrainingItem.Skill skill in unit.skills)
 			{
 				// Special skills (type other than 0) go to the slot whose title type matches. That
 				// title entry is then zeroed so a second skill of the same type takes the next
@@ -394,7 +394,7 @@ public class DockItemLimitBreakResultManager : MonoBehaviour
 
 		//スキル
 		count = 0;
-		foreach (Skill skill in unit.skills)
+		foreach (Evmelio.Api.TrainingItem.Skill skill in unit.skills)
 		{
 			// Skills are placed by list order, not by their slot value. The slot value only
 			// decides whether a panel gets text. More skills than panels would run past the array.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using FenvaTo;
-using FenvaTo.App;
 using FenvaTo.ServerRequest;
 using Evmelio.Common;
 using Evmelio.Controller.Common;

@@ -6,7 +6,6 @@ using HtmlAgilityPack;
 using UnityEngine;
 using Evmelio.Common;
 using FenvaTo;
-using FenvaTo.App;
 using FenvaTo.ServerRequest;
 using Evmelio.Dock;
 

@@ -6,7 +6,6 @@ using Evmelio.Common;
 using Evmelio.Dock;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaToUnity.Common;
 using MiniJSON;
 using UnityEngine;
 

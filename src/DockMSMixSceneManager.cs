@@ -5,11 +5,9 @@ using Evmelio.Dock;
 using Evmelio.Util;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Const;
 using System.Linq;
 using FenvaTo.ServerRequest;
 using MiniJSON;
-using UIListItem = UIDraggablePanel2.UIListItem;
 
 /// <summary>
 /// Hangar screen for fusing a material unit into a base unit, or for awakening the base unit when

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 using Evmelio.Tutorial.StartBonus;
 
 public class DockMenuManager : MenuManager

@@ -7,9 +7,7 @@ using MiniJSON;
 using UnityEngine;
 using Evmelio.Manager;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.ServerRequestDataResponce;
 using Evmelio.Common;
-using Gaw.PopUp;
 
 /// <summary>
 /// ドック画面の能力値表示Popupコンポーネント

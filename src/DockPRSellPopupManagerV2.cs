@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using FenvaTo.ServerRequest;
 using Evmelio.Manager;
-using Gaw.Pref;
 using Evmelio.Common;
 using MiniJSON;
+using FenvaTo;
 
 /// <summary>
 /// Confirmation popup for dismissing the pilot whose id is stored under "dock_user_unit_id"; it

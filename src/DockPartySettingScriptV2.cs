@@ -5,21 +5,11 @@ using UnityEngine;
 using System.Linq;
 using Evmelio.Api;
 using Evmelio.Common;
-using Gaw.ServerRequest.Common;
-using Gaw.ServerRequest;
 using Evmelio.Util;
 using Evmelio.Manager;
 using Evmelio.Dock;
-using Evmelio.Dock.Middle;
-using Evmelio.Dock.TabPlayer;
-using Gaw.Enumerate;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Common;
-using FenvaTo.ServerRequest.Mission;
-using FenvaTo.Model;
-using FenvaTo.Common;
-using FenvaTo.Storage;
 
 
 /// <summary>

@@ -74,7 +74,7 @@ public class DockPilotSaleSceneManager : AbstractDockSaleSceneController {
 		DockResponseManager.needToGetUnitsData = true;
 
 		string connectUrl = GameConfig.ServerDomain + "/api/unit/index";
-		ServerRequestJson request = CreateCommonRequest(connectUrl, ServerRequest.ResponseType.Text, true);
+		ServerRequestJson request = CreateCommonRequest(connectUrl, ResponseType.Text, true);
 		request.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary response) {
 			// An error is shown only when both a nonzero code and a non-empty message are present;
 			// a code with an empty message falls through to SetupList.

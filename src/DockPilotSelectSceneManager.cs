@@ -116,7 +116,7 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 		}
 
 		string connectUrl = GameConfig.ServerDomain + "/api/unit/index";
-		ServerRequestJson request = CreateCommonRequest(connectUrl, ServerRequest.ResponseType.Text, true);
+		ServerRequestJson request = CreateCommonRequest(connectUrl, ResponseType.Text, true);
 		request.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary response) {
 			if (DockResponseManager.m_response.error.error_code != 0
 			 && DockResponseManager.m_response.error.error_message != String.Empty)

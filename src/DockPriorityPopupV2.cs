@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using FenvaTo.ServerRequest;
 using Evmelio.Manager;
-using Gaw.Pref;
 using MiniJSON;
 using Evmelio.Common;
+using FenvaTo;
 /// <summary>
 /// Lets the player set a unit's attack and defence priority on a 0 to 9 scale shown through two
 /// sliders.

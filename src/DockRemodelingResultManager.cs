@@ -7,7 +7,6 @@ using Evmelio.Common;
 using Evmelio.Manager;
 using Evmelio.Api.Common;
 using Evmelio.Api.Remodeling;
-using FenvaTo.Common;
 using System.Linq;
 
 //ユニットリマルディング結果画面
@@ -166,7 +165,7 @@ public class DockRemodelingResultManager : MonoBehaviour
         if (unit.skills.Length > 0)
         {
             int swindex = 0;
-            foreach (Skill skill in unit.skills)
+            foreach (Evmelio.Api.Remodeling.Skill skill in unit.skills)
             {
                 // Untyped skills (type 0) go into the current swindex slot, and the index moves on
                 // after the panel is filled.

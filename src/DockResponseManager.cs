@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using FenvaTo;
-using FenvaTo.Battle;
-using FenvaTo.Common ;
 using FenvaTo.ServerRequest;
-using FenvaTo.SoundSE;
 
 public class DockResponseManager : UnityEngine.MonoBehaviour
 {

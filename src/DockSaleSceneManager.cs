@@ -54,7 +54,7 @@ public class DockSaleSceneManager : AbstractDockSaleSceneController
 		// Forces a fresh unit list. When needToGetUnitsData is false, Start builds the list from
 		// the cache instead.
 		DockResponseManager.needToGetUnitsData = true;
-		ServerRequestJson unitRequest = CreateCommonRequest(GameConfig.ServerDomain+"/api/unit/index", ServerRequest.ResponseType.Text, true);
+		ServerRequestJson unitRequest = CreateCommonRequest(GameConfig.ServerDomain+"/api/unit/index", ResponseType.Text, true);
 			
 		unitRequest.SuccessRequestEvent += delegate(ServerRequestJson req ,IDictionary response){
 			// An error is shown only when both the code and the message are non-empty. Otherwise

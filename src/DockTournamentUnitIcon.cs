@@ -1,8 +1,5 @@
 using Evmelio.Api.Events;
-using Evmelio.Api.Events.Tournament;
 using Evmelio.Api.Events.Chronicle;
-using Gaw.Tournament;
-using Gaw.Tournament.Events;
 using Evmelio.Manager;
 using UnityEngine;
 

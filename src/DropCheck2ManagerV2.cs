@@ -6,6 +6,7 @@ using FenvaTo.ServerRequest;
 using Evmelio.Manager;
 using Evmelio.Common;
 using Evmelio.Util;
+using FenvaTo;
 /// <summary>
 /// Confirmation popup for taking a pilot out of its unit; it also fills the status window with that
 /// unit's stats.

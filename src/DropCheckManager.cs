@@ -5,7 +5,6 @@ using Evmelio.Common;
 using Evmelio.Manager;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.Web;
 using MiniJSON;
 using UnityEngine;
 

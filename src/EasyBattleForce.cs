@@ -6,7 +6,6 @@ using FenvaTo;
 using Evmelio.Controller.Battle;
 using Evmelio.Api.Common;
 using Evmelio.Mission;
-using Evmelio.Api.Video;
 using Xft;
 
 

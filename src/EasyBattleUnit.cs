@@ -6,8 +6,6 @@ using Evmelio.Api.Unit;
 using FenvaTo;
 using Evmelio.Common;
 using Evmelio.Mission;
-using Gaw.Net;
-using Gaw.Serialize.Msilion;
 
 /// <summary>
 /// One unit figure: its HP bar drain, the explosion when it falls, and its portrait texture.

@@ -27,7 +27,7 @@ public class EventPopupCell : AbstractPopupCell
 
 	public void OnPressedCell()
 	{
-		SoundManager.Instance.LoadAndPlayUISE(FenvaTo.SoundDivExtentions.GetSoundName(FenvaTo.SoundDiv.SE_PUSH_MENU_BUTTON), SingletonMonoBehaviour<AudioClipLoader>.Instance);
+		SoundManager.Instance.LoadAndPlayUISE(SoundDivExtentions.GetSoundName(SoundDiv.SE_PUSH_MENU_BUTTON), SingletonMonoBehaviour<AudioClipLoader>.Instance);
 
 		// The press sound plays even when there is no link to open.
 		if (string.IsNullOrEmpty(linkString))

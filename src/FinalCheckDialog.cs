@@ -1,9 +1,6 @@
 using UnityEngine;
 
 
-using AccsessModeDiv = Gaw.Network.AccsessModeDiv;
-using ApiLookup = Gaw.Network.ApiLookup;
-using WebAccessLookup = Gaw.Datamanager.WebAccessLookup;
 using Evmelio.Common;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using Evmelio.Util;
 using UnityEngine;
 
-public class GAWUtils
+public static class GAWUtils
 {
     public const float ANIM_AUTOSKIP_TIME = 5.0f;
 
@@ -11,7 +11,7 @@ public class GAWUtils
     /// Throws if the key is absent. A "true"/"false" value becomes 1/0, and any other value must be
     /// a boxed long, or the unboxing cast throws.
     /// </summary>
-    public static int GetInt(IDictionary dic, string fieldName)
+    public static int GetInt(this IDictionary dic, string fieldName)
     {
         bool boolRet = false;
         if (bool.TryParse(dic[fieldName].ToString(), out boolRet))
@@ -74,7 +74,7 @@ public class GAWUtils
         return ret;
     }
 
-    public static string GetString(IDictionary dic, string fieldName)
+    public static string GetString(this IDictionary dic, string fieldName)
     {
         return (string)dic[fieldName];
     }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Http;
 
 /// <summary>
 /// Bonus reward label with an icon. A bonus named "資金" shows its id after the name and uses the

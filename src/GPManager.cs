@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using FenvaTo.ServerRequest;
-using Gaw.GAWUI;
 using Evmelio.Common;
 using System.Xml.Serialization;
 

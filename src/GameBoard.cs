@@ -1107,7 +1107,7 @@ public class GameBoard : GLMonoBehaviour
         {
             Evmelio.Api.Item.UseItem apiResult = (responseBase as Evmelio.Api.Item.UseItem);
 
-            TeltaRelJSON.GetInstance().Create(apiResult.user, false);
+            UpperBarJSON.GetInstance().Create(apiResult.user, false);
 
             Evmelio.Api.Common.GameUser userInfo = apiResult.user;
             SceneMissionScript.Instance.UPBar.CurrentEnergy = userInfo.energy;
@@ -1817,7 +1817,7 @@ public class GameBoard : GLMonoBehaviour
 		yield return new WaitForSeconds(1);
 		
 		//会話チェック
-		SceneMissionScript.Instance.ConversationOpen((int)CONVERSATION_TIMING.MISSION_CLEAR);
+		SceneMissionScript.Instance.ConversationOpen((int)TalkScript.CONVERSATION_TIMING.AFTER_CLEAR);
 		
 		//会話中なら待機
 		while( SceneMissionScript.Instance.m_isConversation )
@@ -1835,16 +1835,16 @@ public class GameBoard : GLMonoBehaviour
         {
 			if(Application.loadedLevelName == "StartBonus_Tutorial_Mission_Stage")
 			{
-			    TeltaRelJSON.LoadNextScene("StartBonus_TutorialResultScene");
+			    UpperBarJSON.LoadNextScene("StartBonus_TutorialResultScene");
 			}
 			else
 		    {
-		        TeltaRelJSON.LoadNextScene("TutorialResultScene");
+		        UpperBarJSON.LoadNextScene("TutorialResultScene");
 		    }
         }
         else
         {
-            TeltaRelJSON.LoadNextScene("ResultScene");
+            UpperBarJSON.LoadNextScene("ResultScene");
         }
 		
         SceneMissionScript.Instance.gameObject.SetActive(false);
@@ -2658,7 +2658,7 @@ public class GameBoard : GLMonoBehaviour
 		// gameStarted is reset first, so CreateGamePieces assigns targets and arrows again from
 		// the original mission forces.
 		CreateGamePieces (SceneMissionScript.Instance.m_missionResponse.forces);
-		TeltaRelJSON.GetInstance().Create(SceneMissionScript.Instance.m_missionResponse.user, false);
+		UpperBarJSON.GetInstance().Create(SceneMissionScript.Instance.m_missionResponse.user, false);
 		SceneMissionScript.Instance.m_missionMainUI.CurrentTurn = SceneMissionScript.Instance.m_missionResponse.mission.turn;
 
         turnInProgress = false;
@@ -2754,8 +2754,8 @@ public class GameBoard : GLMonoBehaviour
 		float battle_required_memory_min = 100.0f;
 		float battle_required_memory_max = 180.0f;
 
-		total_used_memory = Evmelio.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize() / mb;
-		free_size_for_device = Evmelio.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize() / mb;
+		total_used_memory = Momo.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize() / mb;
+		free_size_for_device = Momo.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize() / mb;
 		
 		total_free_memory_rate = (systemMemorySize - free_size_for_device) / systemMemorySize;
 		app_free_memory_rate = total_used_memory / systemMemorySize;

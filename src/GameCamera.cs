@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Holoville.HOTween;
-using Core;
-using ZenriTor;
 
 /// <summary>
 /// Drives an orbit camera: this transform is the anchor (pan, yaw and pitch) and myCamera sits at a

@@ -5,7 +5,6 @@ using Evmelio.Api.Mission.Main;
 using Evmelio.Api.Mission.Title;
 using Evmelio.Manager;
 using Evmelio.Common;
-using Gaw.Glib;
 
 public class GameOverScript : MonoBehaviour {
 
@@ -114,7 +113,7 @@ public class GameOverScript : MonoBehaviour {
 				{
 					Destroy (SceneMissionScript.Instance.gameObject);
 				};
-				GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+				GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 			}
 			break;
 		}
@@ -198,7 +197,7 @@ public class GameOverScript : MonoBehaviour {
 		// mContinueBp; for example, Bp 120 and mContinueBp 30 give "BP120→BP90" with the second
 		// value in red. Any braces inside a server-supplied message would also be read as
 		// placeholders here.
-		reason = string.Format(reason, TeltaRelJSON.GetInstance().Bp,TeltaRelJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
+		reason = string.Format(reason, UpperBarJSON.GetInstance().Bp,UpperBarJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
 
 		m_confirmlabel.text = string.Format("{0}\n{1}", reason, useBp);
 		m_cautionlabel.text = DIALOG_MESSAGE_CONTINUE_CAUTION;
@@ -233,7 +232,7 @@ public class GameOverScript : MonoBehaviour {
 		}
 		
 		reason += "\n" + DIALOG_MESSAGE_CONTINUE_BP_VALUE;
-		reason = string.Format(reason, TeltaRelJSON.GetInstance().Bp,TeltaRelJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
+		reason = string.Format(reason, UpperBarJSON.GetInstance().Bp,UpperBarJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
 
 		m_confirmlabel.text = string.Format("{0}\n{1}", reason, useBp);
 		m_cautionlabel.text = DIALOG_MESSAGE_CONTINUE_CAUTION;
@@ -319,13 +318,13 @@ public class GameOverScript : MonoBehaviour {
 		reason += "\nBP{0}→[ff0000]BP{1}[ffffff]\n";
 		// The item prompt replaces the plain BP question only when current BP cannot cover the
 		// continue cost and a matching item was found in the mission response.
-		if(TeltaRelJSON.GetInstance().Bp < TitleSceneScript.mContinueBp && useItem != null)
+		if(UpperBarJSON.GetInstance().Bp < TitleSceneScript.mContinueBp && useItem != null)
 		{
 			reason += string.Format(DIALOG_MESSAGE_CONTINUE_ERR_4,useItem.item_name,useItem.bp_cure_point);
 			useBp = string.Empty;
 		}
 		
-		reason = string.Format(reason, TeltaRelJSON.GetInstance().Bp,TeltaRelJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
+		reason = string.Format(reason, UpperBarJSON.GetInstance().Bp,UpperBarJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
 
 		m_confirmlabel.text = string.Format("{0}\n{1}", reason, useBp);
         m_cautionlabel.text = DIALOG_MESSAGE_CONTINUE_CAUTION;
@@ -363,7 +362,7 @@ public class GameOverScript : MonoBehaviour {
 		
 		// The BP placeholders are filled only if the message contains them; no BP line is appended
 		// here.
-		reason = string.Format(reason, TeltaRelJSON.GetInstance().Bp,TeltaRelJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
+		reason = string.Format(reason, UpperBarJSON.GetInstance().Bp,UpperBarJSON.GetInstance().Bp - TitleSceneScript.mContinueBp);
 		
 		m_confirmlabel.text = string.Format("{0}{1}", reason, useBp);
 		
@@ -599,7 +598,7 @@ public class GameOverScript : MonoBehaviour {
 			});
 			return;
 		}
-		TeltaRelJSON up = TeltaRelJSON.GetInstance();
+		UpperBarJSON up = UpperBarJSON.GetInstance();
 		up.Create(mission_responce.user, false);
 
 		if(string.IsNullOrEmpty(bgmID))
@@ -673,7 +672,7 @@ public class GameOverScript : MonoBehaviour {
 		{
 			Destroy (SceneMissionScript.Instance.gameObject);
 		};
-		GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+		GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 		// The listener is removed after the home transition is started; it must still be removed
 		// so a later give-up does not call a destroyed dialog.
 		ApiManager.RemoveResponseListener<GiveUp>(OnGiveupResponse);

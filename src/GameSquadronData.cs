@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Core;
-using ZenriTor;
 
 /// <summary>
 /// Declares no fields or methods, so instances carry no state.

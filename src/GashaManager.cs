@@ -5,7 +5,6 @@ using Evmelio.Manager;
 using Evmelio.Common;
 using FenvaTo;
 using Evmelio.View;
-using Gaw.Loader;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -25,7 +25,7 @@ public class GashaPopupCell : AbstractPopupCell
 	public void OnPressedCell()
 	{
 		// The cell sound plays even when the campaign has no link.
-		SoundManager.Instance.LoadAndPlayUISE(FenvaTo.SoundDivExtentions.GetSoundName(FenvaTo.SoundDiv.SE_PUSH_EVENT_AND_CAMPAIGN_CELL), SingletonMonoBehaviour<AudioClipLoader>.Instance);
+		SoundManager.Instance.LoadAndPlayUISE(SoundDivExtentions.GetSoundName(SoundDiv.SE_PUSH_EVENT_AND_CAMPAIGN_CELL), SingletonMonoBehaviour<AudioClipLoader>.Instance);
 
 		// An empty link makes the cell inert apart from the sound; no unread badge is tracked for
 		// draws.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.Web;
 using Evmelio.Common;
 using Evmelio.Manager;
 using System.Collections.Generic;

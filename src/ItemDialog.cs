@@ -4,9 +4,6 @@ using Evmelio.Util;
 using Evmelio.Common;
 
 
-using AccsessModeDiv = Gaw.Network.AccsessModeDiv;
-using ApiLookup = Gaw.Network.ApiLookup;
-using WebAccessLookup = Gaw.Datamanager.WebAccessLookup;
 
 /// <summary>
 /// One row in the item list; it keeps either the unit or the pilot data and passes it on to the

@@ -1,8 +1,5 @@
-using Evmelio.Api.Reward;
 using Evmelio.Api.TrainingItem;
 using Evmelio.Common;
-using Gaw.Scene.FinalCheck;
-using Gaw.Scene.Reward;
 using Evmelio.Util;
 using UnityEngine;
 using System.Collections;

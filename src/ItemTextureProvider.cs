@@ -93,7 +93,7 @@ public class ItemTextureProvider : MonoBehaviour {
         // only a successful load is pooled and shown.
         AssetManager.LoadCacheOrDownLoadObject(name, 1, typeof(Texture), (obj, info) =>
         {
-            if (info.statusCode == StatusCode.Success)
+            if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
             {
                 Texture result = obj as Texture;
                 PoolTexture(hash, result);

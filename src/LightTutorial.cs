@@ -4,16 +4,8 @@ using System.Collections.Generic;
 using FenvaTo;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
 using Evmelio.Common;
-using FenvaTo.Api;
-using FenvaTo.Battle;
-using FenvaTo.Battle.Controller;
-using FenvaTo.Battle.Model;
-using FenvaTo.Battle.View;
 using FenvaTo.ServerRequest;
-using FenvaTo.Scripts.Controller;
-using OBRIRO.Tween;
 
 /// <summary>
 /// Swipe-through popup: downloads every tutorial image first, then shows them one at a time and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evmelio.Common;
-using FenvaTo.Scripts.Controller;
 
 /// <summary>
 /// Opens the tutorial popup on start unless the PlayerPrefs flag for keyString has been set.

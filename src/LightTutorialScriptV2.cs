@@ -1,4 +1,5 @@
 using UnityEngine;
+using Evmelio.Common;
 
 /// <summary>
 /// Shows a tutorial popup on first visit, or on demand from a debug-only button.

@@ -4,10 +4,7 @@ using System.ComponentModel;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Evmelio.Common;
-using Gaw.Webview;
 using Evmelio.Manager;
-using Evmelio.Common.Utils;
-using Gaw.Localization;
 using Evmelio.Controller.Common;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.Scripts.Controller;
 /// <summary>
 /// Drives a progress bar and status labels from the request pool's queueing state and total
 /// progress.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using Gaw.Local;
 using MiniJSON;
 using Evmelio.Common;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Evmelio.Common;
 using Evmelio.Dock;
-using Evmelio.Dock.Enum;
 
 using FenvaTo;
 using FenvaTo.ServerRequest;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenvaTo.Scripts.Controller;
 
 
 /// <summary>

@@ -7,6 +7,7 @@ using FenvaTo.ServerRequest;
 using Evmelio.View;
 using Holoville.HOTween;
 using UnityEngine;
+using Evmelio.Common;
 
 public class MSPilotManager : BaseNGUIView {
     public UITexture msTexture;
@@ -29,7 +30,7 @@ public class MSPilotManager : BaseNGUIView {
     //アニメーション画像フラグ
     private int isAnimation2D;
 
-    private LeaderInfo _leaderInfo;
+    private Evmelio.Api.Unit.LeaderInfo _leaderInfo;
 
     public void SetDataFromJson(IDictionary unitInfo) {
 

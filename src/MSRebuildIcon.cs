@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Evmelio.Network;
 using Evmelio.Chronicle;
 using Evmelio.Util;
 
@@ -55,7 +54,7 @@ public class MSRebuildIcon : MonoBehaviour
         assetData.Add("unit_id", unitData["unit_id"]);
 
         if (_msTexture != null) {
-            EVMELIOUtils.AddShineUIController(_msTexture.gameObject, unitData);
+            GAWUtils.AddShineUIController(_msTexture.gameObject, unitData);
         }
         // Needs an object named "DockImageManager" in the scene; without it this throws.
         GameObject.Find("DockImageManager").GetComponent<DockImage>().SetDataFromJson(assetData, m_sheet, DockImage.For.BOTH);

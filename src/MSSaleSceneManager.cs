@@ -5,7 +5,7 @@ using MiniJSON;
 using System.Linq;
 using Evmelio.Common;
 using FenvaTo.ServerRequest;
-using FenvaTo.EntityTable.Unit;
+using FenvaTo;
 
 /// <summary>
 /// Screen controller for the dock sale list. It fetches units and pilots, builds one icon per entry
@@ -532,7 +532,7 @@ public class MSSaleSceneManager : MonoBehaviour {
 
 				// エラーの設定
 				DockResponseManager.m_response = new DockResponse();
-				DockResponseManager.m_response.error = new FenvaTo.EntityTable.Unit.Error();
+				DockResponseManager.m_response.error = new Error();
 				IDictionary errorDict = req.Error;
 				// MiniJSON decodes integers as long, so the cast goes through long before
 				// narrowing to int.

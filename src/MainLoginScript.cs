@@ -10,7 +10,6 @@ using Evmelio.Api.Common;
 using Evmelio.Api.User;
 using Evmelio.Common;
 using FenvaTo;
-using FenvaTo.Sound;
 using Evmelio.Common.Util;
 using Evmelio.Manager;
 using UnityEngine.Events;

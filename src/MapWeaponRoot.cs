@@ -7,7 +7,6 @@ using FenvaTo;
 using Evmelio.Controller.Battle;
 using Evmelio.Manager.Battle;
 using Evmelio.Common;
-using Evmelio.Api.Battle;
 
 /// <summary>
 /// Plays one wide-area weapon attack: loads render settings, the units from _objectList, the skybox
@@ -109,7 +108,7 @@ public class MapWeaponRoot : MonoBehaviour
 			Debug.Log("LoadRenderSetting");
 			UnityEngine.Events.UnityAction<System.Object, ConnectResponceInfo> renderSettingsDownloadCallBack = (object obj, ConnectResponceInfo info) =>
 			{
-				if(info.statusCode != HtmlStatusCode.Success)
+				if(info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
 				{
 					Debug.LogError("---------- renderSettingsDownload_CallBack error ---------- ");
 					Debug.LogError("    statusCode:" + info.statusCode);
@@ -152,7 +151,7 @@ public class MapWeaponRoot : MonoBehaviour
 		{
 			UnityEngine.Events.UnityAction<System.Object, ConnectResponceInfo> mapDownloadCallBack = (object obj, ConnectResponceInfo info) =>
 			{
-				if(info.statusCode == HtmlStatusCode.Success)
+				if(info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 				{
 					_BackgroundGameObject = Instantiate((GameObject)obj, Vector3.zero, Quaternion.identity) as GameObject;
 
@@ -192,7 +191,7 @@ public class MapWeaponRoot : MonoBehaviour
 		{
 			UnityEngine.Events.UnityAction<System.Object, ConnectResponceInfo> skyboxMaterialDownloadCallBack = (object obj, ConnectResponceInfo info) =>
 			{
-				if(info.statusCode != HtmlStatusCode.Success)
+				if(info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
 				{
 					Debug.LogError("---------- skyboxMaterialDownload_CallBack error ---------- ");
 					Debug.LogError("    statusCode:" + info.statusCode);

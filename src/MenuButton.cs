@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Evmelio.Common;
 using Evmelio.Dialog;
+using FenvaTo;
 
 public class MenuButton : MonoBehaviour {
   public string target;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Evmelio.Api;
 using FenvaTo;
-using FenvaTo.Common;
 using FenvaTo.ServerRequest;
 using Evmelio.ApiData;
 
@@ -83,7 +82,7 @@ public class MissionButtonScript : MonoBehaviour
 		TitleSceneScript.select_stage = stage_id;
 		TitleSceneScript.mUserMissionRaidId = 0;
 		// Requires an active "UpbarRoot(Clone)" in the scene.
-		GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectMission = stage_id;
+		GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectMission = stage_id;
 		TitleSelectManager.Instance.ToBriefing(gameObject);
 	}
 
@@ -220,7 +219,7 @@ public class MissionButtonScript : MonoBehaviour
 				typeof(Texture),
 				new UnityEngine.Events.UnityAction<System.Object, ConnectResponceInfo>((obj, info) =>
 				{
-					if (info.statusCode == HtmlStatusCode.Success)
+					if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 					{
 						Texture texture = obj as Texture;
 						// item_pos is zero-based, so 0 maps to "itembase_01" and "item_01".

@@ -8,7 +8,7 @@ using Evmelio.Api.Common;
 /// </summary>
 [System.Serializable]
 public class MissionMainResponse{
-	public CommonErrorObject error;
+	public Error error;
 	public GameUser user;
 	public MissionItem[] items;
 	public MissionMainObject mission;

@@ -278,7 +278,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         this._onRawResponse.AddListener(action_);
     }
 
-    public virtual void AddStartRequestErrorListener(UnityAction<Evmelio.Api.Common.Error> action_) {
+    public virtual void AddStartRequestErrorListener(UnityAction<Error> action_) {
         this._onStartRequestError.AddListener(action_);
     }
 
@@ -457,10 +457,10 @@ public class MissionPartyManager : AbstractDockSceneController {
 
         ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url,
             ResponseType.Text,
-            ServerRequestType.PostType, 30f, true);
+            0, 30f, true);
         request.SuccessRequestEvent += (req, jsonResponse) => {
             DockResponseManager.m_response = new DockResponse();
-            DockResponseManager.m_response.error=new Evmelio.Dock.Error();
+            DockResponseManager.m_response.error=new Error();
             // req.Error is read as a dictionary. Its "error_code" must be boxed as long (MiniJSON
             // stores integers as long), otherwise the cast throws.
             IDictionary jsonObject = req.Error;
@@ -486,7 +486,7 @@ public class MissionPartyManager : AbstractDockSceneController {
                     // instead.
                     ErrorManager.Instance.ShowError(DockResponseManager.m_response.error.error_code, DockResponseManager.m_response.error.error_title, DockResponseManager.m_response.error.error_message, () => {
                         if(string.IsNullOrEmpty(DockResponseManager.m_response.error.link)) {
-                            Evmelio.Api.Common.Error e = Evmelio.Api.Utils.DecodeJson<Evmelio.Api.Common.Error>(req.RawResponse);
+                            Error e = Evmelio.Api.Utils.DecodeJson<Error>(req.RawResponse);
                             this._onStartRequestError.Invoke(e);
                         } else {
                             LoadTargetControl.LoadTarget(DockResponseManager.m_response.error.link, true, false, true);
@@ -1029,11 +1029,11 @@ public class MissionPartyManager : AbstractDockSceneController {
             + this.apiPathUnit;
         ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url,
             ResponseType.Text,
-            ServerRequestType.PostType, 30f, true);
+            0, 30f, true);
         request.SuccessRequestEvent += (req, jsonResponse) => {
             Debug.Log(req.RawResponse);
             DockResponseManager.m_response = new DockResponse();
-            DockResponseManager.m_response.error=new Evmelio.Dock.Error();
+            DockResponseManager.m_response.error=new Error();
             IDictionary jsonObject = req.Error;
 
             DockResponseManager.m_response.error.error_code = (int)(long)jsonObject["error_code"];
@@ -1079,11 +1079,11 @@ public class MissionPartyManager : AbstractDockSceneController {
 
         string url = "/api/user/index";
         url = this.apiPathUnit.StartsWith("/api", StringComparison.CurrentCulture) ? this.apiPathUnit : "/api/dock" + this.apiPathUnit;
-        ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url, ResponseType.Text, ServerRequestType.PostType, 30f, true);
+        ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url, ResponseType.Text, 0, 30f, true);
         request.SuccessRequestEvent += (req, jsonResponse) => {
             Debug.Log("req: " + req.RawResponse);
             DockResponseManager.m_response = new DockResponse();
-            DockResponseManager.m_response.error=new Evmelio.Dock.Error();
+            DockResponseManager.m_response.error=new Error();
             IDictionary jsonObject = req.Error;
             DockResponseManager.m_response.error.error_code = (int)(long)jsonObject["error_code"];
             DockResponseManager.m_response.error.error_message = (string)jsonObject["error_message"];
@@ -1167,10 +1167,10 @@ public class MissionPartyManager : AbstractDockSceneController {
 
         ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url,
             ResponseType.Text,
-            ServerRequestType.PostType, 30f, true);
+            0, 30f, true);
         request.SuccessRequestEvent += (req, jsonResponse) => {
             DockResponseManager.m_response = new DockResponse();
-            DockResponseManager.m_response.error=new Evmelio.Dock.Error();
+            DockResponseManager.m_response.error=new Error();
             IDictionary jsonObject = req.Error;
 
             DockResponseManager.m_response.error.error_code = (int)(long)jsonObject["error_code"];

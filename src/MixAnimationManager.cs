@@ -6,10 +6,8 @@ using System;
 using Evmelio;
 using Evmelio.Common;
 using Evmelio.Tutorial;
-using Gaw.Web;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using Manager.SceneChange;
 
 /// <summary>
 /// Mix animation manager.

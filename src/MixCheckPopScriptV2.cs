@@ -1,6 +1,5 @@
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.UnityPlugins;
 using Evmelio.Util;
 using FenvaTo;
 using FenvaTo.ServerRequest;

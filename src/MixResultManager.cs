@@ -6,7 +6,6 @@ using Evmelio.Common;
 using System.Reflection;
 using Evmelio.Tutorial;
 using Evmelio.Util;
-using Message;
 using UnityEngine;
 
 /// <summary>

@@ -124,9 +124,9 @@ public class MobileSuit : MonoBehaviour {
 
     IEnumerator LoadMap()
     {
-        Evmelio.Common.AssetManager.LoadCacheOrDownLoadObject(
+        AssetManager.LoadCacheOrDownLoadObject(
             assetBundlePath: "3d_map_" + fieldName,
-            version: Evmelio.Common.AssetManager.AssetBundleNameToVersion("3d_map_" + fieldName),
+            version: AssetManager.AssetBundleNameToVersion("3d_map_" + fieldName),
             type: typeof(GameObject),
             callback: (obj, info) => {
 
@@ -146,9 +146,9 @@ public class MobileSuit : MonoBehaviour {
             , dummyPath: "Dummy/Battle/ms_dummy"
         );
 
-        Evmelio.Common.AssetManager.LoadCacheOrDownLoadObject(
+        AssetManager.LoadCacheOrDownLoadObject(
            "skybox_" + fieldName,
-           Evmelio.Common.AssetManager.AssetBundleNameToVersion("skybox_" + fieldName),
+           AssetManager.AssetBundleNameToVersion("skybox_" + fieldName),
            typeof(Material),
             (obj, info) => {
 
@@ -167,9 +167,9 @@ public class MobileSuit : MonoBehaviour {
            "Texture"
        );
 
-        Evmelio.Common.AssetManager.LoadCacheOrDownLoadObject(
+        AssetManager.LoadCacheOrDownLoadObject(
             "rendersetting_" + fieldName,
-            Evmelio.Common.AssetManager.AssetBundleNameToVersion("rendersetting_" + fieldName),
+            AssetManager.AssetBundleNameToVersion("rendersetting_" + fieldName),
             typeof(Material),
               (obj, info) => {
 

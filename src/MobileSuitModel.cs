@@ -3,9 +3,7 @@ using UnityEngine.Events;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GCL;
 using Evmelio.Common;
-using Gaw.Utility;
 using MiniJSON;
 
 // 20150128 作成

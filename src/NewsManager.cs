@@ -1,12 +1,12 @@
 using System;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 using UnityEngine;
 using Evmelio.Util;
 using Evmelio.Manager;
 using Evmelio.Api.Common;
 using Evmelio.View;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Http;
 
 /// <summary>
 /// Home-screen news button. Every entry in the model counts as unread, so the badge shows the total

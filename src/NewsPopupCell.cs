@@ -3,7 +3,6 @@ using UnityEngine;
 using Evmelio.Manager;
 using Evmelio.Api.Common;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Http;
 
 public class NewsPopupCell : MonoBehaviour {
 

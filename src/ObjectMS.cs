@@ -234,7 +234,7 @@ public class ObjectMS {
 				, typeof(GameObject)
 				, ( obj, info ) => {
 
-					if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+					if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 						Debug.LogWarning( "---------- LaodModelAsset_CallBack error ----------" );
 						Debug.LogWarning( "    statusCode:" + info.statusCode );
 						Debug.LogWarning( "    infoText:" + info.infoText );
@@ -558,7 +558,7 @@ public class ObjectMS {
 	/// <param name="obj">Object.</param>
 	/// <param name="info">Info.</param>
 	private void LoadMetaData_CallBack( object obj, ConnectResponceInfo info ) {
-		if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+		if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 			Debug.LogWarning( "---------- LoadMetaData_CallBack error ----------" );
 			Debug.LogWarning( "    statusCode:" + info.statusCode );
 			Debug.LogWarning( "    infoText:" + info.infoText );
@@ -657,7 +657,7 @@ public class ObjectMS {
 
 			// モデルアセットCallBack
 			Action<object, ConnectResponceInfo> LaodModelAsset_CallBack = ( obj, info ) => {
-				if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+				if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 					Debug.LogWarning( "---------- LaodModelAsset_CallBack error ----------" );
 					Debug.LogWarning( "    statusCode:" + info.statusCode );
 					Debug.LogWarning( "    infoText:" + info.infoText );
@@ -789,7 +789,7 @@ public class ObjectMS {
     /// <param name="info">Info.可変の変数　Objに入る。</param>
 	private void LoadTextureAsset_CallBack( object obj, ConnectResponceInfo info ) {
 		Queue<Queue> texOFstaQueue = info.userInfo as Queue<Queue>;
-		if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+		if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 			Debug.LogWarning( "---------- LoadTextureAsset_CallBack error ----------" );
 			Debug.LogWarning( "    statusCode:" + info.statusCode );
 			Debug.LogWarning( "    infoText:" + info.infoText );
@@ -851,7 +851,7 @@ public class ObjectMS {
 	/// <param name="info">Info.</param>
 	private void LaodStaticAsset_CallBack( object obj, ConnectResponceInfo info ) {
 		Queue<Queue> texOFstaQueue = info.userInfo as Queue<Queue>;
-		if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+		if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 			Debug.LogWarning( "---------- LaodStaticAsset_CallBack error ----------" );
 			Debug.LogWarning( "    statusCode:" + info.statusCode );
 			Debug.LogWarning( "    infoText:" + info.infoText );
@@ -984,7 +984,7 @@ public class ObjectMS {
     /// <param name="info">Info.</param>
 	private void LoadDynamicAsset_CallBack( object obj, ConnectResponceInfo info ) {
 		Queue <string> actionNameQueue = info.userInfo as Queue<string>;
-		if( info.statusCode != ConnectResponceInfo.StatusType.Success ) {
+		if( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 			UnityEngine.Debug.LogWarning( "---------- LoadDynamicAsset_CallBack error ----------" );
 			UnityEngine.Debug.LogWarning( "    statusCode:" + info.statusCode );
 			UnityEngine.Debug.LogWarning( "    infoText:" + info.infoText );

@@ -4,7 +4,6 @@ using System;
 
 using Evmelio.Common;
 using Evmelio.ApiData;
-using Gaw.GameCoreData;
 
 
 /// <summary>

@@ -10,8 +10,8 @@ using Evmelio.Dialog;
 using Evmelio.Common;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Http;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 
 
 /// <summary>
@@ -237,7 +237,7 @@ public class OfficerBar : MonoBehaviour
     /// </summary>
     void OnUseItemResponse(ResponseBase responseBase)
     {
-        ApiManager.RemoveResponseListener<UseItem>(OnUseItemResponse);
+        ApiManager.RemoveResponseListener<Evmelio.Api.Item.UseItem>(OnUseItemResponse);
         if (responseBase == null || 
             responseBase.error.error_code != 0)
         {
@@ -251,7 +251,7 @@ public class OfficerBar : MonoBehaviour
         }
         else
         {
-            var useItemRes = responseBase as UseItem;
+            var useItemRes = responseBase as Evmelio.Api.Item.UseItem;
             string nextScene = useItemRes.next_scene;
             // next_scene is always opened as a web view; the prefix is added when it is missing.
             if (!nextScene.Contains("webview:"))
@@ -288,7 +288,7 @@ public class OfficerBar : MonoBehaviour
         dialog.onOk = delegate (DialogBase dlg_)
         {
             // The listener is added only on OK, so cancelling leaves no handler behind.
-            ApiManager.AddResponseListener<UseItem>(OnUseItemResponse);
+            ApiManager.AddResponseListener<Evmelio.Api.Item.UseItem>(OnUseItemResponse);
 
             Dictionary<string, object> param = new Dictionary<string, object>();
             param["item_id"] = officerSet.item_id;
@@ -299,7 +299,7 @@ public class OfficerBar : MonoBehaviour
             form.AddField("input", postData);
             string eventPrefix = (TitleSceneScript.m_event_prefix == String.Empty ) ? string.Empty : string.Format("/{0}", TitleSceneScript.m_event_prefix);
             object[] urlParams = new object[] { TitleSceneScript.select_title, TitleSceneScript.select_stage, eventPrefix };
-            ApiManager.StartRequest<UseItem>(param, urlParams, true, true, false, true, null, false);
+            ApiManager.StartRequest<Evmelio.Api.Item.UseItem>(param, urlParams, true, true, false, true, null, false);
         };
         dialog.onCancel = delegate (DialogBase dlg_)
         {

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Evmelio.Api.Common;
 using UnityEngine;
-using Evmelio.Api.Event;
-using Evmelio.Api.Invite;
 using Evmelio.Manager;
 using Evmelio.View;
 using FenvaTo;

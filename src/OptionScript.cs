@@ -191,7 +191,7 @@ public class OptionScript : MonoBehaviour {
 		Destroy(this.gameObject);
 		SceneMissionScript.Instance.UPBar.m_prevBackCB = () => Destroy(SceneMissionScript.Instance.gameObject);
 		// This relies on an object with the exact name "UpbarRoot(Clone)" existing in the scene.
-		GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+		GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 		Evmelio.Manager.ApiManager.RemoveResponseListener<Evmelio.Api.Mission.Title.GiveUp>(OnGiveupResponse);
 	}
 	
@@ -200,7 +200,7 @@ public class OptionScript : MonoBehaviour {
 	{
 		Destroy(this.gameObject);
 		SceneMissionScript.Instance.UPBar.m_prevBackCB = () => Destroy(SceneMissionScript.Instance.gameObject);
-		GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+		GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 	}
 
 	public void SelectEasyBattle()

@@ -3,7 +3,6 @@ using Evmelio.Common;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime;
-using Gaw.Utility;
 using MiniJSON;
 
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using Evmelio.Api.Events.Chronicle;
 
 public sealed class AutoSelectEventArgs : EventArgs
 {

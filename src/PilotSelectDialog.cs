@@ -8,7 +8,6 @@ using Evmelio.Common;
 using Evmelio.Util;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.Common;
 
 
 

@@ -58,7 +58,7 @@ public class PopUPManager : MonoBehaviour {
 			                         typeof(Texture), 
 				(downloadObject, info) => {
 					//----ロード完了時のコールバック----
-					if (info.statusCode != AssetManager.DownloadStatusCode.SUCCESS) {
+					if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK) {
 						Debug.LogError ("---------- LoadMetaData_CallBack error ----------");
 						Debug.LogError ("    statusCode:" + info.statusCode);
 						Debug.LogError ("    infoText:" + info.infoText);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Evmelio.Common;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using HaroNowConstance;
 
 /// <summary>
 /// Gift box screen. It switches between the paged list view and the confirmation view, and sends

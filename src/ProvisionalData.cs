@@ -3,7 +3,6 @@ using Evmelio.Common;
 using System;
 using System.Collections.Generic;
 using System.Runtime;
-using Gaw.Utility;
 
 
 // 20150128 作成

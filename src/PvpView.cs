@@ -1,6 +1,7 @@
 using System;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 using UnityEngine;
 using Evmelio.View;
 using Evmelio.Util;

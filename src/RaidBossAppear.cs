@@ -1,8 +1,4 @@
 using UnityEngine;
-using Local.Define;
-using Local.ApiData;
-using Local.ApiData.Duel;
-using Local.Model;
 
 /// <summary>
 /// Plays the raid boss entrance animation in steps, driven by the Animator "index" parameter.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Local.Define;
 
 	public class RaidBossInfoData
 	{

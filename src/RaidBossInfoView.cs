@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using Local.Model;
-using Local.Define;
-using Local.ApiData;
-using Local.ApiData.ShopDataHolder;
 
 /// <summary>
 /// Shows a raid boss name, level and image. Each label is optional and is skipped when unassigned.

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Widget;
 using FenvaTo;
-using FenvaTo.UI.Popups;
 using FenvaTo.ServerRequest;
 using MiniJSON;
 

@@ -3,7 +3,6 @@ using Evmelio.Common;
 using System;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.Auth;
 using MiniJSON;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Evmelio.Manager;
 using Evmelio.Common;
 using UnityEngine.Events;
-using Evmelio.Api.UnitDetail;
 using System;
 
 /// <summary>

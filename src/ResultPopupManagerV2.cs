@@ -1,9 +1,7 @@
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Widget;
 using FenvaTo;
-using FenvaTo.UI.Popups;
 using FenvaTo.ServerRequest;
 using MiniJSON;
 

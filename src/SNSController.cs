@@ -4,7 +4,6 @@ using Evmelio.Manager;
 using System;
 using System.Collections;
 using System.IO;
-using UIExtensions;
 using UnityEngine;
 
 /// <summary>

@@ -11,6 +11,7 @@ using Evmelio.Api.Common;
 using Evmelio.Controller.Common;
 using Evmelio.Controller;
 using Evmelio.Api.ViewerContest;
+using Contest = Evmelio.Api.ViewerContest.Contest;
 using Evmelio.SNS;
 using LitJson;
 

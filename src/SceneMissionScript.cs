@@ -1,7 +1,6 @@
 using FenvaTo;
 using Evmelio.Api.Mission.Common;
 using Evmelio.Event;
-using Evmelio.Controller.Mission;
 using Evmelio.Util;
 using System;
 using System.Diagnostics;
@@ -13,10 +12,9 @@ using Evmelio.Manager;
 using Evmelio.Manager.Battle;
 using Evmelio.Controller.Battle;
 using Evmelio.Api.Mission.Main;
+using Index = Evmelio.Api.Mission.Main.Index;
 using Evmelio.Common;
 using Evmelio.Api;
-using Evmelio.Api.Mission.Conditions;
-using Ciela.Common;
 using CielaSpike;
 
 public class SceneMissionScript : MonoBehaviour
@@ -50,7 +48,7 @@ public class SceneMissionScript : MonoBehaviour
 	protected GameObject _pfRaidBossAppear = null;
 
 	// アッパー情報
-	protected TeltaRelJSON m_upBar = null;
+	protected UpperBarJSON m_upBar = null;
 	// 会話情報
 	protected TalkScript m_uiConversation = null;
 	// 情報ウィンドウ
@@ -92,7 +90,7 @@ public class SceneMissionScript : MonoBehaviour
 	public bool m_isConversation = false;
 	public bool m_isOption = false;
 	public bool m_isViewUnitInfo = false;
-	public TeltaRelJSON UPBar { get { return this.m_upBar; } }
+	public UpperBarJSON UPBar { get { return this.m_upBar; } }
 
 	private static SceneMissionScript m_instance = null;
 	private Action m_task = null;
@@ -156,8 +154,8 @@ public class SceneMissionScript : MonoBehaviour
 
 	public string Nonce
 	{
-		get { return TeltaRelJSON.Nonce; }
-		set { TeltaRelJSON.Nonce = value; }
+		get { return UpperBarJSON.Nonce; }
+		set { UpperBarJSON.Nonce = value; }
 	}
 	public int energy = 300;
 	public int consumption = 10;
@@ -211,14 +209,14 @@ public class SceneMissionScript : MonoBehaviour
 		// otherwise. Its back action destroys this screen.
 		if (ms_teltaRel == null) {
 			ms_teltaRel = (GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Mission/UpbarRoot"));
-			m_upBar = ms_teltaRel.GetComponent<TeltaRelJSON>();
+			m_upBar = ms_teltaRel.GetComponent<UpperBarJSON>();
 		} else {
-			m_upBar = ms_teltaRel.transform.parent.GetComponent<TeltaRelJSON>();
+			m_upBar = ms_teltaRel.transform.parent.GetComponent<UpperBarJSON>();
 		}
-		ms_teltaRel.GetComponentInParent<TeltaRelJSON>().SetBackToHome(()=>{
+		ms_teltaRel.GetComponentInParent<UpperBarJSON>().SetBackToHome(()=>{
 			Destroy(this.gameObject);
 		});
-		ms_teltaRel.GetComponentInParent<TeltaRelJSON>().IsDisableBackButton();
+		ms_teltaRel.GetComponentInParent<UpperBarJSON>().IsDisableBackButton();
 
 		// ミッション初期化
 		m_missionResponse = new Index();
@@ -370,7 +368,7 @@ public class SceneMissionScript : MonoBehaviour
 
 	public void ResultButtonCB()
 	{
-		TeltaRelJSON.LoadNextScene("ResultScene");
+		UpperBarJSON.LoadNextScene("ResultScene");
 	}
 	public void EasyBattleCB(GameUnit unit)
 	{
@@ -748,7 +746,7 @@ public class SceneMissionScript : MonoBehaviour
 				StartCoroutine(this.DisplayPilotSkillEffect(()=>{
 					this.m_gameBoard.cameraControl.SetCameraTargetFinish();
 					this.m_isConversation = false;
-					if (this.m_missionResponse.mission.status == (int)MissionState.Playing )
+					if (this.m_missionResponse.mission.status == (int)DataDefine.TASK_STATUS.PLAYING )
 					{
 						this.m_missionMainUI.m_mainGameFrame.SetActive(true);
 					}
@@ -756,7 +754,7 @@ public class SceneMissionScript : MonoBehaviour
 				}));
 			} else {
 				this.m_isConversation = false;
-				if (this.m_missionResponse.mission.status == (int)MissionState.Playing )
+				if (this.m_missionResponse.mission.status == (int)DataDefine.TASK_STATUS.PLAYING )
 				{
 					this.m_missionMainUI.m_mainGameFrame.SetActive(true);
 				}
@@ -800,7 +798,7 @@ public class SceneMissionScript : MonoBehaviour
 				()=>{
 					this.m_gameBoard.cameraControl.SetCameraTargetFinish();
 					this.m_isConversation = false;
-					if (this.m_missionResponse.mission.status == (int)MissionState.Playing )
+					if (this.m_missionResponse.mission.status == (int)DataDefine.TASK_STATUS.PLAYING )
 					{
 						this.m_missionMainUI.m_mainGameFrame.SetActive(true);
 					}
@@ -1082,10 +1080,10 @@ public class SceneMissionScript : MonoBehaviour
 			int effect_count = force.effect_symbols.Length;
 
 			// スキルリーダーID確定
-			if( force.group_id == (int)MissionForceForceType.Player && this.m_levelupLeaderNo == 0  )
+			if( force.group_id == (int)OCC_TYPE.ALLY && this.m_levelupLeaderNo == 0  )
 			{
 				m_levelupLeaderNo = force.leader_unit;
-			}else if( force.group_id == (int)MissionForceForceType.Enemy && this.m_enemyLeaderID == 0 ) {
+			}else if( force.group_id == (int)OCC_TYPE.ENEMY && this.m_enemyLeaderID == 0 ) {
 				m_enemyLeaderID = force.leader_unit;
 			}
 
@@ -1198,10 +1196,10 @@ public class SceneMissionScript : MonoBehaviour
 
 		if(TitleSceneScript.mRaidType > 0) {
 			// レイドではアッパーの不要な機能を使えなくしておく。
-			TeltaRelJSON.GetInstance().SetEnableEventHeader( false );
-			TeltaRelJSON.GetInstance().SetEnableBpHeader( false );
-			TeltaRelJSON.GetInstance().SetEnableEnergyHeader( false );
-			TeltaRelJSON.GetInstance().SetEnableAllButtons( false );
+			UpperBarJSON.GetInstance().SetEnableEventHeader( false );
+			UpperBarJSON.GetInstance().SetEnableBpHeader( false );
+			UpperBarJSON.GetInstance().SetEnableEnergyHeader( false );
+			UpperBarJSON.GetInstance().SetEnableAllButtons( false );
 		}
 
 		while (tmpBGMLoaded == false)
@@ -1271,7 +1269,7 @@ public class SceneMissionScript : MonoBehaviour
 					AssetManager.AssetBundleNameToVersion(fileName),
 					typeof(GameObject),	//型
 					(obj,info) => {
-						if (info.statusCode == EnvStatusCode.Success)
+						if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 						{
 							BattleController._BackgroundGameObject = UnityEngine.Object.Instantiate(obj as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
 							ObjectPoolManager.InitPool(0, BattleController._BackgroundGameObject, 1, true);
@@ -1289,7 +1287,7 @@ public class SceneMissionScript : MonoBehaviour
 					typeof(Texture),	//型
 					(obj,info) => {
 						// ここで2Dでも利用される
-						if (info.statusCode == EnvStatusCode.Success)
+						if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 						{
 							BattleController._MainTexture = (obj as Texture);
 						}
@@ -1305,7 +1303,7 @@ public class SceneMissionScript : MonoBehaviour
 					AssetManager.AssetBundleNameToVersion(skyboxMaterialName),
 					typeof(Material),	//型
 					(obj,info) => {
-						if (info.statusCode == EnvStatusCode.Success)
+						if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 						{
 							BattleController._SkyBoxMat = (obj as Material);
 						}
@@ -1320,7 +1318,7 @@ public class SceneMissionScript : MonoBehaviour
 					AssetManager.AssetBundleNameToVersion(renderSettingName),
 					typeof(Material),	//型
 					(obj,info) => {
-						if (info.statusCode == EnvStatusCode.Success)
+						if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 						{
 							var textAsset = (obj as TextAsset);
 							BattleController._RenderSetting = textAsset.text;

@@ -1,14 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UIExtensions;
-using Gaw.GHUI;
 using Evmelio.Common;
-using Evmelio.Api.Dressroom;
 using Evmelio.Manager;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
-using Evmelio.Api.Lobby;
-using Gaw.Data;
 using Evmelio;
 using Evmelio.Extensions;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UIExtensions;
-using Gaw.GHUI;
 
 /// <summary>
 /// Holds the cancel and OK buttons of the shutter dialog. Both setters discard the value, so these

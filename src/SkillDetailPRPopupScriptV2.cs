@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Widget;
 using FenvaTo;
-using FenvaTo.UI.Popups;
 
 /// <summary>
 /// Lists every skill of the pilot whose user_unit_id matches the stored one, with level progress.

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Widget;
 using FenvaTo;
-using FenvaTo.UI.Popups;
 
 /// <summary>
 /// Shows a unit's skill taken from units, not pilots, matched by the stored user_unit_id.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Evmelio.Common;
 
 /// <summary>
 /// Manual sound test screen drawn with immediate-mode GUI.

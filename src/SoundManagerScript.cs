@@ -206,8 +206,8 @@ public class SoundManagerScript : SingletonMonoBehaviour<SoundManagerScript>
 			                          {
 				AudioClip audio = bundle.mainAsset as AudioClip;
 				if(audio != null){
-					Singleton<SoundPlayer>.instance.playSEfromClip(audio);
-					// The bundle is released only after the clip has been handed to SoundPlayer.
+					SoundManager.Instance.PlayUISE(audio);
+					// The bundle is released only after the clip has been handed to SoundManager.
 					AssetsBundleManager.Unload(url,1,false);
 				}
 				return;
@@ -235,7 +235,7 @@ public class SoundManagerScript : SingletonMonoBehaviour<SoundManagerScript>
 					// Set only once a clip is actually obtained. A failed download leaves the flag
 					// as it was.
 					isBGMPlaying = true;
-					Singleton<SoundPlayer>.instance.playBGMfromClip(audio);
+					SoundManager.Instance.PlayBGM(audio);
 					AssetsBundleManager.Unload(url, 1, false);
 				}
 				return;
@@ -253,7 +253,7 @@ public class SoundManagerScript : SingletonMonoBehaviour<SoundManagerScript>
 		                           {
 			AudioClip audio = bundle.mainAsset as AudioClip;
 			if(audio != null){
-				Singleton<SoundPlayer>.instance.playBGMfromClip(audio,fadeTime);
+				SoundManager.Instance.PlayBGM(audio, fadeTime);
 				AssetsBundleManager.Unload(url, 1, false);
 			}
 			return;
@@ -263,14 +263,14 @@ public class SoundManagerScript : SingletonMonoBehaviour<SoundManagerScript>
 	public void StopBGM()
 	{
 		isBGMPlaying = false;
-		Singleton<SoundPlayer>.instance.stopBGMfromClip();
+		SoundManager.Instance.StopBGM();
 	}
 	
 	public void StopSE()
 	{
 		// Only stops SE while the SE setting is on. StopBGM always stops.
 		if(IsSESettingEnable()){
-			Singleton<SoundPlayer>.instance.stopSEfromClip();
+			SoundManager.Instance.StopFromSoundType(SoundType.UISE);
 		}
 	}
 	

@@ -481,7 +481,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
         };
 
         BaseServerRequest.RequestEventHandler timeout = (loginRequest) => {
-            ErrorManager.Instance.ShowError( (int)HttpStatusCode.TIMEOUT, "Time out");
+            ErrorManager.Instance.ShowError( ErrorManager.ERROR_CODE_TIMEOUT, "Time out");
         };
         request.TimeoutEvent += timeout;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using FenvaTo.ServerRequest;
 using MiniJSON;
-using WebViewJSBridgeCSSchemeResource;
 
 public class StartBonusManager : MonoBehaviour
 {

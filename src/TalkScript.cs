@@ -10,6 +10,14 @@ public class TalkInfo {
 };
 
 public class TalkScript : MonoBehaviour {
+	/// <summary>
+	/// 会話のタイミング (conversation timing); 0 is a resumed turn.
+	/// </summary>
+	public enum CONVERSATION_TIMING {
+		BEFORE_ACTION = 1,	/// ミッション開始時
+		AFTER_CLEAR = 2,	/// ミッションクリア時
+	}
+
 	public GameObject talk_window;					/// 会話ウィンドウ
 	/// <summary>
 	/// The debug arrays are indexed by line number and must stay the same length as each other and

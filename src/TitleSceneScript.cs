@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using Evmelio.Manager;
 using Evmelio.Common;
 using Evmelio.Api.Common;
-using Evmelio.Api.Mission.Raid.Entrance;
-using Evmelio.Api.Mission.Raid.BossInfo;
 using Evmelio.ApiData;
 
 public class TitleSceneScript : MonoBehaviour {
@@ -156,7 +154,7 @@ public class TitleSceneScript : MonoBehaviour {
 
 			// タイトル選択モジュール作成
 			title_select_json = GameObject.Find("TitleSelectJsonPrefab(Clone)").transform.GetComponent<TitleSelectJSON>();
-			goEventGroup = TeltaRelJSON.GetInstance().goEventGroup;
+			goEventGroup = UpperBarJSON.GetInstance().goEventGroup;
 
 			bool is_error = false;
 			
@@ -222,13 +220,13 @@ public class TitleSceneScript : MonoBehaviour {
 				}
 				
 				// 前回選択したタイトルを取得.
-				if (GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectTitle != -1)
+				if (GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectTitle != -1)
 				{
-					m_CurrentTitle = GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectTitle;
+					m_CurrentTitle = GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectTitle;
 				}
 				else
 				{
-					GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectTitle = m_CurrentTitle;                
+					GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectTitle = m_CurrentTitle;                
 				}
 				
                 MSTextureOrigin = new Texture2D[titleNum];
@@ -279,7 +277,7 @@ public class TitleSceneScript : MonoBehaviour {
                 }
 
 				// ニューミッション用記述.
-				this.m_IsUpdateMission = GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().IsUpdateMission( this.missionNum, this.m_CurrentTitle );
+				this.m_IsUpdateMission = GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().IsUpdateMission( this.missionNum, this.m_CurrentTitle );
                 
                 if( this.new_mission_debug == true )
                 {
@@ -296,7 +294,7 @@ public class TitleSceneScript : MonoBehaviour {
                 if( eventPrefix[m_CurrentTitle] != string.Empty && eventPrefix[m_CurrentTitle] != null )
 				{
                     // イベントボタンアクションをセット.
-					TeltaRelJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
+					UpperBarJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
 				}
 				else
 				{
@@ -306,9 +304,9 @@ public class TitleSceneScript : MonoBehaviour {
 				
                 // A stored stage of 0 means none was kept, and the list then opens at the last
                 // stage.
-                if(GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectMission != 0)
+                if(GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectMission != 0)
                 {
-                    m_CurrentMission = GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectMission; 
+                    m_CurrentMission = GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectMission; 
                 }
                 else
                 {
@@ -533,7 +531,7 @@ public class TitleSceneScript : MonoBehaviour {
 					this.m_error_message_anser = 0;
 					LoadTargetControl.LoadTarget("unity:Login");
 					
-					GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+					GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 					
 					this.title_select_scene_state = TitleSceneScript.TitleSelectSceneState.eMain;
 					this.AllButtonEnable();
@@ -547,7 +545,7 @@ public class TitleSceneScript : MonoBehaviour {
 					this.m_error_message_anser = 0;
 					LoadTargetControl.LoadTarget("unity:Login");
 					
-					GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+					GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 
                     this.title_select_scene_state = TitleSceneScript.TitleSelectSceneState.eMain;
 					this.AllButtonEnable();
@@ -767,7 +765,7 @@ public class TitleSceneScript : MonoBehaviour {
                 m_CurrentTitle = cell_index;
                              
 				// 前回選択したタイトルを取得.
-				GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_SelectTitle = m_CurrentTitle;
+				GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_SelectTitle = m_CurrentTitle;
 
                 m_CurrentMSTextureNo = m_CurrentTitle;
 
@@ -840,7 +838,7 @@ public class TitleSceneScript : MonoBehaviour {
 				if( eventPrefix[m_CurrentTitle] != string.Empty && eventPrefix[m_CurrentTitle] != null )
 				{
 					
-					TeltaRelJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
+					UpperBarJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
 				}
 				else
 				{
@@ -895,15 +893,15 @@ public class TitleSceneScript : MonoBehaviour {
                 // Raid titles show the event and BP headers instead of energy.
                 if (mRaidType > 0)
                 {
-                    TeltaRelJSON.GetInstance().SetEnableEnergyHeader(false);
-                    TeltaRelJSON.GetInstance().SetEnableEventHeader(true);
-                    TeltaRelJSON.GetInstance().SetEnableBpHeader(true);
+                    UpperBarJSON.GetInstance().SetEnableEnergyHeader(false);
+                    UpperBarJSON.GetInstance().SetEnableEventHeader(true);
+                    UpperBarJSON.GetInstance().SetEnableBpHeader(true);
                 }
                 else
                 {
-                    TeltaRelJSON.GetInstance().SetEnableEnergyHeader(true);
-                    TeltaRelJSON.GetInstance().SetEnableEventHeader(false);
-                    TeltaRelJSON.GetInstance().SetEnableBpHeader(false);
+                    UpperBarJSON.GetInstance().SetEnableEnergyHeader(true);
+                    UpperBarJSON.GetInstance().SetEnableEventHeader(false);
+                    UpperBarJSON.GetInstance().SetEnableBpHeader(false);
                 }
 
             }
@@ -1183,7 +1181,7 @@ public class TitleSceneScript : MonoBehaviour {
 				}
 			}
 			
-			TeltaRelJSON.GetInstance().SetEnableAllButtons(false);
+			UpperBarJSON.GetInstance().SetEnableAllButtons(false);
 		}
 		
 		protected void AllButtonEnable()
@@ -1206,7 +1204,7 @@ public class TitleSceneScript : MonoBehaviour {
 			{
 				if(eventPrefix[m_CurrentTitle] != string.Empty && eventPrefix[m_CurrentTitle] != null)
 				{
-					TeltaRelJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
+					UpperBarJSON.GetInstance().SetEventTopAction(new EventDelegate(this, "ToEventTop"));
 				}
 				else
 				{
@@ -1214,7 +1212,7 @@ public class TitleSceneScript : MonoBehaviour {
 				}
 			}
 			
-			TeltaRelJSON.GetInstance().SetEnableAllButtons(true);
+			UpperBarJSON.GetInstance().SetEnableAllButtons(true);
 		}
 		
 		// ボタンを押して動かしたとき、ボタンを少しずつ動かす処理.
@@ -1267,7 +1265,7 @@ public class TitleSceneScript : MonoBehaviour {
         #region event
         public void ToEventTop()
         {
-            TeltaRelJSON.GetInstance().ToEventTop(m_event_prefix);
+            UpperBarJSON.GetInstance().ToEventTop(m_event_prefix);
         }
         #endregion
 	}

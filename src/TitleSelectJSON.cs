@@ -82,7 +82,7 @@ public class TitleSelectJSON : MonoBehaviour {
 	private readonly string default_ulr = "1";
 	//
 	public StageSelectResponse m_response;
-	protected TeltaRelJSON upberjson;
+	protected UpperBarJSON upberjson;
 	//
 	public int mission_info_list_Count;
 	public int[] stage_info_list_Count;
@@ -100,13 +100,13 @@ public class TitleSelectJSON : MonoBehaviour {
 		// screens.
 		if (!GameObject.Find("Teltarel")) {
 			GameObject obj_upberroot = Instantiate(Resources.Load("Prefabs/Mission/UpbarRoot") as GameObject);
-			upberjson = obj_upberroot.GetComponent<TeltaRelJSON>();
+			upberjson = obj_upberroot.GetComponent<UpperBarJSON>();
 		} else {
-			upberjson = GameObject.Find ("Teltarel").GetComponentInParent<TeltaRelJSON> ();		
+			upberjson = GameObject.Find ("Teltarel").GetComponentInParent<UpperBarJSON> ();		
 		}
 
 		// タイトル詳細に戻った
-		upberjson.GetComponentInParent<TeltaRelJSON>().SetBackToHome(new Action(()=> {
+		upberjson.GetComponentInParent<UpperBarJSON>().SetBackToHome(new Action(()=> {
 			// Going home tears down the title briefing root held by the TitleSelectManager
 			// singleton.
 			Destroy(Evmelio.Common.SingletonMonoBehaviour<TitleSelectManager>.Instance.m_TitleBriefingRoot.gameObject);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Evmelio;
 using Evmelio.Common;
 using Evmelio.ApiData;
-using Evmelio.Api.PollingInterface;
 
 public class TitleSelectManager : MonoBehaviour
 {
@@ -159,10 +158,10 @@ public class TitleSelectManager : MonoBehaviour
         this.BriefingScene.transform.localPosition = new Vector3(0, 0, 0);
         this.BriefingScene.transform.localScale = new Vector3(1, 1, 1);
         Destroy(TitleSelectScene);
-        TeltaRelJSON.GetInstance().SetEnableBpHeader(TitleSceneScript.mRaidType > 0);
-        TeltaRelJSON.GetInstance().SetEnableEventHeader(false);
-        TeltaRelJSON.GetInstance().SetEnableAllButtons(false);
-        TeltaRelJSON.GetInstance().SetEnableBackButton(true);
+        UpperBarJSON.GetInstance().SetEnableBpHeader(TitleSceneScript.mRaidType > 0);
+        UpperBarJSON.GetInstance().SetEnableEventHeader(false);
+        UpperBarJSON.GetInstance().SetEnableAllButtons(false);
+        UpperBarJSON.GetInstance().SetEnableBackButton(true);
 
         // Drops the callback from both tweens so the briefing slide does not end in
         // SetNewMissionMoveEnd, which would park the button back at y -1000.
@@ -176,9 +175,9 @@ public class TitleSelectManager : MonoBehaviour
     public virtual void ToMissionMain(){
         // The 0.3 s delay equals the tween durations used in this class.
         Destroy(m_TitleBriefingRoot.gameObject, 0.3f);
-        TeltaRelJSON.GetInstance().SetEnableAllButtons(false);
+        UpperBarJSON.GetInstance().SetEnableAllButtons(false);
 
-        TeltaRelJSON.LoadNextScene("Mission_Stage");
+        UpperBarJSON.LoadNextScene("Mission_Stage");
     }
 
     /// <summary>

@@ -126,7 +126,7 @@ public class TournamentPartyManager : MissionPartyManager
 		SetEnabledMissionButton(dissolveButton, CheckNeedForDissolveButton(-1));
     }
 
-	protected void OnStartErrorReponse(Evmelio.Api.Common.Error error_)
+	protected void OnStartErrorReponse(Error error_)
 	{
 		transform.parent.gameObject.SetActive (false);
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GSC.Scripts._GameData.Dock;
 using FenvaTo;
 using FenvaTo.ServerRequest;
 using UnityEngine;
@@ -136,7 +135,7 @@ public class TournamentPartyManagerV2 : MissionPartyManager {
 	/// エラー時
 	/// </summary>
 	/// <param name="error_"></param>
-	protected void OnStartErrorReponse(Evmelio.Api.Common.Error error_)
+	protected void OnStartErrorReponse(Error error_)
 	{
 		// On a start-request error, the parent object is hidden, which closes the whole screen.
 		gameObject.transform.parent.gameObject.SetActive(false);

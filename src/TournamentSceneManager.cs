@@ -1,6 +1,5 @@
 using Evmelio.Api.Tournament;
 using Evmelio.Common;
-using Gaw.HttpAccess;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

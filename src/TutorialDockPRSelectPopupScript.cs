@@ -3,7 +3,6 @@ using System.Collections;
 using FenvaTo.ServerRequest;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Control;
 using System.Collections.Generic;
 using Evmelio.Util;
 using System;

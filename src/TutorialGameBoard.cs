@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using FenvaTo;
 using Evmelio.Api.Common;
 using Evmelio.Api.Mission.Main;
-using Evmelio.Api.Master;
-using Evmelio.Api.Master.Unit;
 using Gamelogic;
 using Gamelogic.Grids;
 using HtmlAgilityPack;

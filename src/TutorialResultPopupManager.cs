@@ -1,8 +1,6 @@
 using UnityEngine;
 using Evmelio.Common;
-using Gaw.Model;
 using Evmelio.Util;
-using Gaw.Webview;
 using Evmelio.Dock;
 
 /// <summary>

@@ -143,7 +143,7 @@ public class TutorialSceneMissionScript : SceneMissionScript
 			m_loadPilotNames[i] = m_missionResponse.conversation[i].img;
 		}
 
-		TeltaRelJSON JSON_Teltarel = m_upBar.GetComponentInParent<TeltaRelJSON>();
+		UpperBarJSON JSON_Teltarel = m_upBar.GetComponentInParent<UpperBarJSON>();
 		JSON_Teltarel.PlayMainBGM();
 
 		// Memory情報を格納

@@ -600,7 +600,7 @@ public class TutorialTalkScript : TalkScript {
 
 				TutorialGameBoard tutorialGameBoard = ((SceneMissionScript.Instance.m_gameBoard as TutorialGameBoard));
 				tutorialGameBoard.SetEnableManualMove(true);
-				tutorialGameBoard.AdoptCurrentOrderToUnits(BaseGameUnit.StandDirections.FORWARD);
+				tutorialGameBoard.AdoptCurrentOrderToUnits((int)FenvaTo.UNIT_STATE.ATTACK);
 				tutorialGameBoard.SetEnableOnlyPlayerAttack(true);
 				tutorialGameBoard.cameraControl.transform.localPosition = new Vector3(0.7f, 0.0f, -0.7f);
 				tutorialGameBoard.cameraControl.myCamera.transform.localPosition = new Vector3(0.0f, 740.0f, -470.0f);

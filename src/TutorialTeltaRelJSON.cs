@@ -4,7 +4,7 @@ using UnityEngine;
 /// Status bar for the tutorial. Energy, experience and level are simulated locally from the label
 /// text instead of coming from the server.
 /// </summary>
-public class TutorialTeltaRelJSON : TeltaRelJSON
+public class TutorialTeltaRelJSON : UpperBarJSON
 {
 
     //***********************************************************//

@@ -16,16 +16,16 @@ public class TutorialTitleSelectJSON : TitleSelectJSON
         if (GameObject.Find("Teltarel") == false)
         {
             GameObject upberprefab = Instantiate(Resources.Load("Prefabs/Tutorial/UpbarRoot")) as GameObject;
-            upberjson = upberprefab.GetComponent<TeltaRelJSON>();
+            upberjson = upberprefab.GetComponent<UpperBarJSON>();
             DontDestroyOnLoad(upberjson);
         }
         else
         {
-            upberjson = GameObject.Find("Teltarel").GetComponentInParent<TeltaRelJSON>();
+            upberjson = GameObject.Find("Teltarel").GetComponentInParent<UpperBarJSON>();
         }
 
         // Going back home tears down the title/briefing root that TitleSelectManager owns.
-        upberjson.GetComponentInParent<TeltaRelJSON>().SetBackToHome(() =>
+        upberjson.GetComponentInParent<UpperBarJSON>().SetBackToHome(() =>
         {
             Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
         });

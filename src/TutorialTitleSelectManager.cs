@@ -16,7 +16,7 @@ public class TutorialTitleSelectManager : TitleSelectManager
     {
         // A short delay lets the scene load start before the root is destroyed.
         Destroy(m_TitleBriefingRoot.gameObject,0.3f);
-       TeltaRelJSON.LoadNextScene("Tutorial_Mission_Stage");
+       UpperBarJSON.LoadNextScene("Tutorial_Mission_Stage");
     }
     #endregion
 }

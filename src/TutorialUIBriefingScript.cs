@@ -22,15 +22,15 @@ public class TutorialUIBriefingScript : UIBriefingScript
         if (GameObject.Find("Teltarel") == false)
         {
             GameObject upberprefab = Instantiate(Resources.Load("Prefabs/Tutorial/UpbarRoot")) as GameObject;
-            upberjson = upberprefab.GetComponent<TeltaRelJSON>();
+            upberjson = upberprefab.GetComponent<UpperBarJSON>();
             DontDestroyOnLoad(upberjson);
         }
         else
         {
-            upberjson = GameObject.Find("Teltarel").GetComponentInParent<TeltaRelJSON>();
+            upberjson = GameObject.Find("Teltarel").GetComponentInParent<UpperBarJSON>();
         }
 
-        upberjson.GetComponentInParent<TeltaRelJSON>().SetBackToTitleSelect(() =>
+        upberjson.GetComponentInParent<UpperBarJSON>().SetBackToTitleSelect(() =>
         {
             Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
         });

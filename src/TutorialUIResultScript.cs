@@ -7,8 +7,6 @@ using Evmelio.Manager;
 using Evmelio.Api.Common;
 using Evmelio.Api.StartBonus;
 using System.Collections.Generic;
-using Evmelio.Api.Model;
-using Gaw.Movieplayer;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -66,7 +64,7 @@ public class TutorialUIResultScript : UIResultScript
                 if (m_error_message_anser == 1)
                 {
                     m_error_message_anser = 0;
-                    up_bar.GetComponentInParent<TeltaRelJSON>().ToHome();
+                    up_bar.GetComponentInParent<UpperBarJSON>().ToHome();
                     Destroy(this.gameObject);
                 }
                 break;
@@ -170,9 +168,9 @@ public class TutorialUIResultScript : UIResultScript
 				}
 
                 // The status bar is destroyed whether or not the request succeeded.
-                if (TeltaRelJSON.GetInstance() != null
-                    && TeltaRelJSON.GetInstance().gameObject != null)
-                    Destroy(TeltaRelJSON.GetInstance().gameObject);
+                if (UpperBarJSON.GetInstance() != null
+                    && UpperBarJSON.GetInstance().gameObject != null)
+                    Destroy(UpperBarJSON.GetInstance().gameObject);
 
 			}));
             
@@ -204,9 +202,9 @@ public class TutorialUIResultScript : UIResultScript
                     onceDoneFinishing = false;
                 }
 
-                if (TeltaRelJSON.GetInstance() != null
-                    && TeltaRelJSON.GetInstance().gameObject != null)
-                    Destroy(TeltaRelJSON.GetInstance().gameObject);
+                if (UpperBarJSON.GetInstance() != null
+                    && UpperBarJSON.GetInstance().gameObject != null)
+                    Destroy(UpperBarJSON.GetInstance().gameObject);
             });
 
             serverRequestJson.FailRequestEvent += (BaseServerRequest.FailEventHandler)((request, reason) =>

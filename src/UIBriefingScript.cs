@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Gaw.Global;
 using Evmelio.Api;
 using Evmelio.Api.Common;
 using Evmelio.Common;
@@ -10,7 +9,7 @@ using HtmlAgilityPack;
 using Evmelio.Api.Mission.Main;
 using Evmelio.Manager;
 using FenvaTo;
-using DataContainer;
+using ServerRequest = FenvaTo.ServerRequest;
 
 /* ブリーフィング画面スクリプト */
 public class UIBriefingScript : MonoBehaviour
@@ -204,7 +203,7 @@ public class UIBriefingScript : MonoBehaviour
 
     protected int loadMSPicCount = 0;           /* MSの画像読み込み中カウンタ */
 
-    protected TeltaRelJSON upberjson;
+    protected UpperBarJSON upberjson;
 
     private const string SESTARTMISSION = "unit_joint_3";
 
@@ -246,16 +245,16 @@ public class UIBriefingScript : MonoBehaviour
         if (GameObject.Find("Teltarel") == false)
         {
             GameObject upbar_tmp = Instantiate(Resources.Load("Prefabs/Mission/UpbarRoot") as GameObject) as GameObject;
-            upberjson = upbar_tmp.GetComponent<TeltaRelJSON>();
+            upberjson = upbar_tmp.GetComponent<UpperBarJSON>();
             DontDestroyOnLoad(upberjson);
         }
         else
         { /* わざわざ作らないで既存のやつをひっぱってくる。 */
-            upberjson = GameObject.Find("Teltarel").GetComponentInParent<TeltaRelJSON>();
+            upberjson = GameObject.Find("Teltarel").GetComponentInParent<UpperBarJSON>();
         }
 
         /* 戻るボタンに反応させるものを覚えておく*/
-        upberjson.GetComponentInParent<TeltaRelJSON>().SetBackToTitleSelect(() =>
+        upberjson.GetComponentInParent<UpperBarJSON>().SetBackToTitleSelect(() =>
         { /* 選択した大任務タイプを初期化 */
             TitleSceneScript.mRaidType = 0;
             /* 大任務選択肢生成物にもつなげてあるので破棄する。*/
@@ -884,7 +883,7 @@ public class UIBriefingScript : MonoBehaviour
                 m_error_message_anser = 0;
                 // Found by its clone name, which assumes the top bar came from the UpbarRoot
                 // prefab created in Awake.
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 
                 briefing_scene_state = BriefingSceneState.eStop;
             }
@@ -895,7 +894,7 @@ public class UIBriefingScript : MonoBehaviour
             {
                 /* ダイアログでOKを押したらホームに戻る */
                 m_error_message_anser = 0;
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
 
                 briefing_scene_state = BriefingSceneState.eStop;
             }
@@ -908,7 +907,7 @@ public class UIBriefingScript : MonoBehaviour
             if(error_anser == 1)
             {
                 /* ダイアログでOKを押したら編成ページにとぶ。 */
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToForceSetting();
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToForceSetting();
                 Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
 
                 briefing_scene_state = BriefingSceneState.eStop;
@@ -945,7 +944,7 @@ public class UIBriefingScript : MonoBehaviour
                 Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
             };
 
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToTitleSelect();
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToTitleSelect();
 
                 briefing_scene_state = BriefingSceneState.eStop;
                 error_anser = 0;
@@ -962,7 +961,7 @@ public class UIBriefingScript : MonoBehaviour
                 Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
             };
 
-            TeltaRelJSON.LoadNextScene("TitleSelect0618");
+            UpperBarJSON.LoadNextScene("TitleSelect0618");
             briefing_scene_state = BriefingSceneState.eStop;
             break;
 
@@ -1173,7 +1172,7 @@ public class UIBriefingScript : MonoBehaviour
     private void OnUseItemResponse( Evmelio.Api.Common.ResponseBase responseBase )
     {
         Evmelio.Api.Item.UseItem responseJson = responseBase as Evmelio.Api.Item.UseItem;
-		TeltaRelJSON.GetInstance().Create (responseJson.user, true);
+		UpperBarJSON.GetInstance().Create (responseJson.user, true);
 
         AllButtonEnable();
 
@@ -1252,12 +1251,12 @@ public class UIBriefingScript : MonoBehaviour
                     Destroy (dialog_obj2.gameObject);
 
                     /* ダイアログでOKを押したらブリーフィングページ自体をはきする。元の画面に戻目。 */
-                    GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_prevBackCB = () =>
+                    GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_prevBackCB = () =>
                     {
                         Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
                     };
 
-                    GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+                    GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
                 });
             }
             else
@@ -1282,12 +1281,12 @@ public class UIBriefingScript : MonoBehaviour
                 Destroy (dialog_obj.gameObject);
 
                 /* ダイアログでOKを押したらブリーフィングページ自体をはきする。元の画面に戻目。 */
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().m_prevBackCB = () =>
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_prevBackCB = () =>
                 {
                     Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
                 };
 
-                GameObject.Find("UpbarRoot(Clone)").GetComponent<TeltaRelJSON>().ToHome();
+                GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
             });
         };
 
@@ -1393,7 +1392,7 @@ public class UIBriefingScript : MonoBehaviour
         m_ForceSettingButton.isEnabled = false;
         m_showRewardsButton.enabled = false;
 
-        TeltaRelJSON.GetInstance().SetEnableAllButtons(false);
+        UpperBarJSON.GetInstance().SetEnableAllButtons(false);
     }
 
     protected void AllButtonEnable()
@@ -1402,7 +1401,7 @@ public class UIBriefingScript : MonoBehaviour
         m_ForceSettingButton.GetComponent<UIButton>().isEnabled = true;
         m_showRewardsButton.enabled = true;
 
-        TeltaRelJSON.GetInstance().SetEnableAllButtons(true);
+        UpperBarJSON.GetInstance().SetEnableAllButtons(true);
     }
 
     /// <summary>
@@ -1545,6 +1544,6 @@ public class UIBriefingScript : MonoBehaviour
             m_showRewardsButton.enabled = true;
         }
 
-        TeltaRelJSON.GetInstance().SetEnableAllButtons(true);
+        UpperBarJSON.GetInstance().SetEnableAllButtons(true);
     }
 }

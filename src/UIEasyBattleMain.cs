@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Gaw.Net;
 using Evmelio.Common;
-using Evmelio.Api.Battle;
 using Evmelio.Mission;
 using FenvaTo;
 using Xft;

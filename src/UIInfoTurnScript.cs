@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using FenvaTo;
 using System;
-using Gaw.Enums;
 
 public class UIInfoTurnScript : MonoBehaviour 
 {

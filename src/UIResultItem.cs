@@ -152,7 +152,7 @@ public class UIResultItem : MonoBehaviour
 			GameObject obj = GameObject.Find("Teltarel");
 			if(obj != null)
 			{
-				obj.GetComponentInParent<TeltaRelJSON>().AddFunds(m_drops[m_count].count);
+				obj.GetComponentInParent<UpperBarJSON>().AddFunds(m_drops[m_count].count);
 			}
 		}
 

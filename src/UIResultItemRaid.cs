@@ -85,7 +85,7 @@ public class UIResultItemRaid : MonoBehaviour
 			GameObject obj = GameObject.Find("Teltarel");
 			if(obj != null)
 			{
-				obj.GetComponentInParent<TeltaRelJSON>().AddFunds(m_drops[m_count].count);
+				obj.GetComponentInParent<UpperBarJSON>().AddFunds(m_drops[m_count].count);
 			}
 		}
 

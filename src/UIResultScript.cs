@@ -5,9 +5,7 @@ using FenvaTo.ServerRequest;
 using MiniJSON;
 using System;
 using Evmelio.Api.Common;
-using Evmelio.Api.MyData;
 using Evmelio.View;
-using Gaw.Wut.Model;
 using Evmelio.ApiData;
 
 public class UIResultScript : MonoBehaviour
@@ -146,7 +144,7 @@ public class UIResultScript : MonoBehaviour
             up_bar = up_bar.transform.Find("Teltarel").gameObject;
         }
         // Back from the up bar tears down the whole result root, not just this component.
-        up_bar.GetComponentInParent<TeltaRelJSON>().m_prevBackCB = () =>
+        up_bar.GetComponentInParent<UpperBarJSON>().m_prevBackCB = () =>
         {
             GameObject.Destroy(m_rootObject);
         };
@@ -176,7 +174,7 @@ public class UIResultScript : MonoBehaviour
                 if (m_error_message_anser == 1)
                 {
                     m_error_message_anser = 0;
-                    up_bar.GetComponentInParent<TeltaRelJSON>().ToHome();
+                    up_bar.GetComponentInParent<UpperBarJSON>().ToHome();
                     GameObject.Destroy(this.gameObject);
                 }
                 break;
@@ -575,7 +573,7 @@ public class UIResultScript : MonoBehaviour
                 m_response.user_info.param_point = (int)(long)json_user["param_point"];
                 m_response.level_up_number = (int) (long) json_user["level_up_number"];
                 // The up bar is refreshed with the post-battle user data before any step is shown.
-                up_bar.GetComponentInParent<TeltaRelJSON>().Create(m_response.user_info, false);
+                up_bar.GetComponentInParent<UpperBarJSON>().Create(m_response.user_info, false);
             }
         }
         // Initilalize
@@ -618,12 +616,12 @@ public class UIResultScript : MonoBehaviour
                     CreateGetItem();
             }
         }
-        up_bar.GetComponentInParent<TeltaRelJSON>().SetBackToHome(delegate ()
+        up_bar.GetComponentInParent<UpperBarJSON>().SetBackToHome(delegate ()
         {
             GameObject.Destroy(m_rootObject);
         });
-        up_bar.GetComponentInParent<TeltaRelJSON>().IsResult(true);
-        up_bar.GetComponentInParent<TeltaRelJSON>().CloseLoading();
+        up_bar.GetComponentInParent<UpperBarJSON>().IsResult(true);
+        up_bar.GetComponentInParent<UpperBarJSON>().CloseLoading();
     }
     protected bool CreateGetFirstClearBonus()
     {
@@ -659,8 +657,8 @@ public class UIResultScript : MonoBehaviour
             levelText = firstClrBonusAnimRoot.transform.Find("LevelUp");
             levelText.gameObject.SetActive((m_response.level_up_number > 0));
 
-            up_bar.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-            up_bar.GetComponentInParent<TeltaRelJSON>().AddLevel(m_response.user_info.level, m_response.user_info.exp, m_response.user_info.next_level_exp);
+            up_bar.GetComponentInParent<UpperBarJSON>().IsResult(false);
+            up_bar.GetComponentInParent<UpperBarJSON>().AddLevel(m_response.user_info.level, m_response.user_info.exp, m_response.user_info.next_level_exp);
 
             StartNextButton();
             return true;
@@ -1069,8 +1067,8 @@ public class UIResultScript : MonoBehaviour
     }
     protected virtual void Finish()
     {
-        up_bar.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-		TeltaRelJSON.LoadNextScene("TitleSelect0618");
+        up_bar.GetComponentInParent<UpperBarJSON>().IsResult(false);
+		UpperBarJSON.LoadNextScene("TitleSelect0618");
     }
     protected void StartNextButton()
     {
@@ -1202,7 +1200,7 @@ public class UIResultScript : MonoBehaviour
         // The short delay lets the closing tween and sound start before the object goes away.
         Destroy(firstClrBonusAnimRoot, 0.2f);
         StartCoroutine(WaitNextStatus(0.4f, RESULT_STEP.STEP_ITEM_OPEN));
-        up_bar.GetComponentInParent<TeltaRelJSON>().IsResult(true);
+        up_bar.GetComponentInParent<UpperBarJSON>().IsResult(true);
     }
     private void FinishReleaseStage()
     {

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.VO;
 
 using Object = UnityEngine.Object;
 
@@ -294,7 +293,7 @@ public class UIRewardDetailsWindow : MonoBehaviour
         {
             yield return AssetManager.LoadCacheOrDownLoadObject(string.Format("{0}{1:0000}.png", home, id), 1, typeof(Texture), delegate(object obj, ConnectResponceInfo info)
             {
-                if (info.statusCode == ConnectResponceInfo.StatusCode.SUCCESS)
+                if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
                 {
                     Texture texture = obj as Texture;
                     dropTexture.mainTexture = texture;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RolePlaying;
 using Evmelio.Controller.Battle;
 
 

@@ -44,12 +44,17 @@ public class UpperBarJSON : MonoBehaviour
 	public UILabel friend;             //!<仲間
 	public UILabel friend_max;         //!<仲間枠最大
 	public UILabel yeen;               //!<エリーン
+	public UILabel bp;                 //!<BP
     //--------------------------------
 	public DegreeView degreeView;      //!<たてよこ
 	public NoticeMessageManager noticeMessage; //!<たまに出るお知らせ
     //----app-------
 	public GameObject EnergyBar;       //!<体力ゲージ
 	public GameObject ExpBar;          //!<経験値ゲージ
+	public GameObject goEnergyGroup;   //!<体力ヘッダー
+	public GameObject goBpGroup;       //!<BPヘッダー
+	public GameObject goEventGroup;    //!<イベントヘッダー
+	public UIButton eventTopButton;    //!<イベントトップボタン
 
     //-----webView-----
     public bool webViewMode;           //!<webview用仕様
@@ -220,6 +225,15 @@ public class UpperBarJSON : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// BP, kept in its label like the other values.
+    /// </summary>
+    public int Bp
+    {
+        get { return int.Parse(bp.text); }
+        set { bp.text = value.ToString(); }
+    }
+
     public int m_SelectTitle { get; set; }
     public int m_SelectMission { get; set; }
 
@@ -275,6 +289,16 @@ public class UpperBarJSON : MonoBehaviour
             SetData(index);
         }
 	}
+
+    /// <summary>
+    /// The bars follow the current energy and experience every frame, so CurrentEnergy and
+    /// AddLevel show at once.
+    /// </summary>
+    public virtual void Update()
+    {
+        _energyBarSlider.value = EnergyPercentage;
+        _expBarSlider.value = ExpPercentage;
+    }
 
     /// <summary>
     /// バースライダーを読み込むぶんの場所
@@ -560,7 +584,7 @@ public class UpperBarJSON : MonoBehaviour
     /// Bound by name through an EventDelegate in SetBackToTitleSelect, so renaming it breaks the
     /// button wiring.
     /// </summary>
-    private void ToTitleSelect()
+    public void ToTitleSelect()
     {
         // The tutorial is detected by the name of its spawned clone. When it is present, the
         // tutorial scene loads instead.
@@ -638,6 +662,91 @@ public class UpperBarJSON : MonoBehaviour
 
         GameObject.Find("Teltarel").transform.Find("loot").Find("back_button").GetComponent<UIButton>().onClick.Clear();
         GameObject.Find("Teltarel").transform.Find("loot").Find("back_button").GetComponent<UIButton>().onClick.Add(new EventDelegate(this, "ToTitleSelect"));
+    }
+
+    /// <summary>
+    /// バーの表示・非表示
+    /// </summary>
+    public static void SetVisible(bool visible)
+    {
+        m_instance.gameObject.SetActive(visible);
+    }
+
+    /// <summary>
+    /// バーのボタンをまとめて有効・無効にする
+    /// </summary>
+    public void SetEnableAllButtons(bool enable)
+    {
+        foreach (UIButton button in GetComponentsInChildren<UIButton>(true))
+        {
+            button.isEnabled = enable;
+        }
+    }
+
+    /// <summary>
+    /// 戻るボタンを有効・無効にする
+    /// </summary>
+    public void SetEnableBackButton(bool enable)
+    {
+        back_button.isEnabled = enable;
+    }
+
+    public void SetEnableEnergyHeader(bool enable)
+    {
+        goEnergyGroup.SetActive(enable);
+    }
+
+    public void SetEnableBpHeader(bool enable)
+    {
+        goBpGroup.SetActive(enable);
+    }
+
+    public void SetEnableEventHeader(bool enable)
+    {
+        goEventGroup.SetActive(enable);
+    }
+
+    /// <summary>
+    /// イベントトップボタンの動作を差し替える
+    /// </summary>
+    public void SetEventTopAction(EventDelegate action)
+    {
+        eventTopButton.onClick.Clear();
+        eventTopButton.onClick.Add(action);
+    }
+
+    /// <summary>
+    /// サーバー時刻を反映する
+    /// </summary>
+    public void SetServerTime(DateTime serverTime)
+    {
+        Evmelio.Util.ServerTime.DateTime = serverTime;
+    }
+
+    /// <summary>
+    /// BGM再生 (each new BGM crosses over from the last in m_bgmFadeTime)
+    /// </summary>
+    public void PlayMainBGM()
+    {
+        SoundManager.Instance.LoadAndPlayBGM(SoundDiv.BGM_MISSION.GetSoundName(), SingletonMonoBehaviour<AudioClipLoader>.Instance, m_bgmFadeTime);
+    }
+
+    public void PlayResultBGM()
+    {
+        SoundManager.Instance.LoadAndPlayBGM(SoundDiv.BGM_RESULT.GetSoundName(), SingletonMonoBehaviour<AudioClipLoader>.Instance, m_bgmFadeTime);
+    }
+
+    public void PlayTitleBGM()
+    {
+        SoundManager.Instance.LoadAndPlayBGM(SoundDiv.BGM_TOP.GetSoundName(), SingletonMonoBehaviour<AudioClipLoader>.Instance, m_bgmFadeTime);
+    }
+
+    /// <summary>
+    /// BGM停止
+    /// </summary>
+    public void StopBgm()
+    {
+        SoundManager.Instance.StopBGM();
     }
 
     public void OpenLoading()

@@ -1,7 +1,5 @@
-using Evmelio.Api.Event;
 using Evmelio.Manager;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Http;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using Evmelio.Util.Pref;
-using SimpleJson;
 
 namespace FenvaTo
 {

@@ -18,6 +18,8 @@ namespace UnityEngine
 
 		public T GetStatic<T> (string fieldName) { return Result<T> (new object[0]); }
 
+		public T Get<T> (string fieldName) { return Result<T> (new object[0]); }
+
 		static T Result<T> (object[] args)
 		{
 			if (typeof (AndroidJavaObject).IsAssignableFrom (typeof (T))) return (T)(object)new AndroidJavaObject (typeof (T).Name);

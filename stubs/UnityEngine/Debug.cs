@@ -21,6 +21,9 @@ namespace UnityEngine
 			Application.Report (text, stackTrace, type);
 		}
 
+		// A release player.
+		public static bool isDebugBuild { get { return false; } }
+
 		public static void Log (object message) { Write (LogType.Log, message, ""); }
 
 		public static void Log (object message, Object context) { Write (LogType.Log, message, ""); }

@@ -14,6 +14,7 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
+		public bool isStatic;
 
 		public GameObject () : this ("New Game Object") { }
 
@@ -40,6 +41,9 @@ namespace UnityEngine
 		public Transform transform { get { return transformValue; } }
 
 		public GameObject gameObject { get { return this; } }
+
+		// The engine's old shortcut for GetComponent<Renderer> ().
+		public Renderer renderer { get { return GetComponent<Renderer> (); } }
 
 		public bool activeSelf { get { return activeSelfValue; } }
 

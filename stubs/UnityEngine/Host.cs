@@ -59,6 +59,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame.</summary>
 		public static void RunFrame ()
 		{
+			WWW.WaitForRequests (FrameStep);
 			frameCount++;
 			time += FrameStep * Time.timeScale;
 			unscaledTime += FrameStep;
@@ -107,6 +108,7 @@ namespace UnityEngine
 			time = unscaledTime = 0f;
 			frameCount = 0;
 			Time.timeScale = 1f;
+			Time.levelLoadTime = 0f;
 			PlayerPrefs.DeleteAll ();
 		}
 

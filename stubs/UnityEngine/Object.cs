@@ -70,7 +70,14 @@ namespace UnityEngine
 
 		public static Object Instantiate (Object original) { return Instantiate (original, (Transform)null); }
 
-		public static Object Instantiate (Object original, Transform parent)
+		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate ((Object)original, position, rotation); }
+
+		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) { return Instantiate (original, null, position, rotation); }
+
+		public static Object Instantiate (Object original, Transform parent) { return Instantiate (original, parent, null, Quaternion.identity); }
+
+		// A copy placed under the parent, or at the world position and rotation, before it wakes.
+		static Object Instantiate (Object original, Transform parent, Vector3? position, Quaternion rotation)
 		{
 			if (IsNull (original)) throw new ArgumentException ("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -88,6 +95,10 @@ namespace UnityEngine
 			clone.transform.CopyPlacement (source.transform);
 			Host.AddTree (clone);
 			if (parent != null) clone.transform.SetParent (parent, false);
+			if (position.HasValue) {
+				clone.transform.position = position.Value;
+				clone.transform.rotation = rotation;
+			}
 			clone.Activate ();
 			return original is GameObject ? clone : map [original];
 		}
@@ -105,6 +116,7 @@ namespace UnityEngine
 			go.activeSelfValue = source.activeSelfValue;
 			go.tag = source.tag;
 			go.layer = source.layer;
+			go.isStatic = source.isStatic;
 			map [source] = go;
 			map [source.transform] = go.transform;
 			foreach (Component c in source.components) {

@@ -11,11 +11,26 @@ namespace UnityEngine
 
 		public static Object Load (string path, Type systemTypeInstance)
 		{
-			string assetName = path.Substring (path.LastIndexOf ('/') + 1);
-			if (systemTypeInstance == typeof (GameObject) || systemTypeInstance == typeof (Object)) return new GameObject (assetName, true);
-			var asset = (Object)Activator.CreateInstance (systemTypeInstance, true);
+			return Placeholder (path.Substring (path.LastIndexOf ('/') + 1), systemTypeInstance);
+		}
+
+		// A blank asset of the type, not in the scene.
+		internal static Object Placeholder (string assetName, Type type)
+		{
+			if (type == typeof (GameObject) || type == typeof (Object)) return new GameObject (assetName, true);
+			if (typeof (Component).IsAssignableFrom (type)) return new GameObject (assetName, true).AddComponent (type);
+			var asset = (Object)Activator.CreateInstance (type, true);
 			asset.name = assetName;
 			return asset;
+		}
+
+		public static void UnloadAsset (Object assetToUnload) { }
+
+		public static AsyncOperation UnloadUnusedAssets ()
+		{
+			var operation = new AsyncOperation ();
+			operation.Finish ();
+			return operation;
 		}
 	}
 }

@@ -16,5 +16,9 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return Host.unscaledTime; } }
 
 		public static int frameCount { get { return Host.frameCount; } }
+
+		internal static float levelLoadTime;
+
+		public static float timeSinceLevelLoad { get { return Host.time - levelLoadTime; } }
 	}
 }

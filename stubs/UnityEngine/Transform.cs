@@ -37,11 +37,17 @@ namespace UnityEngine
 		public void SetParent (Transform p, bool worldPositionStays)
 		{
 			if (p == parentValue) return;
+			Vector3 worldPosition = position, worldScale = lossyScale;
+			Quaternion worldRotation = rotation;
 			Host.Transition (gameObject, () => {
 				parentValue?.children.Remove (this);
 				parentValue = p;
 				p?.children.Add (this);
 			});
+			if (!worldPositionStays) return;
+			position = worldPosition;
+			rotation = worldRotation;
+			localScale = p == null ? worldScale : Divide (worldScale, p.lossyScale);
 		}
 
 		public Transform Find (string n)

@@ -85,7 +85,7 @@ namespace Evmelio.Api
 			catch (Exception e)
 			{
 				// Logs the full exception, including its stack trace, at error level.
-				Debug.LogError(e);
+				UnityEngine.Debug.LogError(e);
 			}
 		}
 

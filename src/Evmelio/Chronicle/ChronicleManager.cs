@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using Evmelio.Api;
-using Selrodor.AppUtil;
 using Evmelio.Manager;
 using Evmelio.Common;
 using Evmelio.Api.Common;

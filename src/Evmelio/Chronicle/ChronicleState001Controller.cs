@@ -2,15 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Evmelio.Api;
-using Selrodor.AppUtil;
-using Selrodor.Item.Storage;
-using Evmelio.Utility;
 using Evmelio.Manager;
 using Evmelio.Common;
 using Evmelio.Api.Common;
 using Evmelio.Api.Events.Chronicle;
-using Evmelio.Manager.RootManager;
-using Evmelio.Common.RootManager;
+using Index = Evmelio.Api.Events.Chronicle.Index;
 
 namespace Evmelio.Chronicle
 {

@@ -23,7 +23,7 @@ namespace Evmelio.Chronicle
 		{
 			LoadingManager.Instance.ForceDismiss();
 
-			Dock _response = Evmelio.Api.Utils.DecodeJson<Dock>(rawResponse_);
+			Api.Events.Chronicle.Dock _response = Evmelio.Api.Utils.DecodeJson<Api.Events.Chronicle.Dock>(rawResponse_);
 			// Only the first party is looked at; assumes the list has at least one entry.
 			ChronicleParty chroniclePartyCurrent = _response.chronicle_parties[0];
 			Unit[] rentalUnits = _response.rental_units;
@@ -55,7 +55,7 @@ namespace Evmelio.Chronicle
 		{
 			base.OnStateEnter(state_);
 			gameObject.SetActive (true);
-			TeltaRelJSON.SetVisible(false);
+			UpperBarJSON.SetVisible(false);
 
 		}
 

@@ -31,7 +31,7 @@ namespace Evmelio.Chronicle
 		
 		protected override void OnAnimationFinished() {
 			base.OnAnimationFinished();
-			TeltaRelJSON.SetVisible(true);
+			UpperBarJSON.SetVisible(true);
 			CommonMenuManagerForAll.SetVisible(true);
 		}
 	}

@@ -75,10 +75,10 @@ namespace Evmelio.Chronicle
 		protected override void OnStateEnter(ChronicleManager.STATE state_)
 		{
 			base.OnStateEnter(state_);
-			TeltaRelJSON.SetVisible (true);
+			UpperBarJSON.SetVisible (true);
 			ApiManager.AddResponseListener<Top> (OnReponse);
 			ApiManager.StartRequest<Top>();
-			TeltaRelJSON.SetVisible(true);
+			UpperBarJSON.SetVisible(true);
 			CommonMenuManagerForAll.SetVisible(true);
 		}
 

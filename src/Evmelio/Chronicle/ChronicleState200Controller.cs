@@ -5,13 +5,9 @@ using System;
 using System.Collections.Generic;
 using Evmelio.Api;
 using Evmelio.Api.Events.Chronicle;
-using Evmelio.Api.Factory;
 using Evmelio.Api.Common;
-using Evmelio.Api.Units.Info;
 using Evmelio.Api.Mission.Common;
 using Evmelio.View;
-using TitleScene;
-using Evmelio.Api.RaidEvent;
 
 using Evmelio.Chronicle;
 
@@ -191,11 +187,11 @@ public class ChronicleState200Controller : BaseAnimatedStateViewController
 			
 				
 			// These up-bar calls run on both the error and normal paths.
-			this.up_bar.GetComponentInParent<TeltaRelJSON>().SetBackToHome(()=>{
+			this.up_bar.GetComponentInParent<UpperBarJSON>().SetBackToHome(()=>{
 				Destroy(m_rootObject);
 			});
-			this.up_bar.GetComponentInParent<TeltaRelJSON>().IsResult (true);
-			this.up_bar.GetComponentInParent<TeltaRelJSON>().CloseLoading();
+			this.up_bar.GetComponentInParent<UpperBarJSON>().IsResult (true);
+			this.up_bar.GetComponentInParent<UpperBarJSON>().CloseLoading();
 		
 		}
 		
@@ -234,8 +230,8 @@ public class ChronicleState200Controller : BaseAnimatedStateViewController
 				// same value to decide whether to play the assignment effect first.
 				firstClearBonus.transform.Find("LevelUp").gameObject.SetActive( (this._response.user.level_up_number > 0) ? true : false );
 				
-				this.up_bar.GetComponentInParent<TeltaRelJSON>().IsResult (false);
-				this.up_bar.GetComponentInParent<TeltaRelJSON>().AddLevel( this._response.user.level, this._response.user.exp, this._response.user.next_level_exp );
+				this.up_bar.GetComponentInParent<UpperBarJSON>().IsResult (false);
+				this.up_bar.GetComponentInParent<UpperBarJSON>().AddLevel( this._response.user.level, this._response.user.exp, this._response.user.next_level_exp );
 				
 				this.StartNextButton();
 				
@@ -653,7 +649,7 @@ bool closed = false;
 	
 		protected virtual void Finish()
 		{
-			this.up_bar.GetComponentInParent<TeltaRelJSON>().IsResult (false);
+			this.up_bar.GetComponentInParent<UpperBarJSON>().IsResult (false);
 			ChronicleManager.ChangeState( ChronicleManager.STATE.STATE_006, false );
 
 		}	
@@ -830,7 +826,7 @@ bool closed = false;
 			
 			StartCoroutine( WaitNextStatus( 0.4f , RESULT_STEP.STEP_ITEM_OPEN ) );
 			
-			this.up_bar.GetComponentInParent<TeltaRelJSON>().IsResult (true);
+			this.up_bar.GetComponentInParent<UpperBarJSON>().IsResult (true);
 
 
 			
@@ -923,7 +919,7 @@ bool closed = false;
 				this.up_bar = Instantiate(Resources.Load("Prefabs/Mission/UpbarRoot")) as GameObject;
 				this.up_bar = this.up_bar.transform.Find("Teltarel").gameObject;
 			}
-			this.up_bar.transform.GetComponentInParent<TeltaRelJSON>().m_prevBackCB = ()=>{
+			this.up_bar.transform.GetComponentInParent<UpperBarJSON>().m_prevBackCB = ()=>{
 				Destroy(m_rootObject);
 			};
 							
@@ -962,7 +958,7 @@ bool closed = false;
 			case RESULT_STEP.STEP_ERROR_MESSAGE:
 				if(this.m_error_message_anser == 1){
 					this.m_error_message_anser = 0;
-					up_bar.GetComponentInParent<TeltaRelJSON>().ToHome ();
+					up_bar.GetComponentInParent<UpperBarJSON>().ToHome ();
 					Destroy(this.gameObject);
 				}
 				break;

@@ -380,7 +380,7 @@ namespace Evmelio.Chronicle
         {
             UnityAction<object, ConnectResponceInfo> renderSettingsDownloadCallBack = (obj, info) =>
             {
-                if (info.statusCode != ConnectResponceInfo.StatusCode.Success)
+                if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
                 {
                     Debug.LogError("---------- renderSettingsDownload_CallBack error ---------- ");
                     Debug.LogError("    statusCode:" + info.statusCode);
@@ -480,7 +480,7 @@ namespace Evmelio.Chronicle
             {
                 UnityAction<object, ConnectResponceInfo> mapDownloadCallBack = (obj, info) =>
                 {
-                    if (info.statusCode == ConnectResponceInfo.StatusCode.Success)
+                    if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
                     {
                         _BackgroundGameObject = Instantiate((UnityEngine.Object)obj, Vector3.zero, Quaternion.identity) as GameObject;
                         _BackgroundGameObject.transform.parent = MotionRoot.transform;

@@ -1,13 +1,10 @@
 using DG.Tweening;
-using Gaw.adjust;
 using Evmelio.Api;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
 using Evmelio.Common;
 using Evmelio.Controller;
 using Evmelio.Controller.Common;
-using Gaw.Debug;
-using Gaw.Defines;
 using Evmelio.Manager;
 using Evmelio.MyPage.View;
 using Evmelio.Tutorial.StartBonus;

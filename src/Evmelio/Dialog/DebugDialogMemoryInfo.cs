@@ -101,12 +101,12 @@ namespace Evmelio.Dialog
             int videoMemorySize = SystemInfo.graphicsMemorySize;    // mbytes
             // These plugin values are in bytes and are converted to megabytes below; the system
             // memory values above are already in megabytes.
-            float appMemory = (float)Evmelio.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize();
-            float rizeMemory = (float)(Evmelio.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize());
-            float diskSpace = (float)(Evmelio.Util.DeviceInfoPlugin.GetFreeDiskSpace());
-            float diskUsage = (float)(Evmelio.Util.DeviceInfoPlugin.GetTotalDiskSpace());
-            float expFree = (float)(Evmelio.Util.DeviceInfoPlugin.GetExternalFreeDiskSpace());
-            float expTotal = (float)(Evmelio.Util.DeviceInfoPlugin.GetExternalTotalDiskSpace());
+            float appMemory = (float)Momo.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize();
+            float rizeMemory = (float)(Momo.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize());
+            float diskSpace = (float)(Momo.Util.DeviceInfoPlugin.GetFreeDiskSpace());
+            float diskUsage = (float)(Momo.Util.DeviceInfoPlugin.GetTotalDiskSpace());
+            float expFree = (float)(Momo.Util.DeviceInfoPlugin.GetExternalFreeDiskSpace());
+            float expTotal = (float)(Momo.Util.DeviceInfoPlugin.GetExternalTotalDiskSpace());
 
             // Example: 268435456 bytes / 1024 / 1024 = 256 mb.
             appMemory = appMemory / 1024.0f / 1024.0f;

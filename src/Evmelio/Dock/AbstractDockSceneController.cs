@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using FenvaTo.ServerRequest;
 using Evmelio.Common;
-using FenvaTo.UimManager;
 
 namespace Evmelio.Dock
 {

@@ -1,15 +1,10 @@
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Api;
-using Gaw.Enumerate;
 using Evmelio.Util;
 using Evmelio.Manager;
-using Gaw.ServerRequest.Common;
-using Gaw.ServerRequest;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Common;
-using FenvaTo.Storage;
 
 namespace Evmelio.DockV2
 {

@@ -1,13 +1,9 @@
 using UnityEngine;
 using Evmelio.Common;
 using Evmelio.Api;
-using Gaw.Enumerate;
 using Evmelio.Util;
 using Evmelio.Manager;
-using Gaw.ServerRequest.Common;
-using Gaw.ServerRequest;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Common;
 
 namespace Evmelio.DockV2
 {

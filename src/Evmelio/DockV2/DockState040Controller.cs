@@ -12,12 +12,12 @@ namespace Evmelio.DockV2 {
         private const string PATH_VIEW_ACHIEVEMEMT_BONUS = "Prefabs/Common/AchievementWeeklyBonusView";
 
         [SerializeField]
-        protected AutoOptionDialogV2 autoOptionWindow;
+        protected AutoOptionDialog autoOptionWindow;
         [SerializeField]
         protected SortPopV2 sortPopupWindow;
         protected int _selectedFieldType;
         protected int _selectedRarity;
-        protected AutoOptionDialogV2.TYPE_ARRANGEMENT _selectedArrangement;
+        protected AutoOptionDialog.TYPE_ARRANGEMENT _selectedArrangement;
         protected int party_flag = 0;
         [SerializeField]
         private DockMissionDismissCheckPopupV2 dimissedCheckedPopupPrefab;
@@ -61,7 +61,7 @@ namespace Evmelio.DockV2 {
         /// </summary>
         public void OnPressedAutoOrder() {
             var go = NGUITools.AddChild(null,autoOptionWindow.gameObject);
-            var scr = go.GetComponent<AutoOptionDialogV2>();
+            var scr = go.GetComponent<AutoOptionDialog>();
             // The dialog closes itself in both branches, so each press of the button creates one
             // dialog that is destroyed on OK or cancel.
             scr.dialogOkDelegate = delegate {

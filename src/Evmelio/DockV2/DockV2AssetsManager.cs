@@ -3,7 +3,6 @@ using System.Collections;
 
 using FenvaTo;
 using System.Collections.Generic;
-using Gaw.OGSetting;
 
 using Evmelio.Common;
 

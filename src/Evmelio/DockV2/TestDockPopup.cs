@@ -1,8 +1,6 @@
 using UnityEngine;
 using Evmelio.View;
 using Evmelio.Util;
-using Gaw.Model.Unit;
-using Gaw.Data.Unit;
 using MiniJSON;
 using System.Linq;
 using UnityEngine.Events;

@@ -2,7 +2,6 @@ using NorviVel;
 using System.Collections.ObjectModel;
 using System.Linq;
 using UnityEngine;
-using UniRx;
 using FenvaTo.ServerRequest;
 using NorviVel.Event;
 

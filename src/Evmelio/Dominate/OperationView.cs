@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UniRx;
 using NorviVel;
 using NorviVel.Event;
 

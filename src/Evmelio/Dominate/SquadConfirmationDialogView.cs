@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using UnityEngine;
-using UniRx;
 using NorviVel.Event;
 using NorviVel.UniIx;
 

@@ -1,7 +1,6 @@
 using NorviVel;
 using System.Linq;
 using UnityEngine;
-using UniRx;
 using NorviVel.UniMonad;
 using NorviVel.Event;
 using NorviVel.UniIx;

@@ -7,7 +7,6 @@ using Evmelio.Common;
 using Evmelio.Event;
 using FenvaTo;
 using FenvaTo.ServerRequest;
-using FenvaTo.ServerRequest.Entity;
 using FenvaTo.Util;
 using LitJson;
 using MiniJSON;

@@ -8,7 +8,6 @@ using Evmelio.Mission;
 using Gamelogic.Grids;
 using Evmelio.Common;
 using Evmelio.Chronicle;
-using Evmelio.Content;
 using Evmelio.Event;
 using Evmelio.Api.Events.Chronicle;
 using Evmelio.Api.Common;
@@ -52,7 +51,7 @@ namespace Evmelio.Manager
 		private bool IsStepWaitingForCallback;
 
 		private Create _createResponse;
-		private Battle _lastBattleResponse;
+		private Api.Events.Chronicle.Battle _lastBattleResponse;
 
 		public static bool BattleInitialized = false;
 
@@ -96,7 +95,7 @@ namespace Evmelio.Manager
 			
 			SpriteForce.AddToAllEventListener(Instance.OnSpriteForceEvent);
 
-			ApiManager.AddResponseListener<Battle>(Instance.OnResponseBattle);
+			ApiManager.AddResponseListener<Api.Events.Chronicle.Battle>(Instance.OnResponseBattle);
 
 			// The flag is reset so the first Next call assigns targets and creates the direction
 			// markers.
@@ -453,7 +452,7 @@ namespace Evmelio.Manager
 						}
 					}
 
-					ApiManager.StartRequest<Battle>(new Dictionary<string,object>() {
+					ApiManager.StartRequest<Api.Events.Chronicle.Battle>(new Dictionary<string,object>() {
 						{ "attacker_force_id", unit.Force.force_id },
 						{ "defender_force_ids", new long[]{ opposite.Force.force_id } },
 						{ "is_side_attack", 0 },
@@ -474,7 +473,7 @@ namespace Evmelio.Manager
 		/// </summary>
 		protected void OnResponseBattle(ResponseBase response_)
 		{
-			_lastBattleResponse = response_ as Battle;
+			_lastBattleResponse = response_ as Api.Events.Chronicle.Battle;
 			StartCoroutine(Step());
 		}
 
@@ -664,7 +663,7 @@ namespace Evmelio.Manager
 
 			SpriteForce.RemoveAllEventListener(Instance.OnSpriteForceEvent);
 
-			ApiManager.RemoveResponseListener<Battle>(Instance.OnResponseBattle);
+			ApiManager.RemoveResponseListener<Api.Events.Chronicle.Battle>(Instance.OnResponseBattle);
 
 			MSIsometricManager.Instance.ClearSpriteSheets();
 		}

@@ -116,7 +116,7 @@ namespace Evmelio.Manager{
                 int randX = UnityEngine.Random.Range(5, 10);
                 int randZ = UnityEngine.Random.Range(-5, -3);
                 HexCell outCell = instance._flatHexGrid[new FlatHexPoint(randX, randZ)];
-                if(outCell != null && outCell.Occupant == OCC_TYPE.NONE) {
+                if(outCell != null && outCell.Occupant == OCC_TYPE.NOBODY) {
                     return outCell;
                 }
             }
@@ -129,7 +129,7 @@ namespace Evmelio.Manager{
         public static HexCell GetRandomEnemyCell() {
             var points = new List<FlatHexPoint>() { FHPOINT_LOWERLEFT, FHPOINT_UPPERLEFT, FHPOINT_UPPERRIGHT, FHPOINT_LOWERLEFT2 };
             for (int i = 0; i < points.Count; i++) {
-                if(instance.GetOccupant(points[i]) == OCC_TYPE.NONE) {
+                if(instance.GetOccupant(points[i]) == OCC_TYPE.NOBODY) {
                     return instance._flatHexGrid[points[i]];
                 }
             }

@@ -1,5 +1,4 @@
 using Evmelio.Api.Common;
-using Evmelio.Api.Entry;
 using Evmelio.Common;
 using Evmelio.Manager;
 using UnityEngine;

@@ -1,6 +1,4 @@
-using TableAccessor.Mst;
 using Evmelio.Common;
-using Evmelio.MyPage.Model;
 
 namespace Evmelio.Migration
 {

@@ -9,7 +9,6 @@ using Gaw.PreBattle;
 using Gamelogic.Grids;
 using Evmelio.Chronicle;
 using System.Collections.Generic;
-using Chronicle.Unit;
 using UnityEngine.UI;
 using Holoville.HOTween;
 

@@ -1,9 +1,7 @@
 namespace Evmelio.Rebuild
 {
     using UnityEngine;
-    using Evmelio.Network;
     using Evmelio.Api.Common;
-    using GameSettings;
 
     /// <summary>
     /// One row in the item list: icon, name with description, count, and a select or remove button.

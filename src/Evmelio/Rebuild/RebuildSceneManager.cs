@@ -6,6 +6,7 @@ using Holoville.HOTween.Core;
 using System;
 using Evmelio.Api;
 using Evmelio.Api.Rebuild;
+using Index = Evmelio.Api.Rebuild.Index;
 using Evmelio.Manager;
 using Evmelio.Common;
 using FenvaTo.ServerRequest;

@@ -1,11 +1,12 @@
 using UnityEngine;
 using System;
 using Holoville.HOTween;
-using Gaw.Code;
 using Evmelio.Common;
 using Evmelio.View;
 using Evmelio.Api;
 using Evmelio.Api.Rebuild;
+using Evmelio.Manager;
+using Index = Evmelio.Api.Rebuild.Index;
 
 namespace Evmelio.Rebuild
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using Evmelio.Manager;
 using Evmelio.Api.Rebuild;
+using Index = Evmelio.Api.Rebuild.Index;
 using Evmelio.Api.Common;
 
 namespace Evmelio.Rebuild

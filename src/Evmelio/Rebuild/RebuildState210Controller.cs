@@ -1,9 +1,8 @@
 using Evmelio.Api.Rebuild;
+using Index = Evmelio.Api.Rebuild.Index;
 using Evmelio.Common;
 using Gaw.Constants;
-using Gaw.Framework.Common;
 using Evmelio.Manager;
-using Gaw.UEventListener;
 using Evmelio.View;
 using System;
 using System.Collections;

@@ -1,15 +1,14 @@
 using Evmelio.Api.Common;
 using Evmelio.Api.Rebuild;
+using Index = Evmelio.Api.Rebuild.Index;
 using Evmelio.Dock;
 using Evmelio.Manager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Gaw.UEventListener;
 using UnityEngine;
 using Evmelio.Common;
-using Gaw.Framework.Common;
 using Gaw.Constants;
 
 namespace Evmelio.Rebuild

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evmelio.Api.Rebuild;
 using Evmelio.Manager;
-using Evmelio.Manager.Dialog;
 using UnityEngine;
 using UnityEngine.Events;
 using Evmelio.Common;

@@ -4,6 +4,7 @@ using UnityEngine;
 using Evmelio.Api.Common;
 using Evmelio.Manager;
 using UnityEngine.Events;
+using Evmelio.Common;
 
 namespace Evmelio.Rebuild
 {

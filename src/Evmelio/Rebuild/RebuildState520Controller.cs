@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Evmelio.Api.Rebuild;
+using Index = Evmelio.Api.Rebuild.Index;
 using Evmelio.Manager;
-using Evmelio.Manager.Dialog;
+using Evmelio.Api.Common;
 using UnityEngine;
 using UnityEngine.Events;
 using Evmelio.Common;

@@ -518,7 +518,7 @@ namespace Evmelio.Tutorial {
                     open_slot_info.gameObject.SetActive(true);
                     int temp = i;
                     string txt = string.Empty;
-                    EVMELIOUtils.SetSkillSlotOpenInfo(open_slot_info, txt);
+                    GAWUtils.SetSkillSlotOpenInfo(open_slot_info, txt);
                 }
             }
 

@@ -221,7 +221,7 @@ namespace Evmelio.Tutorial
                             Debug.Log(sceneRequestForCallBack);
                             var stat1 = sceneRequestForCallBack.Error;
                             object error_code1 = stat1["error_code"];
-                            // The BGM object may be absent. Its owning TeltaRelJSON is stopped and
+                            // The BGM object may be absent. Its owning UpperBarJSON is stopped and
                             // destroyed only when found.
                             GameObject bgmObj = GameObject.Find("Teltarel");
                             if (System.Convert.ToInt32(error_code1) == 0)
@@ -229,9 +229,9 @@ namespace Evmelio.Tutorial
                                 //OK
                                 if (bgmObj)
                                 {
-                                    bgmObj.GetComponentInParent<TeltaRelJSON>().StopBgm();
-                                    bgmObj.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-                                    DestroyImmediate(bgmObj.GetComponentInParent<TeltaRelJSON>().gameObject);
+                                    bgmObj.GetComponentInParent<UpperBarJSON>().StopBgm();
+                                    bgmObj.GetComponentInParent<UpperBarJSON>().IsResult(false);
+                                    DestroyImmediate(bgmObj.GetComponentInParent<UpperBarJSON>().gameObject);
                                 }
                                 // The name is stored locally only after the server accepts both
                                 // requests.
@@ -245,9 +245,9 @@ namespace Evmelio.Tutorial
                                 //次のパートへ進めない
                                 if (bgmObj)
                                 {
-                                    bgmObj.GetComponentInParent<TeltaRelJSON>().StopBgm();
-                                    bgmObj.GetComponentInParent<TeltaRelJSON>().IsResult(false);
-                                    DestroyImmediate(bgmObj.GetComponentInParent<TeltaRelJSON>().gameObject);
+                                    bgmObj.GetComponentInParent<UpperBarJSON>().StopBgm();
+                                    bgmObj.GetComponentInParent<UpperBarJSON>().IsResult(false);
+                                    DestroyImmediate(bgmObj.GetComponentInParent<UpperBarJSON>().gameObject);
                                 }
                                 LoadTargetControl.LoadTarget("unity:HomeScene");
                                 DestroyImmediate(this.gameObject);

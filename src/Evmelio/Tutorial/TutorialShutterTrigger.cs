@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Evmelio.Common;
 
 namespace Evmelio.Tutorial
 {

@@ -6,10 +6,7 @@ using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Data;
 using Evmelio.Controller.Battle;
-using Evmelio.Controller.Mission;
-using Evmelio.Controller.Animation;
 using UnityEngine.Events;
 using Unit = Evmelio.Api.Common.Unit;
 

@@ -3,7 +3,6 @@ using Evmelio.Controller.Battle;
 using Evmelio.Common;
 using Evmelio.Api.Mission.Main;
 using Evmelio.Manager;
-using Gaw.Data;
 using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using System.Collections;

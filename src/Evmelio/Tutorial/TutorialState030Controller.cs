@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gaw.Data;
 using System.Collections.Generic;
 using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;

@@ -2,10 +2,7 @@ using Evmelio.Api.Common;
 using Evmelio.Api.Tutorial;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Data;
 using UnityEngine;
-using Evmelio.Controller.Mission;
-using Evmelio.Controller.Web;
 using Unit = Evmelio.Api.Common.Unit;
 
 namespace Evmelio.Tutorial {

@@ -3,7 +3,6 @@ using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Data;
 
 namespace Evmelio.Tutorial {
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Evmelio.Api.Common;
 using Evmelio.Api.Tutorial;
 using Evmelio.Manager;
-using Gaw.Data;
 using Evmelio.Common;
 using Unit = Evmelio.Api.Common.Unit;
 

@@ -3,7 +3,6 @@ using Evmelio.Api.Common;
 using Evmelio.Api.Tutorial;
 using Evmelio.Common;
 using Evmelio.Manager;
-using Gaw.Data;
 using Unit = Evmelio.Api.Common.Unit;
 
 namespace Evmelio.Tutorial {

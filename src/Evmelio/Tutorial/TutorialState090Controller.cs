@@ -3,7 +3,6 @@ using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using Evmelio.Manager;
 using Evmelio.Common;
-using Gaw.Data;
 using Unit = Evmelio.Api.Common.Unit;
 
 namespace Evmelio.Tutorial {

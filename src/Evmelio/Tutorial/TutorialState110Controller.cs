@@ -3,7 +3,6 @@ using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using Evmelio.Common;
 using UnityEngine;
-using GAW.UI.UIExtension;
 using DG.Tweening;
 using UnityEngine.UI;
 

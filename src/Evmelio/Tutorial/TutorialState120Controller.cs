@@ -6,9 +6,7 @@ using Evmelio.Api.Tutorial;
 using Evmelio.Api.Common;
 using Evmelio.Common;
 using UnityEngine;
-using GAW.UI.UIExtension;
 using DG.Tweening;
-using Requests = Gaw.Request;
 using UnityEngine.UI;
 
 namespace Evmelio.Tutorial

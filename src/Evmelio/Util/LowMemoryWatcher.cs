@@ -52,9 +52,9 @@ namespace Evmelio.Util
             {
                 // Plugin byte counts are converted to MB by dividing by 1024*1024.
                 // systemMemorySize is already in MB.
-                _usedHeapSize = ((float)DeviceInfoPlugin.GetDeviceActiveMemorySize() / (1024 * 1024));
+                _usedHeapSize = ((float)Momo.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize() / (1024 * 1024));
                 _systemMemorySize = SystemInfo.systemMemorySize;
-                _freeMemorySize = ((float)DeviceInfoPlugin.GetDeviceFreeMemorySize() / (1024 * 1024));
+                _freeMemorySize = ((float)Momo.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize() / (1024 * 1024));
                 _memoryMessage = string.Format("{0:F1} / {1} mb\nvram: {2} mb\nFree Memory Size: {3:F1} mb",
                                     _usedHeapSize, _systemMemorySize,
                                     SystemInfo.graphicsMemorySize, _freeMemorySize);

@@ -4,17 +4,13 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using DownloadManager = DldBackGround.DownloadManager;
-using DownloadMap = DldBackGround.DownloadMap;
-using DownloadResource = DldBackGround.DownloadResource;
-using TableAccessor.Extensions;
 using Evmelio.Common;
 using Evmelio.Event;
 using Evmelio.MyPage;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 using OldMoatGames;
-using Evmelio.UI;
 
 namespace Evmelio.View
 {

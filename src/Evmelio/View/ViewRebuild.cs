@@ -1,6 +1,5 @@
 using Evmelio.Manager;
 using UnityEngine;
-using Evmelio.Popup;
 using Evmelio.Api.Rebuild;
 using Evmelio.Common;
 using Evmelio.Api.Common;

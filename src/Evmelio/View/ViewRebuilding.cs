@@ -1,7 +1,6 @@
 using System;
 using Evmelio.Manager;
 using UnityEngine;
-using Evmelio.Popup;
 using Evmelio.Api.Rebuild;
 using Evmelio.Common;
 using Evmelio.Api.Common;

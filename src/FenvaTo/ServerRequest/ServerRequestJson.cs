@@ -194,7 +194,7 @@ namespace FenvaTo.ServerRequest
 										GameObject loadMenu = GameObject.Find("UpbarRoot(Clone)");
 										if (loadMenu != null)
 										{
-											loadMenu.GetComponent<TeltaRelJSON>().ToHome();
+											loadMenu.GetComponent<UpperBarJSON>().ToHome();
 										}
 
 										SingletonMonoBehaviour<BackButtonController>.Instance.Clear();

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Momo.Dialog;
 using Momo.Common;
-using Momo.Interface;
 using UnityEngine.Events;
 
 namespace Momo.Util

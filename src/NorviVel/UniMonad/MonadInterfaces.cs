@@ -7,6 +7,17 @@ namespace NorviVel.UniMonad
         IEitherResult<TLeft, TRight> RunEither();
     }
 
+    /// <summary>
+    /// The outcome of an Either chain: IsLeft or IsRight tells which of Left and Right holds it.
+    /// </summary>
+    public interface IEitherResult<TLeft, TRight>
+    {
+        TLeft Left { get; }
+        TRight Right { get; }
+        bool IsLeft { get; }
+        bool IsRight { get; }
+    }
+
     public interface IMonad_IO<T>
     {
         T RunIO();

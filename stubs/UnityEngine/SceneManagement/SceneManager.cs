@@ -1,4 +1,6 @@
 // Part of the Unity engine stand-in: scene loads are recorded; no scene objects are made.
+using System.Collections.Generic;
+
 namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
@@ -11,16 +13,30 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 
+		// Scenes are numbered in the order they are first loaded (there are no build settings here).
+		internal int buildIndex { get; set; }
+
+		public bool isLoaded { get { return name != null && SceneManager.loaded.Contains (name); } }
+
 		public bool IsValid () { return name != null; }
 	}
 
 	public static class SceneManager
 	{
 		static Scene active;
+		static readonly List<string> known = new List<string> ();
+		internal static readonly List<string> loaded = new List<string> ();
 
 		public static Scene GetActiveScene () { return active; }
 
+		public static Scene GetSceneByName (string name)
+		{
+			return loaded.Contains (name) ? new Scene { name = name, buildIndex = known.IndexOf (name) } : default (Scene);
+		}
+
 		public static void LoadScene (string sceneName) { LoadSceneAsync (sceneName, LoadSceneMode.Single); }
+
+		internal static void LoadScene (int sceneBuildIndex) { LoadScene (known [sceneBuildIndex]); }
 
 		public static void LoadScene (string sceneName, LoadSceneMode mode) { LoadSceneAsync (sceneName, mode); }
 
@@ -30,10 +46,18 @@ namespace UnityEngine.SceneManagement
 		{
 			Host.ScenesRequested.Add (sceneName);
 			Debug.Log ("Scene requested: " + sceneName);
-			active = new Scene { name = sceneName };
+			if (!known.Contains (sceneName)) known.Add (sceneName);
+			if (mode == LoadSceneMode.Single) {
+				loaded.Clear ();
+				active = new Scene { name = sceneName, buildIndex = known.IndexOf (sceneName) };
+				Time.levelLoadTime = Time.time;
+			}
+			if (!loaded.Contains (sceneName)) loaded.Add (sceneName);
 			var operation = new AsyncOperation ();
 			operation.Finish ();
 			return operation;
 		}
+
+		public static bool UnloadScene (string sceneName) { return loaded.Remove (sceneName); }
 	}
 }

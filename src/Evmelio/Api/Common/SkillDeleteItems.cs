@@ -10,17 +10,17 @@ namespace Evmelio.Api.Common
 		{
 		}
 
-		 private DeleteItem _ms;
+		 private Evmelio.Api.Unit.UnitDataMini _ms;
 
-		 private DeleteItem _pilot;
+		 private Evmelio.Api.Unit.UnitDataMini _pilot;
 
-		 public DeleteItem ms
+		 public Evmelio.Api.Unit.UnitDataMini ms
 		{
 			get {return this._ms;}
 			set {this._ms = value;}
 		}
 
-		 public DeleteItem pilot
+		 public Evmelio.Api.Unit.UnitDataMini pilot
 		{
 			get {return this._pilot;}
 			set {this._pilot = value;}

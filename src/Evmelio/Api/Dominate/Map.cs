@@ -1,5 +1,6 @@
 using System;
 using Evmelio.Api.Common;
+using NorviVel.UniMonad;
 
 namespace Evmelio.Api.Dominate
 {

@@ -31,6 +31,18 @@ namespace Evmelio.Api.News
 		{
 		}
 
+		/// <summary>
+		/// Kinds of news entry, as the type field gives them.
+		/// </summary>
+		public enum NewsType
+		{
+			NOTICE,
+			EVENT,
+			GACHA,
+			CAMPAIGN,
+			MENTE,
+		}
+
 		#region Json Property
 		public int id { get; set; }
 		public string title { get; set; }

@@ -11,7 +11,7 @@ namespace Evmelio.Api.Rebuild
 	{
 		private GameUser _user;
 		private long _rebuildNo;
-		private Unit[] _plantUnit;
+		private Evmelio.Api.Common.Unit[] _plantUnit;
 		private Boolean _greatSuccess;
 
 		public Check()
@@ -31,7 +31,7 @@ namespace Evmelio.Api.Rebuild
 			set { _rebuildNo = value; }
 		}
 
-		public Unit[] plant_unit
+		public Evmelio.Api.Common.Unit[] plant_unit
 		{
 			get { return _plantUnit; }
 			set { _plantUnit = value; }

@@ -1,7 +1,6 @@
 using System;
 using Evmelio.Api.Common;
 using MiniJSON;
-using Gaw.Json;
 using Evmelio.ApiData;
 
 namespace Evmelio.Api.Rebuild
@@ -23,7 +22,7 @@ namespace Evmelio.Api.Rebuild
 		private bool _isRebuild;
 		private Rebuild[] _rebuild;
 		private ShortenItem[] _shortenItem;
-		private Unit[] _units;
+		private Evmelio.Api.Common.Unit[] _units;
 		private Item[] _items;
 		private long _leaderUnitId;
 		private NaviInfo[] _naviInfo;
@@ -107,7 +106,7 @@ namespace Evmelio.Api.Rebuild
 			set { _shortenItem = value; }
 		}
 
-		public Unit[] units
+		public Evmelio.Api.Common.Unit[] units
 		{
 			get { return _units; }
 			set { _units = value; }

@@ -63,7 +63,7 @@ namespace Evmelio.Api.User
 		/// <summary>
 		/// キャンペーン情報リスト
 		/// </summary>
-		private Evmelio.Api.Common.Campaign[] _campaigns;
+		private Evmelio.Api.Mission.Common.Campaign[] _campaigns;
 
 		/// <summary>
 		/// 週替わりイベント情報
@@ -73,7 +73,7 @@ namespace Evmelio.Api.User
 		/// <summary>
 		/// リーダー変更情報
 		/// </summary>
-		private Evmelio.Api.Common.LeaderInfo _leaderInfo;
+		private Evmelio.Api.Unit.LeaderInfo _leaderInfo;
 
 		/// <summary>
 		/// ガシャ情報
@@ -169,7 +169,7 @@ namespace Evmelio.Api.User
 		/// <summary>
 		/// キャンペーン情報リスト
 		/// </summary>
-		public Evmelio.Api.Common.Campaign[] campaigns
+		public Evmelio.Api.Mission.Common.Campaign[] campaigns
 		{
 			get { return _campaigns;   }
 			set { _campaigns = value ; }
@@ -187,7 +187,7 @@ namespace Evmelio.Api.User
 		/// <summary>
 		/// リーダー変更情報
 		/// </summary>
-		public Evmelio.Api.Common.LeaderInfo leader_info
+		public Evmelio.Api.Unit.LeaderInfo leader_info
 		{
 			get { return _leaderInfo;   }
 			set { _leaderInfo = value ; }

@@ -2,6 +2,7 @@ using UnityEngine;
 using Evmelio.Api;
 using Evmelio.Api.Common;
 using Evmelio.Api.Events.Chronicle;
+using Stage = Evmelio.Api.Events.Chronicle.Stage;
 using Evmelio.Manager;
 using Evmelio.Util;
 

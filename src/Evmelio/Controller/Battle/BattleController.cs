@@ -3,11 +3,6 @@ using UnityEngine.Events;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GaWM.Data;
-using GaWM.Data.Factory;
-using GaWM.Property.Person;
-using GaWM.Services;
-using FenvaTo.Component;
 using HtmlAgilityPack;
 
 using FenvaTo;
@@ -22,14 +17,9 @@ using Evmelio.Api.Mission.Main;
 using Evmelio.Manager.Battle;
 using Evmelio.Extensions;
 using Holoville.HOTween;
-using AssetSystem;
 using Evmelio.Api.User;
 using Evmelio.Api.Common;
-using Gaw.StaticMaster;
 using Evmelio.Api.Mission.Common;
-using Gaw.Enums.Masters;
-using AssetSystem.Defines;
-using Mission;
 using Evmelio.Api.Item;
 using Evmelio.Manager;
 
@@ -284,7 +274,7 @@ namespace Evmelio.Controller.Battle
 					                        ResponseType.Text);
 				req.SuccessRequestEvent += (req_, jsonResponse_) => {
 					UnityEngine.Debug.Log(req_.RawResponse);
-					Index indexResponse = Evmelio.Api.Utils.DecodeJson<Index>(req_.RawResponse);
+					Evmelio.Api.User.Index indexResponse = Evmelio.Api.Utils.DecodeJson<Evmelio.Api.User.Index>(req_.RawResponse);
 					var list = new List<int>();
 					foreach (var unit in indexResponse.ma_units)
 					{
@@ -615,7 +605,7 @@ namespace Evmelio.Controller.Battle
 				UnityEngine.Debug.Log("LoadRenderSetting");
 				UnityAction<object, ConnectResponceInfo> renderSettingsDownload_CallBack = (object obj, ConnectResponceInfo info) =>
 				{
-					if (info.statusCode != ResponseStatusCode.Success)
+					if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
 					{
 						UnityEngine.Debug.LogError("---------- renderSettingsDownload_CallBack error ---------- ");
 						UnityEngine.Debug.LogError("    statusCode:" + info.statusCode);
@@ -642,7 +632,7 @@ namespace Evmelio.Controller.Battle
 			} else {
 				UnityAction<object, ConnectResponceInfo> mapDownload_CallBack = ( object obj, ConnectResponceInfo info ) =>
 				{
-					if ( info.statusCode == ResponseStatusCode.Success ) {
+					if ( info.statusCode == ConnectResponceInfo.STATUS_CODE.OK ) {
 						_BackgroundGameObject = Instantiate( obj as GameObject, Vector3.zero, Quaternion.identity ) as GameObject;
 						_BackgroundGameObject.transform.parent = MotionRoot.transform;
 
@@ -672,7 +662,7 @@ namespace Evmelio.Controller.Battle
 			{
 				UnityAction<object, ConnectResponceInfo> skyboxMaterialDownload_CallBack = (object obj, ConnectResponceInfo info) =>
 				{
-					if (info.statusCode != ResponseStatusCode.Success)
+					if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
 					{
 						UnityEngine.Debug.LogError("---------- skyboxMaterialDownload_CallBack error ---------- ");
 						UnityEngine.Debug.LogError("    statusCode:" + info.statusCode);
@@ -697,7 +687,7 @@ namespace Evmelio.Controller.Battle
 				MapTexture.mainTexture = _MainTexture;
 			} else {
 				UnityAction<object, ConnectResponceInfo> mapTextureDownload_CallBack = (object obj, ConnectResponceInfo info) => {
-					if (info.statusCode == ResponseStatusCode.Success) {
+					if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK) {
 						_MainTexture = obj as Texture;
 						MapTexture.mainTexture = _MainTexture;
 					}
@@ -722,7 +712,7 @@ namespace Evmelio.Controller.Battle
 
 				// Downloads run one at a time because each one is awaited inside the loop.
 				yield return AssetManager.LoadCacheOrDownLoadObject( fileName, AssetManager.AssetBundleNameToVersion(fileName), typeof( Texture ), ( object downloadObject, ConnectResponceInfo info ) => {
-					if ( info.statusCode != ResponseStatusCode.Success ) {
+					if ( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 						UnityEngine.Debug.LogError( "---------- LoadMetaData_CallBack error ----------" );
 						UnityEngine.Debug.LogError( "    statusCode:" + info.statusCode );
 						UnityEngine.Debug.LogError( "    infoText:" + info.infoText );
@@ -746,7 +736,7 @@ namespace Evmelio.Controller.Battle
 				}
 
 				yield return AssetManager.LoadCacheOrDownLoadObject( fileName, AssetManager.AssetBundleNameToVersion(fileName), typeof( Texture ), ( object downloadObject, ConnectResponceInfo info ) => {
-					if ( info.statusCode != ResponseStatusCode.Success ) {
+					if ( info.statusCode != ConnectResponceInfo.STATUS_CODE.OK ) {
 						UnityEngine.Debug.LogError( "---------- LoadMetaData_CallBack error ----------" );
 						UnityEngine.Debug.LogError( "    statusCode:" + info.statusCode );
 						UnityEngine.Debug.LogError( "    infoText:" + info.infoText );

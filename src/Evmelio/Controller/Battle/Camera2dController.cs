@@ -6,11 +6,6 @@ using Evmelio.Controller.Battle;
 using Evmelio.Controller.Common;
 using FenvaTo;
 using UnityEngine.Events;
-using AssetSystem;
-using AssetSystem.Defines;
-using Gaw.Services;
-using GaWM.Data;
-using GaWM.Property.Person;
 using Evmelio.DataModel.Battle;
 
 namespace Evmelio.Controller.Battle

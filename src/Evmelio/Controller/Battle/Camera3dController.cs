@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evmelio.Controller.Common;
-using HKTools;
 
 namespace Evmelio.Controller.Battle
 {

@@ -1,4 +1,3 @@
-using HKTools;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

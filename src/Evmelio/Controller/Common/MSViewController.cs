@@ -3,10 +3,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
 using Evmelio.Common;
-using Valrito.Gaw;
 using Evmelio.Controller.Battle;
 using Evmelio.Manager.Battle ;
-using Gaw.Constant.Battle ;
 using System;
 using System.Collections.Generic;
 #endregion using

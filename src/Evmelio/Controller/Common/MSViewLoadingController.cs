@@ -4,7 +4,6 @@ using System.Collections;
 using System;
 using CielaSpike;
 using Evmelio.Controller.Battle;
-using TNCtrl;
 using Evmelio.Common;
 using System.Diagnostics;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Gaw.OGSetting;
-using Gaw.OGSetting.Message;
 using Evmelio.Common;
 using Evmelio.Api.Common;
 

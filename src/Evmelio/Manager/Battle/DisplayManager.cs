@@ -1415,7 +1415,7 @@ namespace Evmelio.Manager.Battle
             // 着弾エフェクトダウンロードコールバック
             UnityAction<object, ConnectResponceInfo> callbackExplosionDownload = delegate(object downloadObject, ConnectResponceInfo info)
             {
-                if (info.statusCode != ConnectResponceInfo.StatusCode.OK)
+                if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
                 {
                     Debug.LogError("---------- LoadMetaData_CallBack error ----------");
                     Debug.LogError("    statusCode:" + info.statusCode);
@@ -1470,7 +1470,7 @@ namespace Evmelio.Manager.Battle
                 attackUc.DeadContainer();
                 SoundManager.Instance.LoadAndPlayBattleSE("exp_m",SingletonMonoBehaviour<AudioClipLoader>.Instance);
                 BattleController.Instance.bgShakeSkill.Play("bg_shake_skill");
-                if (info.statusCode != ConnectResponceInfo.StatusCode.OK)
+                if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
                 {
                     Debug.LogError("---------- LoadMetaData_CallBack error ----------");
                     Debug.LogError("    statusCode:" + info.statusCode);

@@ -354,7 +354,7 @@ namespace Evmelio.Manager.Battle
 
 				// Load Model
 				yield return AssetManager.LoadCacheOrDownLoadObject(modelAssetName, AssetManager.AssetBundleNameToVersion(modelAssetName), typeof(GameObject), (obj, info) => {
-					if(info.statusCode != StatusCodeType.Success) {
+					if(info.statusCode != ConnectResponceInfo.STATUS_CODE.OK) {
 						Debug.LogWarning("---------- LaodModelAsset_CallBack error ----------");
 						Debug.LogWarning("    statusCode:" + info.statusCode);
 						Debug.LogWarning("    infoText:" + info.infoText);

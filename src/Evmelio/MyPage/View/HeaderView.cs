@@ -1,14 +1,11 @@
 using UnityEngine;
-using TableAccessor.Extensions;
 using Evmelio.Event;
 using Evmelio.MyPage;
-using Evmelio.Runtime;
 using DG.Tweening;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
+using Index = Evmelio.Api.User.Index;
 using System;
-using Evmelio.UI;
-using Evmelio.MyPage.Model;
 using Evmelio.View;
 
 namespace Evmelio.MyPage.View

@@ -1,13 +1,9 @@
 using UnityEngine;
-using TableAccessor.Extensions;
 using Evmelio.Event;
 using Evmelio.MyPage;
-using Evmelio.Runtime;
 using DG.Tweening;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
-using Evmelio.UI;
-using TableAccessor.Mst;
 
 namespace Evmelio.MyPage.View
 {

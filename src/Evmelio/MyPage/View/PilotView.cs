@@ -1,15 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TableAccessor.Extensions;
 using Evmelio.Event;
 using Evmelio.MyPage;
-using Evmelio.Runtime;
 using DG.Tweening;
 using Evmelio.Api.Common;
 using Evmelio.Api.User;
-using Evmelio.UI;
-using TableAccessor.Mst;
 
 namespace Evmelio.MyPage.View
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
-using TableAccessor.Extensions;
 using Evmelio.Event;
 using Evmelio.MyPage;
-using Evmelio.MyPage.Model;
-using Evmelio.Runtime;
 
 namespace Evmelio.MyPage.View
 {

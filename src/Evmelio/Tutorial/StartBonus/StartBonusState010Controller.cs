@@ -5,9 +5,7 @@ using UnityEngine.UI;
 using Evmelio.Api;
 using Evmelio.Api.StartBonus;
 using Evmelio.Api.Common;
-using Evmelio.Api.Misc;
 using Evmelio.Api.Adventure;
-using Evmelio.Api.Message;
 using Evmelio.Common;
 using Evmelio.Manager;
 

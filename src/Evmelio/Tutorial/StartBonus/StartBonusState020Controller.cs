@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Evmelio.Api;
 using Evmelio.Api.StartBonus;
 using Evmelio.Common;
-using Gaw.Tool;
 using Evmelio.Manager;
 using System;
 

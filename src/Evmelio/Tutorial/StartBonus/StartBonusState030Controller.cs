@@ -5,10 +5,7 @@ using UnityEngine.UI;
 using Evmelio.Api;
 using Evmelio.Api.StartBonus;
 using Evmelio.Common;
-using Gaw.Tool;
 using Evmelio.Manager;
-using TeltaRelLibrary;
-using TeltaRelLibrary.Network;
 
 namespace Evmelio.Tutorial.StartBonus
 {

@@ -10,12 +10,12 @@ public class Dock : ResponseBase
 	private GameUser _user;
 	private SkillDeleteItems _skillDeleteItems;
 	private ChronicleParty[] _chronicleParties;
-	private Unit[] _units;
+	private Evmelio.Api.Common.Unit[] _units;
 	private PilotBase[] _pilots;
 	/// <summary>
 	/// The rentable units are listed apart from the user's own units.
 	/// </summary>
-	private Unit[] _rentalUnits;
+	private Evmelio.Api.Common.Unit[] _rentalUnits;
 	
 	public Dock ()
 	{
@@ -44,7 +44,7 @@ public class Dock : ResponseBase
 		}
 	}
 
-	public Unit[] units {
+	public Evmelio.Api.Common.Unit[] units {
 		get{ return _units;}
 		set{ _units = value;}
 	}
@@ -54,7 +54,7 @@ public class Dock : ResponseBase
 		set{ _pilots = value;}
 	}
 	
-	public Unit[] rental_units {
+	public Evmelio.Api.Common.Unit[] rental_units {
 		get{ return _rentalUnits;}
 		set{ _rentalUnits = value;}
 	}

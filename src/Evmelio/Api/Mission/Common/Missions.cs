@@ -2,7 +2,6 @@ using MiniJSON;
 
 using Evmelio.Api.Common;
 using Evmelio.ApiData;
-using Gaw.Json;
 
 namespace Evmelio.Api.Mission.Common
 {

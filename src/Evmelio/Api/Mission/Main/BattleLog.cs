@@ -1,7 +1,6 @@
 using Evmelio.Api.Common;
 using MiniJSON;
 using System.Collections.Generic;
-using Gaw.Json;
 using Evmelio.Api.Mission.Common;
 
 namespace Evmelio.Api.Mission.Main
@@ -19,7 +18,7 @@ namespace Evmelio.Api.Mission.Main
 		/// Starts as an empty array so units can be iterated before it is set; the other arrays
 		/// start null.
 		/// </summary>
-		private Unit[] _units = new Unit[0];
+		private Evmelio.Api.Common.Unit[] _units = new Evmelio.Api.Common.Unit[0];
 		private string[] _unit_list;
 		private Dictionary<string, string> _pilot_list;
 		private string[] _object_list;
@@ -78,7 +77,7 @@ namespace Evmelio.Api.Mission.Main
 			set { _bgm_name = value; }
 		}
 
-		public Unit[] units
+		public Evmelio.Api.Common.Unit[] units
 		{
 			get { return _units; }
 			set { _units = value; }

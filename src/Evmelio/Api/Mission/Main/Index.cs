@@ -2,7 +2,6 @@ using System;
 using Evmelio.Api.Common;
 using MiniJSON;
 using Evmelio.Api.Mission.Common;
-using Gaw.Json;
 
 namespace Evmelio.Api.Mission.Main
 {

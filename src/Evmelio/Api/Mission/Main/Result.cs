@@ -1,6 +1,5 @@
 using Evmelio.Api.Common;
 using MiniJSON;
-using Gaw.Json;
 using Evmelio.Api.Mission.Common;
 
 namespace Evmelio.Api.Mission.Main

@@ -1,6 +1,5 @@
 using Evmelio.Api.Common;
 using MiniJSON;
-using Gaw.Json;
 
 namespace Evmelio.Api.Mission.Skill
 {

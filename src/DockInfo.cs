@@ -1,0 +1,6 @@
+/// <summary>
+/// The dock data carried by DockDataArgs.
+/// </summary>
+public class DockInfo
+{
+}

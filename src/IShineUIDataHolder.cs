@@ -1,0 +1,7 @@
+/// <summary>
+/// Gives a shine effect the aura level of the unit it sits on.
+/// </summary>
+public interface IShineUIDataHolder
+{
+	int Aura { get; }
+}

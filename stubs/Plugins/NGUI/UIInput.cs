@@ -1,0 +1,49 @@
+// Stands in for NGUI: the text input; it keeps its value, shows it on its label and runs onChange and onSubmit.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+	/// <summary>The input whose onChange or onSubmit list is running.</summary>
+	public static UIInput current;
+
+	public UILabel label;
+
+	/// <summary>The most characters the value holds; 0 for no limit.</summary>
+	public int characterLimit = 0;
+
+	public List<EventDelegate> onChange = new List<EventDelegate> ();
+	public List<EventDelegate> onSubmit = new List<EventDelegate> ();
+
+	[SerializeField] string mValue = "";
+
+	public string value
+	{
+		get { return mValue; }
+		set {
+			if (value == null) value = "";
+			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring (0, characterLimit);
+			if (label != null) label.text = value;
+			if (mValue == value) return;
+			mValue = value;
+			Run (onChange);
+		}
+	}
+
+	/// <summary>Ends the entry, as the return key does: runs onSubmit.</summary>
+	public void Submit ()
+	{
+		Run (onSubmit);
+	}
+
+	void Run (List<EventDelegate> list)
+	{
+		if (current != null) return;
+		current = this;
+		try {
+			EventDelegate.Execute (list);
+		} finally {
+			current = null;
+		}
+	}
+}

@@ -1,0 +1,109 @@
+// Part of the Unity engine stand-in: the device: no touches, keys or keyboard; a fixed screen.
+using System;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+
+		public static int touchCount { get { return 0; } }
+
+		public static Gyroscope gyro { get; } = new Gyroscope ();
+
+		public static Touch GetTouch (int index) { throw new ArgumentException ("Index out of bounds."); }
+
+		public static bool GetMouseButton (int button) { return false; }
+
+		public static bool GetMouseButtonDown (int button) { return false; }
+
+		public static bool GetMouseButtonUp (int button) { return false; }
+
+		public static bool GetKey (KeyCode key) { return false; }
+
+		public static bool GetKeyDown (KeyCode key) { return false; }
+
+		public static float GetAxis (string axisName) { return 0f; }
+	}
+
+	// There is no gyroscope: the attitude stays the identity.
+	public class Gyroscope
+	{
+		internal Gyroscope () { }
+
+		public Quaternion attitude { get { return Quaternion.identity; } }
+	}
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+
+		public TouchPhase phase { get; set; }
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4,
+	}
+
+	public enum KeyCode
+	{
+		Escape = 27,
+		Space = 32,
+		A = 97,
+		Menu = 319,
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 1136; } }
+
+		public static int height { get { return 640; } }
+
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+	}
+
+	public sealed class TouchScreenKeyboard
+	{
+	}
+
+	public enum TouchScreenKeyboardType
+	{
+		ASCIICapable = 1,
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+
+		public const int SystemSetting = -2;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return Environment.MachineName; } }
+
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+
+		// In megabytes.
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo ().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+
+		// There is no graphics device.
+		public static int graphicsMemorySize { get { return 0; } }
+	}
+
+	public enum RuntimePlatform
+	{
+		IPhonePlayer = 8,
+		Android = 11,
+	}
+
+	public class UnityException : Exception
+	{
+		public UnityException (string message) : base (message) { }
+	}
+}
