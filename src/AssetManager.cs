@@ -12,6 +12,12 @@ using MiniJSON;
 /// </summary>
 public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 	/// <summary>
+	/// Cache version of each kind of asset; the game's card images are version 1.
+	/// </summary>
+	public enum ASSET_LOAD_INFO {
+		ASSET_GAW = 1,
+	}
+	/// <summary>
 	/// CRCマップ
 	/// </summary>
 	private static Dictionary<Hash128, uint> _CrcMap = new Dictionary<Hash128, uint>();

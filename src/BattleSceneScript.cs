@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Evmelio.Common;
 using MiniJSON;
 using Debug = UnityEngine.Debug;
-using Evmelio.Manager.Battle;
 
 /// <summary>
 /// Battle scene controller. Start loads the setup, map and portraits; the battle begins only after

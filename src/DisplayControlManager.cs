@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Evmelio.Manager.Battle;
 using Evmelio.Controller.Battle;
 
 public class DisplayControlManager : MonoBehaviour

@@ -380,4 +380,5 @@ public class DockResponseManager : UnityEngine.MonoBehaviour
 public class DockResponse
 {
 	public Error error;
+	public string nonce;
 }

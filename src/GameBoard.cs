@@ -1642,7 +1642,7 @@ public class GameBoard : GLMonoBehaviour
 				board[destroyPoint].EffectOn = 0.01f;
                 PlaySeGetContainer();
 				//ドロップしたやつを誰かに取らせる
-				_onDropEvent.Invoke(board[destroyPoint].transform.position, (isRare) ? ContainerDropType.ITEM_RARE : ContainerDropType.ITEM_NORMAL, SceneMissionScript.Instance.ExecuteResponse.mission.status);
+				_onDropEvent.Invoke(board[destroyPoint].transform.position, (isRare) ? ContainerDropType.GOLD : ContainerDropType.SILVER, SceneMissionScript.Instance.ExecuteResponse.mission.status);
 				drop_count++;
 			}
 		}

@@ -52,6 +52,14 @@ public class HexCell : MonoBehaviour
 	/// </summary>
 	public OCC_TYPE PathOccupant { get; set; }
 
+	/// <summary>
+	/// Path finding may pass a cell nobody stands on, by the planned moves when isUseCalced.
+	/// </summary>
+	public bool IsAccessible(bool isUseCalced)
+	{
+		return (isUseCalced ? CalcedOccupant : Occupant) == OCC_TYPE.NOBODY;
+	}
+
 	public bool OutlineOn
 	{
 		set { m_outlineSprite.SetActive(value); }

@@ -185,7 +185,7 @@ public class UIInfoTurnScript : MonoBehaviour
 	{
 		// forceColor is indexed by team value minus one, so teams start at 1 and TEAM_NONE falls
 		// back to white.
-		Color color = (group_id == (int)GameUnit.GAME_UNIT_TEAM.TEAM_NONE) ? Color.white : forceColor[group_id - 1];
+		Color color = (group_id == (int)OCC_TYPE.NOBODY) ? Color.white : forceColor[group_id - 1];
 		turnMainObject[no].GetComponent<UISprite>().color = color;
 	}
 	private	void	SetTurnPosition(int no)
@@ -292,7 +292,7 @@ public class UIInfoTurnScript : MonoBehaviour
 	{
 		GameObject miniBaseObject = turnMainObject[no].transform.Find("mini_base").gameObject;
 		// A force with no team uses the TEAM_BL layout and colour.
-		int forceType = (gameUnit.team == GameUnit.GAME_UNIT_TEAM.TEAM_NONE) ? (int)GameUnit.GAME_UNIT_TEAM.TEAM_BL : (int)gameUnit.team;
+		int forceType = (gameUnit.team == OCC_TYPE.NOBODY) ? (int)OCC_TYPE.ALLY : (int)gameUnit.team;
 		ResetMiniBase(miniBaseObject);
 		for (int i = 0; i < gameUnit.m_forceUnits.Length; i++)
 		{

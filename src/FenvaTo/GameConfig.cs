@@ -46,6 +46,11 @@ namespace FenvaTo
     [SerializeField]
     private static string m_serverDomain = "https://api.game-server.example";
     /// <summary>
+    /// 起動時に実行するアクション (JSON); empty or "none" when nothing is queued.
+    /// </summary>
+    public static string exec_symbolic;
+
+    /// <summary>
     /// サーバードメイン
     /// </summary>
     public static string ServerDomain

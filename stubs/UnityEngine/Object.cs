@@ -9,7 +9,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-		readonly int instanceId = ++nextId;
+		int instanceId = ++nextId;
 		internal bool destroyed;
 		internal bool dontDestroyOnLoad;
 
@@ -105,6 +105,7 @@ namespace UnityEngine
 
 		void Reset (string newName)
 		{
+			instanceId = ++nextId;
 			name = newName;
 			destroyed = false;
 			dontDestroyOnLoad = false;
@@ -121,9 +122,11 @@ namespace UnityEngine
 			map [source.transform] = go.transform;
 			foreach (Component c in source.components) {
 				if (c is Transform) continue;
-				var copy = (Component)c.MemberwiseClone ();
+				// Engine components are copied whole; scripts are made anew and get their serialized fields.
+				var copy = IsEngine (c.GetType ()) ? (Component)c.MemberwiseClone () : (Component)Activator.CreateInstance (c.GetType (), true);
 				copy.Reset (c.name);
 				copy.ResetComponent (go);
+				if (c is Behaviour b) ((Behaviour)copy).enabledValue = b.enabledValue;
 				go.components.Add (copy);
 				map [c] = copy;
 			}
@@ -136,30 +139,50 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Copies the fields that derived classes declare, pointing references into the copied tree at the copies.
-		static void CopyFields (Object from, Object to, Dictionary<Object, Object> map)
+		static bool IsEngine (Type t) { return t.Assembly == typeof (Object).Assembly; }
+
+		// Copies the fields that derived classes declare, pointing references into the copied tree at the copies:
+		// an engine component's fields as they are, a script's serialized fields as Unity's serialization copies them.
+		static void CopyFields (object from, object to, Dictionary<Object, Object> map, int depth = 0)
 		{
-			for (Type t = from.GetType (); t != null && t != typeof (MonoBehaviour) && t != typeof (Behaviour) && t != typeof (Component) && t != typeof (Transform); t = t.BaseType) {
+			for (Type t = from.GetType (); t != null && t != typeof (MonoBehaviour) && t != typeof (Behaviour) && t != typeof (Component) && t != typeof (Transform) && t != typeof (object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					f.SetValue (to, Remap (f.GetValue (from), map));
+					if (IsEngine (t)) f.SetValue (to, Copy (f.GetValue (from), map, 7));
+					else if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined (typeof (SerializeField), true)) && Serializable (f.FieldType)) {
+						f.SetValue (to, Copy (f.GetValue (from), map, depth));
+					}
 				}
 			}
 		}
 
-		static object Remap (object value, Dictionary<Object, Object> map)
+		static bool Serializable (Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank () == 1 && Serializable (t.GetElementType ());
+			if (t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>)) return Serializable (t.GetGenericArguments () [0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof (string) || typeof (Object).IsAssignableFrom (t) || IsEngine (t)
+				|| (t.IsSerializable && !typeof (Delegate).IsAssignableFrom (t) && t.Assembly != typeof (object).Assembly);
+		}
+
+		static object Copy (object value, Dictionary<Object, Object> map, int depth)
 		{
 			if (value is Object o) return map.TryGetValue (o, out Object m) ? m : value;
-			if (value is Array a && typeof (Object).IsAssignableFrom (a.GetType ().GetElementType ())) {
+			if (value == null || depth >= 7 || value is string || value.GetType ().IsPrimitive || value.GetType ().IsEnum) return value;
+			if (value is Array a) {
 				var copy = (Array)a.Clone ();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue (Remap (copy.GetValue (i), map), i);
+				for (int i = 0; i < copy.Length; i++) copy.SetValue (Copy (copy.GetValue (i), map, depth + 1), i);
 				return copy;
 			}
-			if (value is IList list && value.GetType ().IsGenericType && typeof (Object).IsAssignableFrom (value.GetType ().GetGenericArguments () [0])) {
-				var copy = (IList)Activator.CreateInstance (value.GetType ());
-				foreach (object item in list) copy.Add (Remap (item, map));
+			Type t = value.GetType ();
+			if (value is IList list && t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>)) {
+				var copy = (IList)Activator.CreateInstance (t);
+				foreach (object item in list) copy.Add (Copy (item, map, depth + 1));
 				return copy;
 			}
-			return value;
+			if (IsEngine (t) || !t.IsSerializable || t.Assembly == typeof (object).Assembly) return value;
+			object made = t.IsValueType ? value : t.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance (t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject (t);
+			CopyFields (value, made, map, depth + 1);
+			return made;
 		}
 
 		public static T FindObjectOfType<T> () where T : Object
@@ -242,7 +265,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool enabledValue = true;
+		internal bool enabledValue = true;
 
 		public bool enabled
 		{

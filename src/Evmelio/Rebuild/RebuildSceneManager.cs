@@ -400,7 +400,7 @@ namespace Evmelio.Rebuild
 			// 最大化してコモンメニュー表示時、表示を隠してからバックボタンの挙動に戻る
 			gameObject.SetActive(true);
 			// While a common menu is open, Back only closes the menu.
-			if(_commonMenuManager.CurrentType != CommonMenuManager.MenuType.None) {
+			if(_commonMenuManager.CurrentType != CommonMenuManager.MenuType.NONE) {
 				_commonMenuManager.HideAllMenu();
 				return;
 			}
@@ -412,7 +412,7 @@ namespace Evmelio.Rebuild
 			} else if(BackButtonController.instance.IsTopStackMenuOrDock()) {
 				BackButtonController.instance.Pop();
 			} else if(_backButtonState != STATE.NONE) {
-				if(_commonMenuManager.CurrentType != CommonMenuManager.MenuType.None) {
+				if(_commonMenuManager.CurrentType != CommonMenuManager.MenuType.NONE) {
 					_commonMenuManager.HideAllMenu();
 				}
 				// Disabled until the next UpdateBackButtonState re-enables it, so double taps

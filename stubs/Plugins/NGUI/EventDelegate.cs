@@ -4,11 +4,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback ();
 
 	/// <summary>The value handed to one parameter of the named method: an object, or a field or property read from it.</summary>
+	[Serializable]
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
@@ -35,9 +37,9 @@ public class EventDelegate
 		}
 	}
 
-	MonoBehaviour mTarget;
-	string mMethodName;
-	Parameter[] mParameters;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 	Callback mCachedCallback;
 
 	public EventDelegate () { }

@@ -9,6 +9,12 @@ namespace Evmelio.Controller.Battle
     /// </summary>
     public class Camera3dController : ControllerBase
     {
+		/// <summary>
+		/// Camera animation list index of each side.
+		/// </summary>
+		public const int PlayerTag = 0;
+		public const int EnemyTag = 1;
+
 		public enum POSITION_3D
 		{
 			FRONT_CENTER    = 0,    //前衛中
