@@ -455,6 +455,7 @@ public abstract class AbstractWebView : MonoBehaviour
             {
                 string str = url.Substring("unity:sp_bgm:".Length);
                 str = str.Substring(0, str.IndexOf(":"));
+                SoundManager.Instance.LoadAndPlayBGM(str, AudioClipLoader.Instance);
             }
 			else if (url.StartsWith("unity:sp_bgm:") && url.Contains("stop"))
             {

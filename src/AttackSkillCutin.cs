@@ -82,7 +82,7 @@ public class AttackSkillCutin : MonoBehaviour {
 		}
 
 		//　ダミーのテクスチャ(キャラ画像)を表示
-		AssetManager.OnLoadComplete callback = (object obj, ConnectResponceInfo info) => {
+		UnityEngine.Events.UnityAction<object, ConnectResponceInfo> callback = (object obj, ConnectResponceInfo info) => {
 			
 			if( ConnectResponceInfo.STATUS_CODE.OK != info.statusCode ) {
 				Debug.LogWarning("---------- LoadMetaData_CallBack error ----------");

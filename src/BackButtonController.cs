@@ -170,9 +170,9 @@ public class BackButtonController : SingletonMonoBehaviour<BackButtonController>
 	
 	private IEnumerator ShowPreviousLevel(string targetScheme) {
 		yield return new WaitForEndOfFrame();
-		// Splits at the first colon only, e.g. "unity:HomeScene" gives "unity" and "HomeScene"; a
-		// full URL after the prefix stays whole.
-		string[] arguments = targetScheme.Split(new [] { ':' }, 2);
+		// Splits into at most three parts, e.g. "unity:HomeScene:MenuManager" gives "unity",
+		// "HomeScene" and the "from" name "MenuManager".
+		string[] arguments = targetScheme.Split(new [] { ':' }, 3);
 		var schemeString = arguments[1];
 		var currentScene = SceneManager.GetActiveScene().name;
 		var currentUnityScene = Application.loadedLevelName;

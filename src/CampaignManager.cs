@@ -19,7 +19,9 @@ public class CampaignManager : MonoBehaviour
 	public GameObject badgeObj;
 	public UILabel badgeCnt;
 
-	public UnityEvent onClick = new UnityEvent();
+	public class ClickEvent : UnityEvent<GameObject> {}
+
+	public ClickEvent onClick = new ClickEvent();
 
 	public bool IsShow { get; private set; }
 
@@ -48,7 +50,7 @@ public class CampaignManager : MonoBehaviour
 
 	public void OnBtnCampaignClick()
 	{
-		onClick.Invoke();
+		onClick.Invoke(gameObject);
 	}
 
 	public void Show()

@@ -153,7 +153,7 @@ public class DebugSceneScript : MonoBehaviour
             }
             
             if (GUILayout.Button("Login", _optButton)) {
-                Application.LoadLevel("login");
+                Application.LoadLevel("Login");
             }
             
             if (GUILayout.Button("Clear Cache", _optButton)) {

@@ -62,7 +62,7 @@ public class DockItemLimitBreakResultManager : MonoBehaviour
 		param.Add("item_list", DockItemLimitBreakSaveValue.instance.item_list);
 		// The type string tells the server whether a mobile suit or a pilot is being limit-broken.
 		// The same user_unit_id key is sent for both.
-		ApiManager.StartRequest<Evmelio.Api.TrainingItem.training_unit>(param, (UnityEngine.Events.UnityAction)null, true, true, false, true, (System.Action<string>)null, false);
+		ApiManager.StartRequest<Evmelio.Api.TrainingItem.training_unit>(param, null, true, true, false, true, null, false);
 
 		foreach (Dictionary<string, int> userItem_dic in DockItemLimitBreakSaveValue.instance.item_list_now)
 		{

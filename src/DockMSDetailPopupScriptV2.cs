@@ -109,7 +109,7 @@ public class DockMSDetailPopupScriptV2 : AbstractDetailPopupController
 			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(
 				-1,
 				reason,
-				tag: string.Empty);
+				link: string.Empty);
 		};
 
 

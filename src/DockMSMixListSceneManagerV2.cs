@@ -63,7 +63,7 @@ public class DockMSMixListSceneManagerV2 : AbstractDockSceneController
 					SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(
 								DockResponseManager.m_response.error.error_code,
 								DockResponseManager.m_response.error.error_message,
-								tag: string.Empty);
+								link: string.Empty);
 				}
 				else
 				{

@@ -457,7 +457,7 @@ public class DockPRDetailPopupScriptV2 : Evmelio.Dock.AbstractDetailPopupControl
 			yield return null;
 		}	
 	
-		BundleFileRequest req = new BundleFileRequest(GameConfig.AssetHome, new BundleFileInfo(BundleFileInfo.BundleType.Image, url.ToLower()));
+		BundleFileRequest req = new BundleFileRequest(GameConfig.AssetHome, new BundleFileInfo(BundleFileInfo.BundleType.Image, url.ToLower(), 1));
 		
 		
 		req.SuccessRequestEvent += delegate (IServerRequest request, object response) {

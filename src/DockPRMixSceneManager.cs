@@ -71,7 +71,7 @@ public class DockPRMixSceneManager : AbstractDockSceneController
 		}
 
 		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 1);
-		SingletonMonoBehaviour<LoadingManager>.Instance.Show("Prefabs/Common/HaroNowLoadingPrefab", false, false);
+		SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, false);
 
 		// When unit data is already cached, Start builds the list and dismisses the loading
 		// overlay instead; otherwise the request callback does it.
@@ -589,8 +589,8 @@ public class DockPRMixSceneManager : AbstractDockSceneController
 		// ゲーム進行するための「input」情報を格納
 		form.AddField("input", json);
 
-		// Unlike in Awake, this overlay is shown with a fourth argument of 60.
-		SingletonMonoBehaviour<LoadingManager>.Instance.Show("Prefabs/Common/HaroNowLoadingPrefab", false, false, 60);
+		// Unlike in Awake, this overlay is shown with a timeout argument of 60.
+		SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, false, 60);
 		StartCoroutine(request.Request(form));
 	}
 	#endregion

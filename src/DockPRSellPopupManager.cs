@@ -101,7 +101,7 @@ public class DockPRSellPopupManager : MonoBehaviour
 		SoundManager.Instance.LoadAndPlayUISE(SoundDiv.SE_PUSH_MENU_BUTTON.GetSoundName(), Evmelio.Common.SingletonMonoBehaviour<AudioClipLoader>.Instance);
 		string path = "/api/user/index";
 		path = "/api/unit/sell";
-		ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, useVersion: true);
+		ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, true);
 		loginRequest.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary jsonResponse)
 		{
 			DockResponseManager.m_response = new DockResponse();
@@ -126,10 +126,10 @@ public class DockPRSellPopupManager : MonoBehaviour
 					UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("MessagePopPanel").gameObject);
 				}
 				GameObject gameObject = UnityEngine.Object.Instantiate(SellChkPopPrefab);
-				IDictionary dictionary = jsonResponse["sell_result"] as IDictionary;
+				IDictionary sellResult = jsonResponse["sell_result"] as IDictionary;
 				// The funds shown come from the user dictionary captured in MessageSetting, not
 				// from this response.
-				gameObject.transform.Find("Popup/Container/Body/CheckText").GetComponent<UILabel>().text = $"{dictionary["sale_price"]}" + "で除隊させました。\n資金 " + $"{user["yeen"],0:#,0}";
+				gameObject.transform.Find("Popup/Container/Body/CheckText").GetComponent<UILabel>().text = $"{sellResult["sale_price"]}" + "で除隊させました。\n資金 " + $"{user["yeen"],0:#,0}";
 			}
 		};
 		loginRequest.FailRequestEvent += delegate(IServerRequest _, string reason)

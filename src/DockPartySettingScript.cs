@@ -102,8 +102,8 @@ public class DockPartySettingScript : AbstractDockSceneController
 			{
 				path += "?with_units=0&with_pilots=0";
 			}
-			Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", finishEventListen: false, forceOpen: true);
-			ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, useVersion: true);
+			Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
+			ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, true);
 			loginRequest.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary jsonResponse)
 			{
 				DockResponseManager.m_response = new DockResponse();
@@ -161,7 +161,7 @@ public class DockPartySettingScript : AbstractDockSceneController
 	/// </summary>
 	public void GetPartyInfoWithCost(string cost)
 	{
-		Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", finishEventListen: false, forceOpen: true);
+		Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
 		string path = "/api/user/index";
 		// path keeps its first value only if party_flag is neither 0 nor 1; the flag query then
 		// starts with '&' and no '?'.
@@ -180,7 +180,7 @@ public class DockPartySettingScript : AbstractDockSceneController
 		{
 			path += "&with_units=0&with_pilots=0";
 		}
-		ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, useVersion: true);
+		ServerRequestJson loginRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + path, ResponseType.Text, 0, 30f, true);
 		loginRequest.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary jsonResponse)
 		{
 			Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();

@@ -89,9 +89,9 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 			url += "?with_units=0&with_pilots=0"; //初回以外はいらない
 		}
 		// ローディング開始
-		LoadingManager.Instance.Show(message: null, image: null, prefabPath: "Prefabs/Common/HaroNowLoadingPrefab", hideBackground: false, dark: true, depth: 60);
+		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
         
-		ServerRequestJson request = ServerRequest.NewJsonRequest(domain: GameConfig.ServerDomain + url, responseType: ResponseType.Text);
+		ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url, ResponseType.Text);
 		// The error fields are read from req.Error before any data is stored. An error stops
 		// processing only when the code is nonzero and the message is not empty.
 		request.SuccessRequestEvent += (ServerRequestJson req, IDictionary jsonResponse) =>
@@ -164,7 +164,7 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 	/// </summary>
 	public void GetPartyInfoWithCost(string cost)
 	{		
-		LoadingManager.Instance.Show(message: null, image: null, prefabPath: "Prefabs/Common/HaroNowLoadingPrefab", hideBackground: false, dark: true, depth: 60);
+		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 		string url = "/api/user/index"; 		//UserInfo
 
 
@@ -184,7 +184,7 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 		if (!DockResponseManager.needToGetUnitsData) {
 			url += "&with_units=0&with_pilots=0"; //初回以外はいらない
 		}
-		ServerRequestJson request = ServerRequest.NewJsonRequest(domain: GameConfig.ServerDomain + url, responseType: ResponseType.Text);
+		ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url, ResponseType.Text);
 		// Loading is dismissed before the error check, so an error response also clears the
 		// overlay. Unlike Awake, no error dialog is shown here.
 		request.SuccessRequestEvent += (ServerRequestJson req, IDictionary jsonResponse) => {
@@ -210,13 +210,11 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 			}
 			DockResponseManager.party = jsonResponse["party"] as IList;
 
-			// Both branches read party_flag from a different component found by name, not from
-			// this object. Only the matching party slot is overwritten, so the other party keeps
-			// its earlier list.
-			if(GameObject.Find("DockPartySettingScript").GetComponent<DockPartySettingScript>().party_flag == 0){
+			// Only the matching party slot is overwritten, so the other party keeps its earlier list.
+			if(party_flag == 0){
 				DockResponseManager.party_attack = jsonResponse["party"] as IList;				
 			}
-			else if(GameObject.Find("DockPartySettingScript").GetComponent<DockPartySettingScript>().party_flag == 1){
+			else if(party_flag == 1){
 				DockResponseManager.party_defense = jsonResponse["party"] as IList;
 			}
 
@@ -420,8 +418,7 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 	}
 	
 	/// <summary>
-	/// Sets both current and origin costs from the upper bar's text, not from the user maxima read
-	/// just above. That text must parse as an int.
+	/// Sets both current and origin costs from the user's energy maxima.
 	/// </summary>
 	private void PartyCostSetting_Once()
 	{
@@ -434,12 +431,12 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 		IList list = DockResponseManager.party;
 		foreach (IDictionary dict in list) {
 			if(dict["party_type"].ToString() == "attack") {
-				party_cost_attack = int.Parse(UpperBarJSON.GetInstance().attack_energy_max.text);
-				party_cost_attack_origin = int.Parse(UpperBarJSON.GetInstance().attack_energy_max.text);
+				party_cost_attack = at_cost_max;
+				party_cost_attack_origin = at_cost_max;
 			}
 			else if(dict["party_type"].ToString() == "defense") {
-				party_cost_defense = int.Parse(UpperBarJSON.GetInstance().defense_energy_max.text);
-				party_cost_defense_origin = int.Parse(UpperBarJSON.GetInstance().defense_energy_max.text);
+				party_cost_defense = df_cost_max;
+				party_cost_defense_origin = df_cost_max;
 			}
 			// The label refresh runs on every loop pass, so it ends up showing the selected
 			// party's cost once both entries have been seen.

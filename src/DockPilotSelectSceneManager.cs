@@ -177,7 +177,7 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 				
 				var MSFrame = TabRoot.Find("MSFrame").gameObject;
 				
-				GameObject.Find ("DockImageManager").GetComponent<DockImage>().SetDataFromJson(imageManager, MSFrame);
+				GameObject.Find ("DockImageManager").GetComponent<DockImage>().SetDataFromJson(imageManager, MSFrame, DockImage.For.BOTH);
 				
 				ms_unit_id = obj ["unit_id"].ToString();
 				

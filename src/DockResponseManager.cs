@@ -366,7 +366,7 @@ public class DockResponseManager : UnityEngine.MonoBehaviour
 		long n = 0;
 		// Any bind entry for this unit id is set to 0 rather than removed, so GetPilotIdByUnit
 		// still reports "no pilot" for it.
-		long.TryParse( unit["unit_id"].ToString() , out n );
+		long.TryParse( unit["user_unit_id"].ToString() , out n );
 		if( n != 0 &&  _BindDic.ContainsKey(n) )
 			_BindDic [n] = 0;
 	}

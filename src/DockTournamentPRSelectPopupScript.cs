@@ -118,7 +118,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
 
     private void PRSelectResultSet()
     {
-        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiEmbarkPath, responseType: ResponseType.Text);
+        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiEmbarkPath, ResponseType.Text);
 
         request.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary jsonResponse)
 
@@ -277,7 +277,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
     public void ChgPriority(GameObject obj)
     {
         string apiUnitPath = "/api/unit/priority";
-        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiUnitPath, responseType: ResponseType.Text);
+        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiUnitPath, ResponseType.Text);
 
         // Only when there is no error does the sender's TweenScale play in reverse; on an error
         // the priority panel stays open.
@@ -403,7 +403,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
         cancelButton.isEnabled = false;
         decideButton.isEnabled = false;
 
-        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiEmbarkPath, responseType: ResponseType.Text);
+        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + apiEmbarkPath, ResponseType.Text);
         request.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary jsonResponse)
 
         {

@@ -70,7 +70,7 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 1);
 
 		// ローディング表示
-		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", isLoadingForGameCenter: false, isLockScreen: true);
+		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
 
 		// When units are already held, the request is skipped entirely and Start does the status
 		// setup and dismisses the loading overlay instead.
@@ -314,7 +314,7 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 		var sortManager = GameObject.Find("ListManager").GetComponent<SortManager>();
 		iconManager.onSelect = OnPressedIconButton;
 		iconManager.onLongSelect = OnLongPressedIconButton;
-		var units_sorting_data = iconManager.GetUnitSortData(alreadySelectedIDs, sort_type:0).ToList();
+		var units_sorting_data = iconManager.GetUnitSortData(alreadySelectedIDs, 0).ToList();
 		
 		int dataCount = 0;
 		if(up_pilot) {
@@ -368,7 +368,7 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 					}
 					index--;
 				}
-				iconManager.CreateMSIcon(units_sorting_data, item.Target, index, battle_id: 0);
+				iconManager.CreateMSIcon(units_sorting_data, item.Target, index, 0);
 				return;
 			},
 			() => {

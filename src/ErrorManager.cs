@@ -108,7 +108,7 @@ public class ErrorManager : SingletonMonoBehaviour<ErrorManager> {
 	/// <summary>
 	/// Show error popup at Login scene with error message json include : code message next . This function is required to update to return error after could log
 	/// </summary>
-	public void ShowError(int errorCode, string errorMessage, string link, string errorTitle_="") {
+	public void ShowError(int errorCode, string errorMessage, string link = null, string errorTitle_="") {
 		// -1, 401 and 410 pass no title so the table title is used; 303 skips the popup.
 		switch (errorCode)
 		{

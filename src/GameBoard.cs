@@ -142,7 +142,7 @@ public class GameBoard : GLMonoBehaviour
     public static void CleanUp()
     {
         MobileSuitManager.UnInit();
-        ObjectPoolManager.UnInit();
+        Evmelio.Manager.Battle.ObjectPoolManager.UnInit();
         RenderSettingManager.UnInit();
         BattleController.UnInit();
         AssetManager.UnInit(false);

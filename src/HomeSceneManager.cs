@@ -94,7 +94,7 @@ public class HomeSceneManager : AbstractSceneController
 
         // No retries and a 30 second timeout: a failed call goes straight to FailRequestEvent and
         // the error dialog.
-        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + endpoint, ResponseType.Text, maxRetryCount: 0, timeout: 30f, useEncryption: true);
+        var request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + endpoint, ResponseType.Text, 0, 30f, true);
         request.SuccessRequestEvent += (req, jsonResponse) => {
             StartCoroutine(this.PostProcessUserIndexDone(jsonResponse));
         };

@@ -98,8 +98,8 @@ public class LoadTargetControl : SingletonMonoBehaviour<LoadTargetControl> {
     /// <param name="resetLoading">If set to <c>true</c> reset loading.</param>
     /// <param name="pushToBackStack">If set to <c>true</c> push to back stack.</param>
     public static void LoadTarget(string targetScheme,bool resetLoading = false, bool pushToBackStack = true, bool showIndicator_ = true) {
-        // Calls made during a scene load are dropped; overlay, external and one-time popups clear
-        // the flag at once, scene loads clear it in LaunchScene.
+        // Calls made during a scene load are dropped; light, overlay, external and one-time popups
+        // clear the flag at once, scene loads clear it in LaunchScene.
         if (!transitioning) {
             transitioning = true;
 
@@ -144,6 +144,8 @@ public class LoadTargetControl : SingletonMonoBehaviour<LoadTargetControl> {
 				// e.g. "lightwebview:help" loads Host + "help.html".
 				string url = WebViewController.Host + targetScheme.Replace (SCHEME_LIGHT_WEB_VIEW, string.Empty) + ".html";
 				LightWebView.LoadURL (url);
+
+				transitioning = false;
 				
 			} else if (targetScheme.StartsWith (SCHEME_OVERLAY_WEB_VIEW)) {
 				targetScheme = targetScheme.Replace (SCHEME_OVERLAY_WEB_VIEW, string.Empty);

@@ -155,8 +155,8 @@ public class LoginBonusManagerScript : MonoBehaviour
     ServerRequestJson request = ServerRequest.NewJsonRequest(
       GameConfig.ServerDomain + "/api/user/login_bonus",
       ResponseType.Text,
-      retry:0,
-      timeout:30f, post:true
+      0,
+      30f, true
       );
     // A nonzero error code only logs, leaving this object and no bonus screen in place.
     request.SuccessRequestEvent += (ServerRequestJson req, System.Collections.IDictionary jsonDictionary) => {

@@ -62,7 +62,7 @@ public class MSAwakeListSceneManager : AbstractDockSceneController {
 		// leaves list building to the response handler.
 		DockResponseManager.needToGetUnitsData = true;
 
-		ServerRequestJson req_unit_index = CreateCommonRequest(GameConfig.ServerDomain + "/api/unit/index");
+		ServerRequestJson req_unit_index = CreateCommonRequest(GameConfig.ServerDomain + "/api/unit/index", ResponseType.Text);
 		req_unit_index.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary response) {
 			// An error is shown only when both a nonzero code and a non-empty message are present.
 			// Any other response falls through to building the list.

@@ -67,7 +67,7 @@ public class MSListSceneManager : AbstractDockSceneController {
 		// which it only takes in standalone mode.
 		DockResponseManager.needToGetUnitsData = true;
 
-		ServerRequestJson req_unit_index = CreateCommonRequest(GameConfig.ServerDomain + "/api/unit/index");
+		ServerRequestJson req_unit_index = CreateCommonRequest(GameConfig.ServerDomain + "/api/unit/index", ResponseType.Text);
 		req_unit_index.SuccessRequestEvent += delegate(ServerRequestJson req, IDictionary response) {
 			// An error shows only when both the code and the message are set; otherwise the list
 			// is built.

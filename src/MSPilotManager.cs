@@ -161,7 +161,7 @@ public class MSPilotManager : BaseNGUIView {
             yield return null;
         }
 
-        var req = new BundleFileRequest(GameConfig.AssetHome, new BundleFileInfo(BundleFileInfo.BundleType.Image, url));
+        var req = new BundleFileRequest(GameConfig.AssetHome, new BundleFileInfo(BundleFileInfo.BundleType.Image, url, 1));
         req.SuccessRequestEvent += (request, response) => {
 
             var asset = response as AssetBundle;

@@ -72,7 +72,7 @@ public class MSPopSaleScript : MonoBehaviour {
 				
 				// Total price is kept by adding or taking away this icon's Price label, parsed as
 				// an int, when it is ticked or unticked.
-				int total = saleController.GetComponent<DockSaleSceneManager> ().total_price;
+				long total = saleController.GetComponent<DockSaleSceneManager> ().total_price;
 				
 				if (chkFrame.activeSelf) {
 					
@@ -113,7 +113,7 @@ public class MSPopSaleScript : MonoBehaviour {
 				}
 			} else {
 				
-				int total = saleController.total_price;
+				long total = saleController.total_price;
 				
 				if (chkFrame.activeSelf) {
 					
@@ -160,7 +160,7 @@ public class MSPopSaleScript : MonoBehaviour {
 			saleController = GameObject.Find("DockPilotSaleSceneScript").GetComponent<DockPilotSaleSceneManager>();
 		}
 		
-		int total = saleController.total_price;
+		long total = saleController.total_price;
 		
 		if(chkFrame.activeSelf)
 		{
@@ -214,7 +214,7 @@ public class MSPopSaleScript : MonoBehaviour {
 		}
 	}
 	
-	private void SetSelectSale(int totalPrice)
+	private void SetSelectSale(long totalPrice)
 	{
 		saleController.total_price = totalPrice;
 		

@@ -230,9 +230,6 @@ public class MainLoginScript : AbstractSceneController
 	{
 	}
 	
-	/// <summary>
-	/// action_ is never read. Whatever follows login always runs through OnLoginRequestSucceeded.
-	/// </summary>
 	private void LoginAPI(UnityAction action_ = null)
 	{
   	/// login
@@ -240,6 +237,7 @@ public class MainLoginScript : AbstractSceneController
 			FenvaTo.ServerRequest.ResponseType.Text,
 			0, 30f );
 		req.SuccessRequestEvent += OnLoginRequestSucceeded;
+		if(action_ != null) req.SuccessRequestEvent += (r, d) => action_();
 		req.FailRequestEvent += OnRequestFailed;
 		req.TimeoutEvent += OnRequestTimeout;
 		loginForm = new WWWForm();
@@ -622,8 +620,8 @@ public class MainLoginScript : AbstractSceneController
 				if(_loginIDict.Contains("menu")) {
 					overallDataDict["menu"] = _loginIDict["menu"];
 				}
-				if(_loginIDict.Contains("footer_menu")) {
-					overallDataDict["footer_menu"] = _loginIDict["footer_menu"];
+				if(_loginIDict.Contains("footer_status")) {
+					overallDataDict["footer_status"] = _loginIDict["footer_status"];
 				}
 			} else {
 				bool shouldRedirect = false;

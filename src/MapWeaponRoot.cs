@@ -559,7 +559,7 @@ public class MapWeaponRoot : MonoBehaviour
 			attackObjMS.ModelDisable();
 		}
 
-		ObjectPoolManager.ClearObjectsByLifeSpan();
+		Evmelio.Manager.Battle.ObjectPoolManager.ClearObjectsByLifeSpan();
 		MobileSuitManager.Save();
 		
 	}

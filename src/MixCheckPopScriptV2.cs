@@ -88,6 +88,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 	public void PopInit(DockMSMixSceneManagerV2 _dockMSMixSceneManagerV2, List<GameObject> _disableTarget)
 	{
 		this.dockMSMixSceneManagerV2 = _dockMSMixSceneManagerV2;
+		this.desitionBtnLabel = desitionBtn.GetComponentInChildren<UILabel>();
 		this.disableTarget = _disableTarget.ToArray();
 		// Targets behind the popup are hidden while it is open. removeMenu turns them back on, so
 		// every open must end there.

@@ -125,7 +125,7 @@ public class MobileSuit : MonoBehaviour {
     IEnumerator LoadMap()
     {
         AssetManager.LoadCacheOrDownLoadObject(
-            assetBundlePath: "3d_map_" + fieldName,
+            assetName: "3d_map_" + fieldName,
             version: AssetManager.AssetBundleNameToVersion("3d_map_" + fieldName),
             type: typeof(GameObject),
             callback: (obj, info) => {
@@ -141,9 +141,9 @@ public class MobileSuit : MonoBehaviour {
                 this.mapData3DLoadedFlg = true;
 
             },
-            option: null,
-            dir: "Model"
-            , dummyPath: "Dummy/Battle/ms_dummy"
+            userInfo: null,
+            middleFilePath: "Model"
+            , dataLossPath: "Dummy/Battle/ms_dummy"
         );
 
         AssetManager.LoadCacheOrDownLoadObject(

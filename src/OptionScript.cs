@@ -115,6 +115,7 @@ public class OptionScript : MonoBehaviour {
 		// entries for modes 0 to 2.
 		m_battleModeToggles[batleMode].startsActive = true;
 		m_singlePanel.SetActive(true);
+		InvokeRepeating(INVOKE_UPDATE_REST_TIME, 0f, 1f);
 	}
 	
 	/// <summary>

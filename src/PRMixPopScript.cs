@@ -95,7 +95,7 @@ public class PRMixPopScript : MonoBehaviour
 	{
 			var urlPath = "/api/unit/mix_pilot";
 			var req = ServerRequest.NewJsonRequest (FenvaTo.GameConfig.ServerDomain + urlPath, ResponseType.Text);
-			req.SuccessRequestEvent += (ServerRequestJson request, IDictionary jsonResponse) => {			
+			req.SuccessRequestEvent += (ServerRequestJson jsonRequest, IDictionary jsonResponse) => {			
 					// レスポンスのセット
 					DockResponseManager.m_response = new DockResponse();
 					DockResponseManager.m_response.error = new Error();
@@ -103,7 +103,7 @@ public class PRMixPopScript : MonoBehaviour
 					// Every response carries a new nonce, and the next request posts it back as
 					// post_nonce.
 					DockResponseManager.m_response.nonce = jsonResponse["nonce"]  as string;
-					var errorDic = request.Error as IDictionary;
+					var errorDic = jsonRequest.Error as IDictionary;
 					// MiniJSON gives integers as boxed long, so they must be unboxed to long
 					// before narrowing to int.
 					DockResponseManager.m_response.error.error_code = (int)(long)errorDic["error_code"];

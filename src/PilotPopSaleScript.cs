@@ -22,7 +22,7 @@ public class PilotPopSaleScript : MonoBehaviour
     }
     public void SelectMSIcon()
     {
-        int total_price = GameObject.Find("DockPilotSaleSceneScript").GetComponent<DockPilotSaleSceneManager>().total_price;
+        long total_price = GameObject.Find("DockPilotSaleSceneScript").GetComponent<DockPilotSaleSceneManager>().total_price;
         // An active ChkFrame marks the icon as selected. Deselecting reverses the count, the list
         // entry and the price.
         if (gameObject.transform.FindChild("ChkFrame").gameObject.activeSelf == true)

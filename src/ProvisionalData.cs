@@ -58,7 +58,7 @@ public class ProvisionalData : SingletonMonoBehaviour<ProvisionalData>
 	/// </summary>
 	/// <param name="key">Key.</param>
 	/// <param name="removeAfterGet">If set to <c>true</c> remove after get.</param>
-	public object GetData(string key, bool removeAfterGet)
+	public object GetData(string key, bool removeAfterGet = false)
 	{
 		if(provisionalData.ContainsKey(key))
 		{

@@ -108,10 +108,10 @@ public class PvpPartyManager : MissionPartyManager
                     Transform transform3 = transform.Find(string.Format("Slot_B{1}", num4, num5));
                     // A slots take offsets 0 to 2 and B slots take 3 to 5 within the block of six
                     // starting at num3.
-                    this._goPlaceables[num3] = transform2.Find("Impossible").gameObject;
-                    this._goPlaceables[num3 + 3] = transform3.Find("Impossible").gameObject;
-                    this._goGrids[num3] = transform2.Find("Grid").gameObject;
-                    this._goGrids[num3 + 3] = transform3.Find("Grid").gameObject;
+                    this._goPlaceables[num3 + j] = transform2.Find("Impossible").gameObject;
+                    this._goPlaceables[num3 + j + 3] = transform3.Find("Impossible").gameObject;
+                    this._goGrids[num3 + j] = transform2.Find("Grid").gameObject;
+                    this._goGrids[num3 + j + 3] = transform3.Find("Grid").gameObject;
                 }
                 num3 += 6;
                 this._parties[num++] = gameObject;

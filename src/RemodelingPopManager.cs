@@ -116,7 +116,7 @@ public class RemodelingPopManager : MonoBehaviour
         };
 
         string assetName = "item_" + String.Format("{0:0000}", itemId) + ".png";
-        string assetVersion = AssetManager.AssetBundleNameToVersion(assetName);
+        int assetVersion = AssetManager.AssetBundleNameToVersion(assetName);
 
         AssetManager.LoadCacheOrDownLoadObject(assetName
                                                , assetVersion

@@ -122,12 +122,12 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
 	}
 
 	/// <summary>
-	/// popUPManager comes only from InitSet, so InitSet must run before any flow that reaches this
-	/// call.
+	/// popUPManager comes only from InitSet (the model viewer); the web view flows have none.
 	/// </summary>
 	void ChangePhotoSystem(bool isFlg)
 	{
-		popUPManager.ChangePhotoSystem (isFlg); 
+		if (popUPManager != null)
+			popUPManager.ChangePhotoSystem (isFlg); 
 	}
 
 	/// <summary>

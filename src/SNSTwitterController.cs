@@ -912,7 +912,7 @@ public class SNSTwitterController : MonoBehaviour
                 inputtedPinCode,
                 InputPinCodeCallbackInLoginMode));
             }
-
+            else
             StartCoroutine(Twitter.API.GetAccessToken(
                 CONSUMER_KEY,
                 CONSUMER_SECRET,

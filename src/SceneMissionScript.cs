@@ -545,7 +545,7 @@ public class SceneMissionScript : MonoBehaviour
 			else if (timing == (int)TalkScript.CONVERSATION_TIMING.BEFORE_ACTION )
 			{
 				
-				this.m_gameBoard.SetCenterPlayerCamera(OCC_TYPE.ENEMY);
+				this.m_gameBoard.SetCenterPlayerCamera(OCC_TYPE.ENEMY, 0.5f);
 			}
 
 			m_uiConversation.Create(convarslist.ToArray());
@@ -729,7 +729,7 @@ public class SceneMissionScript : MonoBehaviour
 	private void OpenMissionStartWindow()
 	{
 		// 攻撃側にカメラスケールを合わせる
-		m_gameBoard.SetCenterPlayerCamera(OCC_TYPE.ALLY);
+		m_gameBoard.SetCenterPlayerCamera(OCC_TYPE.ALLY, 0.5f);
 
 		m_infoWindow = (UIInfoWindowScript)UnityEngine.Object.Instantiate(m_infoWindowPrefab);
 		m_infoWindow.Init(()=>{
@@ -1192,7 +1192,7 @@ public class SceneMissionScript : MonoBehaviour
 		}
 
 		// アッパー初期化
-		m_upBar.Create(this.m_missionResponse.user, isMission : false);
+		m_upBar.Create(this.m_missionResponse.user, false);
 
 		if(TitleSceneScript.mRaidType > 0) {
 			// レイドではアッパーの不要な機能を使えなくしておく。
@@ -1272,7 +1272,7 @@ public class SceneMissionScript : MonoBehaviour
 						if (info.statusCode == ConnectResponceInfo.STATUS_CODE.OK)
 						{
 							BattleController._BackgroundGameObject = UnityEngine.Object.Instantiate(obj as GameObject, Vector3.zero, Quaternion.identity) as GameObject;
-							ObjectPoolManager.InitPool(0, BattleController._BackgroundGameObject, 1, true);
+							Evmelio.Manager.Battle.ObjectPoolManager.InitPool(0, BattleController._BackgroundGameObject, 1, true);
 						}
 					},
 					null,
@@ -1383,7 +1383,7 @@ public class SceneMissionScript : MonoBehaviour
 
 	private void BackgroundPoolMSTaskDone(int unitId, GameObject go)
 	{
-		ObjectPoolManager.InitPool(unitId, go, 5, true);
+		Evmelio.Manager.Battle.ObjectPoolManager.InitPool(unitId, go, 5, true);
 	}
 
 	private IEnumerator IEWaitUntilRequestDone()

@@ -585,7 +585,7 @@ public class SortPopV2 : MonoBehaviour
                     rebuildController.SetBlockToIcon(item.Target);
                 }
 
-                iconManager.onListUpdate();
+                iconManager.onListUpdate.Invoke();
             },
             () =>
             {

@@ -281,6 +281,30 @@ public class SoundManager
 	}
 
 	/// <summary>
+	/// 名前からSE再生(設定とバンドル読み込みはSoundManagerScriptが行う)
+	/// </summary>
+	public static void playSE(string seName)
+	{
+		SoundManagerScript.Instance.PlaySE(seName);
+	}
+
+	/// <summary>
+	/// 名前からBGM再生(BGMは常にループする)
+	/// </summary>
+	public static void setBGMtoPlay(string bgmName, int version, bool isLoop)
+	{
+		SoundManagerScript.Instance.PlayBGM(bgmName);
+	}
+
+	/// <summary>
+	/// BGM停止
+	/// </summary>
+	public static void stopBGM()
+	{
+		SoundManagerScript.Instance.StopBGM();
+	}
+
+	/// <summary>
 	/// クロスフェードシーケンスの作成
 	/// </summary>
 	/// <param name="fadeInTarget"></param>

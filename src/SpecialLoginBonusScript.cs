@@ -173,7 +173,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
                         iconHolder = spItemBoxGroup2.transform.Find(itemObjectName + "/IconHolder");
                     }
 
-                    if (specialLoginBonusData.data.bonusSheet[itemNum-1].isHighlight == true)
+                    if (specialLoginBonusData.data.bonusSheet[i - 1].isHighlight == true)
                     {
                         //レアアイテムの場合、枠を光らせる
                         iconHolder.parent.Find("isRareFrame").gameObject.SetActive(true);
@@ -189,7 +189,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
                     iconHolder.GetComponent<UITexture>().mainTexture = LoadItemImage(specialLoginBonusData.data.bonusSheet[i - 1].id);
 
                     //アイテム個数をセット
-                    int count = specialLoginBonusData.data.bonusSheet[itemNum - 1].count;
+                    int count = specialLoginBonusData.data.bonusSheet[i - 1].count;
                     this.SetItemCount(iconHolder, count, "sheet");
 
                     //受け取り済みアイテムの場合、受け取り済みアイテムスプライトを表示する

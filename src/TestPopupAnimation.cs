@@ -34,7 +34,7 @@ public class TestPopupAnimation : MonoBehaviour {
 		if (GUI.Button (new Rect(Screen.width/2 - BUTTON_WIDTH*scale/2, Screen.height - BUTTON_HEIGHT*scale/2, BUTTON_WIDTH*scale, BUTTON_HEIGHT*scale), "Popup!")) {
 			GameObject popup = Instantiate(popupPrefab) as GameObject;
 			NewsPopup popopScr = popup.GetComponent<NewsPopup>();
-			popopScr.Show("News", newsList);
+			popopScr.Show("News", Evmelio.Api.Utils.DecodeJson<Evmelio.Api.Common.News[]>(Json.Serialize(newsList)));
 		}
 	}
 

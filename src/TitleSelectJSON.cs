@@ -109,7 +109,7 @@ public class TitleSelectJSON : MonoBehaviour {
 		upberjson.GetComponentInParent<UpperBarJSON>().SetBackToHome(new Action(()=> {
 			// Going home tears down the title briefing root held by the TitleSelectManager
 			// singleton.
-			Destroy(Evmelio.Common.SingletonMonoBehaviour<TitleSelectManager>.Instance.m_TitleBriefingRoot.gameObject);
+			Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
 		}));
 
 		upberjson.PlayTitleBGM ();

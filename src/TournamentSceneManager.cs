@@ -109,8 +109,8 @@ public class TournamentSceneManager : AbstractSceneController
 	protected override void Awake()
 	{
 		base.Awake();
-		// Combine adds this handler alongside any already registered rather than replacing them.
-		base.commonMenuManager.onClick = (CommonMenuManager.OnClick)System.Delegate.Combine(base.commonMenuManager.onClick, new CommonMenuManager.OnClick(OnClickMenu));
+		// += adds this handler alongside any already registered rather than replacing them.
+		base.commonMenuManager.onClick += OnClickMenu;
 		base.commonMenuManager.SetBackgroundPosition(CommonMenuManager.MenuType.MENU);
 		// Registered before the request starts so the response cannot be missed. OnInfoResponse
 		// removes it, so it fires once.
@@ -219,16 +219,16 @@ public class TournamentSceneManager : AbstractSceneController
 			}
 		}
 		// Clear all three tabs first so that exactly one ends up checked.
-		_best32Button.Checked(state: false);
-		_best8Button.Checked(state: false);
-		_best2Button.Checked(state: false);
+		_best32Button.Checked(false);
+		_best8Button.Checked(false);
+		_best2Button.Checked(false);
 		if (_state == State.BEST32)
 		{
 			_blockInfo.SetActive(value: true);
 			_normalView.SetActive(value: true);
 			_finalView.SetActive(value: false);
 			_nextRound.text = "ベスト8";
-			_best32Button.Checked(state: true);
+			_best32Button.Checked(true);
 		}
 		else if (_state == State.BEST8)
 		{
@@ -236,14 +236,14 @@ public class TournamentSceneManager : AbstractSceneController
 			_normalView.SetActive(value: true);
 			_finalView.SetActive(value: false);
 			_nextRound.text = "決勝戦";
-			_best8Button.Checked(state: true);
+			_best8Button.Checked(true);
 		}
 		else
 		{
 			_blockInfo.SetActive(value: false);
 			_normalView.SetActive(value: false);
 			_finalView.SetActive(value: true);
-			_best2Button.Checked(state: true);
+			_best2Button.Checked(true);
 		}
 		// Tabs are hidden when no openable battle exists for their round. Nothing in this class
 		// shows them again.
@@ -424,7 +424,7 @@ public class TournamentSceneManager : AbstractSceneController
 		};
 		// The loader goes up before the request starts. The success, fail and timeout handlers
 		// each dismiss it.
-		SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", useBlackoutUI: false, autoDismiss: true, 60);
+		SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 		StartCoroutine(serverRequestJson.Request());
 	}
 }

@@ -187,7 +187,7 @@ public class TutorialDockPilotSelectSceneManager : AbstractDockSceneController
                 }
                 //MSのスプライト反映
                 GameObject imageFrame = GameObject.Find("DockRoot/StatusWindow/MSFrame").transform.gameObject;
-                GameObject.Find("DockImageManager").GetComponent<DockImage>().SetDataFromJson(pilot_unit, imageFrame);
+                GameObject.Find("DockImageManager").GetComponent<DockImage>().SetDataFromJson(pilot_unit, imageFrame, DockImage.For.BOTH);
                 //MSのunit_id
                 ms_unit_id = unit["unit_id"].ToString();
                 //MSのname反映

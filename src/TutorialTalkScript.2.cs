@@ -154,7 +154,7 @@ public class TutorialTalkScript : TalkScript {
 		// The array is copied, so later changes to the caller's array do not alter the running
 		// tutorial.
 		this.talk_info = (TutorialTalkInfo[])talkInfo.Clone();
-		this.cjv = this.talk_info;
+		this.talkInfo = this.talk_info;
 		this.SetSpeechInfo(this.now_window);
 	}
 

@@ -114,7 +114,7 @@ public class TutorialJSONData : ScriptableObject {
             ""pilot"": 0
         },
 		{
-            ""ms"": 4005
+            ""ms"": 4005,
 			""pilot"": 0
         }
     ],

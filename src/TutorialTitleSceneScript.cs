@@ -212,7 +212,7 @@ public class TutorialTitleSceneScript : TitleSceneScript {
     /// a failed request is only logged.
     /// </summary>
     private IEnumerator SkipTutorial() {
-        ServerRequestJson req = ServerRequest.NewJsonRequest(FenvaTo.GameConfig.ServerDomain + "/api/tutorial/start/next/TutorialTitleSelect", ResponseType.Text, timeout: 30f);
+        ServerRequestJson req = ServerRequest.NewJsonRequest(FenvaTo.GameConfig.ServerDomain + "/api/tutorial/start/next/TutorialTitleSelect", ResponseType.Text, 0, 30f);
         req.FailRequestEvent += OnFailedEvent;
         yield return StartCoroutine(req.Request(null));
 

@@ -345,8 +345,8 @@ public class TutorialUIBriefingScript : UIBriefingScript
         }
 
         FenvaTo.ServerRequest.BundleFileRequest bundleRequest = new FenvaTo.ServerRequest.BundleFileRequest(
-            Url : FenvaTo.GameConfig.AssetHome,
-            BundleInfo : new FenvaTo.BundleFileInfo(
+            FenvaTo.GameConfig.AssetHome,
+            new FenvaTo.BundleFileInfo(
                 FenvaTo.BundleFileInfo.BundleType.Image,
                 folderName + fileName + texture_name + ".png",
                 1

@@ -234,7 +234,7 @@ public class UpperBarJSON : MonoBehaviour
         set { bp.text = value.ToString(); }
     }
 
-    public int m_SelectTitle { get; set; }
+    public int m_SelectTitle { get; set; } = -1;
     public int m_SelectMission { get; set; }
 
     #endregion
@@ -352,6 +352,31 @@ public class UpperBarJSON : MonoBehaviour
                 degreeView.SetDataFromJson(up_bar);
             }
         }
+    }
+
+    /// <summary>
+    /// APIのユーザー情報からパーツを生成する (isMission: the callers' flag; the bar shows the same either way)
+    /// </summary>
+    public void Create(GameUser user, bool isMission = false)
+    {
+        UpperBarResponse up_bar = new UpperBarResponse();
+        up_bar.name = user.name;
+        up_bar.level = user.level;
+        up_bar.energy = user.energy;
+        up_bar.energy_max = user.energy_max;
+        up_bar.attack_energy = user.attack_energy;
+        up_bar.attack_energy_max = user.attack_energy_max;
+        up_bar.defense_energy = user.defense_energy;
+        up_bar.defense_energy_max = user.defense_energy_max;
+        up_bar.exp = user.exp;
+        up_bar.next_level_exp = user.next_level_exp;
+        up_bar.friend = user.friend;
+        up_bar.friend_max = user.friend_max;
+        up_bar.yeen = user.yeen;
+        up_bar.param_point = user.param_point;
+        up_bar.degreeIdStr = user.degree_icon_img_id.ToString();
+        up_bar.degreeDisplayName = user.degree_display_name;
+        Create(up_bar);
     }
 
     /// <summary>

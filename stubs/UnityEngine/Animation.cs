@@ -117,11 +117,11 @@ namespace UnityEngine
 
 		public void SetBool (string name, bool value) { SetBool (StringToHash (name), value); }
 
-		void SetBool (int id, bool value) { parameters [id] = value; }
+		public void SetBool (int id, bool value) { parameters [id] = value; }
 
 		public void SetInteger (string name, int value) { SetInteger (StringToHash (name), value); }
 
-		void SetInteger (int id, int value) { parameters [id] = value; }
+		public void SetInteger (int id, int value) { parameters [id] = value; }
 
 		public int GetInteger (string name) { return Get<int> (StringToHash (name)); }
 
@@ -132,6 +132,8 @@ namespace UnityEngine
 		public void Play (string stateName) { this.stateName = stateName; }
 
 		public void Play (string stateName, int layer, float normalizedTime) { this.stateName = stateName; }
+
+		public void Play (int stateNameHash) { this.stateName = stateNameHash.ToString (); }
 
 		public void Update (float deltaTime) { }
 

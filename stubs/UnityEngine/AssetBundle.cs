@@ -5,12 +5,13 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	// The bundle's data is not read: each asset asked for is a blank placeholder of the type asked for.
+	// The bundle's data is not read: each asset asked for is a blank placeholder of the type asked for,
+	// and the whole bundle holds the asset that the host supplied under the bundle's file name, if any.
 	public class AssetBundle : Object
 	{
 		internal AssetBundle (string name) { this.name = name; }
 
-		public Object mainAsset { get { return Resources.Placeholder (name, typeof (GameObject)); } }
+		public Object mainAsset { get { return Resources.Supplied.TryGetValue (name, out Object asset) ? asset : Resources.Placeholder (name, typeof (GameObject)); } }
 
 		public static AssetBundleCreateRequest LoadFromMemoryAsync (byte[] binary)
 		{
@@ -30,6 +31,8 @@ namespace UnityEngine
 		public AssetBundleRequest LoadAllAssetsAsync () { return AssetBundleRequest.Done (LoadAllAssets ()); }
 
 		public AssetBundleRequest LoadAllAssetsAsync<T> () where T : Object { return AssetBundleRequest.Done (new [] { Resources.Placeholder (name, typeof (T)) }); }
+
+		public AssetBundleRequest LoadAllAssetsAsync (Type type) { return AssetBundleRequest.Done (new [] { Resources.Placeholder (name, type) }); }
 
 		public void Unload (bool unloadAllLoadedObjects) { destroyed = true; }
 	}

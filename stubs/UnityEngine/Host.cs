@@ -7,7 +7,7 @@ using System.Reflection;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Runs the frames that Unity would run: Start, Update, coroutines, invokes, LateUpdate,
+	/// Runs the frames that Unity would run: Start, FixedUpdate, Update, coroutines, invokes, LateUpdate,
 	/// then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
 	/// </summary>
 	public static class Host
@@ -69,6 +69,7 @@ namespace UnityEngine
 					if (Invoke (m, "Start", null, out bool found) is IEnumerator routine) Run (m, routine, null);
 				}
 			}
+			Broadcast ("FixedUpdate");
 			Broadcast ("Update");
 			foreach (Coroutine co in coroutines.ToArray ()) {
 				if (!co.done && !co.endOfFrame && Ready (co)) Step (co);
@@ -105,6 +106,7 @@ namespace UnityEngine
 			invocations.Clear ();
 			destroys.Clear ();
 			ScenesRequested.Clear ();
+			Resources.Supplied.Clear ();
 			time = unscaledTime = 0f;
 			frameCount = 0;
 			Time.timeScale = 1f;

@@ -11,7 +11,7 @@ namespace UnityEngine
 		internal float z;
 		internal float w;
 
-		internal Quaternion (float x, float y, float z, float w)
+		public Quaternion (float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;

@@ -9,9 +9,11 @@ namespace UnityEngine
 		internal int widthValue;
 		internal int heightValue;
 
-		public int width { get { return widthValue; } }
+		public int width { get { return widthValue; } set { Resize (value, heightValue); } }
 
-		public int height { get { return heightValue; } }
+		public int height { get { return heightValue; } set { Resize (widthValue, value); } }
+
+		internal virtual void Resize (int w, int h) { widthValue = w; heightValue = h; }
 	}
 
 	// Pixels are kept for real (read, written, packed, encoded); nothing is uploaded to a GPU.
@@ -28,7 +30,7 @@ namespace UnityEngine
 
 		internal Texture2D () : this (2, 2) { }
 
-		void Resize (int w, int h)
+		internal override void Resize (int w, int h)
 		{
 			widthValue = w;
 			heightValue = h;

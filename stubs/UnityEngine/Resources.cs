@@ -7,10 +7,14 @@ namespace UnityEngine
 	{
 		public static T Load<T> (string path) where T : Object { return (T)Load (path, typeof (T)); }
 
-		public static Object Load (string path) { return Load (path, typeof (GameObject)); }
+		/// <summary>Stand-in only: assets that the host supplies by path, as Unity's asset files are not here.</summary>
+		public static readonly System.Collections.Generic.Dictionary<string, Object> Supplied = new System.Collections.Generic.Dictionary<string, Object> ();
+
+		public static Object Load (string path) { return Supplied.TryGetValue (path, out Object asset) ? asset : Load (path, typeof (GameObject)); }
 
 		public static Object Load (string path, Type systemTypeInstance)
 		{
+			if (Supplied.TryGetValue (path, out Object asset)) return asset is GameObject go && typeof (Component).IsAssignableFrom (systemTypeInstance) ? go.GetComponent (systemTypeInstance) : asset;
 			return Placeholder (path.Substring (path.LastIndexOf ('/') + 1), systemTypeInstance);
 		}
 

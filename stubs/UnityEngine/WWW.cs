@@ -10,7 +10,8 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient ();
+		// Like Unity's WWW, keeps no cookies: a Cookie header goes out only when the caller sets one.
+		static readonly HttpClient client = new HttpClient (new HttpClientHandler { UseCookies = false });
 		static readonly List<WWW> inFlight = new List<WWW> ();
 
 		readonly CancellationTokenSource cancel = new CancellationTokenSource ();

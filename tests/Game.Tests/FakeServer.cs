@@ -20,13 +20,21 @@ namespace Game.Tests
 		public readonly string Url;
 		public readonly List<KeyValuePair<string, string>> Requests = new List<KeyValuePair<string, string>> ();
 		public readonly Dictionary<string, string> Headers = new Dictionary<string, string> ();
+		/// <summary>The Cookie header of each request, in order (null when none was sent).</summary>
+		public readonly List<string> Cookies = new List<string> ();
+
+		// One port for the whole run, as the game keeps one server domain: ApiManager caches each
+		// request's URL on its first use.
+		static int port;
 
 		public FakeServer ()
 		{
-			var probe = new TcpListener (IPAddress.Loopback, 0);
-			probe.Start ();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop ();
+			if (port == 0) {
+				var probe = new TcpListener (IPAddress.Loopback, 0);
+				probe.Start ();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop ();
+			}
 			Url = "http://127.0.0.1:" + port;
 			listener.Prefixes.Add (Url + "/");
 			listener.Start ();
@@ -54,15 +62,19 @@ namespace Game.Tests
 				string path = context.Request.Url.AbsolutePath;
 				Func<string, string> respond = null;
 				lock (routes) {
-					lock (Requests) Requests.Add (new KeyValuePair<string, string> (path, body));
+					lock (Requests) { Requests.Add (new KeyValuePair<string, string> (path, body)); Cookies.Add (context.Request.Headers ["Cookie"]); }
 					foreach (var route in routes) if (path.EndsWith (route.Key)) respond = route.Value;
 				}
 				byte[] answer = Encoding.UTF8.GetBytes (respond == null ? "" : respond (body));
-				context.Response.StatusCode = respond == null ? 404 : 200;
-				foreach (var header in Headers) context.Response.Headers [header.Key] = header.Value;
-				context.Response.ContentType = "application/json";
-				context.Response.OutputStream.Write (answer, 0, answer.Length);
-				context.Response.Close ();
+				try {
+					context.Response.StatusCode = respond == null ? 404 : 200;
+					foreach (var header in Headers) context.Response.Headers [header.Key] = header.Value;
+					context.Response.ContentType = "application/json";
+					context.Response.OutputStream.Write (answer, 0, answer.Length);
+					context.Response.Close ();
+				} catch (Exception) {
+					return;	// the test ended and stopped the server while this request was answered
+				}
 			}
 		}
 

@@ -66,6 +66,7 @@ namespace Evmelio.Chronicle
 
 		protected override void OnAnimationFinished()
 		{
+			base.OnAnimationFinished();
 			// Wired up only after the enter animation ends, so the party manager does not load
 			// during the transition.
 			_partyManager.AddRawResponseListener(OnRawReponse);

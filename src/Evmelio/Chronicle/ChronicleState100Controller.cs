@@ -34,7 +34,7 @@ namespace Evmelio.Chronicle
             // The create reply is read only once the opening animation has finished.
             Api.Events.Chronicle.Create createMissionResult = ApiManager.GetResponse<Api.Events.Chronicle.Create>();
 
-            ChronicleManager.RemoveAllStates(ChronicleManager.STATE.STATE_100);
+            ChronicleManager.RemoveAllStates(new ChronicleManager.STATE[] { ChronicleManager.STATE.STATE_100 });
             // The flag is cleared before Create so the mission is built from this response rather
             // than from any earlier battle state.
             EventMissionManager.BattleInitialized = false;

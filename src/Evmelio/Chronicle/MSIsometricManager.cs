@@ -11,6 +11,9 @@ namespace Evmelio.Chronicle
 {
     public class MSIsometricManager : Evmelio.Common.SingletonMonoBehaviour<MSIsometricManager>
     {
+        // Passed as the shot count: a mission figure turns through six facings (SpriteForce wraps at 6).
+        public enum FromKind { Mission = 6 }
+
         [SerializeField]
         RenderTexture MSRenderToTexture;
 

@@ -38,9 +38,6 @@ namespace Evmelio.DockV2
         protected override void OnStateEnter(int state_)
         {
             base.OnStateEnter (state_);
-            // Entering this state requests state 10 again, which assumes the base or manager
-            // ignores a change to the current state.
-            DockV2Manager.Instance.ChangeState(10);
         }
         
         /// <summary>

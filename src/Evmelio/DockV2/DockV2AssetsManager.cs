@@ -234,7 +234,7 @@ namespace Evmelio.DockV2
 				yield return null;
 			}
 
-			var req = new FenvaTo.ServerRequest.BundleFileRequest (GameConfig.AssetHome, new BundleFileInfo(type, url));
+			var req = new FenvaTo.ServerRequest.BundleFileRequest (GameConfig.AssetHome, new BundleFileInfo(type, url, 1));
 			req.SuccessRequestEvent += delegate(FenvaTo.ServerRequest.IServerRequest request, object response) {
 
 				var a_bundle = response as AssetBundle;

@@ -11,11 +11,8 @@ namespace Evmelio.DockV2
 		[SerializeField]
 		protected bool _reverse;
 
-		/// <summary>
-		/// Goes to the configured state; _reverse is not passed on.
-		/// </summary>
 		public void OnClick() {
-			DockV2Manager.Instance.ChangeState(_changeState);
+			DockV2Manager.Instance.ChangeState((int)_changeState, _reverse);
 		}
 	}
 }

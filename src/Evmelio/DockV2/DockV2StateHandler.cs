@@ -23,7 +23,7 @@ namespace Evmelio.DockV2
         public override void OnStateExit(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
         {
             if (_StateExitEvent.ContainsKey (_lastState)) {
-                _StateExitEvent [_lastState] (_lastState);
+                _StateExitEvent [_lastState].Invoke (_lastState);
             }
             _lastState = _currentState;
         }
@@ -33,6 +33,7 @@ namespace Evmelio.DockV2
             GameObject stateGo = null;
             GameObject lastGo = _goActive;
             _newState = newState_;
+            _currentState = _newState;
 
             BaseStateViewController vc = null;
             // Clears every existing state view before the new one is added, so only one state

@@ -26,5 +26,8 @@ namespace Evmelio.DockV2
         STATE_180 = 180,
         STATE_190 = 190,
         STATE_200 = 200,
+        CLOSE = NONE,
+        OPEN = STATE_010,
+        TEST = STATE_050,
     }
 }

@@ -253,10 +253,10 @@ namespace Evmelio.Dominate
 			return ( unitData.IsJust )
 					? Option.Just( new UnitModel(
 						unitID: unitData.Value.UnitID,
-						unitUserId: unitData.Value.UnitUserID,
+						unitUserID: unitData.Value.UnitUserID,
 						pilotID: unitData.Value.PilotID,
 						pilotUserID: unitData.Value.PilotUserID,
-						msTypeID: unitData.Value.MSTypeID,
+						mSTypeID: unitData.Value.MSTypeID,
 						rarityGroupID: unitData.Value.RarityGroupID,
 						isLeader: unitData.Value.IsLeader,
 						beforeHP: unitData.Value.BeforeHP,
@@ -265,7 +265,7 @@ namespace Evmelio.Dominate
 						atk: unitData.Value.Atk,
 						terrainProper: unitData.Value.TerrainProper,
 						leadership: unitData.Value.Leadership,
-						msAppropriate: unitData.Value.MSAppropriate,
+						mSAppropriate: unitData.Value.MSAppropriate,
 						rank: unitData.Value.Rank,
 						spd: unitData.Value.Spd,
 						currentLevel: unitData.Value.CurrentLevel,
@@ -413,10 +413,10 @@ namespace Evmelio.Dominate
 			ApiManager.AddResponseListener<Evmelio.Api.User.Index>( OnUserIndexResponse );
 			
 			var			req = ApiManager.StartRequest<Evmelio.Api.User.Index>(
-					progressRate: null, taskState: null, 
-					_isAutoLoading: true, _isAutoLoadFinish: true, _isProgressBlockType: false, _isProgressDestoryBeforeScene: true,
-					_managing_id: new int[]{ 303, 101 },
-					_apiOption: false
+					null, null, 
+					true, true, false, true,
+					new int[]{ 303, 101 },
+					false
 				);
 			
 			yield return req;
@@ -452,10 +452,10 @@ namespace Evmelio.Dominate
 			ApiManager.AddResponseListener<Map>( OnDominateMapResponse );
 			
 			var			req = ApiManager.StartRequest<Map>(
-					progressRate: null, taskState: null, 
-					_isAutoLoading: true, _isAutoLoadFinish: true, _isProgressBlockType: false, _isProgressDestoryBeforeScene: true,
-					_managing_id: new int[]{ 303, 101 },
-					_apiOption: false
+					null, null, 
+					true, true, false, true,
+					new int[]{ 303, 101 },
+					false
 				);
 			
 			yield return req;
@@ -480,10 +480,10 @@ namespace Evmelio.Dominate
 			ApiManager.AddResponseListener<MapReset>( OnDominateMapResetResponse );
 			
 			var			req = ApiManager.StartRequest<MapReset>(
-					progressRate: null, taskState: null, 
-					_isAutoLoading: true, _isAutoLoadFinish: true, _isProgressBlockType: false, _isProgressDestoryBeforeScene: true,
-					_managing_id: new int[]{ 303, 101 },
-					_apiOption: false
+					null, null, 
+					true, true, false, true,
+					new int[]{ 303, 101 },
+					false
 				);
 			
 			yield return req;

@@ -701,7 +701,7 @@ namespace Evmelio.Manager {
 		}
 		
 		public static string API_REMODELING_DELETE {
-			get { return "api/unit/deleteREmodelingParts"; }
+			get { return "api/unit/deleteRemodelingParts"; }
 		}
 
         public static string API_DOMINATE_MAP {

@@ -592,7 +592,7 @@ namespace Evmelio.Manager
 
 			yield return new WaitForEndOfFrame();
 			MSIsometricManager.Instance.ClearRenderObjects();
-			ObjectPoolManager.UnInit();
+			Battle.ObjectPoolManager.UnInit();
 			// The short delay before placing units keeps the hex grid from glowing.
 			Invoke("DummyLaunch", .35f);		// wait a bit to prevent glow on hex grids
 			MoveController.Initialize();
@@ -980,7 +980,7 @@ namespace Evmelio.Manager
 			} else {
 				foreach(var unit1 in unitList) {
 					FlatHexPoint goal = MapConversion(unit1.transform.localPosition);
-					var path = GridsManager.GetBestApproach(start, goal);
+					var path = GridsManager.GetBestApproach(start, goal, false);
 					int distance = 0;
 					if (path == null) {
 						counter++;

@@ -105,7 +105,7 @@ namespace Evmelio.Mission
 			_followingSF = sf;
 		}
 
-		public void MoveToTarget(Vector3 pos, float time)
+		public void MoveToTarget(Vector3 pos, float time = 0.5f)
 		{
 			_isCameraFollwing = false;
 			_isTweening = true;

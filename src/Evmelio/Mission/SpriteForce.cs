@@ -636,9 +636,11 @@ namespace Evmelio.Mission
 		public bool UpdateLife()
 		{
 			int prev_life = Life;
-			// Life is always reset to 0, so this always returns false and drains the bar from the
-			// old value whenever that was nonzero.
 			Life = 0;
+			foreach (FenvaTo.GameUnitData unit in Units)
+			{
+				Life += unit.m_life;
+			}
 
 			if(prev_life != Life)
 			{

@@ -264,6 +264,11 @@ namespace Evmelio.Rebuild
 			ApiManager.AddResponseListener<Index>(OnIndexReponse);
 		}
 
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			ApiManager.RemoveResponseListener<Index>(OnIndexReponse);
+		}
+
 		private void InitializeUpBar() {
 			ServerRequestJson requestMyData = ServerRequest.NewJsonRequest(FenvaTo.GameConfig.ServerDomain + "/api/user/index", FenvaTo.ServerRequest.ResponseType.Text);
 			requestMyData.SuccessRequestEvent += delegate (ServerRequestJson req, IDictionary jsonResponse) {

@@ -32,13 +32,18 @@ namespace Evmelio.Rebuild
 			ApiManager.AddResponseListener<Evmelio.Api.Rebuild.Index>(OnReponse);
 			ApiManager.StartRequest<Evmelio.Api.Rebuild.Index>();
 		}
+
+		protected override void OnDestroy() {
+			base.OnDestroy();
+			ApiManager.RemoveResponseListener<Evmelio.Api.Rebuild.Index>(OnReponse);
+		}
 		#endregion
 		#region CALLBACK
 		/// <summary>
 		/// 画面描画指示API結果受け取り処理
 		/// </summary>
 		protected void OnReponse(ResponseBase response_) {
-			LoadingManager.instance.ForceDismiss();
+			LoadingManager.Instance.ForceDismiss();
 
 			var response = response_ as Index;
 			// Sized by max_rebuild_no; more rebuild entries than that would overflow the array.

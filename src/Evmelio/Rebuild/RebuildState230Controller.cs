@@ -45,17 +45,15 @@ namespace Evmelio.Rebuild
 			List<Dictionary<string, long>> pUserUnitIdList = new List<Dictionary<string, long>>();
 			List<Dictionary<string, long>> pMaterialItemList = new List<Dictionary<string, long>>();
 
-			// Entries are appended to the field lists, not to the local lists declared above, so a
-			// second call in the same instance sends the earlier entries again.
 			foreach(object obj in this._selectedUnitList)
 			{
 				long userUnitId = long.Parse(obj.ToString());
-				this._userUnitIdList.Add(new Dictionary<string, long>(){{"unit_id", long.Parse(userUnitId.ToString())}});
+				pUserUnitIdList.Add(new Dictionary<string, long>(){{"unit_id", long.Parse(userUnitId.ToString())}});
 			}
 			// With no item selected, material_items is sent as an empty list.
 			if(this._selectedItem != null)
 			{
-				this._materialItemList.Add(new Dictionary<string, long>(){{"item_id", this._selectedItem.item_id}});
+				pMaterialItemList.Add(new Dictionary<string, long>(){{"item_id", this._selectedItem.item_id}});
 			}
 
 			// ステート保持データクリア（初回選択内容は保持しない）
@@ -71,8 +69,8 @@ namespace Evmelio.Rebuild
 			// The rebuild number sent is the selected dock, not the rebuildNo computed from
 			// GetNextUnlockNo above.
 			postData.Add ("rebuild_no", RebuildSceneManager.GetSelectedBuildNo());
-			postData.Add( "material_units", this._userUnitIdList);
-			postData.Add( "material_items", this._materialItemList);
+			postData.Add( "material_units", pUserUnitIdList);
+			postData.Add( "material_items", pMaterialItemList);
 
 			// イベント登録
 			Evmelio.Manager.ApiManager.AddResponseListener<Api.Rebuild.Start>( OnResponse );

@@ -38,8 +38,13 @@ namespace Evmelio.TermsOfService{
 		{
 			HideTearmsOfService ();
 
+			// Opened from the help page, back returns there.
+			if (isBackSceneHelp) {
+				isBackSceneHelp = false;
+				LoadTargetControl.LoadTarget ("unity:Help");
+			}
 			// With nothing on the back stack, back behaves like the home button.
-			if (BackButtonController.Instance.CheckStackCount () == 0) {
+			else if (BackButtonController.Instance.CheckStackCount () == 0) {
 				OnHomeBtnClick ();
 			} else {
 				BackButtonController.Instance.Pop ();

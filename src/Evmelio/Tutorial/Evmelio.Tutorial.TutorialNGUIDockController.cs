@@ -512,8 +512,8 @@ namespace Evmelio.Tutorial {
             var max_skill = unit.max_skill;
             // Slots after the learned skills, up to max_skill, are shown as open slots with empty
             // text. For example, 1 skill and max 3 opens panels 2 and 3.
-            if (skills.Count < max_skill) {
-                for (int i = skills.Count + 1; i <= max_skill; i++) {
+            if (skills.Length < max_skill) {
+                for (int i = skills.Length + 1; i <= max_skill; i++) {
                     var open_slot_info = window.SkillPanel[i - 1].transform;
                     open_slot_info.gameObject.SetActive(true);
                     int temp = i;
@@ -522,7 +522,7 @@ namespace Evmelio.Tutorial {
                 }
             }
 
-            if (skills.Count > 0) {
+            if (skills.Length > 0) {
                 int i = 1;
                 foreach (Skills skill in skills) {
                     // At most three skills are drawn; more would index past the three panels.

@@ -73,6 +73,16 @@ namespace Evmelio.Tutorial
 			STATE_180 = 180, //チュートリアル終了CP
 			STATE_190 = 190, //チュートリアルのガチャ報酬を入手したので合成
 			STATE_FINISH = 999, //チュートリアル終了
+			HARO_ENTRANCE = STATE_010,
+			FIRST_BATTLE_INTRODUCTION = STATE_020,
+			FIRST_BATTLE = STATE_030,
+			DUMMY = STATE_040,
+			LIMITBREAK_ENTRANCE = STATE_050,
+			LIMITBREAK_MIXED = STATE_060,
+			LIMITBREAK_LOSEUP = STATE_070,
+			LIMITBREAK_EVOLVED = STATE_080,
+			LIMITBREAK_COMPLETE = STATE_090,
+			LIMITBREAK_FINISHED = STATE_100,
 		}
 
 		/// <summary>
@@ -482,9 +492,9 @@ namespace Evmelio.Tutorial
 		{
 			PlayerPrefs.DeleteKey(PREFS_UNIT_ID);
 		}
-		public static void EnableNGUIInput(bool enable, bool forceRefresh = false)
+		public static void EnableNGUIInput(bool enable = true, bool interruption = false)
 		{
-			Instance.FakeDockController.EnableNGUIInput(enable, forceRefresh);
+			Instance.FakeDockController.EnableNGUIInput(enable, interruption);
 		}
 		public static void PlaySFX()
 		{

@@ -227,10 +227,9 @@ namespace FenvaTo.ServerRequest
                 // transfer that keeps moving never times out.
                 float         timeLoadStop = Time.time;
                 while (www != null && !www.isDone) {
-                  // A progress value equal to the last reading counts as movement and resets the
-                  // clock. Only while progress is still zero does the clock run, so the timeout
-                  // applies mostly to a request that never starts.
-                  if (m_progress != 0f && m_progress == www.progress) {
+                  // A progress value that differs from the last reading counts as movement and
+                  // resets the clock.
+                  if (m_progress != www.progress) {
                     timeLoadStop = Time.time;
                   }
 
@@ -249,19 +248,19 @@ namespace FenvaTo.ServerRequest
                 if (www == null) 
                     break;
 
+                // A timeout or a skipped failure sends again until the tries reach the max; then a
+                // timeout runs the timeout path and a skipped failure ends as Skip.
+                bool tmpIsLastTry = (m_numMaxRetry >= 0) && (m_numMaxRetry <= m_numTryCount);
                 if (tmpIsTimeout) {
-                    m_status = RequestStatus.Timeout;
-                    OnRequestTimeout();
-                } else {
-                    if (www.isDone) {
-                        OnReadResponse(www);
-                        www.Dispose();
-                        break;
-                    } else if ((m_numMaxRetry >= 0) && (m_numMaxRetry <= m_numTryCount)) {
+                    if (tmpIsLastTry) {
                         m_status = RequestStatus.Timeout;
                         OnRequestTimeout();
-                        www.Dispose();
                     }
+                    www.Dispose();
+                } else {
+                    OnReadResponse(www);
+                    www.Dispose();
+                    if (tmpIsLastTry) { break; }
                 }  
 
                 // This waits while the status stays Timeout. OnRequestTimeout sets Fail before it
@@ -406,7 +405,7 @@ namespace FenvaTo.ServerRequest
         if (m_eventFail != null) {
           int errCode = SearchResponseCode(www);
           // These codes, including 0 when no status line was found, turn the status to Skip.
-          // Request then does not break on Skip and sends again.
+          // Request then sends again while tries remain.
           if (errCode == 302 ||
               errCode == 403 ||
               errCode == 404 ||

@@ -83,9 +83,7 @@ namespace FenvaTo.ServerRequest
 
 				for (; i < cookiesString.Length; i++)
 				{
-					// Compared untrimmed, so " secure" after a ';' does not match and then fails
-					// the attribute regex, ending this cookie's attributes.
-					if (cookiesString[i].ToLower().Equals("secure"))
+					if (cookiesString[i].Trim().ToLower().Equals("secure"))
 					{
 						c.Secure = true;
 						continue;
@@ -132,7 +130,7 @@ namespace FenvaTo.ServerRequest
 		// typeRes			: 受信するファイルのタイプ（テキスト、画像など）
         // numMaxRetry	    : R
 		// secTimeout		: T
-		public static ServerRequestJson NewJsonRequest(string url, ResponseType typeRes, int numMaxRetry = 0, float secTimeout = 30.0f, bool parseJson = true)
+		public static ServerRequestJson NewJsonRequest(string url, ResponseType typeRes = ResponseType.Text, int numMaxRetry = 0, float secTimeout = 30.0f, bool parseJson = true)
 		{
 			return new AndroidRequestJson(url, typeRes, numMaxRetry, secTimeout, parseJson);
 		}

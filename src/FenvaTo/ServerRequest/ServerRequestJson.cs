@@ -273,6 +273,8 @@ namespace FenvaTo.ServerRequest
 			if (m_eventTimeout != null)
 			{
 				m_eventTimeout (this);
+				// The listener cannot retry, so the request ends here.
+				m_status = RequestStatus.Fail;
 			}
 			else
 			{

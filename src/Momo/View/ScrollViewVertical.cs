@@ -62,7 +62,7 @@ namespace Momo.View
             _rowViewPool = new List<RowView>();
             _poolManager = SingletonMonobehaviourWithPrefab<PoolManager>.Instance;
             // rowViewのオブジェクトをpool_manager.の中のどこかにくっつけ先だけ決めるイベント
-            _poolKey = _poolManager.InitPool(pfRowView, _poolSize);
+            _poolKey = _poolManager.InitPool<RowView>(pfRowView, _poolSize);
 
             // Padding is fixed here, so _padding.vertical is always 2 (top 1 + bottom 1), and it
             // is added as a gap between rows.
@@ -135,7 +135,7 @@ namespace Momo.View
             ClearRows();
             for (int i = start; i < end; i++)
             {
-                rowView = _poolManager.Spawn(_poolKey, parent); //Spawnはプール全体で使われるものかと思いきや、なぜか第1引数にKeyを渡すと結果個々のプールに属するのだ
+                rowView = _poolManager.Spawn<RowView>(_poolKey, parent); //Spawnはプール全体で使われるものかと思いきや、なぜか第1引数にKeyを渡すと結果個々のプールに属するのだ
                 rectT = rowView.rectT;
                 rectT.localScale = Vector3.one;
                 rectT.sizeDelta = _rowSize;

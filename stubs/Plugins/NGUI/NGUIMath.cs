@@ -60,6 +60,14 @@ public static class NGUIMath
 		return moved;
 	}
 
+	public static Vector2 SpringDampen (ref Vector2 velocity, float strength, float deltaTime)
+	{
+		Vector3 v = velocity;
+		Vector3 moved = SpringDampen (ref v, strength, deltaTime);
+		velocity = v;
+		return moved;
+	}
+
 	/// <summary>Moves a part of the way from one point to another, more of it the stronger the spring.</summary>
 	internal static Vector3 SpringLerp (Vector3 from, Vector3 to, float strength, float deltaTime)
 	{

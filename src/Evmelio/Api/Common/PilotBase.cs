@@ -24,6 +24,8 @@ namespace Evmelio.Api.Common
 
 		 private int _after_exp;
 
+		 private string _name;
+
 		 public int unit_id
 		{
 			get {return this._unit_id;}
@@ -58,6 +60,12 @@ namespace Evmelio.Api.Common
 		{
 			get {return this._after_exp;}
 			set {this._after_exp = value;}
+		}
+
+		 public string name
+		{
+			get {return this._name;}
+			set {this._name = value;}
 		}
 	}
 

@@ -11,11 +11,7 @@ namespace Evmelio.Api.Unit
 	{
 		private LeaderInfo _leader_info;
 
-		/// <summary>
-		/// The serializer matches this property by its own name, leader_infov. Renaming it changes
-		/// which element fills the leader info.
-		/// </summary>
-		public LeaderInfo leader_infov{
+		public LeaderInfo leader_info{
 			get{ return _leader_info;}
 			set{_leader_info = value;}
 		}

@@ -582,7 +582,7 @@ namespace Evmelio.Controller.Battle
 		IEnumerator CoAllModelDisable () {
 			// Moves the map under the object pool instead of destroying it, so a later battle can
 			// reuse it.
-			if ( _BackgroundGameObject != null ) _BackgroundGameObject.transform.parent = ObjectPoolManager.PoolT;
+			if ( _BackgroundGameObject != null ) _BackgroundGameObject.transform.parent = Evmelio.Manager.Battle.ObjectPoolManager.PoolT;
 			yield return null;
 		}
 

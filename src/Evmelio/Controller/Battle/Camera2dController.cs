@@ -22,11 +22,8 @@ namespace Evmelio.Controller.Battle
             instance = this;
         }
 
-        /// <summary>
-        /// This is not Unity's OnDestroy, so the engine never calls it and the static instance
-        /// stays set after the object is destroyed.
-        /// </summary>
-        void Destroy () {
+        protected override void OnDestroy () {
+            base.OnDestroy ();
             instance = null;
         }
 		

@@ -13,6 +13,7 @@ using BattleMSData = Evmelio.DataModel.Battle.MobileSuitData;
 
 namespace Evmelio.Controller.Battle
 {
+	using ObjectPoolManager = Evmelio.Manager.Battle.ObjectPoolManager;
 
 	public class MSObject
 	{

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Evmelio.Common;
-using Evmelio.DataModel.Battle;
 
 namespace Evmelio.Manager.Battle
 {
+	using Evmelio.DataModel.Battle;
 	public class BattleSequenceManager : SingletonMonoBehaviour<BattleSequenceManager>
 	{
 		private const int QUELE_SIZE = 3;   // 1個のキューを作るのに必要な配列の数

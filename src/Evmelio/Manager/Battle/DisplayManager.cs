@@ -8,10 +8,10 @@ using Evmelio.Common;
 using Evmelio.Controller;
 using Evmelio.Controller.Battle;
 using String = System.String;
-using Evmelio.DataModel.Battle;
 
 namespace Evmelio.Manager.Battle
 {
+	using Evmelio.DataModel.Battle;
 	/// <summary>
 	/// Turn-by-turn battle playback driven by StartSequence: each step peeks the queue head, runs
 	/// the coroutine mapped to its type, and that coroutine dequeues the head itself. A handler

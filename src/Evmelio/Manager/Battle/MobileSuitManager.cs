@@ -231,7 +231,7 @@ namespace Evmelio.Manager.Battle
 			{
 				// Get meta data from AssetBundle
 				TextAsset metaData = abreq.asset as TextAsset;
-				Meta metaInfo   = metaData.text.DecodeJson<Meta>();
+				Meta metaInfo   = Utils.DecodeJson<Meta>(metaData.text);
 				Dictionary<string, string> dynamicAssetDictionary = metaInfo.DynamicAssetDictionary;
 				Dictionary<string, AnimationEvent[]> soundEventList = ParseSoundEventData (metaInfo);
 
@@ -340,7 +340,7 @@ namespace Evmelio.Manager.Battle
 			{
 				// Get meta data from AssetBundle
 				TextAsset metaData = abreq.asset as TextAsset;
-				Meta metaInfo   = metaData.text.DecodeJson<Meta>();
+				Meta metaInfo   = Utils.DecodeJson<Meta>(metaData.text);
 				Dictionary<string, string> dynamicAssetDictionary = metaInfo.DynamicAssetDictionary;
 				Dictionary<string, AnimationEvent[]> soundEventList = ParseSoundEventData (metaInfo);
 

@@ -338,7 +338,7 @@ namespace Evmelio.Tutorial.StartBonus
 			};
 
 			// Keeps the request from raising its own error handling for these codes.
-			homeReq.SuppressError(303, 101);
+			homeReq.SuppressError(new int[] { 303, 101 });
 			// Runs as a coroutine on the manager, so it stops if the manager is destroyed.
 			Instance.StartCoroutine(homeReq.Request());
 		}

@@ -25,7 +25,7 @@ namespace Evmelio.Tutorial.StartBonus
 		/// <summary>
 		/// Unit and pilot rewards use the small texture and never offer the details button.
 		/// </summary>
-		public void Init(string name, int object_id, string type, string explain, bool isClear, bool removeFrame = false)
+		public void Init(string name, int object_id, string type, string explain, bool isClear = false, bool removeFrame = false)
 		{
 			ItemName.text = name;
 

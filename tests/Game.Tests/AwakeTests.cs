@@ -1,0 +1,63 @@
+using System.Linq;
+using FenvaTo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AwakeTests
+	{
+		static T Image<T> (Transform parent) where T : AwakeAnimationAbstructImageView
+		{
+			var go = new GameObject (typeof (T).Name);
+			go.transform.SetParent (parent);
+			go.AddComponent<UITexture> ();
+			return go.AddComponent<T> ();
+		}
+
+		[Fact]
+		public void LoadsUnitAndItemImagesThenShowsItemsUnitAndLeaves ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.ServerDomain = server.Url;
+				GameConfig.AssetBundleDomain = server.Url;
+				server.On (".png", "png");
+				server.On (".unity3d", "bundle");
+				var unitTexture = new Texture2D (8, 8);
+				Resources.Supplied ["home_7.png.unity3d"] = unitTexture;
+				Wire.LoadingPopup ();
+				AwakeAnimationManager.baseUnitId = "7";
+				AwakeAnimationManager.items = new [] { 1, 2 };
+
+				var item = new GameObject ("Item").AddComponent<AwakeAnimationItemImageView> ();
+				Wire.Set (item, "itemTexure", Image<AwakeAnimationAbstructImageView> (item.transform));
+				var root = new GameObject ("AwakeAnimation");
+				root.SetActive (false);
+				var view = root.AddComponent<AwakeAnimationSceneView> ();
+				root.AddComponent<Animator> ();
+				var manager = root.AddComponent<AwakeAnimationManager> ();
+				Wire.Set (view, "MSView", Image<AwakeAnimationMSImageView> (root.transform));
+				Wire.Set (view, "ItemView", item);
+				Wire.Set (view, "ItemContainer", new GameObject ("Items"));
+				Wire.Set (view, "AnimationManager", manager);
+				Wire.Set (manager, "SceneView", view);
+				root.SetActive (true);
+				for (int i = 0; i < 30 && !manager.IsReady; i++) Host.RunUntilIdle (5);
+
+				Assert.Contains (server.Requests, r => r.Key.EndsWith ("/Image/card/home/home_7.png.unity3d"));
+				Assert.Equal (2, server.Requests.Count (r => r.Key.Contains ("/card/item/000")));
+				Assert.True (manager.IsReady);
+				Assert.Same (unitTexture, Wire.Get<AwakeAnimationMSImageView> (view, "MSView").GetComponent<UITexture> ().mainTexture);
+				for (int i = 0; i < 60; i++) Host.RunFrame ();
+				Transform items = Wire.Get<GameObject> (view, "ItemContainer").transform;
+				Assert.True (items.GetChild (0).gameObject.activeSelf && items.GetChild (1).gameObject.activeSelf);
+				Assert.Equal (1, root.GetComponent<Animator> ().GetInteger (AwakeAnimationConstants.IS_MS_APPEAR));
+				// The clip's end event, as the animator would send it.
+				view.MotionEnd ();
+				Host.RunUntilIdle (100);
+				Assert.Equal ("AwakeResult", Host.ScenesRequested.Last ());
+			}
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using Evmelio.Api.Mission.Main;
+using Evmelio.Controller.Battle;
+using Evmelio.Manager.Battle;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BattleTests
+	{
+		[Theory]
+		[InlineData (1, "YOULOSE")]
+		[InlineData (2, "YOUWIN")]
+		[InlineData (3, "DRAW")]
+		public void SequencePlaysTurnsThenShowsTheResultWindowOfTheEndFlag (int endFlag, string window)
+		{
+			Host.Reset ();
+			var log = Evmelio.Api.Utils.DecodeJson<BattleLog> ("{\"argment_list\":{\"url\":\"/mission/next\"},\"sequence_list\":[\"turn,2\",\"turn,3\",\"end," + endFlag + "\"]}");
+			// The battle scene's controller, woken with its log; its loading Start is the scene's part.
+			var battle = Wire.Make<BattleController> ("_battleLogResponse", log);
+			battle.gameObject.SetActive (false);
+			battle.turnContainer.TurnNum.AddComponent<UISprite> ();
+			var prefab = Wire.Make<BattleEndScriptVuew> ().gameObject;
+			prefab.name = window;
+			Resources.Supplied ["Prefabs/Battle/Window/" + window] = prefab;
+
+			BattleSequenceManager.Instance.init (battle.listSequence);
+			DisplayManager.Instance.AchievementEffectDone ();
+			Host.RunUntilIdle (1000);
+
+			Assert.Equal ("last", battle.turnContainer.TurnNum.GetComponent<UISprite> ().spriteName);
+			Assert.False (battle.skipAll.activeSelf);
+			var result = GameObject.Find (window + "(Clone)").GetComponent<BattleEndScriptVuew> ();
+			Assert.Equal ("/mission/next", Wire.Get<string> (result, "_url"));
+			Resources.Supplied.Clear ();
+		}
+	}
+}

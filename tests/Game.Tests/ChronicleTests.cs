@@ -1,0 +1,79 @@
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using Evmelio.Chronicle;
+using FenvaTo;
+using UnityEngine;
+using Xunit;
+using STATE = Evmelio.Chronicle.ChronicleManager.STATE;
+
+namespace Game.Tests
+{
+	public class ChronicleTests : System.IDisposable
+	{
+		// ApiManager keeps each API's URL from its first call; a test's server goes with the test.
+		public static void ForgetApiUrls ()
+		{
+			((IDictionary)typeof (Evmelio.Manager.ApiManager).GetField ("_ApiUrlDic", BindingFlags.Static | BindingFlags.NonPublic).GetValue (null)).Clear ();
+		}
+
+		public void Dispose () { ForgetApiUrls (); }
+
+		static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string> ();
+
+		static ChronicleTests ()
+		{
+			Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Errors.Add (text + stack); };
+		}
+
+		static FakeServer Start ()
+		{
+			Host.Reset ();
+			Errors.Clear ();
+			ForgetApiUrls ();
+			var server = new FakeServer ();
+			GameConfig.ServerDomain = server.Url;
+			TitleTests.LoadingPopup ();
+			// The footer that the top scenes slide in.
+			Evmelio.Manager.ApiManager.SetResponse<Evmelio.Api.User.Index> (null);
+			UnityEngine.SceneManagement.SceneManager.LoadScene ("Chronicle");
+			Wire.Make<CommonMenuManagerForAll> ();
+			return server;
+		}
+
+		[Fact]
+		public void StartGoesToTheSceneTheServerNamesAndHidesTheFirst ()
+		{
+			using (FakeServer server = Start ()) {
+				server.On ("/api/event/chronicle/index", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"next_action\":4}");
+				Transform cam1 = new GameObject ("Cam001").transform, cam6 = new GameObject ("Cam006").transform;
+				var first = Wire.Make<ChronicleState001Controller> ("_state", STATE.STATE_001);
+				first.transform.SetParent (cam1);
+				GameObject prefab6 = Resources.Load<GameObject> ("Prefabs/Chronicle/state_006");
+				Wire.Set (prefab6.AddComponent<ChronicleState006Controller> (), "_state", STATE.STATE_006);
+				var manager = Wire.Make<ChronicleManager> ("camTargetStates", new [] { STATE.STATE_001, STATE.STATE_006 },
+					"camTargetTransforms", new [] { cam1, cam6 }, "statePrefabs", new GameObject[] { null, prefab6 });
+				var animator = Wire.Get<Animator> (manager, "_animator");
+				// The animator controller's behaviour, which the manager's Start wires to itself.
+				var machine = new StateMachine { manager = manager };
+				Host.RunUntilIdle (200);
+				machine.OnStateEnter (animator, default (AnimatorStateInfo), 0);
+				Host.RunUntilIdle (200);
+
+				first.OnStartClick ();
+				Assert.Equal (6, animator.GetInteger ("state"));
+				machine.OnStateEnter (animator, default (AnimatorStateInfo), 0);
+				machine.OnStateExit (animator, default (AnimatorStateInfo), 0);
+				Host.RunUntilIdle (200);
+
+				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));
+				Assert.Contains ("with_units", Uri (server.Requests.Single (r => r.Key.EndsWith ("/api/event/chronicle/index")).Value));
+				Assert.NotNull (cam6.GetChild (0).GetComponent<ChronicleState006Controller> ());
+				Assert.True (cam6.GetChild (0).gameObject.activeSelf);
+				Assert.False (first.gameObject.activeSelf);
+			}
+		}
+
+		static string Uri (string body) { return System.Uri.UnescapeDataString (body); }
+	}
+}

@@ -1,0 +1,51 @@
+using System.Linq;
+using FenvaTo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CreateNameTests
+	{
+		static UILabel Label (string name)
+		{
+			return new GameObject (name).AddComponent<UILabel> ();
+		}
+
+		[Fact]
+		public void TooLongNameIsRefusedAndConfirmedNameIsSentThenNextSceneLoads ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.ServerDomain = server.Url;
+				server.On ("/api/user/change_name", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
+				server.On ("/api/tutorial/start/next/CreateName", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"next_scene\":\"unity:Opening\"}");
+				Wire.LoadingPopup ();
+				var input = new GameObject ("InputPanel");
+				foreach (string button in new [] { "Button_OK", "Button_Random" })
+					new GameObject (button).AddComponent<UIButton> ().transform.SetParent (input.transform);
+				UILabel inputText = Label ("InputText"), confirmText = Label ("ConfirmText"), errorText = Label ("ErrorText");
+				var script = Wire.Make<CreateNameScript> ("m_inputPanel", input, "m_inputText", inputText.gameObject,
+					"m_confirmText", confirmText.gameObject, "m_errorText", errorText.gameObject);
+				Host.RunFrame ();
+				Assert.False (input.transform.Find ("Button_OK").GetComponent<UIButton> ().isEnabled);
+
+				inputText.text = "ABCDEFGHIJK";
+				script.ClickButton_InputPanel_OK ();
+				script.ClickButton_ConfirmPanel_OK ();
+				Assert.True (script.m_errorPanel.activeSelf);
+				Assert.Empty (server.Requests);
+
+				script.ClickButton_ErrorPanel_Back ();
+				inputText.text = "Amuro";
+				script.ClickButton_InputPanel_OK ();
+				Assert.Equal ("Amuro", confirmText.text);
+				script.ClickButton_ConfirmPanel_OK ();
+				Host.RunUntilIdle (600);
+
+				Assert.Contains (server.Requests, r => r.Key == "/api/user/change_name" && r.Value.Contains ("name=Amuro"));
+				Assert.Equal ("Opening", Host.ScenesRequested.Last ());
+			}
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using FenvaTo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LoadingTests
+	{
+		// Shows nest: the popup stays until every Show is dismissed, and only then the first caller hears of it.
+		[Fact]
+		public void LoadingStaysUpUntilEveryShowIsDismissed ()
+		{
+			Host.Reset ();
+			TitleTests.LoadingPopup ();
+			bool dismissed = false;
+			LoadingManager.Instance.Show (() => dismissed = true);
+			LoadingManager.Instance.Show ();
+			LoadingManager.Instance.Dismiss ();
+			Assert.True (LoadingManager.Instance.IsLoading);
+
+			LoadingManager.Instance.Dismiss ();
+			Assert.False (LoadingManager.Instance.IsLoading);
+			Assert.True (dismissed);
+		}
+
+		// The download bar fetches each bundle that is not cached and shows the pool's progress.
+		[Fact]
+		public void DownloadBarFetchesTheBundlesAndShowsCompletion ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				server.On ("a.unity3d", "bundle");
+				server.On ("b.unity3d", "bundle");
+				var bar = Wire.Make<LoadingProgresBar> ();
+				bar.StartCoroutine (bar.Download (new [] { new BundleFileInfo (BundleFileInfo.BundleType.Meta, "a", 1), new BundleFileInfo (BundleFileInfo.BundleType.Meta, "b", 1) }));
+				Host.RunUntilIdle (300);
+
+				Assert.Equal (2, server.Requests.Count);
+				Assert.Equal ("Complete", Wire.Get<UILabel> (bar, "stateLabel").text);
+				Assert.Equal ("100.00 / 100%", Wire.Get<UILabel> (bar, "progressLabel").text);
+			}
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Evmelio.Migration;
+using FenvaTo;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class MigrationTests : System.IDisposable
+	{
+		public void Dispose () { ChronicleTests.ForgetApiUrls (); }
+
+		static readonly List<string> Errors = new List<string> ();
+
+		static MigrationTests ()
+		{
+			Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Errors.Add (text + stack); };
+		}
+
+		const string Ok = "\"error\":{\"error_code\":0,\"error_message\":\"\"}";
+
+		// The transfer screen of the Login scene: the manager and its ten steps in order.
+		static InheritanceManager Screen (FakeServer server)
+		{
+			Host.Reset ();
+			Errors.Clear ();
+			ChronicleTests.ForgetApiUrls ();
+			GameConfig.ServerDomain = server.Url;
+			TitleTests.LoadingPopup ();
+			UnityEngine.SceneManagement.SceneManager.LoadScene ("Login");
+			var root = new GameObject ("Inheritance");
+			root.SetActive (false);
+			var manager = root.AddComponent<InheritanceManager> ();
+			// The steps wake with the scene, while the manager is already there.
+			typeof (InheritanceManager).GetField ("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, manager);
+			manager.inheritanceStates = Enumerable.Range (1, 10).Select (n => (InheritanceStateBase)typeof (Wire).GetMethod ("Make")
+				.MakeGenericMethod (typeof (InheritanceManager).Assembly.GetType ("Evmelio.Migration.InheritanceState" + (n * 10).ToString ("D3")))
+				.Invoke (null, new object[] { new object[0] })).ToList ();
+			root.SetActive (true);
+			return manager;
+		}
+
+		[Theory]
+		[InlineData (1, InheritanceManager.STATE.State040)]
+		[InlineData (2, InheritanceManager.STATE.State020)]
+		[InlineData (3, InheritanceManager.STATE.State030)]
+		public void IssuingACodeShowsTheStepForTheTransferStatus (int status, InheritanceManager.STATE step)
+		{
+			using (var server = new FakeServer ()) {
+				server.On ("/api/user_data_migration_api/publish", "{" + Ok + ",\"code_user_id\":\"AB12\",\"serial_flag\":true,\"migration_status\":" + status + ",\"limit_time\":\"2020/01/04\"}");
+				InheritanceManager manager = Screen (server);
+				Host.RunUntilIdle (100);
+
+				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));
+				Assert.Equal (step, manager.nowState);
+				Assert.Equal (new [] { (int)step }, manager.inheritanceStates.Where (s => s.gameObject.activeSelf).Select (s => s.stateNumber));
+				Assert.Equal ("AB12", Wire.Get<UIInput> (manager.inheritanceStates [(int)step - 1], "userIdInput").value);
+			}
+		}
+
+		[Fact]
+		public void TransferInSendsTheTypedCodeTwiceAndRestartsOnTheLogin ()
+		{
+			using (var server = new FakeServer ()) {
+				server.On ("/api/user_data_migration_api/migration_confirm", "{" + Ok + ",\"user_name\":\"Char\",\"user_level\":\"30\"}");
+				server.On ("/api/user_data_migration_api/migration", "{" + Ok + "}");
+				InheritanceManager manager = Screen (server);
+				Host.RunUntilIdle (100);
+				manager.ChangeState070 ();
+				var enter = (InheritanceState070)manager.inheritanceStates [6];
+				// Each input calls its step's handler on change, as the scene wires them.
+				foreach (var typed in new [] { new [] { "userIdInput", "UserId", "AB12" }, new [] { "passwordInput", "Password", "password1" }, new [] { "captchaInput", "Confirmation", "x7k" } }) {
+					UIInput input = Wire.Get<UIInput> (enter, typed [0]);
+					input.onChange.Add (new EventDelegate (enter, "OnChangeAction" + typed [1]));
+					input.value = typed [2];
+				}
+				enter.MigrationInputDataCheck ();
+				Host.RunUntilIdle (100);
+				Assert.Equal (InheritanceManager.STATE.State080, manager.nowState);
+				var confirm = (InheritanceState080)manager.inheritanceStates [7];
+				Assert.Equal ("【名前】Char", Wire.Get<UILabel> (confirm, "userName").text);
+
+				confirm.SendMigration ();
+				Host.RunUntilIdle (100);
+				manager.inheritanceStates [8].GetComponent<InheritanceState090> ().MigrationAllEnd ();
+				Host.RunUntilIdle (100);
+
+				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));
+				string sent = Uri.UnescapeDataString (server.Requests.Last (r => r.Key.EndsWith ("/migration")).Value);
+				Assert.Contains ("\"code_user_id\":\"AB12\"", sent);
+				Assert.Contains ("\"password\":\"password1\"", sent);
+				Assert.Contains ("\"captcha\":\"x7k\"", sent);
+				Assert.Equal ("Login", Host.ScenesRequested.Last ());
+			}
+		}
+	}
+}

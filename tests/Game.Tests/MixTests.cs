@@ -1,0 +1,45 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class MixTests
+	{
+		static IDictionary Unit (long userUnitId, long unitId)
+		{
+			return new Dictionary<string, object> { { "user_unit_id", userUnitId }, { "unit_id", unitId }, { "skills", new List<object> () }, { "max_skill", 3L } };
+		}
+
+		// Deciding the mix sends the base and the material, drops the material from the units held and plays the
+		// mix animation.
+		[Fact]
+		public void DecidingTheMixSendsBaseAndMaterialAndDropsTheMaterial ()
+		{
+			Host.Reset ();
+			TitleTests.LoadingPopup ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = server.Url;
+				server.On ("/api/unit/mix_ms", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"unit\":{\"user_unit_id\":5,\"unit_id\":100,\"level\":9},\"user\":{\"yeen\":400}}");
+				DockResponseManager.units = new List<object> { Unit (5, 100), Unit (6, 200) };
+				PlayerPrefs.SetString ("dock_user_unit_id", "5");
+				var scene = new GameObject ("DockMSMixSceneScript");
+				scene.SetActive (false);
+				var mixScene = scene.AddComponent<DockMSMixSceneManagerV2> ();
+				mixScene.up_unit = mixScene.dumy_unit = Unit (5, 100);
+				mixScene.material_user_unit_id = "6";
+				var check = Wire.Make<MixCheckPopScriptV2> ("dockMSMixSceneManagerV2", mixScene);
+				check.OnPressedDecisionBtn ();
+				Host.RunUntilIdle (300);
+
+				string sent = System.Uri.UnescapeDataString (server.Requests.Single (r => r.Key == "/api/unit/mix_ms").Value);
+				Assert.Contains ("\"base_user_unit_id\":\"5\"", sent);
+				Assert.Contains ("\"material_user_unit_id\":\"6\"", sent);
+				Assert.Equal (new object[] { 5L }, DockResponseManager.units.Cast<IDictionary> ().Select (u => u ["user_unit_id"]));
+				Assert.Equal ("MixAnimation", Host.ScenesRequested.Last ());
+			}
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Xunit;
+using Pool = Evmelio.Manager.Battle.ObjectPoolManager;
+
+namespace Game.Tests
+{
+	public class ObjectPoolTests
+	{
+		[Fact]
+		public void PooledModelsGoOutAndBackGrowOnDemandAndMissionCleanUpEmptiesThePool ()
+		{
+			Host.Reset ();
+			Pool.InitPool (7, new GameObject ("ms"), 3);
+			Transform t = Pool.Spawn (7);
+			Assert.Equal ("ms_1", t.name);
+			Assert.Equal (1, Pool.Count (7));
+			Pool.Despawn (7, t);
+			Pool.Resize (7, 4);
+			Assert.Equal (4, Pool.Count (7));
+			Assert.Same (Pool.PoolT, t.parent);
+
+			GameBoard.CleanUp ();
+			Assert.False (Pool.ContainsKey (7));
+		}
+	}
+}

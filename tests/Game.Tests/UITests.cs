@@ -1,0 +1,37 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class UITests
+	{
+		[Theory]
+		[InlineData (9, 7, 7)]
+		[InlineData (9, 23, 3)]
+		[InlineData (9, -1, 9)]
+		[InlineData (4, 5, 0)]
+		public void NumberPickerWrapsTheScrolledItemsIntoZeroToMax (int max, int items, int shown)
+		{
+			Host.Reset ();
+			var root = new GameObject ("Picker");
+			root.SetActive (false);
+			var picker = root.AddComponent<WrapTextScript> ();
+			picker.max = max;
+			picker.scroll = TitleTests.Child (root, "Scroll View", typeof (UIPanel), typeof (UIScrollView)).GetComponent<UIScrollView> ();
+			GameObject wrap = TitleTests.Child (picker.scroll.gameObject, "Wrap", typeof (UIWrapContent));
+			wrap.GetComponent<UIWrapContent> ().itemSize = 50;
+			wrap.transform.localPosition = new Vector3 (0, -20, 0);
+			for (int i = 0; i < 9; i++) TitleTests.Child (wrap, "Item" + i, typeof (UILabel)).transform.localPosition = new Vector3 (0, -50 * i, 0);
+			root.SetActive (true);
+
+			picker.scroll.MoveRelative (new Vector3 (0, 20 + 50 * items, 0));
+			Host.RunFrame ();
+			Host.RunFrame ();
+
+			Assert.Equal (shown, picker.GetNumber ());
+			Assert.Equal (shown.ToString (), wrap.transform.GetChild ((items % 9 + 9) % 9).GetComponent<UILabel> ().text);
+			picker.SetNumber (max + 1);
+			Assert.Equal (shown, picker.GetNumber ());
+		}
+	}
+}

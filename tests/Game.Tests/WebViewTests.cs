@@ -1,0 +1,36 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class WebViewTests
+	{
+		[Fact]
+		public void OverlaySchemeOpensThePopupTitledAndLoadsThePageUnderTheHost ()
+		{
+			Host.Reset ();
+			Application.LoadLevel ("MyPage");
+			WebViewController.Host = "http://pages.example";
+			GameObject prefab = TitleTests.Prefab ("WebViewPopupPrefab", typeof (WebViewPopup));
+			TitleTests.Child (prefab, "Body/Container/PopupTitle", typeof (UILabel));
+			Resources.Supplied ["Prefabs/MyPage/WebViewPopupPrefab"] = prefab;
+			// The web view that the page's script makes in the scene.
+			var webView = new GameObject ("WebViewObject").AddComponent<WebViewObject> ();
+			string loaded = null;
+			webView.onPageFinished = url => loaded = url;
+
+			LoadTargetControl.LoadTarget ("overlaywebview:Contact:/contact/");
+			Host.RunUntilIdle (20);
+
+			GameObject popup = GameObject.Find ("WebViewPopupPrefab(Clone)");
+			Assert.Equal ("Contact", popup.transform.Find ("Body/Container/PopupTitle").GetComponent<UILabel> ().text);
+			Assert.Equal ("http://pages.example/contact/", loaded);
+			Assert.Same (popup.transform, webView.transform.parent);
+
+			popup.GetComponent<WebViewPopup> ().OnPressedCloseButton ();
+			Host.RunFrame ();
+			Assert.Null (GameObject.Find ("WebViewObject"));
+			Assert.Null (GameObject.Find ("WebViewPopupPrefab(Clone)"));
+		}
+	}
+}
