@@ -14,21 +14,23 @@ public static class GameDataConstant
 	}
 
 	/// <summary>
-	/// "MsSortInt": the unit sort that is stored.
+	/// "MsSortInt": the unit sort that is stored, as IconManager's sort keys number them
+	/// (0 attack, 1 defense, 2 total_cost, 3 rarity, 5 created, 6 level); the sorts it has no key
+	/// for leave the list in its filtered order.
 	/// </summary>
 	public enum SortBy
 	{
-		Lv = 0,
-		Rarity = 1,
+		Lv = 6,
+		Rarity = 3,
 		Cost = 2,
-		LastGetDateTime = 3,
-		Id = 4,
-		MsUpgradeCostAndExpHvAtkPnt = 5,
-		MsUpgradeCostAndExpHvDfsPnt = 6,
-		MsUpgradeCostAndExpHvRcvPnt = 7,
-		Land = 8,
-		Space = 9,
-		Water = 10,
+		LastGetDateTime = 5,
+		Id = 11,
+		MsUpgradeCostAndExpHvAtkPnt = 0,
+		MsUpgradeCostAndExpHvDfsPnt = 1,
+		MsUpgradeCostAndExpHvRcvPnt = 12,
+		Land = 13,
+		Space = 14,
+		Water = 15,
 	}
 
 	/// <summary>
