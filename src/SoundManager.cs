@@ -224,7 +224,7 @@ public class SoundManager
 			return;
 		}
 
-		// With no current BGM and a positive time, onStop is never called.
+		// With no current BGM there is nothing to fade, so onStop is called at once.
 		if (_currentBGM != null)
 		{
 			//止めるサウンドをキャッシュ
@@ -255,6 +255,10 @@ public class SoundManager
 			});
 			
 			sequence.Play();
+		}
+		else if (onStop != null)
+		{
+			onStop(false);
 		}
 	}
 	

@@ -377,6 +377,7 @@ public class UpperBarJSON : MonoBehaviour
         up_bar.degreeIdStr = user.degree_icon_img_id.ToString();
         up_bar.degreeDisplayName = user.degree_display_name;
         Create(up_bar);
+        Bp = user.bp;
     }
 
     /// <summary>

@@ -36,11 +36,11 @@ namespace UnityEngine
 			public float repeatRate;
 		}
 
-		/// <summary>Nothing waits: no coroutine, invoke, pending Start or destroy.</summary>
+		/// <summary>Nothing waits: no coroutine, invoke, pending Start, destroy or web request in flight.</summary>
 		public static bool IsIdle
 		{
 			get {
-				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0) return false;
+				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0 || WWW.Pending) return false;
 				return !behaviours.Exists (m => !m.started && m.isActiveAndEnabled && Find (m.GetType (), "Start", 0) != null);
 			}
 		}
@@ -96,9 +96,13 @@ namespace UnityEngine
 			coroutines.RemoveAll (c => c.done);
 		}
 
-		/// <summary>Destroys every object and clears time, scenes and preferences, for a fresh run.</summary>
+		/// <summary>
+		/// Lets the web requests in flight end, destroys every object and clears time, scenes,
+		/// preferences and the bundle cache, for a fresh run.
+		/// </summary>
 		public static void Reset ()
 		{
+			WWW.EndAll ();
 			foreach (GameObject go in gameObjects.ToArray ()) if (go.transform.parentValue == null) DestroyNow (go);
 			gameObjects.Clear ();
 			behaviours.Clear ();
@@ -106,12 +110,14 @@ namespace UnityEngine
 			invocations.Clear ();
 			destroys.Clear ();
 			ScenesRequested.Clear ();
+			SceneManagement.SceneManager.Reset ();
 			Resources.Supplied.Clear ();
 			time = unscaledTime = 0f;
 			frameCount = 0;
 			Time.timeScale = 1f;
 			Time.levelLoadTime = 0f;
 			PlayerPrefs.DeleteAll ();
+			Caching.CleanCache ();
 		}
 
 		static void Broadcast (string message)

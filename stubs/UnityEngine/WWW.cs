@@ -126,6 +126,30 @@ namespace UnityEngine
 			if (!task.IsCompleted) cancel.Cancel ();
 		}
 
+		// A request is in flight (stand-in only: the host counts it as something that waits).
+		internal static bool Pending
+		{
+			get {
+				lock (inFlight) return inFlight.Exists (w => !w.task.IsCompleted);
+			}
+		}
+
+		// Lets every request in flight end, aborting those still going after a few seconds, so that
+		// none of them reaches a server after a fresh run has begun (stand-in only, called by the
+		// host's reset).
+		internal static void EndAll ()
+		{
+			WWW[] pending;
+			lock (inFlight) {
+				pending = inFlight.ToArray ();
+				inFlight.Clear ();
+			}
+			Task[] tasks = Array.ConvertAll (pending, w => w.task);
+			if (Task.WaitAll (tasks, TimeSpan.FromSeconds (2))) return;
+			foreach (WWW w in pending) w.cancel.Cancel ();
+			Task.WaitAll (tasks);
+		}
+
 		// Waits up to the given real time for a request in flight to end, so that frames keep pace
 		// with the network while something waits on it (stand-in only, called by the host).
 		internal static void WaitForRequests (float seconds)

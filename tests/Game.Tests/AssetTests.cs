@@ -12,6 +12,8 @@ namespace Game.Tests
 		public void LoadTriggerDownloadsEachBundleAndAppliesItsTexture ()
 		{
 			Host.Reset ();
+			// No asset is kept in memory from an earlier load (a scene load clears them).
+			AssetManager.ClearCache ();
 			using (var server = new FakeServer ()) {
 				GameConfig.AssetBundleDomain = server.Url;
 				server.On ("/bg_a.unity3d", "bundle");

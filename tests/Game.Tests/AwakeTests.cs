@@ -43,7 +43,8 @@ namespace Game.Tests
 				Wire.Set (view, "AnimationManager", manager);
 				Wire.Set (manager, "SceneView", view);
 				root.SetActive (true);
-				for (int i = 0; i < 30 && !manager.IsReady; i++) Host.RunUntilIdle (5);
+				// The images come from the server in real time: a generous bound.
+				for (int i = 0; i < 180 && !manager.IsReady; i++) Host.RunUntilIdle (5);
 
 				Assert.Contains (server.Requests, r => r.Key.EndsWith ("/Image/card/home/home_7.png.unity3d"));
 				Assert.Equal (2, server.Requests.Count (r => r.Key.Contains ("/card/item/000")));

@@ -31,6 +31,8 @@ namespace Game.Tests
 			Host.Reset ();
 			Errors.Clear ();
 			ForgetApiUrls ();
+			// The scene is opened without arguments (LoadTargetControl keeps those of the last load).
+			typeof (LoadTargetControl).GetField ("_Args", BindingFlags.Static | BindingFlags.NonPublic).SetValue (null, null);
 			var server = new FakeServer ();
 			GameConfig.ServerDomain = server.Url;
 			TitleTests.LoadingPopup ();

@@ -18,6 +18,8 @@ namespace Game.Tests
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				GameConfig.ServerDomain = server.Url;
+				// The buttons' sounds come from the asset server, which is not this one.
+				GameConfig.AssetBundleDomain = "http://assets.game-server.example";
 				server.On ("/api/user/change_name", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
 				server.On ("/api/tutorial/start/next/CreateName", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"next_scene\":\"unity:Opening\"}");
 				Wire.LoadingPopup ();

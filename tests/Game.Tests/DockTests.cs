@@ -87,6 +87,8 @@ namespace Game.Tests
 		{
 			using (FakeServer server = Start ()) {
 				server.On ("/api/unit/sell", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"sell_result\":{\"sale_price\":16000},\"user\":{\"yeen\":28000}}");
+				// No unit list is cached, so the screen (standing alone) builds no list of its own.
+				DockResponseManager.needToGetUnitsData = true;
 				DockResponseManager.units = new List<object> { Unit (7), Unit (8), Unit (9) };
 				DockResponseManager.user = new Dictionary<string, object> { { "yeen", 12000L } };
 				Add<UILabel> (new GameObject ("DesitionBtn", typeof (UIButton)), "Label");

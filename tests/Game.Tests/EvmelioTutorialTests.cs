@@ -49,9 +49,12 @@ namespace Game.Tests
 				var shutter = Wire.Get<TutorialShutterTrigger> (manager, "Shutter");
 				Host.RunUntilIdle (10);
 				machine.OnStateEnter (animator, default (AnimatorStateInfo), 0);
+				// The story's answer closes the shutter.
+				Frames.Until (() => Wire.Get<UnityEngine.Events.UnityAction> (shutter, "shutterCallback") != null);
 				Host.RunUntilIdle (100);
 				// The shutter's close animation calls back at its end.
 				shutter.ShutterOpenCloseback ();
+				Frames.Until (() => animator.GetInteger ("state") == 30);
 				Host.RunUntilIdle (100);
 				Assert.Equal (30, animator.GetInteger ("state"));
 				machine.OnStateEnter (animator, default (AnimatorStateInfo), 0);
@@ -89,6 +92,8 @@ namespace Game.Tests
 				manager.ViewControllers = views;
 				Host.RunUntilIdle (10);
 				new StateMachine { manager = manager }.OnStateEnter (animator, default (AnimatorStateInfo), 0);
+				// Three answers in turn, then the claimed rewards' state.
+				Frames.Until (() => animator.GetInteger ("state") == 20);
 				Host.RunUntilIdle (300);
 
 				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));

@@ -14,7 +14,15 @@ namespace Game.Tests
 	/// </summary>
 	public sealed class FakeServer : IDisposable
 	{
-		readonly HttpListener listener = new HttpListener ();
+		// One listener on one port for the whole run, as the game keeps one server domain (ApiManager
+		// caches each request's URL on its first use); the server of the test that runs answers through
+		// it. (Closing a listener and opening another on the same port races in the framework: a request
+		// may meet the closed one, and an answer may be torn.)
+		static readonly object gate = new object ();
+		static HttpListener listener;
+		static string url;
+		static FakeServer current;
+
 		readonly Dictionary<string, Func<string, string>> routes = new Dictionary<string, Func<string, string>> ();
 
 		public readonly string Url;
@@ -23,22 +31,22 @@ namespace Game.Tests
 		/// <summary>The Cookie header of each request, in order (null when none was sent).</summary>
 		public readonly List<string> Cookies = new List<string> ();
 
-		// One port for the whole run, as the game keeps one server domain: ApiManager caches each
-		// request's URL on its first use.
-		static int port;
-
 		public FakeServer ()
 		{
-			if (port == 0) {
-				var probe = new TcpListener (IPAddress.Loopback, 0);
-				probe.Start ();
-				port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop ();
+			lock (gate) {
+				if (listener == null) {
+					var probe = new TcpListener (IPAddress.Loopback, 0);
+					probe.Start ();
+					url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+					probe.Stop ();
+					listener = new HttpListener ();
+					listener.Prefixes.Add (url + "/");
+					listener.Start ();
+					new Thread (Serve) { IsBackground = true }.Start ();
+				}
+				current = this;
 			}
-			Url = "http://127.0.0.1:" + port;
-			listener.Prefixes.Add (Url + "/");
-			listener.Start ();
-			new Thread (Serve) { IsBackground = true }.Start ();
+			Url = url;
 		}
 
 		/// <summary>Answers requests whose path ends with the suffix; the function gets the request body.</summary>
@@ -49,39 +57,43 @@ namespace Game.Tests
 
 		public void On (string pathSuffix, string json) { On (pathSuffix, body => json); }
 
-		void Serve ()
+		// A request that comes while no test's server is up is answered 404 and recorded nowhere.
+		static void Serve ()
 		{
-			while (listener.IsListening) {
-				HttpListenerContext context;
+			while (true) {
+				HttpListenerContext context = listener.GetContext ();
+				FakeServer server;
+				lock (gate) server = current;
 				try {
-					context = listener.GetContext ();
-				} catch (Exception) {
-					return;
-				}
-				string body = new StreamReader (context.Request.InputStream).ReadToEnd ();
-				string path = context.Request.Url.AbsolutePath;
-				Func<string, string> respond = null;
-				lock (routes) {
-					lock (Requests) { Requests.Add (new KeyValuePair<string, string> (path, body)); Cookies.Add (context.Request.Headers ["Cookie"]); }
-					foreach (var route in routes) if (path.EndsWith (route.Key)) respond = route.Value;
-				}
-				byte[] answer = Encoding.UTF8.GetBytes (respond == null ? "" : respond (body));
-				try {
+					string body = new StreamReader (context.Request.InputStream).ReadToEnd ();
+					Func<string, string> respond = server == null ? null : server.Record (context, body);
+					byte[] answer = Encoding.UTF8.GetBytes (respond == null ? "" : respond (body));
 					context.Response.StatusCode = respond == null ? 404 : 200;
-					foreach (var header in Headers) context.Response.Headers [header.Key] = header.Value;
+					if (server != null) foreach (var header in server.Headers) context.Response.Headers [header.Key] = header.Value;
 					context.Response.ContentType = "application/json";
 					context.Response.OutputStream.Write (answer, 0, answer.Length);
 					context.Response.Close ();
 				} catch (Exception) {
-					return;	// the test ended and stopped the server while this request was answered
+					// The client went away (its request was aborted) while this one was read or answered.
 				}
 			}
 		}
 
+		// Records the request and gives the route that answers it (null when none does).
+		Func<string, string> Record (HttpListenerContext context, string body)
+		{
+			string path = context.Request.Url.AbsolutePath;
+			Func<string, string> respond = null;
+			lock (routes) {
+				lock (Requests) { Requests.Add (new KeyValuePair<string, string> (path, body)); Cookies.Add (context.Request.Headers ["Cookie"]); }
+				foreach (var route in routes) if (path.EndsWith (route.Key)) respond = route.Value;
+			}
+			return respond;
+		}
+
 		public void Dispose ()
 		{
-			listener.Stop ();
-			listener.Close ();
+			lock (gate) if (current == this) current = null;
 		}
 	}
 }

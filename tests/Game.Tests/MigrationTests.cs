@@ -50,9 +50,12 @@ namespace Game.Tests
 		[InlineData (3, InheritanceManager.STATE.State030)]
 		public void IssuingACodeShowsTheStepForTheTransferStatus (int status, InheritanceManager.STATE step)
 		{
+			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				server.On ("/api/user_data_migration_api/publish", "{" + Ok + ",\"code_user_id\":\"AB12\",\"serial_flag\":true,\"migration_status\":" + status + ",\"limit_time\":\"2020/01/04\"}");
 				InheritanceManager manager = Screen (server);
+				// The code's answer moves the screen on from its first step.
+				Frames.Until (() => manager.nowState != InheritanceManager.STATE.State010);
 				Host.RunUntilIdle (100);
 
 				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));
@@ -65,6 +68,7 @@ namespace Game.Tests
 		[Fact]
 		public void TransferInSendsTheTypedCodeTwiceAndRestartsOnTheLogin ()
 		{
+			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				server.On ("/api/user_data_migration_api/migration_confirm", "{" + Ok + ",\"user_name\":\"Char\",\"user_level\":\"30\"}");
 				server.On ("/api/user_data_migration_api/migration", "{" + Ok + "}");
@@ -79,12 +83,14 @@ namespace Game.Tests
 					input.value = typed [2];
 				}
 				enter.MigrationInputDataCheck ();
+				Frames.Until (() => manager.nowState != InheritanceManager.STATE.State070);
 				Host.RunUntilIdle (100);
 				Assert.Equal (InheritanceManager.STATE.State080, manager.nowState);
 				var confirm = (InheritanceState080)manager.inheritanceStates [7];
 				Assert.Equal ("【名前】Char", Wire.Get<UILabel> (confirm, "userName").text);
 
 				confirm.SendMigration ();
+				Frames.Until (() => manager.nowState != InheritanceManager.STATE.State080);
 				Host.RunUntilIdle (100);
 				manager.inheritanceStates [8].GetComponent<InheritanceState090> ().MigrationAllEnd ();
 				Host.RunUntilIdle (100);

@@ -56,6 +56,7 @@ namespace Game.Tests
 		[InlineData (9, "", 910)]
 		public void ASlotOpensTheStateForItsStatusAndKeepsItsDock (int status, string compDate, int state)
 		{
+			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				var manager = Scene (server, "[{\"rebuild_no\":1,\"status\":0},{\"rebuild_no\":2,\"status\":" + status + ",\"comp_date\":\"" + compDate + "\"}]");
 				RebuildSlot[] slots = manager.GetComponentsInChildren<RebuildSlot> ();
@@ -72,6 +73,7 @@ namespace Game.Tests
 		[Fact]
 		public void ARetriedStartSendsTheFiveChosenUnitsOnceAndReturnsToTheTitle ()
 		{
+			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				var manager = Scene (server, "[{\"rebuild_no\":1,\"status\":0,\"rebuild_time\":\"60\"}]");
 				var assets = new GameObject ("assets");
@@ -91,9 +93,12 @@ namespace Game.Tests
 				var screen = manager.GetComponentInChildren<RebuildState230Controller> ();
 
 				screen.RebuildStart ();
+				// The server has no answer for it yet: the start fails and the loading popup goes.
+				Frames.Until (() => !LoadingManager.Instance.IsLoading);
 				Host.RunUntilIdle (100);
 				server.On ("/api/rebuild/start", "{" + Ok + "}");
 				screen.RebuildStart ();
+				Frames.Until (() => Wire.Get<Animator> (manager, "_animator").GetInteger ("state") == 100);
 				Host.RunUntilIdle (100);
 
 				Resources.Supplied.Remove ("Prefabs/Rebuild/state_230");

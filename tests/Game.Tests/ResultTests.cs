@@ -24,6 +24,8 @@ namespace Game.Tests
 				popup.PopInit (new GameObject ("DetailPanel"), new GameObject ("Detail"));
 
 				popup.OnPressedDesitionBtn ();
+				// The answer opens the result popup.
+				Frames.Until (() => Object.FindObjectsOfType<ResultPopupManagerV2> ().Any (p => p != prefab));
 				Host.RunUntilIdle (100);
 
 				Assert.Contains (System.Uri.EscapeDataString ("{\"user_unit_id\":12}"), server.Requests.Single (r => r.Key == "/api/unit/change_leader").Value);

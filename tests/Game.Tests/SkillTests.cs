@@ -33,6 +33,8 @@ namespace Game.Tests
 				pop.PopInit (new GameObject ("Container").transform, new GameObject ("Panel"), new GameObject ("Popup"));
 				Assert.Equal ("Eraser3→[FF0000]2[-]", window.checkText.text);
 				pop.OnPressedDesitionBtn ();
+				// The answer opens the result popup.
+				Frames.Until (() => Object.FindObjectsOfType<ResultPopupManagerV2> ().Any (p => p.name.EndsWith ("(Clone)")));
 				Host.RunUntilIdle (100);
 
 				Assert.Contains (System.Uri.EscapeDataString ("\"slot\":2"), server.Requests.Single (r => r.Key == "/api/unit/skill_delete_pilot").Value);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -126,6 +127,94 @@ namespace Game.Tests
 			UpperBarJSON bar = UpperBar ();
 			Assert.False (bar.IsUpdateMission (before, title));
 			Assert.Equal (updated, bar.IsUpdateMission (now, title));
+		}
+
+		// A stage button as the mission list's prefab holds it (the raid one with its BP, time and boss icons).
+		static GameObject MissionButton (Type script)
+		{
+			GameObject button = Prefab (script.Name, typeof (UISprite), typeof (UIButton), typeof (TweenPosition));
+			foreach (string mark in new [] { "ground", "space", "collect_root" }) Child (button, mark);
+			for (int i = 0; i < 8; i++) Child (button, "collect_root/item" + i, typeof (UISprite));
+			Child (button, "NEW", typeof (UISprite), typeof (TweenAlpha));
+			foreach (string label in new [] { "Label_title", "MissionLevel", "Label_+15", "Label_-15", "Label_ep" }) Child (button, label, typeof (UILabel));
+			var raid = Wire ((MissionButtonScript)button.AddComponent (script)) as MissionRaidButtonScript;
+			if (raid != null) {
+				raid.goRaidIconGroup.AddComponent<UIGrid> ();
+				raid.pfRaidIconView = Prefab ("RaidIcon", typeof (UITexture), typeof (Evmelio.View.RaidIconView));
+				Wire (raid.pfRaidIconView.GetComponent<Evmelio.View.RaidIconView> ()).uiTexture = raid.pfRaidIconView.GetComponent<UITexture> ();
+			}
+			return button;
+		}
+
+		// The title select screen as its prefab holds it: the title carousel, the stage list, the unit pictures.
+		internal static GameObject TitleSelectScreen ()
+		{
+			GameObject screen = Prefab ("TitleSelect");
+			var script = Child (screen, "Camera/TitleSelectScript", typeof (TitleSceneScript)).GetComponent<TitleSceneScript> ();
+			script.titleScrollView = Child (screen, "Camera/Titles", typeof (UIPanel), typeof (UIScrollView), typeof (SpringPanel)).GetComponent<UIScrollView> ();
+			script.titleVeiwGrid = Child (screen, "Camera/Titles/Grid", typeof (UIGrid), typeof (UICenterOnChild)).GetComponent<UIGrid> ();
+			script.missionScrollView = Child (screen, "Camera/select_mission_all/mission_select/Scroll View", typeof (UIPanel), typeof (UIScrollView)).GetComponent<UIScrollView> ();
+			script.missionButtonGrid = Child (screen, "Camera/select_mission_all/mission_select/Scroll View/Grid", typeof (UIGrid));
+			script.missionScrollBar = Child (screen, "Camera/Bar", typeof (UIScrollBar)).GetComponent<UIScrollBar> ();
+			Child (screen, "Camera/Bar/Foreground", typeof (UISprite));
+			script.titleButtonPrefab = Prefab ("TitleButton", typeof (UIButton), typeof (UITexture), typeof (BoxCollider));
+			foreach (string arrow in new [] { "left_arrow", "Right_arrow" }) Child (screen, "Camera/story_select/" + arrow);
+			script.missionButtonPrefab = MissionButton (typeof (MissionButtonScript));
+			script.missionRaidButtonPrefab = MissionButton (typeof (MissionRaidButtonScript));
+			script.TitleTexture = Child (screen, "Camera/Logo", typeof (UITexture));
+			for (int i = 0; i < 10; i++) script.MSTexture [i] = Child (screen, "Camera/MS" + i, typeof (UITexture));
+			return screen;
+		}
+
+		internal static string Stage (int id, string raid = "")
+		{
+			return "{\"stage_id\":" + id + ",\"stage_name\":\"S" + id + "\",\"mission_level\":1,\"gain_exp\":3,\"use_energy\":3,\"is_new\":0,\"field\":0,\"drop1_acquired\":null" + raid + "}";
+		}
+
+		// The title list as the server gives it, opened on the title select screen by its manager.
+		internal static TitleSelectManager TitleSelect (FakeServer server, string missions)
+		{
+			TitleSceneScript.Reset ();
+			LoadingPopup ();
+			FenvaTo.GameConfig.ServerDomain = FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+			server.On ("/api/mission/title/index/", "{\"nonce\":\"n\",\"error\":{\"error_code\":0,\"error_message\":\"\"}," + User + ",\"missions\":[" + missions + "],\"executing_mission\":false,\"information\":[]}");
+			new GameObject ("_AppMain").AddComponent<StubFlgScript> ().isStub = false;
+			UpperBar ();
+			var holder = new GameObject ("TitleSelectManager");
+			holder.SetActive (false);
+			var manager = holder.AddComponent<TitleSelectManager> ();
+			manager.UIRoot = new GameObject ("UI Root").transform;
+			manager.m_TitleBriefingRoot = new GameObject ("TitleBriefingRoot").transform;
+			manager.m_TitleSelectJSONPrefab = Prefab ("TitleSelectJsonPrefab", typeof (TitleSelectJSON));
+			manager.TitleSelectPrefab = TitleSelectScreen ();
+			manager.ButtonPrefab = MissionButton (typeof (MissionButtonScript));
+			manager.ButtonRaidPrefab = MissionButton (typeof (MissionRaidButtonScript));
+			manager.BriefingPrefab = Prefab ("Briefing");
+			holder.SetActive (true);
+			Host.RunUntilIdle (300);
+			return manager;
+		}
+
+		internal static string Title (int id, string stages, int raid = 0)
+		{
+			return "{\"symbol\":\"t" + id + "\",\"title_id\":" + id + ",\"name\":\"T" + id + "\",\"title_bg\":\"bg\",\"title_logo\":\"logo\",\"event_prefix\":null,\"recent_stage_id\":1,\"is_raid\":" + raid + ",\"stages\":[" + stages + "]}";
+		}
+
+		// An event page's link names a title: the list opens on it, and it is kept as the chosen title for the next visit.
+		[Fact]
+		public void TitleListOpensOnTheLinkedTitleAndKeepsItChosen ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				BattleTransitionManager._event_title = "unity:MissionTitle{\"title_id\":5}";
+				TitleSelect (server, Title (4, Stage (1)) + "," + Title (5, Stage (1) + "," + Stage (2)));
+
+				GameObject screen = GameObject.Find ("TitleSelect(Clone)");
+				Assert.Equal (new [] { false, true }, new [] { 0, 1 }.Select (i => screen.transform.Find ("Camera/MS" + i).gameObject.activeSelf));
+				Assert.Equal (2, screen.transform.Find ("Camera/select_mission_all/mission_select/Scroll View/Grid").childCount);
+				Assert.Equal (1, UpperBarJSON.GetInstance ().m_SelectTitle);
+				Assert.Equal (5, TitleSceneScript.m_current_title_id);
+			}
 		}
 	}
 }

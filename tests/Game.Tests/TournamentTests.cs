@@ -29,6 +29,8 @@ namespace Game.Tests
 			TitleTests.LoadingPopup ();
 			using (var server = new FakeServer ()) {
 				FenvaTo.GameConfig.ServerDomain = server.Url;
+				// The scene's sounds come from the asset server, which is not this one.
+				FenvaTo.GameConfig.AssetBundleDomain = "http://assets.game-server.example";
 				server.On ("/api/tournament/info", "{\"error\":{\"error_code\":0},\"url\":\"/event/t\",\"tournament_battles\":[" + Battle (1, 1, 1, 2, 1, 1, 41) + "," + Battle (1, 2, 3, 4, 0, 0, 42) + "]}");
 				server.On ("/api/tournament/battle_log/41", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"battle\":{}}");
 

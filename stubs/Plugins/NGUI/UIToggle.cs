@@ -4,9 +4,6 @@ using UnityEngine;
 
 public class UIToggle : MonoBehaviour
 {
-	/// <summary>The toggle whose onChange list is running.</summary>
-	public static UIToggle current;
-
 	/// <summary>The value the toggle takes when it starts.</summary>
 	public bool startsActive = false;
 
@@ -41,12 +38,6 @@ public class UIToggle : MonoBehaviour
 	{
 		if (mIsActive == state) return;
 		mIsActive = state;
-		if (current != null) return;
-		current = this;
-		try {
-			EventDelegate.Execute (onChange);
-		} finally {
-			current = null;
-		}
+		EventDelegate.Execute (onChange);
 	}
 }

@@ -23,7 +23,8 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		static Scene active;
+		// The first scene, which the host opened before any load (its name is not known here).
+		static Scene active = new Scene { name = "" };
 		static readonly List<string> known = new List<string> ();
 		internal static readonly List<string> loaded = new List<string> ();
 
@@ -56,6 +57,13 @@ namespace UnityEngine.SceneManagement
 			var operation = new AsyncOperation ();
 			operation.Finish ();
 			return operation;
+		}
+
+		internal static void Reset ()
+		{
+			active = new Scene { name = "" };
+			known.Clear ();
+			loaded.Clear ();
 		}
 
 		public static bool UnloadScene (string sceneName) { return loaded.Remove (sceneName); }

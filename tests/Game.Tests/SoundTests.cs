@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SoundTests
+	{
+		// The music a screen asks for is fetched and loops as BGM; asked again it goes on, and the next one (asked
+		// the old way, with the BGM switch on) fades in over it while the last fades out and stops.
+		[Fact]
+		public void TheAskedMusicLoopsAsBgmAndTheNextFadesOverIt ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				server.On (".unity3d", "");
+				foreach (string clip in new [] { "aw2_bgm01", "AW2_JGL03" }) Resources.Supplied [clip + ".unity3d"] = new AudioClip { name = clip };
+				UpperBarJSON bar = TitleTests.UpperBar ();
+				bar.PlayTitleBGM ();
+				Host.RunUntilIdle (300);
+				bar.PlayTitleBGM ();
+				Host.RunUntilIdle (300);
+
+				SoundController title = SoundManager.Instance.SoundControllerList.Single (c => c != null);
+				var source = title.GetComponent<AudioSource> ();
+				Assert.Equal (new object[] { "aw2_bgm01", true, true, 1f, SoundType.BGM }, new object[] { title.SoundName, source.isPlaying, source.loop, title.AudioVolume, title.SoundType });
+				Assert.Single (server.Requests, r => r.Key.EndsWith ("/Sound/aw2_bgm01.unity3d"));
+
+				SoundManager.setBGMtoPlay ("AW2_JGL03", 1, true);
+				Host.RunUntilIdle (300);
+				SoundController battle = SoundManager.Instance.SoundControllerList.Single (c => c != null);
+				Assert.Equal (new object[] { "AW2_JGL03", 1f }, new object[] { battle.SoundName, battle.AudioVolume });
+				Assert.True (SoundManagerScript.Instance.IsBGMPlayeing);
+				Assert.False (source.isPlaying);
+				Assert.True (title == null);
+			}
+		}
+	}
+}
