@@ -125,28 +125,12 @@ namespace UnityEngine
 			return list.ToArray ();
 		}
 
-		public Component[] GetComponents (Type type)
-		{
-			var list = new List<Component> ();
-			foreach (Component c in components) if (type.IsInstanceOfType (c) && !c.destroyed) list.Add (c);
-			return list.ToArray ();
-		}
-
 		public T GetComponentInChildren<T> () { return GetComponentInChildren<T> (false); }
 
 		public T GetComponentInChildren<T> (bool includeInactive)
 		{
 			T[] all = GetComponentsInChildren<T> (includeInactive);
 			return all.Length > 0 ? all [0] : default (T);
-		}
-
-		public Component GetComponentInChildren (Type type)
-		{
-			foreach (GameObject go in Tree (false)) {
-				Component c = go.GetComponent (type);
-				if (c != null) return c;
-			}
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T> () { return GetComponentsInChildren<T> (false); }
@@ -163,8 +147,6 @@ namespace UnityEngine
 			T[] all = GetComponentsInParent<T> (false);
 			return all.Length > 0 ? all [0] : default (T);
 		}
-
-		public T[] GetComponentsInParent<T> () { return GetComponentsInParent<T> (false); }
 
 		public T[] GetComponentsInParent<T> (bool includeInactive)
 		{
@@ -205,10 +187,6 @@ namespace UnityEngine
 
 		public void SendMessage (string methodName) { SendMessage (methodName, null, SendMessageOptions.RequireReceiver); }
 
-		public void SendMessage (string methodName, object value) { SendMessage (methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage (string methodName, SendMessageOptions options) { SendMessage (methodName, null, options); }
-
 		public void SendMessage (string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -219,8 +197,6 @@ namespace UnityEngine
 				Debug.LogError ("SendMessage " + methodName + " has no receiver!");
 			}
 		}
-
-		public void BroadcastMessage (string methodName) { BroadcastMessage (methodName, null, SendMessageOptions.RequireReceiver); }
 
 		public void BroadcastMessage (string methodName, object parameter) { BroadcastMessage (methodName, parameter, SendMessageOptions.RequireReceiver); }
 

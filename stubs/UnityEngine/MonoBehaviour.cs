@@ -10,8 +10,6 @@ namespace UnityEngine
 		internal bool started;
 		internal List<Coroutine> routines = new List<Coroutine> ();
 
-		public bool useGUILayout = true;
-
 		internal void ResetBehaviour ()
 		{
 			awoken = false;
@@ -28,8 +26,6 @@ namespace UnityEngine
 			}
 			return Host.Run (this, routine, null);
 		}
-
-		public Coroutine StartCoroutine_Auto (IEnumerator routine) { return StartCoroutine (routine); }
 
 		public Coroutine StartCoroutine (string methodName) { return StartCoroutine (methodName, null); }
 
@@ -69,8 +65,6 @@ namespace UnityEngine
 		public void CancelInvoke () { Host.CancelInvoke (this, null); }
 
 		public void CancelInvoke (string methodName) { Host.CancelInvoke (this, methodName); }
-
-		public bool IsInvoking () { return Host.IsInvoking (this, null); }
 
 		public bool IsInvoking (string methodName) { return Host.IsInvoking (this, methodName); }
 
@@ -123,15 +117,6 @@ namespace UnityEngine
 		public virtual void Reset () { }
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly System.Func<bool> predicate;
-
-		public WaitUntil (System.Func<bool> predicate) { this.predicate = predicate; }
-
-		public override bool keepWaiting { get { return !predicate (); } }
-	}
-
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
 		readonly System.Func<bool> predicate;
@@ -141,22 +126,11 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return predicate (); } }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-
-		public WaitForSecondsRealtime (float time) { until = Time.realtimeSinceStartup + time; }
-
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 
 		public float progress { get; internal set; }
-
-		public int priority { get; set; }
 
 		public bool allowSceneActivation { get; set; } = true;
 

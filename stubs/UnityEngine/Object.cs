@@ -64,8 +64,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T> (T original) where T : Object { return (T)Instantiate ((Object)original, null); }
 
-		public static T Instantiate<T> (T original, Transform parent) where T : Object { return (T)Instantiate ((Object)original, parent); }
-
 		public static T Instantiate<T> (T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate ((Object)original, parent); }
 
 		public static Object Instantiate (Object original) { return Instantiate (original, (Transform)null); }
@@ -228,11 +226,7 @@ namespace UnityEngine
 
 		public Component GetComponent (Type type) { return owner.GetComponent (type); }
 
-		public Component GetComponent (string type) { return owner.GetComponent (type); }
-
 		public T[] GetComponents<T> () { return owner.GetComponents<T> (); }
-
-		public Component[] GetComponents (Type type) { return owner.GetComponents (type); }
 
 		public T GetComponentInChildren<T> () { return owner.GetComponentInChildren<T> (); }
 
@@ -244,19 +238,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T> () { return owner.GetComponentInParent<T> (); }
 
-		public T[] GetComponentsInParent<T> () { return owner.GetComponentsInParent<T> (); }
-
-		public T[] GetComponentsInParent<T> (bool includeInactive) { return owner.GetComponentsInParent<T> (includeInactive); }
-
 		public void SendMessage (string methodName) { owner.SendMessage (methodName); }
-
-		public void SendMessage (string methodName, object value) { owner.SendMessage (methodName, value); }
-
-		public void SendMessage (string methodName, object value, SendMessageOptions options) { owner.SendMessage (methodName, value, options); }
-
-		public void SendMessage (string methodName, SendMessageOptions options) { owner.SendMessage (methodName, null, options); }
-
-		public void BroadcastMessage (string methodName) { owner.BroadcastMessage (methodName); }
 
 		public void BroadcastMessage (string methodName, object parameter) { owner.BroadcastMessage (methodName, parameter); }
 

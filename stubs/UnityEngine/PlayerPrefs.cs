@@ -15,12 +15,6 @@ namespace UnityEngine
 
 		public static void SetInt (string key, int value) { values [key] = value; }
 
-		public static float GetFloat (string key) { return Get (key, 0f); }
-
-		public static float GetFloat (string key, float defaultValue) { return Get (key, defaultValue); }
-
-		public static void SetFloat (string key, float value) { values [key] = value; }
-
 		public static string GetString (string key) { return Get (key, ""); }
 
 		public static string GetString (string key, string defaultValue) { return Get (key, defaultValue); }

@@ -30,8 +30,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector2 center { get { return new Vector2 (x + width / 2f, y + height / 2f); } }
-
 		public Vector2 min { get { return new Vector2 (xMin, yMin); } }
 
 		float xMin { get { return Math.Min (x, x + width); } }

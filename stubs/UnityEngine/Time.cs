@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		public static float realtimeSinceStartup { get { return Host.unscaledTime; } }
 
-		public static int frameCount { get { return Host.frameCount; } }
-
 		internal static float levelLoadTime;
 
 		public static float timeSinceLevelLoad { get { return Host.time - levelLoadTime; } }

@@ -62,12 +62,6 @@ namespace UnityEngine
 
 		public Transform FindChild (string n) { return Find (n); }
 
-		public bool IsChildOf (Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true;
-			return false;
-		}
-
 		public void DetachChildren ()
 		{
 			foreach (Transform c in children.ToArray ()) c.SetParent (null);

@@ -22,7 +22,6 @@ namespace Gamelogic.Grids
 	public interface IGridPoint<TPoint> : IEquatable<TPoint>
 		where TPoint : IGridPoint<TPoint>
 	{
-		int DistanceFrom (TPoint other);
 	}
 
 	public interface IVectorPoint<TPoint>
@@ -120,13 +119,6 @@ namespace Gamelogic.Grids
 		public int X { get { return x; } }
 
 		public int Y { get { return y; } }
-
-		public int DistanceFrom (PointyHexPoint other)
-		{
-			int dx = x - other.x;
-			int dy = y - other.y;
-			return (Math.Abs (dx) + Math.Abs (dy) + Math.Abs (dx + dy)) / 2;
-		}
 
 		public bool Equals (PointyHexPoint other)
 		{

@@ -63,10 +63,9 @@ public static class NGUITools
 		return null;
 	}
 
-	/// <summary>Tells the widgets under the object that their parent changed, so they look for their panel again.</summary>
+	/// <summary>Tells the widgets under the object that their parent changed; they cache nothing that depends on it here.</summary>
 	public static void MarkParentAsChanged (GameObject go)
 	{
-		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget> (true)) w.ParentHasChanged ();
 	}
 
 	public static void SetActive (GameObject go, bool state)

@@ -1,10 +1,10 @@
-// Stands in for NGUI: the text input; it keeps its value, shows it on its label and runs onChange and onSubmit.
+// Stands in for NGUI: the text input; it keeps its value, shows it on its label and runs onChange.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	/// <summary>The input whose onChange or onSubmit list is running.</summary>
+	/// <summary>The input whose onChange list is running.</summary>
 	public static UIInput current;
 
 	public UILabel label;
@@ -13,7 +13,6 @@ public class UIInput : MonoBehaviour
 	public int characterLimit = 0;
 
 	public List<EventDelegate> onChange = new List<EventDelegate> ();
-	public List<EventDelegate> onSubmit = new List<EventDelegate> ();
 
 	[SerializeField] string mValue = "";
 
@@ -28,12 +27,6 @@ public class UIInput : MonoBehaviour
 			mValue = value;
 			Run (onChange);
 		}
-	}
-
-	/// <summary>Ends the entry, as the return key does: runs onSubmit.</summary>
-	public void Submit ()
-	{
-		Run (onSubmit);
 	}
 
 	void Run (List<EventDelegate> list)

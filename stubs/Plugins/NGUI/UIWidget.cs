@@ -22,8 +22,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected int mDepth = 0;
 
-	UIPanel mPanel;
-
 	public AnchorPoint leftAnchor = new AnchorPoint ();
 	public AnchorPoint rightAnchor = new AnchorPoint ();
 	public AnchorPoint bottomAnchor = new AnchorPoint ();
@@ -82,15 +80,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	/// <summary>The panel that this widget belongs to: the nearest one up the hierarchy.</summary>
-	public UIPanel panel
-	{
-		get {
-			if (mPanel == null) mPanel = NGUITools.FindInParents<UIPanel> (gameObject);
-			return mPanel;
-		}
-	}
-
 	/// <summary>Nothing is drawn, so no widget ever has a draw call.</summary>
 	public UIDrawCall drawCall { get { return null; } }
 
@@ -130,12 +119,6 @@ public class UIWidget : UIRect
 		pos.y = Mathf.Round (pos.y);
 		pos.z = Mathf.Round (pos.z);
 		transform.localPosition = pos;
-	}
-
-	// The panel is looked for again the next time it is asked for.
-	internal void ParentHasChanged ()
-	{
-		mPanel = null;
 	}
 
 	/// <summary>Asks for the geometry to be built again; nothing is drawn, so there is nothing to rebuild.</summary>

@@ -6,7 +6,6 @@ namespace Twitter
 	public class RequestTokenResponse
 	{
 		public string Token;
-		public string TokenSecret;
 	}
 
 	public class AccessTokenResponse

@@ -25,8 +25,6 @@ namespace UnityEngine.Audio
 		}
 
 		public bool GetFloat (string name, out float value) { return values.TryGetValue (name, out value); }
-
-		public bool ClearFloat (string name) { return values.Remove (name); }
 	}
 
 	public class AudioMixerGroup : Object

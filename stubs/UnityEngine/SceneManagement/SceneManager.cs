@@ -17,8 +17,6 @@ namespace UnityEngine.SceneManagement
 		internal int buildIndex { get; set; }
 
 		public bool isLoaded { get { return name != null && SceneManager.loaded.Contains (name); } }
-
-		public bool IsValid () { return name != null; }
 	}
 
 	public static class SceneManager
