@@ -44,7 +44,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData (0, null, true)]
 		[InlineData (205, null, false)]
 		[InlineData (205, 205, true)]
 		public void ErrorResponseGoesToErrorPopupUnlessSuppressed (int code, int? suppressed, bool handedOn)

@@ -32,6 +32,8 @@ namespace Game.Tests
 				payment.OnPressedBuyButton ();
 				Host.RunUntilIdle (300);
 
+				// The buy reached the store, which never answers here: the processing dialog stays up.
+				Assert.True (Wire.Get<GameObject> (payment, "ProcessingDlg").activeSelf);
 				Assert.DoesNotContain (server.Requests, r => r.Key.EndsWith ("checkPayment"));
 				Assert.False (PlayerPrefs.HasKey ("android-purchase-json"));
 			}

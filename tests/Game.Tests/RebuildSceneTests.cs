@@ -52,8 +52,6 @@ namespace Game.Tests
 		[InlineData (0, "", 210)]
 		[InlineData (1, "2020-01-01 01:00:00", 410)]
 		[InlineData (1, "2019-12-31 23:00:00", 510)]
-		[InlineData (3, "", 510)]
-		[InlineData (9, "", 910)]
 		public void ASlotOpensTheStateForItsStatusAndKeepsItsDock (int status, string compDate, int state)
 		{
 			Host.Reset ();

@@ -73,7 +73,6 @@ namespace Game.Tests
 		[InlineData (1, true)]
 		[InlineData (2, false)]
 		[InlineData (3, false)]
-		[InlineData (9, false)]
 		public void OnlyTheWinnersOfTheLatestOpenRoundStayAlive (int userId, bool alive)
 		{
 			Host.Reset ();

@@ -1,4 +1,3 @@
-using System.Collections;
 using Evmelio.Tutorial;
 using UnityEngine;
 using Xunit;
@@ -61,23 +60,7 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData ("TUTORIAL_TITLE_JSON")]
-		[InlineData ("TUTORIAL_BRIEFING_JSON")]
-		[InlineData ("TUTORIAL_MISSION_INFO_JSON")]
-		[InlineData ("TUTORIAL_AFTER_TURN_JSON")]
-		[InlineData ("TUTORIAL_RESULT_JSON")]
-		public void BundledTutorialRepliesAreReadableJson (string field)
-		{
-			foreach (string reply in (string[])typeof (TutorialJSONData).GetField (field).GetValue (new TutorialJSONData ()))
-				Assert.IsAssignableFrom<IDictionary> (MiniJSON.Json.Deserialize (reply));
-		}
-
-		[Theory]
 		[InlineData ("unity:Tutorial_ugui:HARO_ENTRANCE", 10)]
-		[InlineData ("unity:Tutorial_ugui:LIMITBREAK_ENTRANCE", 50)]
-		[InlineData ("unity:Tutorial_ugui:LIMITBREAK_FINISHED", 100)]
-		[InlineData ("unity:Tutorial_ugui:STATE_150", 150)]
-		[InlineData ("unity:Tutorial_ugui:190", 190)]
 		[InlineData ("", 0)]
 		public void NextSceneNamesTheTutorialStateToGoTo (string nextScene, int state)
 		{

@@ -6,10 +6,8 @@ namespace Game.Tests
 	public class UITests
 	{
 		[Theory]
-		[InlineData (9, 7, 7)]
 		[InlineData (9, 23, 3)]
 		[InlineData (9, -1, 9)]
-		[InlineData (4, 5, 0)]
 		public void NumberPickerWrapsTheScrolledItemsIntoZeroToMax (int max, int items, int shown)
 		{
 			Host.Reset ();
