@@ -171,8 +171,8 @@ public class BackButtonController : SingletonMonoBehaviour<BackButtonController>
 	private IEnumerator ShowPreviousLevel(string targetScheme) {
 		yield return new WaitForEndOfFrame();
 		// Splits into at most three parts, e.g. "unity:HomeScene:MenuManager" gives "unity",
-		// "HomeScene" and the "from" name "MenuManager".
-		string[] arguments = targetScheme.Split(new [] { ':' }, 3);
+		// "HomeScene" and the "from" name "MenuManager"; a web view's URL after its prefix stays whole.
+		string[] arguments = targetScheme.Split(new [] { ':' }, targetScheme.StartsWith(SCHEME_WEB_VIEW) ? 2 : 3);
 		var schemeString = arguments[1];
 		var currentScene = SceneManager.GetActiveScene().name;
 		var currentUnityScene = Application.loadedLevelName;

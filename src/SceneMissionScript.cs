@@ -1192,7 +1192,7 @@ public class SceneMissionScript : MonoBehaviour
 		}
 
 		// アッパー初期化
-		m_upBar.Create(this.m_missionResponse.user, false);
+		m_upBar.Create(this.m_missionResponse.user, isMission : false);
 
 		if(TitleSceneScript.mRaidType > 0) {
 			// レイドではアッパーの不要な機能を使えなくしておく。

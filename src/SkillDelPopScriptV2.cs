@@ -135,8 +135,8 @@ public class SkillDelPopScriptV2 : MonoBehaviour
                         if (first) {
                             pilotStatusWindow.skillFrameLabel.text = skill["name"].ToString() + "Lv." + skill["level"].ToString();
                             pilotStatusWindow.skillExplane.text = skill["explain"].ToString();
-                        	// The slot label is what OnPressedDesitionBtn later reads and sends to
-                        	// the server.
+                        	// The slot label is what OnPressedDesitionBtn later reads by object
+                        	// name and sends to the server.
                         	pilotStatusWindow.skillSlot.text = skill["slot"].ToString();
 
                             first = false;
@@ -294,8 +294,9 @@ public class SkillDelPopScriptV2 : MonoBehaviour
 			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
         };
 
-		// The slot is read from the label that PilotSetting and ChgSkillExplan fill.
-		int slot = int.Parse(pilotStatusWindow.skillSlot.text);
+		// The slot is read from the scene label named SkillSlot, so that object must exist and
+		// hold an integer.
+		int slot = int.Parse(GameObject.Find("SkillSlot").GetComponent<UILabel>().text);
 		string strInput = Json.Serialize(new Dictionary<string, object>() { { "user_unit_id", user_unit_id }, { "slot",  slot }});
         WWWForm param = new WWWForm();
         

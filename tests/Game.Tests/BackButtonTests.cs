@@ -20,5 +20,21 @@ namespace Game.Tests
 
 			Assert.Equal ("present", Host.ScenesRequested.Last ());
 		}
+
+		// In the web view, going back opens the earlier page's whole URL, an outside one too.
+		[Fact]
+		public void BackInTheWebViewOpensTheWholeUrlOfTheEarlierPage ()
+		{
+			Host.Reset ();
+			Wire.LoadingPopup ();
+			UnityEngine.SceneManagement.SceneManager.LoadScene ("WebView");
+			BackButtonController back = BackButtonController.Instance;
+			back.Clear ();
+			foreach (string scheme in new [] { "unity:HomeScene", "webview:https://other.example/a:b", "webview:/event/t" }) back.Push (scheme);
+			back.Pop ();
+			Host.RunUntilIdle (100);
+
+			Assert.Equal ("https://other.example/a:b", WebViewController.LoadingURL);
+		}
 	}
 }

@@ -29,6 +29,7 @@ namespace Game.Tests
 				var pop = Wire.Make<SkillDelPopScriptV2> ("rusultPopPrefab", Wire.Make<ResultPopupManagerV2> ());
 				var window = Wire.Get<DockDetailPopupStatusWindow> (pop, "pilotStatusWindow");
 				window.limitSprites = Enumerable.Range (0, 4).Select (i => Wire.Make<UISprite> ()).ToList ();
+				window.skillSlot.name = "SkillSlot";	// as the scene names it
 
 				pop.PopInit (new GameObject ("Container").transform, new GameObject ("Panel"), new GameObject ("Popup"));
 				Assert.Equal ("Eraser3→[FF0000]2[-]", window.checkText.text);
