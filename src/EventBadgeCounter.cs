@@ -24,23 +24,20 @@ public class EventBadgeCounter
 	/// </summary>
 	public int countCampaign { get; private set; }
 
-	/// <summary>
-	/// The typed index carries no banner id, so its banners are told apart by their image.
-	/// </summary>
 	public EventBadgeCounter(Evmelio.Api.User.Index userIndex)
 	{
 		if (userIndex.event_info != null && userIndex.event_info.events != null)
 		{
 			foreach (Campaign banner in userIndex.event_info.events)
 			{
-				countEvent += IsRead(BannerType.EventObject, banner.banner) ? 0 : 1;
+				countEvent += IsRead(BannerType.EventObject, banner.id.ToString()) ? 0 : 1;
 			}
 		}
 		if (userIndex.campaigns != null)
 		{
 			foreach (Campaign banner in userIndex.campaigns)
 			{
-				countCampaign += IsRead(BannerType.CampaignObject, banner.banner) ? 0 : 1;
+				countCampaign += IsRead(BannerType.CampaignObject, banner.id.ToString()) ? 0 : 1;
 			}
 		}
 	}

@@ -42,9 +42,17 @@ public class EventBanner : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Hiding stopped the turning of the banners; showing starts it again.
+	/// </summary>
 	public void Show()
 	{
+		bool wasHidden = !gameObject.activeSelf;
 		gameObject.SetActive(true);
+		if (wasHidden && autoPlay && _banners.Length > 1)
+		{
+			StartCoroutine(AutoPlay());
+		}
 	}
 
 	public void Hide()

@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// ライティング設定: keeps the lighting setting of the current map, the text downloaded as
-/// "rendersetting_(field)". Only the renderer reads it.
+/// "rendersetting_(field)", for the renderer (nothing is drawn here, so nothing else reads it).
 /// </summary>
 public static class RenderSettingManager
 {
@@ -18,8 +18,8 @@ public static class RenderSettingManager
 	}
 
 	/// <summary>
-	/// Applies the setting as a coroutine step; isDownloaded tells a fresh download from a cached
-	/// text, which is applied the same way. onComplete runs once it is applied.
+	/// Keeps the setting as a coroutine step; isDownloaded tells a fresh download from a cached
+	/// text, which is kept the same way. onComplete runs once it is kept.
 	/// </summary>
 	public static IEnumerator InitAsync(string setting, bool isDownloaded = false, Action onComplete = null)
 	{

@@ -180,9 +180,7 @@ public class SoundManager
 	/// <param name="target"></param>
 	public void StopFromSoundType(SoundType target)
 	{
-		// Stop may remove items from the list through the finish callback, which can invalidate
-		// this enumeration.
-		foreach(var controller in SoundControllerList.Where(v => v.SoundType == target))
+		foreach(var controller in SoundControllerList.Where(v => v.SoundType == target).ToList())
 		{
 			controller.Stop();
 		}

@@ -11,7 +11,8 @@ public abstract class ViewBase<TController> : MonoBehaviour where TController : 
 	{
 		get
 		{
-			if (_controller == null) {
+			if (_controller == null)
+			{
 				_controller = FindObjectOfType<TController> ();
 			}
 			return _controller;

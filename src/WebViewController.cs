@@ -24,12 +24,16 @@ public static class WebViewController
 	public static bool _didFirstUabVerRecieved;
 
 	/// <summary>
-	/// Opens url in the WebView scene.
+	/// Loads url into the web view of the WebView scene that is open.
 	/// </summary>
 	public static void LoadURL(string url)
 	{
 		LoadingURL = url;
-		Application.LoadLevel("WebView");
+		WebViewObject webView = Object.FindObjectOfType<WebViewObject>();
+		if (webView != null)
+		{
+			webView.LoadURL(url);
+		}
 	}
 
 	/// <summary>

@@ -21,20 +21,23 @@ namespace Game.Tests
 			Assert.Equal ("present", Host.ScenesRequested.Last ());
 		}
 
-		// In the web view, going back opens the earlier page's whole URL, an outside one too.
+		// In the web view, going back loads the earlier page's whole URL, an outside one too, into the open view.
 		[Fact]
-		public void BackInTheWebViewOpensTheWholeUrlOfTheEarlierPage ()
+		public void BackInTheWebViewLoadsTheWholeUrlOfTheEarlierPage ()
 		{
 			Host.Reset ();
 			Wire.LoadingPopup ();
 			UnityEngine.SceneManagement.SceneManager.LoadScene ("WebView");
+			string loaded = null;
+			new GameObject ("WebView").AddComponent<WebViewObject> ().onPageFinished = url => loaded = url;
 			BackButtonController back = BackButtonController.Instance;
 			back.Clear ();
 			foreach (string scheme in new [] { "unity:HomeScene", "webview:https://other.example/a:b", "webview:/event/t" }) back.Push (scheme);
 			back.Pop ();
 			Host.RunUntilIdle (100);
 
-			Assert.Equal ("https://other.example/a:b", WebViewController.LoadingURL);
+			Assert.Equal ("https://other.example/a:b", loaded);
+			Assert.Equal ("WebView", Host.ScenesRequested.Single ());
 		}
 	}
 }

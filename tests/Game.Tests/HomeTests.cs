@@ -33,6 +33,21 @@ namespace Game.Tests
 			}
 		}
 
+		// A banner opened in the event list no longer counts as unread, whether the home page reads the reply as a
+		// dictionary or as the typed index.
+		[Fact]
+		public void OpenedBannersLeaveTheUnreadCountOfEitherFormOfTheReply ()
+		{
+			Host.Reset ();
+			string reply = "{\"event_info\":{\"events\":[{\"id\":5},{\"id\":6}]},\"campaigns\":[{\"id\":7}]}";
+			EventBadgeCounter.setRead (EventBadgeCounter.BannerType.EventObject, "5");
+			EventBadgeCounter.setRead (EventBadgeCounter.BannerType.CampaignObject, "7");
+
+			foreach (EventBadgeCounter counter in new [] { new EventBadgeCounter ((System.Collections.IDictionary)MiniJSON.Json.Deserialize (reply)),
+					new EventBadgeCounter (Evmelio.Api.Utils.DecodeJson<Evmelio.Api.User.Index> (reply)) })
+				Assert.Equal (new [] { 1, 0 }, new [] { counter.countEvent, counter.countCampaign });
+		}
+
 		// 303 sends a user whose tutorial is not done to the scene that the server names, before the page is filled.
 		[Fact]
 		public void MyPageSeeOtherGoesToTheServersNextScene ()

@@ -36,5 +36,21 @@ namespace Game.Tests
 				Assert.True (title == null);
 			}
 		}
+
+		// Stopping the sound effects stops every one that plays, and the BGM goes on.
+		[Fact]
+		public void StoppingTheSoundEffectsStopsEachOneThatPlays ()
+		{
+			Host.Reset ();
+			var bgm = SoundManager.Instance.PlayBGM (new AudioClip { name = "bgm" });
+			var effects = new [] { "se1", "se2" }.Select (n => SoundManager.Instance.PlayUISE (new AudioClip { name = n })).ToList ();
+			SoundManagerScript.Instance.StopSE ();
+			Host.RunUntilIdle (10);
+
+			Assert.All (effects, e => Assert.True (e == null));
+			Assert.All (effects, e => Assert.DoesNotContain (SoundManager.Instance.SoundControllerList, c => ReferenceEquals (c, e)));
+			Assert.Contains (bgm, SoundManager.Instance.SoundControllerList);
+			Assert.True (bgm.GetComponent<AudioSource> ().isPlaying);
+		}
 	}
 }

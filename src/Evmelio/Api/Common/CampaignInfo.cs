@@ -1,33 +1,13 @@
 using System;
-using Evmelio.Api.Mission.Common;
 
 namespace Evmelio.Api.Common
 {
 	 /// <summary>
-	 /// The campaign banners and whether they scroll by themselves.
+	 /// The campaign banners and whether they scroll by themselves: the same shape as the events'.
 	 /// </summary>
 	 [Serializable]
-	public class CampaignInfo
+	public class CampaignInfo : EventInfo
 	{
-		public CampaignInfo()
-		{
-		}
-
-		 private bool _autoplay;
-
-		 private Campaign[] _events;
-
-		 public bool autoplay
-		{
-			get {return this._autoplay;}
-			set {this._autoplay = value;}
-		}
-
-		 public Campaign[] events
-		{
-			get {return this._events;}
-			set {this._events = value;}
-		}
 	}
 
 }

@@ -20,12 +20,14 @@ namespace Evmelio.Api.Common
 
 		 protected bool SetField<T>(ref T field, T value, string propertyName)
 		{
-			if (EqualityComparer<T>.Default.Equals(field, value)) {
+			if (EqualityComparer<T>.Default.Equals(field, value))
+			{
 				return false;
 			}
 			field = value;
 			PropertyChangedEventHandler handler = this.PropertyChanged;
-			if (handler != null) {
+			if (handler != null)
+			{
 				handler(this, new PropertyChangedEventArgs(propertyName));
 			}
 			return true;

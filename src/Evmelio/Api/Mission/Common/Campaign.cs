@@ -8,11 +8,21 @@ namespace Evmelio.Api.Mission.Common {
 /// </summary>
 public class Campaign : ResponseBase
 {
+	private int _id;
 	private String _banner;
 	private String _link;
 
 	public Campaign ()
 	{
+	}
+
+	public int id {
+		get {
+			return _id;
+		}
+		set {
+			_id = value;
+		}
 	}
 
 	public String banner {
