@@ -23,7 +23,8 @@ namespace UnityEngine
 		static T Result<T> (object[] args)
 		{
 			if (typeof (AndroidJavaObject).IsAssignableFrom (typeof (T))) return (T)(object)new AndroidJavaObject (typeof (T).Name);
-			if (args.Length > 0 && args [args.Length - 1] is T fallback) return fallback;
+			// A (key, default) getter's last argument is the default; a lone argument is no default.
+			if (args.Length > 1 && args [args.Length - 1] is T fallback) return fallback;
 			return default (T);
 		}
 

@@ -71,6 +71,10 @@ namespace UnityEngine
 
 		public Component AddComponent (Type componentType)
 		{
+			// The components that the type requires come first, when the object lacks them.
+			foreach (RequireComponent required in componentType.GetCustomAttributes (typeof (RequireComponent), true)) {
+				if (GetComponent (required.type) == null) AddComponent (required.type);
+			}
 			var c = (Component)Activator.CreateInstance (componentType, true);
 			c.name = name;
 			c.ResetComponent (this);

@@ -194,8 +194,9 @@ namespace UnityEngine
 				bool now = go.activeInHierarchy;
 				foreach (Component c in go.components.ToArray ()) {
 					if (!(c is MonoBehaviour m) || m.destroyed) continue;
-					if (now && !pair.Value && !m.awoken) {
-						Wake (m);
+					// A script not yet woken gets no OnEnable or OnDisable: it wakes when its object becomes active.
+					if (!m.awoken) {
+						if (now && !pair.Value) Wake (m);
 						continue;
 					}
 					bool was = enabled.TryGetValue (m, out bool e) && e;

@@ -81,6 +81,7 @@ namespace UnityEngine
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null) {
 				Object copy = (Object)original.MemberwiseClone ();
+				CopyFields (original, copy, new Dictionary<Object, Object> ());
 				copy.Reset (original.name + "(Clone)");
 				return copy;
 			}
@@ -91,6 +92,11 @@ namespace UnityEngine
 				if (pair.Key is Component) CopyFields (pair.Key, pair.Value, map);
 			}
 			clone.transform.CopyPlacement (source.transform);
+			if (parent == null) {
+				// With no parent the copy keeps the original's place in the world.
+				clone.transform.position = source.transform.position;
+				clone.transform.rotation = source.transform.rotation;
+			}
 			Host.AddTree (clone);
 			if (parent != null) clone.transform.SetParent (parent, false);
 			if (position.HasValue) {
@@ -140,12 +146,13 @@ namespace UnityEngine
 		static bool IsEngine (Type t) { return t.Assembly == typeof (Object).Assembly; }
 
 		// Copies the fields that derived classes declare, pointing references into the copied tree at the copies:
-		// an engine component's fields as they are, a script's serialized fields as Unity's serialization copies them.
+		// an engine component's fields as they are (its arrays, lists and dictionaries copied, so that the copy keeps
+		// its own values), a script's serialized fields as Unity's serialization copies them.
 		static void CopyFields (object from, object to, Dictionary<Object, Object> map, int depth = 0)
 		{
 			for (Type t = from.GetType (); t != null && t != typeof (MonoBehaviour) && t != typeof (Behaviour) && t != typeof (Component) && t != typeof (Transform) && t != typeof (object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (IsEngine (t)) f.SetValue (to, Copy (f.GetValue (from), map, 7));
+					if (IsEngine (t)) f.SetValue (to, Copy (f.GetValue (from), map, 6));
 					else if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined (typeof (SerializeField), true)) && Serializable (f.FieldType)) {
 						f.SetValue (to, Copy (f.GetValue (from), map, depth));
 					}
@@ -174,6 +181,11 @@ namespace UnityEngine
 			if (value is IList list && t.IsGenericType && t.GetGenericTypeDefinition () == typeof (List<>)) {
 				var copy = (IList)Activator.CreateInstance (t);
 				foreach (object item in list) copy.Add (Copy (item, map, depth + 1));
+				return copy;
+			}
+			if (value is IDictionary dictionary && t.IsGenericType && t.GetGenericTypeDefinition () == typeof (Dictionary<,>)) {
+				var copy = (IDictionary)Activator.CreateInstance (t);
+				foreach (DictionaryEntry entry in dictionary) copy [entry.Key] = Copy (entry.Value, map, depth + 1);
 				return copy;
 			}
 			if (IsEngine (t) || !t.IsSerializable || t.Assembly == typeof (object).Assembly) return value;

@@ -1,5 +1,4 @@
 // Part of the Unity engine stand-in: rectangles and bounding boxes, with real arithmetic.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
@@ -30,11 +29,8 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector2 min { get { return new Vector2 (xMin, yMin); } }
-
-		float xMin { get { return Math.Min (x, x + width); } }
-
-		float yMin { get { return Math.Min (y, y + height); } }
+		// The corner at (x, y), whatever the sign of the size.
+		public Vector2 min { get { return new Vector2 (x, y); } }
 
 		public static bool operator == (Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 

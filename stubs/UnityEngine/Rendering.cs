@@ -170,7 +170,16 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object> ();
 
+		internal Renderer owner;
+
 		internal Material () { }
+
+		internal Material (Material source)
+		{
+			name = source.name + " (Instance)";
+			shader = source.shader;
+			foreach (var property in source.properties) properties [property.Key] = property.Value;
+		}
 
 		public Material (Shader shader)
 		{
@@ -228,11 +237,14 @@ namespace UnityEngine
 			foreach (CombineInstance c in combine) {
 				if (c.mesh == null) continue;
 				Bounds b = c.mesh.bounds;
-				Vector3 lo = c.transform.MultiplyPoint3x4 (b.min), hi = c.transform.MultiplyPoint3x4 (b.max);
-				if (first) all = new Bounds (lo, Vector3.zero);
-				all.Encapsulate (lo);
-				all.Encapsulate (hi);
-				first = false;
+				// Each of the eight corners, as the transform may turn the box.
+				for (int i = 0; i < 8; i++) {
+					Vector3 corner = new Vector3 ((i & 1) == 0 ? b.min.x : b.max.x, (i & 2) == 0 ? b.min.y : b.max.y, (i & 4) == 0 ? b.min.z : b.max.z);
+					Vector3 p = c.transform.MultiplyPoint3x4 (corner);
+					if (first) all = new Bounds (p, Vector3.zero);
+					all.Encapsulate (p);
+					first = false;
+				}
 			}
 			bounds = all;
 		}
@@ -278,13 +290,19 @@ namespace UnityEngine
 			}
 		}
 
+		// The renderer's own material: on first use, a copy of the shared one that only this renderer draws with.
 		public Material material
 		{
 			get {
 				if (sharedMaterial == null) sharedMaterial = new Material (Shader.Find ("Standard"));
+				else if (sharedMaterial.owner != this) sharedMaterial = new Material (sharedMaterial);
+				sharedMaterial.owner = this;
 				return sharedMaterial;
 			}
-			set { sharedMaterial = value; }
+			set {
+				sharedMaterial = value;
+				if (value != null) value.owner = this;
+			}
 		}
 	}
 

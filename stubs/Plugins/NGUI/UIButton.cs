@@ -10,12 +10,18 @@ public class UIButton : UIButtonColor
 	UISprite mSprite;
 	bool mEnabled = true;
 
-	/// <summary>Whether the button takes clicks; a disabled one shows its disabled colour and turns off its collider.</summary>
+	/// <summary>
+	/// Whether the button takes clicks: its collider is on (with no collider, it was not disabled). A disabled one
+	/// shows its disabled colour and turns off its collider.
+	/// </summary>
 	public bool isEnabled
 	{
-		get { return enabled && mEnabled; }
+		get {
+			Collider col = GetComponent<Collider> ();
+			return enabled && (col != null ? col.enabled : mEnabled);
+		}
 		set {
-			if (mEnabled == value) return;
+			if (isEnabled == value) return;
 			mEnabled = value;
 			Collider col = GetComponent<Collider> ();
 			if (col != null) col.enabled = value;

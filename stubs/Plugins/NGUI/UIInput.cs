@@ -31,12 +31,12 @@ public class UIInput : MonoBehaviour
 
 	void Run (List<EventDelegate> list)
 	{
-		if (current != null) return;
+		UIInput outer = current;
 		current = this;
 		try {
 			EventDelegate.Execute (list);
 		} finally {
-			current = null;
+			current = outer;
 		}
 	}
 }

@@ -23,12 +23,12 @@ public class UIPopupList : MonoBehaviour
 		set {
 			if (mSelectedItem == value) return;
 			mSelectedItem = value;
-			if (current != null) return;
+			UIPopupList outer = current;
 			current = this;
 			try {
 				EventDelegate.Execute (onChange);
 			} finally {
-				current = null;
+				current = outer;
 			}
 		}
 	}

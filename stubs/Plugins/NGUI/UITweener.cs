@@ -70,13 +70,12 @@ public abstract class UITweener : MonoBehaviour
 			mFactor = Mathf.Clamp01 (mFactor);
 			Sample (mFactor, true);
 			enabled = false;
-			if (current == null) {
-				current = this;
-				try {
-					EventDelegate.Execute (onFinished);
-				} finally {
-					current = null;
-				}
+			UITweener outer = current;
+			current = this;
+			try {
+				EventDelegate.Execute (onFinished);
+			} finally {
+				current = outer;
 			}
 		} else {
 			Sample (mFactor, false);
@@ -90,11 +89,17 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate (float factor, bool isFinished);
 
-	/// <summary>Plays forward (towards 'to') or in reverse (towards 'from') from where the tween is.</summary>
+	/// <summary>
+	/// Plays forward (towards 'to') or in reverse (towards 'from') from where the tween is; a tween that had
+	/// stopped starts a new run, its delay counting again.
+	/// </summary>
 	public void Play (bool forward = true)
 	{
 		mForward = forward;
-		enabled = true;
+		if (!enabled) {
+			enabled = true;
+			mStarted = false;
+		}
 		Update ();
 	}
 
