@@ -62,9 +62,8 @@ public class AttackSkillCutin : MonoBehaviour {
 				// For 12 the tens sprite is "1" and the ones sprite is "2"; below 10 the tens
 				// digit is hidden.
 				_lv10.spriteName = (lvNum / 10).ToString ();
+				_lv10.enabled = true;
 			} else {
-				// This is never re-enabled, so after a level below 10 a reused banner keeps its
-				// tens digit hidden.
 				_lv10.enabled = false;
 			}
 

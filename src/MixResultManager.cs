@@ -301,12 +301,11 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
     public void ShowLevelUpAnimationEnd()
     {
         Debug.Log("ShowLevelUpAnimationEnd !!");
-        // Called once per finished level-up cycle. The Animator parameter is not updated when the
-        // count reaches 0, so it keeps its last value of 1 and the state machine must leave the
-        // loop by other means.
+        // Called once per finished level-up cycle; the Animator is told each count down to 0, which
+        // ends the loop.
         levelUpCount--;
 
-        if (levelUpCount >= 1)
+        if (levelUpCount >= 0)
         {
             Animator mainAnimator = root.GetComponent<Animator>();
             mainAnimator.SetInteger("levelUpCount", levelUpCount);

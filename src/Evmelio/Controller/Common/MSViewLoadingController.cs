@@ -182,9 +182,8 @@ namespace Evmelio.Controller.Common
             LoadingManager.Instance.SetAllButtonDisabled(false);
             LoadingManager.Instance.Dismiss();
 
-            // A counter of 3 means every pass was used up, but that also happens when the last
-            // pass succeeded.
-            if (counter >= 3)
+            // Failed when the passes were used up before the assets were all there.
+            if (!CheckEndChange())
             {
                 if (endDownloadDelegate != null)
                 {
