@@ -34,5 +34,19 @@ namespace Game.Tests
 			Assert.Equal ("/mission/next", Wire.Get<string> (result, "_url"));
 			Resources.Supplied.Clear ();
 		}
+
+		// The skill cut-in shows the level's tens digit from 10 up, also when the same banner showed a level below
+		// 10 before.
+		[Fact]
+		public void AReusedSkillCutInShowsTheTensDigitOfTheNextLevel ()
+		{
+			Host.Reset ();
+			var cutin = Wire.Make<AttackSkillCutin> ();
+			cutin.Init ("", "Amuro", "Slash Lv7", true);
+			cutin.Init ("", "Amuro", "Slash Lv12", true);
+
+			Assert.True (cutin._lv10.enabled);
+			Assert.Equal (new [] { "1", "2" }, new [] { cutin._lv10.spriteName, cutin._lv1.spriteName });
+		}
 	}
 }

@@ -41,5 +41,25 @@ namespace Game.Tests
 				Assert.Equal ("MixAnimation", Host.ScenesRequested.Last ());
 			}
 		}
+
+		// The result's level-up animation loops once per level gained: each cycle's end tells the animator the
+		// levels left, down to 0, which ends the loop.
+		[Fact]
+		public void EachLevelUpCycleTellsTheAnimatorTheLevelsLeftDownToZero ()
+		{
+			Host.Reset ();
+			DockResponseManager.mixResultResponse = null;
+			var root = new GameObject ("root");
+			Animator animator = root.AddComponent<Animator> ();
+			var result = Wire.Make<MixResultManager> ("root", root);
+			Wire.Set (result, "levelUpCount", 2);
+
+			var seen = new List<int> ();
+			for (int i = 0; i < 2; i++) {
+				result.ShowLevelUpAnimationEnd ();
+				seen.Add (animator.GetInteger ("levelUpCount"));
+			}
+			Assert.Equal (new [] { 1, 0 }, seen);
+		}
 	}
 }
