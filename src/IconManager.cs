@@ -159,7 +159,7 @@ public class IconManager : MonoBehaviour {
 						}
 					}else if(_s=="99"&&Application.loadedLevelName == "DockTournamentPilotSelect"){
 						foreach(IDictionary pilotMatch in unit["pilot_matches"] as IList){
-							if(pilotMatch["ms_id"].ToString()==GameObject.Find("DockPilotSelectSceneScript").GetComponent<DockPilotSelectSceneManager>().ms_unit_id){
+							if(pilotMatch["ms_id"].ToString()==GameObject.Find("DockPilotSelectSceneScript").GetComponent<DockTournamentPilotSelectSceneManager>().ms_unit_id){
 								if(int.Parse(pilotMatch["match"].ToString())>=2){
 									list.Add(unit);
 									break;

@@ -195,6 +195,24 @@ namespace Game.Tests
 			}
 		}
 	
+		// With the match filter saved, the tournament's pilot list keeps the pilots that suit the chosen unit well.
+		[Fact]
+		public void TournamentPilotMatchFilterKeepsThePilotsThatSuitTheChosenUnit ()
+		{
+			using (FakeServer server = Start ()) {
+				UnityEngine.SceneManagement.SceneManager.LoadScene ("DockTournamentPilotSelect");
+				var list = Wire.Make<DockTournamentPilotSelectSceneManager> ("upperbarJson", null, "commonMenuManager", null);
+				list.name = "DockPilotSelectSceneScript";
+				list.ms_unit_id = "7";
+				PlayerPrefs.SetInt ("DockTournamentPilotSelectms_tab", 1);
+				PlayerPrefs.SetString ("DockTournamentPilotSelectPilotSortinfo1", "99");
+				DockResponseManager.pilots = new List<long> { 21L, 22L }.Select (id => (object)new Dictionary<string, object> { { "user_unit_id", id }, { "attack", 1L },
+					{ "pilot_matches", new List<object> { new Dictionary<string, object> { { "ms_id", 7L }, { "match", id == 21L ? 3L : 1L } } } } }).ToList ();
+
+				Assert.Equal (new object[] { 21L }, new GameObject ("Icons").AddComponent<IconManager> ().GetUnitSortData ().Select (p => p ["user_unit_id"]));
+			}
+		}
+
 		[Fact]
 		public void DetailPopupSendsAMovedPriorityAndReloadsThePartyScreen ()
 		{
