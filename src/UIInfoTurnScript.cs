@@ -48,12 +48,10 @@ public class UIInfoTurnScript : MonoBehaviour
 	/// </summary>
 	public	void	UpdateTurn(List<GameUnit> units)
 	{
+		 bool isInit = (m_nowTurnOrder == 0);
 		m_nowTurnOrder = 0;
 		int turnLastNo = -1;
 		int p = 0;
-		 // m_nowTurnOrder was just zeroed, so isInit is always true and the turn-update sound
-		 // below never plays.
-		 bool isInit = (m_nowTurnOrder == 0);
 
 		for (int u = 0; u < units.Count; u++)
 		{

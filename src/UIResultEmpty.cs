@@ -21,9 +21,8 @@ public class UIResultEmpty : MonoBehaviour
 	{
 		for(int i=0;i<transform.GetChildCount();i++)
 		{
-			// This picks up every UITweener in the scene, not just the ones under this object, and
-			// replays each from its start.
-			UITweener[] uit = (UITweener[])GameObject.FindObjectsOfType(typeof(UITweener));
+			// The child's own tweens are replayed from their start; a child without any fades out.
+			UITweener[] uit = transform.GetChild(i).GetComponents<UITweener>();
 			if(uit.Length > 0)
 			{
 				foreach(UITweener uii in uit)

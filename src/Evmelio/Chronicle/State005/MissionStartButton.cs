@@ -52,14 +52,14 @@ namespace Evmelio.Chronicle.State005
 			option[0] = this._areaData.area_id;
 			option[1] = this._stageData.stage_id;
 
-			// A listener is added on every click, so each extra click registers another one, and a
-			// later response may change state more than once.
+			// The listener is added on each click and removed by the response it was added for.
 			ApiManager.AddResponseListener< Create >( this.OnCreateResponse );
 			ApiManager.StartRequest<Create>(null, option, true, true);
 		}
 
 		private void OnCreateResponse(ResponseBase response)
 		{
+			ApiManager.RemoveResponseListener< Create >( this.OnCreateResponse );
 			ChronicleManager.ChangeState(ChronicleManager.STATE.STATE_100);
 		}
 	}
