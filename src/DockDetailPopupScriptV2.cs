@@ -508,7 +508,7 @@ public class DockDetailPopupScriptV2 : MonoBehaviour
 							{
 								if (float.Parse(effect["ratio"].ToString()).Equals(1.5f))
 								{
-									this.msStatusWindow.flatkx5.SetActive(true);
+									this.msStatusWindow.fatkx15.SetActive(true);
 								}
 								else if (float.Parse(effect["ratio"].ToString()).Equals(2f))
 								{
@@ -1084,11 +1084,7 @@ public class DockDetailPopupScriptV2 : MonoBehaviour
 		PlayerPrefs.SetString("dock_user_unit_id", this.user_unit_id);
 		SkillDetailPopupScriptV2 skillDetailPopup = UnityEngine.Object.Instantiate<SkillDetailPopupScriptV2>(this.skillDetailPrefab);
 		skillDetailPopup.PopInit(this.popupObject);
-		// This relies on the skill popup having been created under the object tagged
-		// "MessagePopPanel" and named "Popup". If either cannot be found, this throws.
-		GameObject messagePopPanel = GameObject.FindWithTag("MessagePopPanel");
-		Transform popup = messagePopPanel.transform.Find("Popup");
-		popup.GetComponent<SkillDetailPopupScript>().SetSkillData(skillName, skillLevel, skillExp, skillExplain);
+		skillDetailPopup.SetSkillData(skillName, skillLevel, skillExp, skillExplain);
 	}
 
 	public void OnPressedForceSkillDetailBtn()

@@ -298,7 +298,7 @@ public class DockMSDetailPopupScriptV2 : AbstractDetailPopupController
 						double b = a - int.Parse(skill["exp"].ToString());
 						int c = int.Parse(skill["exp"].ToString());
 						nextSkill.text = b.ToString();
-						skillNextLevelBar.value = c/(int)overJu;
+						skillNextLevelBar.value = (float)(c / a);
 					}
 					skillExplian.text =skill["explain"].ToString();
 					break;

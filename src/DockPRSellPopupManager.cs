@@ -127,9 +127,8 @@ public class DockPRSellPopupManager : MonoBehaviour
 				}
 				GameObject gameObject = UnityEngine.Object.Instantiate(SellChkPopPrefab);
 				IDictionary sellResult = jsonResponse["sell_result"] as IDictionary;
-				// The funds shown come from the user dictionary captured in MessageSetting, not
-				// from this response.
-				gameObject.transform.Find("Popup/Container/Body/CheckText").GetComponent<UILabel>().text = $"{sellResult["sale_price"]}" + "で除隊させました。\n資金 " + $"{user["yeen"],0:#,0}";
+				// The funds shown are those after the sale, from this response.
+				gameObject.transform.Find("Popup/Container/Body/CheckText").GetComponent<UILabel>().text = $"{sellResult["sale_price"]}" + "で除隊させました。\n資金 " + $"{((IDictionary)jsonResponse["user"])["yeen"],0:#,0}";
 			}
 		};
 		loginRequest.FailRequestEvent += delegate(IServerRequest _, string reason)

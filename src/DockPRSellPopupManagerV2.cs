@@ -160,7 +160,7 @@ public class DockPRSellPopupManagerV2 : MonoBehaviour
 				IDictionary res = jsonResponse["sell_result"] as IDictionary;
 
 				//popupにメッセージを渡す
-				popup.checkTextLabel.text = string.Format("{0}", res["sale_price"]) + "で除隊させました。" + "\n資金 " + string.Format("{0:#,0}", user["yeen"]);
+				popup.checkTextLabel.text = string.Format("{0}", res["sale_price"]) + "で除隊させました。" + "\n資金 " + string.Format("{0:#,0}", ((IDictionary)jsonResponse["user"])["yeen"]);
 
 			}
 
