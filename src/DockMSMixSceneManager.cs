@@ -362,10 +362,10 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 				}
 				var skillType = _skillTitleChange.TitleChange ( max_skill, awake_count, _skillPanel ); //スキル枠トグル
 
-				// Each slot beyond the skills held gets the open-slot label, which reads "スキル枠開放"
-				// in the awake scene and "-" otherwise.
+				// The loop runs exactly once, for i equal to max_skill. Only the last slot gets
+				// the open-slot label, which reads "スキル枠開放" in the awake scene and "-" otherwise.
 				if(skills.Count < max_skill) {
-					for(var i = skills.Count + 1; i <= max_skill; i++) {
+					for(var i = max_skill; i <= max_skill; i++) {
 						Transform noSkill = GameObject.Find("DockRoot").transform.Find("StatusWindow/SkillPanel"+string.Format("{0}",i)).transform;
 						noSkill.gameObject.SetActive(true);
 

@@ -538,9 +538,7 @@ namespace Evmelio.Manager {
 		}
 
 		public static string API_USER_TERM {
-			// This path alone starts with "/", so its built URL has a double slash after the
-			// domain.
-			get { return "/api/user/term"; }
+			get { return "api/user/term"; }
 		}
 	
 		public static string API_TOURNAMENT_INFO {

@@ -61,7 +61,7 @@ namespace Evmelio.View {
 
 				string url = assetURL + prefix + string.Format(FORMAT_ID, _model.drop_id);
 
-				AssetManager.LoadCacheOrDownLoadObject(url, 0, typeof(Texture), null, successLoadAction, string.Empty);
+				AssetManager.LoadCacheOrDownLoadObject(url, 0, typeof(Texture), successLoadAction, null, string.Empty);
 			} else {
 				string path = IMAGE_DIR + GameConfig.IMG_VER + ASSET_URL_OTHER + string.Format(FORMAT_ID, _model.drop_id);
 

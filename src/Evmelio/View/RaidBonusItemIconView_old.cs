@@ -79,7 +79,7 @@ namespace Evmelio.View
 				}
 			};
 			// For example, type 1 with drop_id 12 gives "Image/card/small/small_0012.png".
-			AssetManager.LoadCacheOrDownLoadObject(assetName + prefix + string.Format(FORMAT_ID, fvo.drop_id), 0, typeof(Texture), null, uniAct, string.Empty, null);
+			AssetManager.LoadCacheOrDownLoadObject(assetName + prefix + string.Format(FORMAT_ID, fvo.drop_id), 0, typeof(Texture), uniAct, null, string.Empty, null);
 		}
 	}
 }

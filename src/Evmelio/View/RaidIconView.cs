@@ -72,7 +72,7 @@ namespace Evmelio.View {
 			// The boss id is appended as is, without padding or a suffix.
 			string assetURL = ASSET_URL + PREFIX + _model.raid_boss_id;
 
-			AssetManager.LoadCacheOrDownLoadObject(assetURL, 0, typeof(Texture), null, _successLoadAction, "Image");
+			AssetManager.LoadCacheOrDownLoadObject(assetURL, 0, typeof(Texture), _successLoadAction, null, "Image");
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace Evmelio.View
 				}
 			};
 			// For example, raid_boss_id 7 gives "card/mypage/mypage_7", with no zero padding.
-			AssetManager.LoadCacheOrDownLoadObject(ASSET_URL + PREFIX + fvo.raid_boss_id, 0, typeof(Texture), null, uniAct, "Image", null);
+			AssetManager.LoadCacheOrDownLoadObject(ASSET_URL + PREFIX + fvo.raid_boss_id, 0, typeof(Texture), uniAct, null, "Image", null);
 		}
 	}
 }

@@ -62,6 +62,7 @@ namespace Evmelio.Tutorial.StartBonus
 				case "item":
 					itemName = string.Format("{0}x{1}", b.name, b.count);
 					break;
+				case "pilot":
 				case "unit":
 					itemName = string.Format("{0}", b.name);
 					break;
