@@ -243,7 +243,7 @@ public class OfficerBar : MonoBehaviour
         {
             // A null response has no error message, so the message is passed as null.
             string reasonTxt = responseBase != null ? responseBase.error.error_message : null;
-            ErrorManager.Instance.ShowError(408, reasonTxt, null, delegate
+            ErrorManager.Instance.ShowError(408, null, reasonTxt, delegate
                 {
                     BackButtonController.Instance.Clear();
                     LoadTargetControl.LoadTarget("unity:HomeScene");

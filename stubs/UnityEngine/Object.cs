@@ -213,11 +213,6 @@ namespace UnityEngine
 			foreach (Object o in Host.LiveObjects (typeof (T))) list.Add ((T)o);
 			return list.ToArray ();
 		}
-
-		public static Object[] FindObjectsOfType (Type type)
-		{
-			return new List<Object> (Host.LiveObjects (type)).ToArray ();
-		}
 	}
 
 	public class Component : Object
