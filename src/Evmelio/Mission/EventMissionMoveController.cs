@@ -261,6 +261,7 @@ namespace Evmelio.Mission
 							_curClickedUnit.m_direction.SetEndPos(GridsManager.Instance.FlatHexPointToVector3(_curClickedPoint));
 							_curClickedUnit.m_direction.SetTargetObject(null);
 							_curClickedUnit.ShowSelectCursorCB(GridsManager.Instance.FlatHexPointToVector3(_curClickedPoint), true);
+							_clickedCell = GridsManager.Instance.FlatHexPointToHexCell(_curClickedPoint);
 						}
 					}
 				}
