@@ -400,11 +400,11 @@ public class TournamentPartyManager : MissionPartyManager
 
 		var text = "";
 		if (CheckTotalCostIsOkay()) {
-			// The assembled cost text is not assigned to any label here.
 			text = totalCost.ToString() + "/" + DockResponseManager.user[ "attack_energy_max" ].ToString();
 		} else {
 			text = "[ff0000]" + totalCost.ToString() + "[-]/" + DockResponseManager.user[ "attack_energy_max" ].ToString();
 		}
+		GameObject.Find("Party1/CommandRate/total_cost").GetComponent<UILabel>().text = text;
 	}
 
 	public override void UpperIconSettig()
