@@ -328,6 +328,7 @@ namespace Evmelio.Rebuild
 		{
 			DockResponseManager.units = temp_units;
 			DockResponseManager.rebuild_units = null;
+			RebuildSceneManager.RemoveAnimationFinishListener(RebuildSceneManager.STATE.STATE_220, OnAnimationFinished);
 		}
 
 		protected ArrayList GetSelectedList()
