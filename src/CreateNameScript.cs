@@ -43,9 +43,8 @@ public class CreateNameScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The loading overlay from the previous scene can persist into this one, so it is
-		// destroyed here by its cloned instance name.
-		GameObject goNowLoading = GameObject.Find("UINowLoadingPrefab(Clone)");
-		if(goNowLoading) Destroy(goNowLoading);
+		// dismissed here through LoadingManager.
+		SingletonMonoBehaviour<LoadingManager>.Instance.ForceDismiss();
 		SingletonMonoBehaviour<BackButtonController>.Instance.Clear();
 
 		m_inputPanel.SetActive(true);

@@ -7,9 +7,10 @@ using UnityEngine;
 public static class WebViewController
 {
 	/// <summary>
-	/// Server the pages come from; GameConfig sets it with the server domain.
+	/// Server the pages come from; GameConfig sets it with the server domain, which it is until then.
 	/// </summary>
-	public static string Host;
+	public static string Host { get { return host ?? FenvaTo.GameConfig.ServerDomain; } set { host = value; } }
+	static string host;
 
 	/// <summary>
 	/// Page the WebView scene loads when it starts.

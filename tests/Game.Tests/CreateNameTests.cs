@@ -22,7 +22,9 @@ namespace Game.Tests
 				GameConfig.AssetBundleDomain = "http://assets.game-server.example";
 				server.On ("/api/user/change_name", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
 				server.On ("/api/tutorial/start/next/CreateName", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"next_scene\":\"unity:Opening\"}");
-				Wire.LoadingPopup ();
+				// The login tap's loading popup is still up when the name screen starts.
+				TitleTests.LoadingPopup ();
+				LoadingManager.Instance.Show (null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 				var input = new GameObject ("InputPanel");
 				foreach (string button in new [] { "Button_OK", "Button_Random" })
 					new GameObject (button).AddComponent<UIButton> ().transform.SetParent (input.transform);
@@ -31,6 +33,10 @@ namespace Game.Tests
 					"m_confirmText", confirmText.gameObject, "m_errorText", errorText.gameObject);
 				Host.RunFrame ();
 				Assert.False (input.transform.Find ("Button_OK").GetComponent<UIButton> ().isEnabled);
+				Assert.Null (Object.FindObjectOfType<NowLoadingPopup> ());
+				// No timeout sends the user back to Login after the popup's 60 s.
+				for (int n = 0; n < 61 * 30; n++) Host.RunFrame ();
+				Assert.Empty (Host.ScenesRequested);
 
 				inputText.text = "ABCDEFGHIJK";
 				script.ClickButton_InputPanel_OK ();

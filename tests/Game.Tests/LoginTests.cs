@@ -16,7 +16,9 @@ namespace Game.Tests
 		{
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
-				FenvaTo.GameConfig.ServerDomain = FenvaTo.GameConfig.AssetBundleDomain = WebViewController.Host = server.Url;
+				// A release build sets no pages' host: the version check goes to the server domain.
+				FenvaTo.GameConfig.ServerDomain = FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				WebViewController.Host = null;
 				server.On ("/platform/android/register", "{" + Ok + ",\"login_nonce\":\"N1\"}");
 				server.On ("/api/login/android", "{" + Ok + ",\"next_scene\":\"unity:CreateName\"}");
 				server.On ("/checkAsset/android", "{" + Ok + "}");
@@ -37,6 +39,7 @@ namespace Game.Tests
 				Assert.Empty (Host.ScenesRequested);
 				login.StartScene ();
 				Host.RunUntilIdle (600);
+				Assert.Contains (server.Requests, r => r.Key == "/checkAsset/android");
 				Assert.Equal (logins, server.Requests.Count (r => r.Key == "/api/login/android"));
 				Assert.Equal ("CreateName", Host.ScenesRequested.Last ());
 			}
