@@ -222,7 +222,7 @@ namespace UnityEngine
 
 		public string text { get { return System.Text.Encoding.UTF8.GetString (bytes); } }
 
-		public byte[] bytes { get; private set; }
+		public byte[] bytes { get; internal set; }
 	}
 
 	public class Mesh : Object

@@ -13,7 +13,7 @@ namespace UnityEngine
 			using (var doc = System.Text.Json.JsonDocument.Parse (json)) return (T)Read (doc.RootElement, typeof (T));
 		}
 
-		static object Read (System.Text.Json.JsonElement e, Type type)
+		internal static object Read (System.Text.Json.JsonElement e, Type type)
 		{
 			if (e.ValueKind == System.Text.Json.JsonValueKind.Null) return null;
 			if (type == typeof (string)) return e.ValueKind == System.Text.Json.JsonValueKind.String ? e.GetString () : e.GetRawText ();
