@@ -49,10 +49,6 @@ namespace Game.Tests
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				server.On ("/api/gp/android/checkPayment", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"checkStatus\":" + status + "}");
-				var messages = Resources.Load<PropertyList> ("message");
-				Wire.Set (messages, "keys", new [] { "purchase_title", "purchase_complete", "close" });
-				Wire.Set (messages, "values", new [] { "GP", "OK", "x" });
-				Resources.Supplied ["message"] = messages;
 				PaymentScene (server);
 				Host.RunUntilIdle (300);
 				Prime31.GoogleIABManager.ReportPurchase (new Prime31.GooglePurchase { originalJson = "{\"orderId\":\"o1\"}", signature = "sig" });

@@ -75,7 +75,6 @@ namespace Game.Tests
 		{
 			Host.Reset ();
 			LoadingPopup ();
-			Resources.Supplied ["TutorialJSONData"] = new TutorialJSONData ();
 			using (var server = new FakeServer ()) {
 				FenvaTo.GameConfig.ServerDomain = server.Url;
 				server.On ("/api/user/index", "{\"error\":{\"error_code\":0}," + User + "}");

@@ -26,13 +26,6 @@ namespace Game.Tests
 		{
 			Host.Reset ();
 			new GameObject ("en_ber");
-			var lines = new TutorialTalkList ();
-			lines.Message.AddRange (new [] { "Hello", "Bye" });
-			lines.name.AddRange (new [] { "Haro", "Haro" });
-			lines.imageTitle.AddRange (new [] { "haro", "haro" });
-			lines.actionType.AddRange (new [] { (int)TUTORIAL_TYPE.NORMAL, (int)TUTORIAL_TYPE.COMPLETE_TUTORIAL });
-			Resources.Supplied ["TutorialTalkList"] = lines;
-			Resources.Supplied ["TutorialJSONData"] = new TutorialJSONData ();
 			using (var server = new FakeServer ()) {
 				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
 				var manager = new GameObject ("TutorialManager(Clone)").AddComponent<TutorialManagerScript> ();
@@ -43,20 +36,47 @@ namespace Game.Tests
 				Host.RunUntilIdle (100);
 
 				TutorialTalkScript talk = manager.m_tutorialTalk;
-				Assert.Equal ("Haro", talk.transform.Find ("Camera/talk_window/talk_window/name_window/Label_chara_name_1").GetComponent<UILabel> ().text);
+				Assert.Equal ("ハロ", talk.transform.Find ("Camera/talk_window/talk_window/name_window/Label_chara_name_1").GetComponent<UILabel> ().text);
 				UILabel text = talk.transform.Find ("Camera/talk_window/Label_talk_1").GetComponent<UILabel> ();
 				talk.SpeechStart ();
-				for (int i = 0; i < 60; i++) Host.RunFrame ();
-				Assert.Equal ("Hello", text.text);
+				for (int i = 0; i < 90; i++) Host.RunFrame ();
+				Assert.Equal ("ようこそ！ここでは遊び方を説明するよ。", text.text);
 
 				talk.PressSkipButton ();
 				Host.RunFrame ();
 				Assert.Equal (1, talk.TalkIndex);
+				Assert.Equal (TUTORIAL_TYPE.NORMAL, talk.currentTutorialType);
+				// Past the mission, the result screen shows the next line and does its action: the last line ends the lesson.
+				talk.TalkIndex = 7;
+				talk.ShowNextTalk ();
+				talk.DoActionOfTutorialTalk ();
 				Assert.Equal (TUTORIAL_TYPE.COMPLETE_TUTORIAL, talk.currentTutorialType);
 				for (int i = 0; i < 60; i++) Host.RunFrame ();
 				Assert.True (finished);
 				Assert.Null (GameObject.Find ("UITutorialCVPrefab(Clone)"));
 			}
+		}
+
+		// The dock lesson speaks the lines shipped for it; the second tap hides the window and shows the step that
+		// asks for a mobile suit.
+		[Fact]
+		public void DockTutorialSpeaksItsLinesAndTheSecondTapAsksForAMobileSuit ()
+		{
+			Host.Reset ();
+			var tutorial = Wire.Make<MSPilotTutorial> ("barrierCollider", new GameObject ("Barrier", typeof (BoxCollider)).GetComponent<BoxCollider> ());
+			tutorial.gameObject.AddComponent<BoxCollider> ();
+			GameObject panel = TitleTests.Child (tutorial.gameObject, "SecondStepPanel");
+			panel.SetActive (false);
+			for (int i = 0; i < 90; i++) Host.RunFrame ();
+			Assert.Equal ("ここはドックだよ。MSとパイロットを管理できるんだ。", tutorial.label_text.text);
+
+			tutorial.OnClickTextWindow ();
+			for (int i = 0; i < 90; i++) Host.RunFrame ();
+			Assert.Equal ("MSにパイロットを乗せてみよう。", tutorial.label_text.text);
+			tutorial.OnClickTextWindow ();
+			Host.RunFrame ();
+			Assert.False (tutorial.textWindow.activeSelf);
+			Assert.True (panel.activeSelf);
 		}
 
 		[Theory]
