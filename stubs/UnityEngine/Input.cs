@@ -67,8 +67,14 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
+	// There is no keyboard: Open gives one that is not shown, so it is done at once and nothing is typed.
 	public sealed class TouchScreenKeyboard
 	{
+		public static TouchScreenKeyboard Open (string text, TouchScreenKeyboardType keyboardType) { return new TouchScreenKeyboard (); }
+
+		public bool active { get; set; }
+
+		public bool done { get { return !active; } }
 	}
 
 	public enum TouchScreenKeyboardType
