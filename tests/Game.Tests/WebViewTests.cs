@@ -32,5 +32,29 @@ namespace Game.Tests
 			Assert.Null (GameObject.Find ("WebViewObject"));
 			Assert.Null (GameObject.Find ("WebViewPopupPrefab(Clone)"));
 		}
+
+		[Fact]
+		public void WebViewSceneLoadsTheLinkWithTheSessionAndThePagesPresentMessageOpensPresents ()
+		{
+			Host.Reset ();
+			Wire.LoadingPopup ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = WebViewController.Host = server.Url;
+				FenvaTo.ServerRequest.ServerRequest.SetCookie ("SESS:login=S1; domain=127.0.0.1; path=/");
+
+				LoadTargetControl.LoadTarget ("webview:/event/42");
+				Host.RunUntilIdle (20);
+				Wire.Make<AndroidWebView> ();
+				Host.RunUntilIdle (20);
+
+				var webView = Object.FindObjectOfType<WebViewObject> ();
+				Assert.StartsWith (server.Url + "/event/42?dummy=", Wire.Get<string> (webView, "url"));
+				Assert.Equal ("SESS:login=S1", Wire.Get<string> (webView, "sessionId"));
+				webView.shouldOverrideUrlLoading ("unity:present");
+				Host.RunUntilIdle (20);
+				Assert.Equal (new [] { "WebView", "Present" }, Host.ScenesRequested);
+				FenvaTo.ServerRequest.ServerRequest.ClearCookie ();
+			}
+		}
 	}
 }

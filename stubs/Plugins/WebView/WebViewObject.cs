@@ -11,6 +11,8 @@ public class WebViewObject : MonoBehaviour
 	public Action<string> shouldOverrideUrlLoading;
 
 	string url;
+	// The session cookie that the page's requests would carry.
+	string sessionId;
 
 	/// <summary>cb would take the messages that a page sends; there is no page to send any.</summary>
 	public void Init (Action<string> cb)
@@ -29,9 +31,10 @@ public class WebViewObject : MonoBehaviour
 		StartCoroutine (Load (url));
 	}
 
-	/// <summary>The session id would go with the request as its cookie; nothing is sent here.</summary>
+	/// <summary>The session id would go with the request as its cookie; it is kept, but nothing is sent here.</summary>
 	public void LoadURL (string url, string sessionId)
 	{
+		this.sessionId = sessionId;
 		LoadURL (url);
 	}
 
