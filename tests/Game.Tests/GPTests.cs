@@ -9,6 +9,10 @@ namespace Game.Tests
 		static GPManager PaymentScene (FakeServer server)
 		{
 			FenvaTo.GameConfig.ServerDomain = server.Url;
+			var messages = Resources.Load<PropertyList> ("message");
+			Wire.Set (messages, "keys", new [] { "purchase_title", "purchase_complete", "close" });
+			Wire.Set (messages, "values", new [] { "GP", "OK", "x" });
+			Resources.Supplied ["message"] = messages;
 			server.On ("/api/gp/android/getgplist", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"UserBirthday\":\"2000-01-01\",\"CoinLimit\":-1,\"TotalCoin\":0,\"GPTotal\":30,\"IsGPBonus\":0,"
 				+ "\"GPList\":[{\"GP\":100,\"Price\":120,\"GPBundleID\":\"gp100\"},{\"GP\":500,\"Price\":600,\"GPBundleID\":\"gp500\"}]}");
 			TitleTests.LoadingPopup ();
@@ -18,7 +22,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ListShowsTheGPAndBuyingWithoutBillingGrantsNothing ()
+		public void ListShowsTheGPAndAnUnpaidBuyEndsInThePurchaseFailedAlert ()
 		{
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
@@ -28,12 +32,17 @@ namespace Game.Tests
 				var cells = Wire.Get<UIGrid> (payment, "GPGrid").GetComponentsInChildren<GPCell> ().OrderBy (c => c.Price).ToList ();
 				Assert.Equal (new [] { "gp100", "gp500" }, cells.Select (c => c.GPBundleID));
 				Assert.Equal ("[45D8FFFF]所持GP:[-]30", Wire.Get<UILabel> (payment, "GPTotal").text);
+				var alerts = new System.Collections.Generic.List<string> ();
+				Application.LogCallback log = (text, stack, type) => { if (text.StartsWith ("AlertDialog:")) alerts.Add (text); };
+				Application.logMessageReceived += log;
 				UICamera.currentTouch = new UICamera.MouseOrTouch { current = cells [1].transform.Find ("Buy").gameObject };
 				payment.OnPressedBuyButton ();
 				Host.RunUntilIdle (300);
+				Application.logMessageReceived -= log;
 
-				// The buy reached the store, which never answers here: the processing dialog stays up.
-				Assert.True (Wire.Get<GameObject> (payment, "ProcessingDlg").activeSelf);
+				// The buy reached the store, which answers that the payment was not made.
+				Assert.Equal (new [] { "AlertDialog: GP / The payment was not made." }, alerts);
+				Assert.False (Wire.Get<GameObject> (payment, "ProcessingDlg").activeSelf);
 				Assert.DoesNotContain (server.Requests, r => r.Key.EndsWith ("checkPayment"));
 				Assert.False (PlayerPrefs.HasKey ("android-purchase-json"));
 			}
@@ -49,10 +58,6 @@ namespace Game.Tests
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
 				server.On ("/api/gp/android/checkPayment", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"checkStatus\":" + status + "}");
-				var messages = Resources.Load<PropertyList> ("message");
-				Wire.Set (messages, "keys", new [] { "purchase_title", "purchase_complete", "close" });
-				Wire.Set (messages, "values", new [] { "GP", "OK", "x" });
-				Resources.Supplied ["message"] = messages;
 				PaymentScene (server);
 				Host.RunUntilIdle (300);
 				Prime31.GoogleIABManager.ReportPurchase (new Prime31.GooglePurchase { originalJson = "{\"orderId\":\"o1\"}", signature = "sig" });

@@ -1,4 +1,4 @@
-// Stands in for Prime31's Google Play billing plug-in: billing is never available, so nothing is bought.
+// Stands in for Prime31's Google Play billing plug-in: the store is there, but no payment is ever made, so nothing is bought.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,17 +30,18 @@ namespace Prime31
 	}
 
 	/// <summary>
-	/// Each request is answered on a later frame, as the store's answers come back: billing is not
-	/// supported and every query, purchase and consume fails.
+	/// Each request is answered on a later frame, as the store's answers come back: billing is
+	/// supported, the inventory holds no purchases and no product details, every purchase fails
+	/// unpaid and every consume fails, as nothing is owned.
 	/// </summary>
 	public static class GoogleIAB
 	{
-		const string Unavailable = "Billing service unavailable on device.";
-		const int BillingUnavailable = 3;
+		const string NotPaid = "The payment was not made.";
+		const int BillingError = 6;
 
 		public static void init (string publicKey)
 		{
-			GoogleIABManager.Later (() => GoogleIABManager.RaiseBillingNotSupported (Unavailable));
+			GoogleIABManager.Later (() => GoogleIABManager.RaiseBillingSupported ());
 		}
 
 		public static void setAutoVerifySignatures (bool shouldVerify)
@@ -49,17 +50,17 @@ namespace Prime31
 
 		public static void queryInventory (string[] skus)
 		{
-			GoogleIABManager.Later (() => GoogleIABManager.RaiseQueryInventoryFailed (Unavailable));
+			GoogleIABManager.Later (() => GoogleIABManager.RaiseQueryInventorySucceeded (new List<GooglePurchase> (), new List<GoogleSkuInfo> ()));
 		}
 
 		public static void purchaseProduct (string sku)
 		{
-			GoogleIABManager.Later (() => GoogleIABManager.RaisePurchaseFailed (Unavailable, BillingUnavailable));
+			GoogleIABManager.Later (() => GoogleIABManager.RaisePurchaseFailed (NotPaid, BillingError));
 		}
 
 		public static void consumeProduct (string sku)
 		{
-			GoogleIABManager.Later (() => GoogleIABManager.RaiseConsumePurchaseFailed (Unavailable));
+			GoogleIABManager.Later (() => GoogleIABManager.RaiseConsumePurchaseFailed ("Item not owned: " + sku));
 		}
 	}
 
@@ -102,14 +103,14 @@ namespace Prime31
 			answer ();
 		}
 
-		internal static void RaiseBillingNotSupported (string error)
+		internal static void RaiseBillingSupported ()
 		{
-			if (billingNotSupportedEvent != null) billingNotSupportedEvent (error);
+			if (billingSupportedEvent != null) billingSupportedEvent ();
 		}
 
-		internal static void RaiseQueryInventoryFailed (string error)
+		internal static void RaiseQueryInventorySucceeded (List<GooglePurchase> purchases, List<GoogleSkuInfo> skuInfos)
 		{
-			if (queryInventoryFailedEvent != null) queryInventoryFailedEvent (error);
+			if (queryInventorySucceededEvent != null) queryInventorySucceededEvent (purchases, skuInfos);
 		}
 
 		internal static void RaisePurchaseFailed (string error, int response)
