@@ -9,10 +9,6 @@ namespace Game.Tests
 		static GPManager PaymentScene (FakeServer server)
 		{
 			FenvaTo.GameConfig.ServerDomain = server.Url;
-			var messages = Resources.Load<PropertyList> ("message");
-			Wire.Set (messages, "keys", new [] { "purchase_title", "purchase_complete", "close" });
-			Wire.Set (messages, "values", new [] { "GP", "OK", "x" });
-			Resources.Supplied ["message"] = messages;
 			server.On ("/api/gp/android/getgplist", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"UserBirthday\":\"2000-01-01\",\"CoinLimit\":-1,\"TotalCoin\":0,\"GPTotal\":30,\"IsGPBonus\":0,"
 				+ "\"GPList\":[{\"GP\":100,\"Price\":120,\"GPBundleID\":\"gp100\"},{\"GP\":500,\"Price\":600,\"GPBundleID\":\"gp500\"}]}");
 			TitleTests.LoadingPopup ();
@@ -41,7 +37,7 @@ namespace Game.Tests
 				Application.logMessageReceived -= log;
 
 				// The buy reached the store, which answers that the payment was not made.
-				Assert.Equal (new [] { "AlertDialog: GP / The payment was not made." }, alerts);
+				Assert.Equal (new [] { "AlertDialog: GP購入 / The payment was not made." }, alerts);
 				Assert.False (Wire.Get<GameObject> (payment, "ProcessingDlg").activeSelf);
 				Assert.DoesNotContain (server.Requests, r => r.Key.EndsWith ("checkPayment"));
 				Assert.False (PlayerPrefs.HasKey ("android-purchase-json"));
