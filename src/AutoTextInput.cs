@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// 文字送り: types a line into a label one character every 0.1 s; the screen that uses it calls
-/// updateText every frame.
+/// updateText every frame. Typing waits until a label is handed on (the briefing does that from an
+/// animator event, after its first line is set).
 /// </summary>
 public class AutoTextInput
 {
@@ -48,12 +49,12 @@ public class AutoTextInput
 		_speechText = text;
 		_elapsedTime = 0f;
 		is_start_speech = isTyping;
-		_label.text = isTyping ? string.Empty : text;
+		if (_label != null) _label.text = isTyping ? string.Empty : text;
 	}
 
 	public void updateText()
 	{
-		if (!is_start_speech)
+		if (!is_start_speech || _label == null)
 		{
 			return;
 		}

@@ -71,5 +71,23 @@ namespace Game.Tests
 				Assert.Equal (new [] { "Mission_Stage" }, Host.ScenesRequested);
 			}
 		}
+
+		// The tutorial's briefing shows its shipped lines: the name and first image at once, the first line typed out
+		// once the animator's event hands the text label on.
+		[Fact]
+		public void TutorialBriefingShowsItsShippedLines ()
+		{
+			Host.Reset ();
+			GameObject holder = new GameObject ("Briefing", typeof (Animator));
+			holder.SetActive (false);
+			var briefing = TitleTests.Wire (holder.AddComponent<BriefingScene> ());
+			holder.SetActive (true);
+			Assert.Equal ("ハロ", briefing.label_name.text);
+			Assert.Equal ("briefingImg_mission", briefing.img_master.spriteName);
+			briefing.serifStart ();
+			for (int i = 0; i < 90; i++) Host.RunFrame ();
+			Assert.Equal ("ミッションでは部隊を動かして敵を倒すよ。", briefing.label_text.text);
+			briefing.openingEnd ();
+		}
 	}
 }
