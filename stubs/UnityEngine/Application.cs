@@ -27,8 +27,7 @@ namespace UnityEngine
 
 		public static string temporaryCachePath { get { return Path.GetTempPath ().TrimEnd ('/', '\\'); } }
 
-		// Loads are done at once, so none is ever under way.
-		public static bool isLoadingLevel { get { return false; } }
+		public static bool isLoadingLevel { get { return SceneManager.Loading (true); } }
 
 		public static string loadedLevelName { get { return SceneManager.GetActiveScene ().name; } }
 

@@ -7,8 +7,8 @@ using System.Reflection;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Runs the frames that Unity would run: Start, FixedUpdate, Update, coroutines, invokes, LateUpdate,
-	/// then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
+	/// Runs the frames that Unity would run: scene loads, Start, FixedUpdate, Update, coroutines, invokes,
+	/// LateUpdate, then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
 	/// </summary>
 	public static class Host
 	{
@@ -36,11 +36,11 @@ namespace UnityEngine
 			public float repeatRate;
 		}
 
-		/// <summary>Nothing waits: no coroutine, invoke, pending Start, destroy or web request in flight.</summary>
+		/// <summary>Nothing waits: no coroutine, invoke, pending Start, destroy, scene load or web request in flight.</summary>
 		public static bool IsIdle
 		{
 			get {
-				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0 || WWW.Pending) return false;
+				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0 || WWW.Pending || SceneManagement.SceneManager.Loading (false)) return false;
 				return !behaviours.Exists (m => !m.started && m.isActiveAndEnabled && Find (m.GetType (), "Start", 0) != null);
 			}
 		}
@@ -63,6 +63,7 @@ namespace UnityEngine
 			frameCount++;
 			time += FrameStep * Time.timeScale;
 			unscaledTime += FrameStep;
+			SceneManagement.SceneManager.CompleteLoads ();
 			foreach (MonoBehaviour m in behaviours.ToArray ()) {
 				if (!m.started && m.awoken && m.isActiveAndEnabled) {
 					m.started = true;

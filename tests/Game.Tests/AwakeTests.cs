@@ -60,5 +60,28 @@ namespace Game.Tests
 				Assert.Equal ("AwakeResult", Host.ScenesRequested.Last ());
 			}
 		}
+
+		// The scene switches on the next frame, so the awakening keeps the list it began from and returns to it.
+		[Fact]
+		public void AwakeningReturnsToTheListItBeganFrom ()
+		{
+			Host.Reset ();
+			Wire.LoadingPopup ();
+			DockResponseManager.units = DockResponseManager.pilots = new System.Collections.Generic.List<object> ();
+			UnityEngine.SceneManagement.SceneManager.LoadScene ("MSAwakeList");
+			Host.RunFrame ();
+			var popup = Wire.Make<DockDetailPopupScriptV2> ();
+			// Prefab references are assets, not live objects.
+			foreach (var f in popup.GetType ().GetFields ()) if (f.Name.EndsWith ("Prefab") && f.GetValue (popup) is Component c) c.gameObject.SetActive (false);
+			Host.RunUntilIdle (100);
+			popup.OnPressedAwakeButton ();
+			Host.RunUntilIdle (100);
+			var root = new GameObject ("Root");
+			TitleTests.Child (root, "BackBtnPrefab/Sprite", typeof (UIButton));
+			Wire.Make<MixResultManager> ("root", root, "upperbarJson", null, "commonMenuManager", null).OnAwakReturn ();
+			Host.RunUntilIdle (100);
+
+			Assert.Equal (new [] { "MSAwakeList", "DockMSAwake", "MSAwakeList" }, Host.ScenesRequested);
+		}
 	}
 }

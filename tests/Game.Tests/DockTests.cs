@@ -170,6 +170,7 @@ namespace Game.Tests
 			using (FakeServer server = Start ()) {
 				server.On ("/api/unit/tournament_embark", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"unit\":{\"user_unit_id\":7,\"pilot_id\":0},\"pilot\":{\"user_unit_id\":21,\"ms_id\":0}}");
 				UnityEngine.SceneManagement.SceneManager.LoadScene ("DockTournamentPilotSelect");
+				Host.RunFrame ();
 				DockResponseManager.needToGetUnitsData = true;
 				DockResponseManager.units = new List<object> ();
 				var list = Wire.Make<DockTournamentPilotSelectSceneManager> ("upperbarJson", null, "commonMenuManager", null);
@@ -201,6 +202,7 @@ namespace Game.Tests
 		{
 			using (FakeServer server = Start ()) {
 				UnityEngine.SceneManagement.SceneManager.LoadScene ("DockTournamentPilotSelect");
+				Host.RunFrame ();
 				var list = Wire.Make<DockTournamentPilotSelectSceneManager> ("upperbarJson", null, "commonMenuManager", null);
 				list.name = "DockPilotSelectSceneScript";
 				list.ms_unit_id = "7";

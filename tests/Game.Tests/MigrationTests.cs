@@ -32,6 +32,7 @@ namespace Game.Tests
 			GameConfig.ServerDomain = server.Url;
 			TitleTests.LoadingPopup ();
 			UnityEngine.SceneManagement.SceneManager.LoadScene ("Login");
+			Host.RunFrame ();
 			var root = new GameObject ("Inheritance");
 			root.SetActive (false);
 			var manager = root.AddComponent<InheritanceManager> ();

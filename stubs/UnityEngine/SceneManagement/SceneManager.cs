@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: scene loads are recorded; no scene objects are made.
+// Part of the Unity engine stand-in: scene loads are recorded and complete on the next frame; no scene objects are made.
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -25,6 +25,7 @@ namespace UnityEngine.SceneManagement
 		static Scene active = new Scene { name = "" };
 		static readonly List<string> known = new List<string> ();
 		internal static readonly List<string> loaded = new List<string> ();
+		static readonly List<(AsyncOperation operation, string sceneName, LoadSceneMode mode)> pending = new List<(AsyncOperation, string, LoadSceneMode)> ();
 
 		public static Scene GetActiveScene () { return active; }
 
@@ -46,22 +47,39 @@ namespace UnityEngine.SceneManagement
 			Host.ScenesRequested.Add (sceneName);
 			Debug.Log ("Scene requested: " + sceneName);
 			if (!known.Contains (sceneName)) known.Add (sceneName);
-			if (mode == LoadSceneMode.Single) {
-				loaded.Clear ();
-				active = new Scene { name = sceneName, buildIndex = known.IndexOf (sceneName) };
-				Time.levelLoadTime = Time.time;
-			}
-			if (!loaded.Contains (sceneName)) loaded.Add (sceneName);
 			var operation = new AsyncOperation ();
-			operation.Finish ();
+			pending.Add ((operation, sceneName, mode));
 			return operation;
 		}
+
+		// Run by the host at the start of each frame: the loads asked for complete, in order; one
+		// held by allowSceneActivation stops at 0.9 until it is allowed, as in Unity.
+		internal static void CompleteLoads ()
+		{
+			foreach (var load in pending.ToArray ()) {
+				var (operation, sceneName, mode) = load;
+				operation.progress = 0.9f;
+				if (!operation.allowSceneActivation) continue;
+				pending.Remove (load);
+				if (mode == LoadSceneMode.Single) {
+					loaded.Clear ();
+					active = new Scene { name = sceneName, buildIndex = known.IndexOf (sceneName) };
+					Time.levelLoadTime = Time.time;
+				}
+				if (!loaded.Contains (sceneName)) loaded.Add (sceneName);
+				operation.Finish ();
+			}
+		}
+
+		// A load is under way (with held: one held by allowSceneActivation counts too).
+		internal static bool Loading (bool held) { return pending.Exists (p => held || p.operation.allowSceneActivation); }
 
 		internal static void Reset ()
 		{
 			active = new Scene { name = "" };
 			known.Clear ();
 			loaded.Clear ();
+			pending.Clear ();
 		}
 
 		public static bool UnloadScene (string sceneName) { return loaded.Remove (sceneName); }
