@@ -21,8 +21,8 @@ namespace UnityEngine
 			Application.Report (text, stackTrace, type);
 		}
 
-		// A release player.
-		public static bool isDebugBuild { get { return false; } }
+		// A release player, unless the host chose a development build.
+		public static bool isDebugBuild { get { return Host.DevelopmentBuild; } }
 
 		public static void Log (object message) { Write (LogType.Log, message, ""); }
 

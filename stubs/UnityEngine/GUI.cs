@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: immediate-mode GUI calls draw nothing and report no clicks.
+// Part of the Unity engine stand-in: immediate-mode GUI calls draw nothing; a button or grid entry reports the press that the host gives by its label.
 namespace UnityEngine
 {
 	public static class GUI
@@ -15,7 +15,7 @@ namespace UnityEngine
 			set { skinValue = value; }
 		}
 
-		public static bool Button (Rect position, string text) { return false; }
+		public static bool Button (Rect position, string text) { return Host.Pressed (text); }
 
 		public static void Label (Rect position, string text) { }
 
@@ -44,7 +44,7 @@ namespace UnityEngine
 
 		public static void EndScrollView () { }
 
-		public static bool Button (string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button (string text, params GUILayoutOption[] options) { return Host.Pressed (text); }
 
 		public static void Label (string text, params GUILayoutOption[] options) { }
 
@@ -52,9 +52,13 @@ namespace UnityEngine
 
 		public static string TextArea (string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
 
-		public static int SelectionGrid (int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
+		public static int SelectionGrid (int selected, string[] texts, int xCount, params GUILayoutOption[] options)
+		{
+			int pressed = System.Array.FindIndex (texts, Host.Pressed);
+			return pressed < 0 ? selected : pressed;
+		}
 
-		public static int SelectionGrid (int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
+		public static int SelectionGrid (int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return SelectionGrid (selected, texts, xCount, options); }
 
 		public static GUILayoutOption Width (float width) { return new GUILayoutOption (); }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// Runs the frames that Unity would run: scene loads, Start, FixedUpdate, Update, coroutines, invokes,
-	/// LateUpdate, then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
+	/// LateUpdate, OnGUI, then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
 	/// </summary>
 	public static class Host
 	{
@@ -23,6 +23,12 @@ namespace UnityEngine
 
 		/// <summary>The scenes that the program asked to load, in order.</summary>
 		public static readonly List<string> ScenesRequested = new List<string> ();
+
+		/// <summary>A development build, as Unity's editor and development players are (release by default).</summary>
+		public static bool DevelopmentBuild;
+
+		/// <summary>The label of the GUI button or selection-grid entry pressed in the next frame's OnGUI.</summary>
+		public static string GUIPress;
 
 		internal static float time;
 		internal static float unscaledTime;
@@ -82,6 +88,8 @@ namespace UnityEngine
 				Invoke (inv.owner, inv.methodName, null, out bool found);
 			}
 			Broadcast ("LateUpdate");
+			Broadcast ("OnGUI");
+			GUIPress = null;
 			foreach (Coroutine co in coroutines.ToArray ()) {
 				if (!co.done && co.endOfFrame) {
 					co.endOfFrame = false;
@@ -95,6 +103,14 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll (c => c.done);
+		}
+
+		// A GUI control with this label takes the host's press (one control per press).
+		internal static bool Pressed (string label)
+		{
+			if (label == null || label != GUIPress) return false;
+			GUIPress = null;
+			return true;
 		}
 
 		/// <summary>
@@ -111,6 +127,8 @@ namespace UnityEngine
 			invocations.Clear ();
 			destroys.Clear ();
 			ScenesRequested.Clear ();
+			DevelopmentBuild = false;
+			GUIPress = null;
 			SceneManagement.SceneManager.Reset ();
 			Resources.Supplied.Clear ();
 			time = unscaledTime = 0f;
