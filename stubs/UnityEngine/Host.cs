@@ -30,6 +30,11 @@ namespace UnityEngine
 		/// <summary>The label of the GUI button or selection-grid entry pressed in the next frame's OnGUI.</summary>
 		public static string GUIPress;
 
+		/// <summary>The device's input for the next frame: the mouse position, the mouse buttons pressed, held and released, the touches.</summary>
+		public static Vector3 MousePosition;
+		public static readonly List<int> MouseDown = new List<int> (), MouseHeld = new List<int> (), MouseUp = new List<int> ();
+		public static readonly List<Touch> Touches = new List<Touch> ();
+
 		internal static float time;
 		internal static float unscaledTime;
 		internal static int frameCount;
@@ -103,6 +108,16 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll (c => c.done);
+			ClearInput ();
+		}
+
+		static void ClearInput ()
+		{
+			MousePosition = Vector3.zero;
+			MouseDown.Clear ();
+			MouseHeld.Clear ();
+			MouseUp.Clear ();
+			Touches.Clear ();
 		}
 
 		// A GUI control with this label takes the host's press (one control per press).
@@ -129,6 +144,7 @@ namespace UnityEngine
 			ScenesRequested.Clear ();
 			DevelopmentBuild = false;
 			GUIPress = null;
+			ClearInput ();
 			SceneManagement.SceneManager.Reset ();
 			Resources.Supplied.Clear ();
 			time = unscaledTime = 0f;

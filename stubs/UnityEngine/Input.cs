@@ -1,23 +1,28 @@
-// Part of the Unity engine stand-in: the device: no touches, keys or keyboard; a fixed screen.
+// Part of the Unity engine stand-in: the device: the mouse and touches that the host gives, no keys or keyboard; a fixed screen.
 using System;
 
 namespace UnityEngine
 {
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return Host.MousePosition; } }
 
-		public static int touchCount { get { return 0; } }
+		public static int touchCount { get { return Host.Touches.Count; } }
 
 		public static Gyroscope gyro { get; } = new Gyroscope ();
 
-		public static Touch GetTouch (int index) { throw new ArgumentException ("Index out of bounds."); }
+		public static Touch GetTouch (int index)
+		{
+			if (index < 0 || index >= Host.Touches.Count) throw new ArgumentException ("Index out of bounds.");
+			return Host.Touches [index];
+		}
 
-		public static bool GetMouseButton (int button) { return false; }
+		// A button is held in the frame it goes down, as in Unity.
+		public static bool GetMouseButton (int button) { return Host.MouseHeld.Contains (button) || Host.MouseDown.Contains (button); }
 
-		public static bool GetMouseButtonDown (int button) { return false; }
+		public static bool GetMouseButtonDown (int button) { return Host.MouseDown.Contains (button); }
 
-		public static bool GetMouseButtonUp (int button) { return false; }
+		public static bool GetMouseButtonUp (int button) { return Host.MouseUp.Contains (button); }
 
 		public static bool GetKey (KeyCode key) { return false; }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,50 @@ namespace Game.Tests
 				result.OnClick ();
 				Host.RunUntilIdle (300);
 				Assert.Equal (new [] { "TitleSelect0618" }, Host.ScenesRequested);
+			}
+		}
+
+		// A drop's box opens to its detail, which stays up until the screen is tapped; then the result moves on.
+		[Fact]
+		public void DropDetailClosesOnATap ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = server.Url;
+				server.On (".png", "png");
+				TitleTests.UpperBar ();
+				new GameObject ("BoxFrame");
+				var box = TitleTests.Prefab ("Box", typeof (UIResultContainer)).GetComponent<UIResultContainer> ();
+				box.m_container = new [] { "Case", "Lid" }.Select (n => TitleTests.Child (box.gameObject, n, typeof (UISprite), typeof (UIResultContainerSprite)).GetComponent<UIResultContainerSprite> ()).ToArray ();
+				foreach (var sprite in box.m_container) sprite.box_open = new UITweener[0];
+				TitleTests.Child (box.gameObject, "Item", typeof (UITexture));
+				box.m_white = TitleTests.Child (box.gameObject, "White", typeof (TweenAlpha));
+				var detail = TitleTests.Prefab ("Detail", typeof (UIResultItemDetail));
+				TitleTests.Child (detail, "Info/Label_info", typeof (UILabel), typeof (TweenAlpha));
+				foreach (string path in new [] { "Info/info_window1", "Info/info_window2", "get_item_back" }) TitleTests.Child (detail, path, typeof (UILabel));
+				TitleTests.Child (detail, "Texture", typeof (UITexture));
+				var item = TitleTests.Prefab ("Items", typeof (UIResultItem)).GetComponent<UIResultItem> ();
+				item.prefab_container = box;
+				item.prefab_detail = detail.GetComponent<UIResultItemDetail> ();
+				item.container_ofs_x = new float[12];
+				item.container_ofs_y = new float[6];
+				var root = new GameObject ("ResultRoot");
+				root.SetActive (false);
+				var result = root.AddComponent<UIResultScript> ();
+				result.m_response = new UIResultScript.ResultResponse { error = new UIResultScript.ErrorData (), forces = new UIResultScript.ResultForcesData[0], first_bonuses = new UIBriefingScript.BonusInfo[0],
+					drops = new [] { new UIResultScript.ResultDrops { type = 4, rarity = 1, name = "Kit" } } };
+				result.prefab_item = item;
+				result.next_button = TitleTests.Child (root, "Next", typeof (UIResultNextButton)).GetComponent<UIResultNextButton> ();
+				root.SetActive (true);
+				Frames.Until (() => GameObject.Find ("ResultRoot/Detail(Clone)") != null);
+				for (int i = 0; i < 30; i++) Host.RunFrame ();
+
+				Assert.Equal (UIResultScript.RESULT_STEP.STEP_DETAIL_WAIT, result.m_step);
+				Host.MouseDown.Add (0);
+				Host.RunFrame ();
+				Host.RunUntilIdle (300);
+				Assert.Null (GameObject.Find ("ResultRoot/Detail(Clone)"));
+				Assert.Equal (UIResultScript.RESULT_STEP.STEP_RELEASE_STAGE_OPEN, result.m_step);
 			}
 		}
 	}
