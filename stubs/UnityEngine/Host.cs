@@ -7,8 +7,8 @@ using System.Reflection;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Runs the frames that Unity would run: Start, FixedUpdate, Update, coroutines, invokes, LateUpdate,
-	/// then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
+	/// Runs the frames that Unity would run: scene loads, Start, FixedUpdate, Update, coroutines, invokes,
+	/// LateUpdate, OnGUI, then the destroys that are due. Time advances by <see cref="FrameStep"/> each frame.
 	/// </summary>
 	public static class Host
 	{
@@ -24,6 +24,17 @@ namespace UnityEngine
 		/// <summary>The scenes that the program asked to load, in order.</summary>
 		public static readonly List<string> ScenesRequested = new List<string> ();
 
+		/// <summary>A development build, as Unity's editor and development players are (release by default).</summary>
+		public static bool DevelopmentBuild;
+
+		/// <summary>The label of the GUI button or selection-grid entry pressed in the next frame's OnGUI.</summary>
+		public static string GUIPress;
+
+		/// <summary>The device's input for the next frame: the mouse position, the mouse buttons pressed, held and released, the touches.</summary>
+		public static Vector3 MousePosition;
+		public static readonly List<int> MouseDown = new List<int> (), MouseHeld = new List<int> (), MouseUp = new List<int> ();
+		public static readonly List<Touch> Touches = new List<Touch> ();
+
 		internal static float time;
 		internal static float unscaledTime;
 		internal static int frameCount;
@@ -36,11 +47,11 @@ namespace UnityEngine
 			public float repeatRate;
 		}
 
-		/// <summary>Nothing waits: no coroutine, invoke, pending Start, destroy or web request in flight.</summary>
+		/// <summary>Nothing waits: no coroutine, invoke, pending Start, destroy, scene load or web request in flight.</summary>
 		public static bool IsIdle
 		{
 			get {
-				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0 || WWW.Pending) return false;
+				if (coroutines.Exists (c => !c.done) || invocations.Count > 0 || destroys.Count > 0 || WWW.Pending || SceneManagement.SceneManager.Loading (false)) return false;
 				return !behaviours.Exists (m => !m.started && m.isActiveAndEnabled && Find (m.GetType (), "Start", 0) != null);
 			}
 		}
@@ -63,6 +74,7 @@ namespace UnityEngine
 			frameCount++;
 			time += FrameStep * Time.timeScale;
 			unscaledTime += FrameStep;
+			SceneManagement.SceneManager.CompleteLoads ();
 			foreach (MonoBehaviour m in behaviours.ToArray ()) {
 				if (!m.started && m.awoken && m.isActiveAndEnabled) {
 					m.started = true;
@@ -81,6 +93,8 @@ namespace UnityEngine
 				Invoke (inv.owner, inv.methodName, null, out bool found);
 			}
 			Broadcast ("LateUpdate");
+			Broadcast ("OnGUI");
+			GUIPress = null;
 			foreach (Coroutine co in coroutines.ToArray ()) {
 				if (!co.done && co.endOfFrame) {
 					co.endOfFrame = false;
@@ -94,6 +108,24 @@ namespace UnityEngine
 				}
 			}
 			coroutines.RemoveAll (c => c.done);
+			ClearInput ();
+		}
+
+		static void ClearInput ()
+		{
+			MousePosition = Vector3.zero;
+			MouseDown.Clear ();
+			MouseHeld.Clear ();
+			MouseUp.Clear ();
+			Touches.Clear ();
+		}
+
+		// A GUI control with this label takes the host's press (one control per press).
+		internal static bool Pressed (string label)
+		{
+			if (label == null || label != GUIPress) return false;
+			GUIPress = null;
+			return true;
 		}
 
 		/// <summary>
@@ -110,6 +142,9 @@ namespace UnityEngine
 			invocations.Clear ();
 			destroys.Clear ();
 			ScenesRequested.Clear ();
+			DevelopmentBuild = false;
+			GUIPress = null;
+			ClearInput ();
 			SceneManagement.SceneManager.Reset ();
 			Resources.Supplied.Clear ();
 			time = unscaledTime = 0f;
