@@ -701,7 +701,8 @@ bool closed = false;
 				if(this._response.user.level_up_number>0)	// レベルアップのエフェクトあるよ
 				{
 					// With a level-up, the clear bonus closes only after the assignment effect
-					// raises OnFinishedEvent.
+					// raises OnFinishedEvent. The screen takes the points from the up-bar.
+					this.up_bar.GetComponentInParent<UpperBarJSON>().paramPoint = this._response.user.param_point;
 					GameObject assignment = (GameObject)GameObject.Instantiate( this.prefab_assignment );
 					AssignmentScript script = (AssignmentScript)assignment.GetComponent<AssignmentScript>();
 					script.OnFinishedEvent += FinishClearBounus;							
