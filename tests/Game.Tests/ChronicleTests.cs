@@ -2,6 +2,8 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Evmelio.Chronicle;
+using Evmelio.Manager;
+using Evmelio.Mission;
 using FenvaTo;
 using UnityEngine;
 using Xunit;
@@ -73,6 +75,47 @@ namespace Game.Tests
 				Assert.NotNull (cam6.GetChild (0).GetComponent<ChronicleState006Controller> ());
 				Assert.True (cam6.GetChild (0).gameObject.activeSelf);
 				Assert.False (first.gameObject.activeSelf);
+			}
+		}
+
+		// The mission the server creates for the chosen stage: its forces go on the board and Next comes on.
+		[Fact]
+		public void MissionTheServerCreatesHasItsForcesOnTheBoardAndNextOn ()
+		{
+			using (FakeServer server = Start ()) {
+				string force = "{\"force_id\":{0},\"group_id\":{0},\"leader_unit\":1,\"units\":[{\"life\":9}],\"force_skill\":{\"id\":0}}";
+				server.On ("/api/event/chronicle/create/0/0/", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"forces\":[" + force.Replace ("{0}", "1") + "," + force.Replace ("{0}", "2") + "]}");
+				new GameObject ("Main Camera") { tag = "MainCamera" }.AddComponent<Camera> ();
+				Wire.Set (GridsManager.Instance, "_cellPrefab", Wire.Make<HexCell> ());
+				// The leader's figure is on file already, so it is not rendered again.
+				Wire.Make<MSIsometricManager> ("TEST_MSID", new int[0]);
+				string figures = Application.dataPath + "/../IsometricTextures";
+				System.IO.Directory.CreateDirectory (figures);
+				System.IO.File.WriteAllBytes (figures + "/1.png", new byte[0]);
+				var sf = Wire.Make<SpriteForce> ("_model", null, "_m_direction", null);
+				sf.gameObject.AddComponent<Animator> ();
+				Wire.Make<EventMissionManager> ("m_directionPrefab", null, "SpriteForcePrefab", sf);
+				Transform cam1 = new GameObject ("Cam001").transform, cam100 = new GameObject ("Cam100").transform;
+				GameObject prefab100 = Resources.Load<GameObject> ("Prefabs/Chronicle/state_100");
+				var state100 = prefab100.AddComponent<ChronicleState100Controller> ();
+				Wire.Set (state100, "_state", STATE.STATE_100);
+				Wire.Set (state100, "NextButton", TitleTests.Child (prefab100, "Next", typeof (UIButton)).GetComponent<UIButton> ());
+				var manager = Wire.Make<ChronicleManager> ("camTargetStates", new [] { STATE.STATE_001, STATE.STATE_100 },
+					"camTargetTransforms", new [] { cam1, cam100 }, "statePrefabs", new GameObject[] { null, prefab100 });
+				var machine = new StateMachine { manager = manager };
+				Host.RunUntilIdle (200);
+
+				Wire.Make<Evmelio.Chronicle.State005.MissionStartButton> ("_areaData", new Evmelio.Api.Events.Chronicle.Area (), "_stageData", new Evmelio.Api.Events.Chronicle.Stage ()).OnClick ();
+				Frames.Until (() => cam100.childCount > 0);
+				machine.OnStateEnter (null, default (AnimatorStateInfo), 0);
+				machine.OnStateExit (null, default (AnimatorStateInfo), 0);
+				Host.RunUntilIdle (300);
+
+				System.IO.Directory.Delete (figures, true);
+				Assert.True (Errors.Count == 0, string.Join ("\n", Errors));
+				Assert.True (cam100.GetChild (0).Find ("Next").GetComponent<UIButton> ().enabled);
+				var grids = GridsManager.Instance;
+				Assert.Equal (new [] { OCC_TYPE.ALLY, OCC_TYPE.ENEMY }, grids.FlatHexGrid.Select (p => grids.FlatHexPointToHexCell (p).Occupant).Where (o => o != OCC_TYPE.NOBODY).OrderBy (o => o));
 			}
 		}
 

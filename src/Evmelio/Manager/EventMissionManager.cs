@@ -540,6 +540,12 @@ namespace Evmelio.Manager
 				sf.transform.SetParent(transform);
 				_units.Add(sf);
 			}
+
+			yield return new WaitForEndOfFrame();
+			MSIsometricManager.Instance.ClearRenderObjects();
+			Battle.ObjectPoolManager.UnInit();
+			Invoke("DummyLaunch", .35f);		// wait a bit to prevent glow on hex grids
+			MoveController.Initialize();
 		}
 
 		private IEnumerator EnumCreateDummyUnits()
