@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Evmelio.Api.Common;
 
 /// <summary>
 /// レベルアップ時のポイント振り分け画面: shows how the level's points are split among energy,
@@ -10,7 +11,7 @@ public class AssignmentScript : MonoBehaviour
 	public GameObject m_mainPrefab;		/// 振り分け画面のプレハブ
 	[HideInInspector]
 	public GameObject m_main;			/// 振り分け画面
-	protected int m_paramPoint;			/// 振り分けポイント (レベルアップ後のユーザー: 上部バーが持つ値)
+	protected GameUser m_response;		/// ユーザー情報 (param_point: 振り分けポイント、レベルアップ後の上部バーが持つ値)
 
 	/// <summary>
 	/// 画面を閉じた時
@@ -19,7 +20,7 @@ public class AssignmentScript : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		m_paramPoint = UpperBarJSON.GetInstance().paramPoint;
+		m_response = new GameUser { param_point = UpperBarJSON.GetInstance().paramPoint };
 		CreateMain();
 	}
 
@@ -46,7 +47,7 @@ public class AssignmentScript : MonoBehaviour
 		string[] names = new string[] { "PointEnegy", "PointAttack", "PointDeffense" };
 		for (int i = 0; i < names.Length; i++)
 		{
-			int point = m_paramPoint / names.Length + (i < m_paramPoint % names.Length ? 1 : 0);
+			int point = m_response.param_point / names.Length + (i < m_response.param_point % names.Length ? 1 : 0);
 			m_main.transform.Find(names[i]).Find("LabelPoints").GetComponent<UILabel>().text = point.ToString();
 		}
 		EnableAll(m_main.transform, true);

@@ -13,7 +13,7 @@ public class TutorialAssignmentScript : AssignmentScript
 	private void SetParam(string name, int point)
 	{
 		// A value outside 0..param_point leaves the label unchanged.
-		if(0<=point && point<=m_paramPoint)
+		if(0<=point && point<=m_response.param_point)
 		{
 			m_main.transform.FindChild(name).FindChild("LabelPoints").GetComponent<UILabel>().text = point.ToString();
 		}
