@@ -12,7 +12,7 @@ namespace UnityEngine
 		/// <summary>Stand-in only: assets that the host supplies by path, as Unity's asset files are not here.</summary>
 		public static readonly System.Collections.Generic.Dictionary<string, Object> Supplied = new System.Collections.Generic.Dictionary<string, Object> ();
 
-		public static Object Load (string path) { return Supplied.TryGetValue (path, out Object asset) ? asset : Shipped (path, typeof (Object)) ?? Load (path, typeof (GameObject)); }
+		public static Object Load (string path) { return Load (path, typeof (Object)); }
 
 		public static Object Load (string path, Type systemTypeInstance)
 		{
