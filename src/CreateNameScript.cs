@@ -253,6 +253,7 @@ public class CreateNameScript : MonoBehaviour {
 								goTeltarel.GetComponentInParent<UpperBarJSON>().IsResult(false);
 								DestroyImmediate(goTeltarel.GetComponentInParent<UpperBarJSON>().gameObject);
 							}
+							SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
 							LoadTargetControl.LoadTarget(_next_scene,false,true,true);
 							DestroyImmediate(gameObject);
 						}
@@ -264,6 +265,7 @@ public class CreateNameScript : MonoBehaviour {
 								goTeltarel.GetComponentInParent<UpperBarJSON>().IsResult(false);
 								DestroyImmediate(goTeltarel.GetComponentInParent<UpperBarJSON>().gameObject);
 							}
+							SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
 							LoadTargetControl.LoadTarget("unity:HomeScene",false,true,true);
 							DestroyImmediate(gameObject);
 						}

@@ -53,6 +53,10 @@ namespace Game.Tests
 
 				Assert.Contains (server.Requests, r => r.Key == "/api/user/change_name" && r.Value.Contains ("name=Amuro"));
 				Assert.Equal ("Opening", Host.ScenesRequested.Last ());
+				// The accepted name's popup is dismissed too: none is left to time out in Opening.
+				Assert.Null (Object.FindObjectOfType<NowLoadingPopup> ());
+				for (int n = 0; n < 61 * 30; n++) Host.RunFrame ();
+				Assert.Equal (new [] { "Opening" }, Host.ScenesRequested);
 			}
 		}
 	}
