@@ -1,3 +1,4 @@
+using System.Linq;
 using Evmelio.Tutorial;
 using UnityEngine;
 using Xunit;
@@ -57,12 +58,21 @@ namespace Game.Tests
 			}
 		}
 
-		// The dock lesson speaks the lines shipped for it; the second tap hides the window and shows the step that
-		// asks for a mobile suit.
+		// The dock lesson's list shows the shipped unit with its stats; the lesson speaks the lines shipped for it; the
+		// second tap hides the window and shows the step that asks for a mobile suit.
 		[Fact]
 		public void DockTutorialSpeaksItsLinesAndTheSecondTapAsksForAMobileSuit ()
 		{
 			Host.Reset ();
+			new GameObject ("UnitScrollView", typeof (UIPanel), typeof (UIDraggablePanel2)).GetComponent<UIDraggablePanel2> ().TemplatePrefab =
+				Wire.Make<DockUnitIcon> ().gameObject;
+			TitleTests.Child (new GameObject ("PageTitle"), "Title", typeof (UILabel));
+			new GameObject ("ListManager", typeof (IconManager), typeof (SortManager));
+			new GameObject ("DockImageManager", typeof (DockImage));
+			foreach (string tag in new [] { "LabelSort", "LabelInfo" }) new GameObject (tag, typeof (UILabel)).tag = tag;
+			Wire.Make<TutorialMSListSceneManager> ("upperbarJson", null, "commonMenuManager", null);
+			DockIconUnitData unit = Object.FindObjectsOfType<DockIconUnitData> ().Single ();
+			Assert.Equal (new [] { 100, 100, 10 }, new [] { unit.Atk, unit.Def, unit.Cmd });
 			var tutorial = Wire.Make<MSPilotTutorial> ("barrierCollider", new GameObject ("Barrier", typeof (BoxCollider)).GetComponent<BoxCollider> ());
 			tutorial.gameObject.AddComponent<BoxCollider> ();
 			GameObject panel = TitleTests.Child (tutorial.gameObject, "SecondStepPanel");
