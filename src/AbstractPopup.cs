@@ -77,6 +77,7 @@ public abstract class AbstractPopup : MonoBehaviour {
 		}
 
 		GameObject slot = GameObject.Find ("UpperBarRoot");
+		if (slot == null) slot = GameObject.Find ("UpperBarRoot(Clone)");
 		string currentSceneName = SceneManager.GetActiveScene().name;
 		// In these scenes the upper bar is created if it is absent; Close only destroys it in Dock
 		// scenes.
