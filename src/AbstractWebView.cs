@@ -727,7 +727,7 @@ public abstract class AbstractWebView : MonoBehaviour
 			bool result = d.Result;
 			if (!result)
 			{
-				this.StopCoroutine(this.LoginProcess());
+				this.StopCoroutine(task);
 
 				loginCount++;
 				if (loginCount <= MaxLoginCount)
