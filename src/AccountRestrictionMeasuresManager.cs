@@ -66,8 +66,6 @@ public class AccountRestrictionMeasuresManager : MonoBehaviour
 
 	public void OnBackButtonClick(UIButton uiButton_)
 	{
-		HideAccountRestriction();
-
 		// With an empty back stack the back button falls back to going home.
 		if (SingletonMonoBehaviour<BackButtonController>.Instance.CheckStackCount() == 0)
 		{
@@ -75,6 +73,8 @@ public class AccountRestrictionMeasuresManager : MonoBehaviour
 		}
 		else
 		{
+			gameObject.SetActive(false);
+			SceneChangeActiveFalseObject.SetActive(false);
 			SingletonMonoBehaviour<BackButtonController>.Instance.Pop();
 		}
 	}
