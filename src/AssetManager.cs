@@ -582,7 +582,7 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 			}
 			if (bundle != null)
 			{
-				if (callback_ != null)
+				if (callback_ != null || _EventsDic.ContainsKey(key))
 				{
 					ConnectResponceInfo info = new ConnectResponceInfo(ConnectResponceInfo.STATUS_CODE.OK, STATUS_MSG_OK,//ロードリソースミスはない
 					                                                   userInfo, bundleURL);
@@ -687,8 +687,8 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 	}
 	
 	/// <summary>
-	/// This always removes the key from _EventsDic, which releases every WaitUntilLoad on it. The
-	/// key must still be present, or the indexer throws.
+	/// This always removes the key from _EventsDic, which releases every WaitUntilLoad on it. A
+	/// key that is not present is skipped.
 	/// </summary>
 	private static void DoCallback(int hashKey_, AssetBundleLoadedEvent assetBundleLoadedEvent_, object obj, ConnectResponceInfo info)
 	{
@@ -709,8 +709,11 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 			}
 			
 		}
-		_EventsDic[hashKey_].RemoveAllListeners();
-		_EventsDic.Remove(hashKey_);
+		if (_EventsDic.ContainsKey(hashKey_))
+		{
+			_EventsDic[hashKey_].RemoveAllListeners();
+			_EventsDic.Remove(hashKey_);
+		}
 	}
 	
 	/// <summary>
@@ -919,7 +922,7 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 		// The name is lower-cased and given the extension so it matches the bundle names the
 		// manifest knows, for example "Meta" and "meta_12" become "meta/meta_12.unity3d".
 		assetName = assetName.ToLower () + ext_;
-		if (middlePath_ != string.Empty) {
+		if (!string.IsNullOrEmpty(middlePath_)) {
 			assetName = middlePath_.ToLower () + "/" + assetName;
 		}
 		if (AssetBundleManifest != null) {
@@ -983,8 +986,13 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 			                                                   null, bundleURL);
 			
 			// A cache hit here passes no event, and the key was never added to _EventsDic by this
-			// path, so it depends on DoCallback finding the key there.
-			DoCallback(key, null, bundleCache.LoadAllAssets() , info);
+			// path, so DoCallback may not find the key there.
+			Object[] cachedObjects = bundleCache.LoadAllAssets();
+			if (!bundlePoolDataDictionary.ContainsKey(assetName))
+			{
+				bundlePoolDataDictionary.Add(assetName, new BundlePoolData(assetName, version, cachedObjects[0]));
+			}
+			DoCallback(key, null, cachedObjects , info);
 			
 			yield break;
 		}
