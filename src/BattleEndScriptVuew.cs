@@ -165,9 +165,9 @@ public class BattleEndScriptVuew : MonoBehaviour {
 							var kind = objKinds[0];
 							objPramData = objKinds[1].Split(splitParamStr, StringSplitOptions.None);
 							var pid = int.Parse(objPramData[3]);
-							// Each round's object_list is keyed by kind, so a repeated kind there
-							// makes Add throw.
-							objDic.Add(objKinds[0], pid);
+							// Each round's object_list is keyed by unit id, the same form as the
+							// lookup key.
+							objDic[string.Format("p{0}", pid)] = pid;
 						}
 
 						//オブジェクトが含まれているかチェック
