@@ -140,6 +140,10 @@ public class BattleSceneScript : MonoBehaviour
         {
             ObjectMS_Manager.AddObject((string)_listObjects[this._msIndex++], MSManagerAddCallback);
         }
+        else if (_listObjects != null)
+        {
+            MSManagerAddCallback();
+        }
 
         yield return null;
 
