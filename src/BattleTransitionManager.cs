@@ -39,9 +39,9 @@ public class BattleTransitionManager : MonoBehaviour
 
     public static Evmelio.Api.Mission.Main.BattleLog GetCurrentBattleLog()
     {
-        // RoundIndex is the next round to fetch, so after FetchBattleData this reads the log that
-        // follows the one playing.
-        return _battleLogs[_roundIndex];
+        // RoundIndex is the next round to fetch, so after FetchBattleData this reads the log just
+        // before it, which is the one playing.
+        return _battleLogs[_roundIndex > 0 ? _roundIndex - 1 : 0];
     }
 
     //バトルログのアレイ取得
