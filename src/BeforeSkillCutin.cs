@@ -64,6 +64,7 @@ public class BeforeSkillCutin : MonoBehaviour {
 		if(m_explainLabel != null) {
 			if(!string.IsNullOrEmpty(explain)) {
 				m_explainLabel.text = explain;
+				m_explainLabel.enabled = true;
 			}
 			else {
 				m_explainLabel.enabled = false;
@@ -159,6 +160,7 @@ public class BeforeSkillCutin : MonoBehaviour {
 		if(m_explainLabel != null) {
 			if(!string.IsNullOrEmpty(explain)) {
 				m_explainLabel.text = explain;
+				m_explainLabel.enabled = true;
 			}
 			else {
 				m_explainLabel.enabled = false;
@@ -189,6 +191,8 @@ public class BeforeSkillCutin : MonoBehaviour {
 			else {		// FormationSetScene
 				headAssetName = string.Format("home_{0}.png", objMS.id);
 			}
+			int hash = headAssetName.GetHashCode();
+			texture = BattleController.GetTexture(hash);
 			if(texture != null) {
 				headOfMSTexture.mainTexture = texture;
 			}
