@@ -255,6 +255,7 @@ public class BriefingScene : MonoBehaviour {
 	        } else {
 	        	string errorMessage = error["error_message"] as string;
 	        	Debug.Log("Briefing : Error Code : " + errorCode + " ErrorMessage : " + errorMessage);
+	        	clickFlg = true;
 	        }
 
 	    };
@@ -262,6 +263,7 @@ public class BriefingScene : MonoBehaviour {
 		finalizeRequest.FailRequestEvent += (request, reason) =>
 		{
         	Debug.Log("Briefing : Communication Failed! Reason : " + reason);
+        	clickFlg = true;
 		};
 		
 	    // A null form sends this request without parameters.
