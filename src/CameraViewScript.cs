@@ -57,10 +57,10 @@ public class CameraViewScript : MonoBehaviour
 				letterboxViewRectangle.y = (1 - height) / 2.0f;
 				break;
 
-			case LetterBoxAnchor.CENTER_BOTTOM:
-			case LetterBoxAnchor.RIGHT_BOTTOM:
-			case LetterBoxAnchor.LEFT_BOTTOM:
-				// In this branch, TOP anchors (and any value not listed) keep y = 0.
+			case LetterBoxAnchor.CENTER_TOP:
+			case LetterBoxAnchor.RIGHT_TOP:
+			case LetterBoxAnchor.LEFT_TOP:
+				// In this branch, BOTTOM anchors (and any value not listed) keep y = 0.
 				letterboxViewRectangle.y = 1 - height;
 				break;
 			}
