@@ -507,10 +507,14 @@ public class CommonMenuManagerForAll : BaseNGUIView
 		int schemeLen = "gundamaw://".Length;
 		string tmp    = url.Substring(schemeLen, url.Length - schemeLen);
 		int paramPos  = tmp.IndexOf("?");
+		if (paramPos < 0)
+		{
+			paramPos = tmp.Length;
+		}
 		string endPoint      = tmp.Substring(0, paramPos);
 		string endPointStart = "gundamaw://" + endPoint + "?code=";
 		int startLen  = endPointStart.Length;
-		string code   = url.Substring(startLen, url.Length - startLen);
+		string code   = startLen <= url.Length ? url.Substring(startLen, url.Length - startLen) : "";
 		string target = "/" + endPoint + "/" + code;
 
 		LoadTargetControl.LoadTarget("webview:" + target);
