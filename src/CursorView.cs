@@ -70,16 +70,18 @@ public class CursorView : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// seq only exists after moveStart's fade has completed, so pause and restart before then touch
-	/// a null sequence.
+	/// seq only exists after moveStart's fade has completed, so pause and restart before then do
+	/// nothing.
 	/// </summary>
 	public void pause(){
+		if (seq == null) return;
 		print ("pause * " + seq.isSequenced);
 		alphaTo (0);
 		seq.Pause ();
 	}
 	
 	public void restart(){
+		if (seq == null) return;
 		print ("restart : " + seq.isPaused);
 		// restart works only from the paused state, and it plays from the beginning of the cycle,
 		// not from where it paused.
