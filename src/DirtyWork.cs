@@ -132,7 +132,7 @@ public static class DirtyWork
     /// <remarks>This took an embarrasingly long time to write</remarks>
     public static AnimationCurve FlipAnimationCurve(AnimationCurve input, float xAxis = 0.5f)
     {
-        AnimationCurve newCurve = input;
+        AnimationCurve newCurve = new AnimationCurve(input.keys);
         // AnimationCurve.keys hands back a copy, so these old keys survive the removal loop below.
         Keyframe[] oldKeys = input.keys;
 
@@ -150,8 +150,8 @@ public static class DirtyWork
             // and one at 1 moves to 0.
             newFrame.time = Mathf.Abs((xAxis * 2) - newFrame.time);
             // Reverse the in and out tangents, to avoid "bounce-backs"
-            newFrame.inTangent = key.outTangent;
-            newFrame.outTangent = key.inTangent;
+            newFrame.inTangent = -key.outTangent;
+            newFrame.outTangent = -key.inTangent;
 
             // Add the flipped key
             newCurve.AddKey(newFrame);

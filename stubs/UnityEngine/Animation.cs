@@ -248,6 +248,8 @@ namespace UnityEngine
 	{
 		readonly List<Keyframe> keyList = new List<Keyframe> ();
 
+		public AnimationCurve (params Keyframe[] keys) { this.keys = keys; }
+
 		// A copy, in time order.
 		public Keyframe[] keys
 		{
