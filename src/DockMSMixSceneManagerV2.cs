@@ -319,6 +319,9 @@ public class DockMSMixSceneManagerV2 : AbstractDockSceneController
         // other scene builds the merge material list.
         if (Application.loadedLevelName == "DockMSAwake")
         {
+            //ステータスの収集
+            StatusSetting();
+
             RequestAwake();
         }
         else
