@@ -47,10 +47,13 @@ public class DockMenuManager : MenuManager
 
             for (int i = 0; i < menuBtns.Length; i++)
             {
-                // Every menu button is sent to the tutorial list while dock is not cleared. The
+                // The unit list button is sent to the tutorial list while dock is not cleared. The
                 // check below then sees target "unity:MSList" only if SetTarget leaves target
                 // unchanged.
-                menuBtns[i].SetTarget("unity:TutorialMSList");
+                if (menuBtns[i].target == "unity:MSList")
+                {
+                    menuBtns[i].SetTarget("unity:TutorialMSList");
+                }
             }
         }
 
