@@ -163,6 +163,8 @@ public class DockPartySettingScript : AbstractDockSceneController
 	{
 		Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
 		string path = "/api/user/index";
+		int prev_cost_attack = party_cost_attack;
+		int prev_cost_defense = party_cost_defense;
 		// path keeps its first value only if party_flag is neither 0 nor 1; the flag query then
 		// starts with '&' and no '?'.
 		if (party_flag == 0)
@@ -189,9 +191,13 @@ public class DockPartySettingScript : AbstractDockSceneController
 			IDictionary error = req.Error;
 			DockResponseManager.m_response.error.error_code = (int)(long)error["error_code"];
 			DockResponseManager.m_response.error.error_message = (string)error["error_message"];
-			// An error response dismisses loading but shows nothing and leaves all data unchanged.
+			// An error response dismisses loading, shows the error and restores the previous cost limits.
 			if (DockResponseManager.m_response.error.error_code != 0 && DockResponseManager.m_response.error.error_message != string.Empty)
 			{
+				party_cost_attack = prev_cost_attack;
+				party_cost_defense = prev_cost_defense;
+				PartyCostSetting();
+				Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(DockResponseManager.m_response.error.error_code, DockResponseManager.m_response.error.error_message);
 			}
 			else
 			{
