@@ -345,9 +345,8 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 				}
 				
 				ms_cost = int.Parse(obj ["ms_cost"].ToString ());
-				// This throws if pilot_cost is null, even though the label code above tolerates
-				// null.
-				pilot_cost = int.Parse(obj ["pilot_cost"].ToString ());
+				// A null pilot_cost counts as 0, matching the label code above.
+				pilot_cost = (obj ["pilot_cost"] != null) ? int.Parse(obj ["pilot_cost"].ToString ()) : 0;
 				
 				TabRoot.Find("Movement").GetComponent<UILabel>().text= string.Format ("{0}", obj ["movement"] );
 				TabRoot.Find("MSFrame/Type").GetComponent<UISprite> ().spriteName = ImageUtil.GetSpriteNameByRangeType (obj ["ms_type"].ToString ());
