@@ -84,8 +84,8 @@ public class DockTest : MonoBehaviour
     }
 
     /// <summary>
-    /// Any key other than expires, path or domain is taken as the cookie name and value, and the
-    /// last such pair wins.
+    /// Any key other than expires, max-age, path or domain (in any letter case) is taken as the
+    /// cookie name and value, and the last such pair wins.
     /// </summary>
     Cookie ParseCookie(string cookieString)
     {
@@ -93,7 +93,7 @@ public class DockTest : MonoBehaviour
         string[] chks = cookieString.Split(new char[]{';'});
         foreach (string s in chks)
         {
-            string[] pm = s.Split(new char[]{'='});
+            string[] pm = s.Split(new char[]{'='}, 2);
 
             // Flag-only attributes (e.g. HttpOnly) carry no value
             if (pm.Length < 2)
@@ -102,8 +102,10 @@ public class DockTest : MonoBehaviour
             string key = pm[0].Trim();
             string value = pm[1].Trim();
 
-            switch(key)
+            switch(key.ToLowerInvariant())
             {
+                case "max-age" :
+                break;
                 case "expires" : 
                 // DateTime.Parse throws FormatException on a date it cannot read.
                 ck.Expires = DateTime.Parse(value);
