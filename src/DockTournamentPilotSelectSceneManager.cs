@@ -284,9 +284,8 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 					TotalCost.text = user_unit["total_cost"].ToString();
 				}
 				this.ms_cost = int.Parse(user_unit["ms_cost"].ToString());
-				// This parse throws when pilot_cost is null, even though the line above allows for
-				// that case.
-				this.pilot_cost = int.Parse(user_unit["pilot_cost"].ToString());
+				// A null pilot_cost counts as 0, as the line above allows for that case.
+				this.pilot_cost = user_unit["pilot_cost"] != null ? int.Parse(user_unit["pilot_cost"].ToString()) : 0;
 
 				StatusWindow.Find("Movement").GetComponent<UILabel> ().text = string.Format("{0}",user_unit["movement"] );	//移動力
 				StatusWindow.Find("MSFrame/Type").GetComponent<UISprite>().spriteName = ImageUtil.GetSpriteNameByRangeType(user_unit["ms_type"].ToString());
