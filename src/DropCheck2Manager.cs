@@ -366,6 +366,10 @@ public class DropCheck2Manager : MonoBehaviour {
                                 }
                                 i++;
                             }
+                            if (i > con)
+                            {
+                                continue;
+                            }
                         }
 
                         string name = skillTree["name"].ToString();
