@@ -59,6 +59,10 @@ public class EasyBattleForce : MonoBehaviour
                 }
             }
         }
+        else
+        {
+            m_units = new EasyBattleUnit[0];
+        }
     }
 
 	public void BattleBegin()
