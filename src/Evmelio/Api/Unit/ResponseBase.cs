@@ -177,7 +177,7 @@ namespace Evmelio.Api.Unit
 		/// <summary>
 		/// データ削除に対する警告
 		/// </summary>
-		private string message
+		public string message
 		{
 			get { return _message;   }
 			set { _message = value ; }
