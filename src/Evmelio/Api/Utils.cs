@@ -11,6 +11,8 @@ namespace Evmelio.Api
 	/// </summary>
 	public class Utils
 	{
+		private static readonly object importerLock = new object();
+
 		/// <summary>
 		/// JSONから目的のデータに変換する
 		/// </summary>
@@ -22,22 +24,26 @@ namespace Evmelio.Api
 			// なぜか空の配列がくるとロードエラーになるのでオブジェクトに変換する
 			json = json.Replace("\"datas\":[]", "\"datas\":{}");
 
-			// string型をfloat型に変換
-			JsonMapper.RegisterImporter<string, float>(input => Convert.ToSingle(input));
+			T response;
+			lock (importerLock)
+			{
+				// string型をfloat型に変換
+				JsonMapper.RegisterImporter<string, float>(input => Convert.ToSingle(input));
 
-			// bool型をint型に変換
-			JsonMapper.RegisterImporter<bool, int>(input => input ? 1 : 0);
+				// bool型をint型に変換
+				JsonMapper.RegisterImporter<bool, int>(input => input ? 1 : 0);
 
-			// int型をbool型に変換
-			JsonMapper.RegisterImporter<int, bool>(input => input == 1 ? true : false);
+				// int型をbool型に変換
+				JsonMapper.RegisterImporter<int, bool>(input => input == 1 ? true : false);
 
-			// The three importers above are registered on the static JsonMapper and act only
-			// during this call. A JSON 1 becomes true and any other integer becomes false, a JSON
-			// true becomes 1, and a string such as "1.5" becomes 1.5f.
-			var response = JsonMapper.ToObject<T>(json);
+				// The three importers above are registered on the static JsonMapper and act only
+				// during this call. A JSON 1 becomes true and any other integer becomes false, a JSON
+				// true becomes 1, and a string such as "1.5" becomes 1.5f.
+				response = JsonMapper.ToObject<T>(json);
 
-			// 使ったらすぐ解除
-			JsonMapper.UnregisterImporters();
+				// 使ったらすぐ解除
+				JsonMapper.UnregisterImporters();
+			}
 
 			// UnregisterImporters removes every custom importer, including any registered
 			// elsewhere, so other callers must not rely on importers persisting across this call.
@@ -56,21 +62,25 @@ namespace Evmelio.Api
 			// なぜか空の配列がくるとロードエラーになるのでオブジェクトに変換する
 			json = json.Replace("\"datas\":[]", "\"datas\":{}");
 
-			// string型をfloat型に変換
-			JsonMapper.RegisterImporter<string, float>(input => Convert.ToSingle(input));
+			T response;
+			lock (importerLock)
+			{
+				// string型をfloat型に変換
+				JsonMapper.RegisterImporter<string, float>(input => Convert.ToSingle(input));
 
-			// bool型をint型に変換
-			JsonMapper.RegisterImporter<bool, int>(input => input ? 1 : 0);
+				// bool型をint型に変換
+				JsonMapper.RegisterImporter<bool, int>(input => input ? 1 : 0);
 
-			// int型をbool型に変換
-			JsonMapper.RegisterImporter<int, bool>(input => input == 1 ? true : false);
+				// int型をbool型に変換
+				JsonMapper.RegisterImporter<int, bool>(input => input == 1 ? true : false);
 
-			// The decode runs before the jump below, so it runs on whatever thread resumed this
-			// coroutine, not necessarily the Unity main thread.
-			var response = JsonMapper.ToObject<T>(json);
+				// The decode runs before the jump below, so it runs on whatever thread resumed this
+				// coroutine, not necessarily the Unity main thread.
+				response = JsonMapper.ToObject<T>(json);
 
-			// 使ったらすぐ解除
-			JsonMapper.UnregisterImporters();
+				// 使ったらすぐ解除
+				JsonMapper.UnregisterImporters();
+			}
 
 			// Everything after this line runs on the Unity main thread, so the callback may touch
 			// Unity objects.
