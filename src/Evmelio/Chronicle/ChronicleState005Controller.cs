@@ -101,6 +101,8 @@ namespace Evmelio.Chronicle
 				GameObject.Destroy (_missionStartButton.gameObject);
 				_missionStartButton = null;
 			}
+			_sceneState = SceneState005.AREA;
+			ChangeScrollArea(_sceneState);
 		}
 
 		public void AreaClick(Evmelio.Chronicle.State005.AreaButton areaButton) {
