@@ -840,7 +840,9 @@ bool closed = false;
 			GameObject releaseStage = transform.Find("ReleaseStage").gameObject;
 			GameObject.Destroy( releaseStage , 0.2f );
 			
-			StartCoroutine( WaitNextStatus( 0.4f , RESULT_STEP.STEP_EVENT_POINT_OPEN ) );
+			RESULT_STEP nextStep = (TitleSceneScript.mRaidType == 1) ? RESULT_STEP.STEP_RAID_RESULT_OPEN
+				: (this._response.complete_bonuses.Length > 0 ? RESULT_STEP.STEP_COMPLETE_BONUS_OPEN : RESULT_STEP.STEP_EVENT_POINT_OPEN);
+			StartCoroutine( WaitNextStatus( 0.4f , nextStep ) );
 		}
 		
 		private void FinishDropCompletionBonus() {
