@@ -123,7 +123,10 @@ namespace Evmelio.Chronicle
             for (int i = 0; i < TEST_MSID.Length; i++)
             {
                 if(TEST_MSID.Length > 0)
+                {
                     yield return StartCoroutine(LoadMSIsometric(TEST_MSID[i], TestTexture, SampleCallback));
+                    ClearRenderObjects();
+                }
             }
         }
 
