@@ -85,8 +85,11 @@ namespace Evmelio.Common.Util
             // timeScale/deltaTime is the instantaneous FPS scaled by time speed. Averaging over
             // frames gives the interval FPS. For example, 0.3 s at 60 fps gives about 18 samples
             // averaging 60.
-            accum += Time.timeScale / Time.deltaTime;
-            ++frames;
+            if (Time.deltaTime > 0)
+            {
+                accum += Time.timeScale / Time.deltaTime;
+                ++frames;
+            }
             if (timeleft <= 0.0)
             {
                 //add memory colors
