@@ -88,7 +88,7 @@ namespace Evmelio.Controller.Battle
 		int _lastFPS = 0;
 
 		BattleLog _battleLogResponse;
-		string _lastNameField;
+		static string _lastNameField;
 
 		int[] _maUnitIds = new int[0];
 
