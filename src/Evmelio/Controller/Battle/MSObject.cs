@@ -308,7 +308,7 @@ namespace Evmelio.Controller.Battle
 			{
 				metaInfo = MobileSuitManager.MetaCache[_hashMetaId];
 				_dynamicAssetDict = metaInfo.DynamicAssetDictionary;
-				_animationType = int.Parse(metaInfo.AnimationType);
+				_animationType = metaInfo.AnimationType == null?-1:int.Parse(metaInfo.AnimationType);
 				_cameraAnimationList = metaInfo.CameraAnimationList;
                 _modelAnimationList = metaInfo.ModelAnimationList;
 			}
@@ -716,6 +716,8 @@ namespace Evmelio.Controller.Battle
 				ObjectPoolManager.InitPool(_dynamicObjectNameHash, effectObj, 10, true);
 
 				ObjectPoolManager.Despawn(_dynamicObjectNameHash, returnTransform);
+
+				_actionObjDict.Add(actionName, null);
 			}
 		}
 
