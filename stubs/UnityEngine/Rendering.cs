@@ -144,6 +144,8 @@ namespace UnityEngine
 		}
 
 		public void DiscardContents () { }
+
+		public void Release () { }
 	}
 
 	public enum TextureFormat

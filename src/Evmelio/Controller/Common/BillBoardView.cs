@@ -15,6 +15,7 @@ namespace Evmelio.Controller.Common
         public RenderTexture _rt = null;
         public LayerMask _cullingMask;
         public Material _mat;
+        private bool _ownsResources;
 
 
         public BillBoardView() { }
@@ -30,6 +31,7 @@ namespace Evmelio.Controller.Common
         /// </summary>
         public IEnumerator Init()
         {
+            ReleaseResources();
             var mr = GetComponent<MeshRenderer>();
             _mat = new Material(Shader.Find("Unlit/Texture"));
             _rt = new RenderTexture(textureWidth, textureHeight, depthBuffer, textureFormat);
@@ -37,6 +39,7 @@ namespace Evmelio.Controller.Common
             mr.material = _mat;
             var goCam = new GameObject("_offScreenCam", new System.Type[]{typeof(Camera)});
             _camOffScreen = goCam.GetComponent<Camera>();
+            _ownsResources = true;
             // CopyFrom runs first; the mask, target texture and clear mode below then replace the
             // copied values.
             _camOffScreen.CopyFrom(_targetCamera);
@@ -51,6 +54,20 @@ namespace Evmelio.Controller.Common
         IEnumerator Start()
         {
             yield return null;
+        }
+
+        void OnDestroy()
+        {
+            ReleaseResources();
+        }
+
+        private void ReleaseResources()
+        {
+            if (!_ownsResources) return;
+            if (_camOffScreen != null) Destroy(_camOffScreen.gameObject);
+            if (_rt != null) { _rt.Release(); Destroy(_rt); }
+            if (_mat != null) Destroy(_mat);
+            _ownsResources = false;
         }
 
         /// <summary>
