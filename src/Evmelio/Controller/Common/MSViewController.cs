@@ -206,8 +206,8 @@ namespace Evmelio.Controller.Common {
                 _msBound.center += new Vector3(0,_msBound.extents.y - _msBound.center.y,0);
 			} else {
 				cameraFocusObject = cameraFocusObjectTransform.gameObject;
-                _msBound.center += new Vector3(0,_msBound.extents.y - _msBound.center.y,0);
 				_msBound.size = cameraFocusObject.transform.localScale;
+                _msBound.center += new Vector3(0,_msBound.extents.y - _msBound.center.y,0);
 			}
 			_cam.GetComponent<UnityStandardAssets.ImageEffects.DepthOfFieldDeprecated>().objectFocus = cameraFocusObject.transform;
 			
@@ -536,7 +536,9 @@ namespace Evmelio.Controller.Common {
 				
 				// This must run before playback so that the slider in LateUpdate can scale by
 				// weaponEndTime.
-				CheckAnimationEventTime(cameraAnimClip);
+				if(cameraAnimClip != null){
+					CheckAnimationEventTime(cameraAnimClip);
+				}
 				
 				AnimationPlay_Attack(_ms,cameraAnimClip,modelAnimClip,SPACE_3D, animationSpeed);
 				
