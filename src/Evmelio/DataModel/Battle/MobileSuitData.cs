@@ -220,9 +220,9 @@ namespace Evmelio.DataModel.Battle
 			_effectPosX = int.Parse(unitData[7]);
 			_effectPosY = int.Parse(unitData[8]);
 			_armType = int.Parse(unitData[9]);
-			// float.Parse uses the current culture, so the decimal separator depends on the device
-			// locale.
-			_effectRotate = float.Parse(unitData[10]);
+			// float.Parse uses the invariant culture, so the decimal separator does not depend on the
+			// device locale.
+			_effectRotate = float.Parse(unitData[10], System.Globalization.CultureInfo.InvariantCulture);
 			_isRaid = unitData[11];	
 			_hasPilot = unitData[12];
 			_attackSe = int.Parse(unitData[13]);
