@@ -101,10 +101,9 @@ namespace Evmelio.DataModel.Battle
 				AssetManager.AssetBundlePreLoadObject(cameraAnimationPath, AssetManager.AssetBundleNameToVersion(modelAnimationPath), "Animation", "Dummy/Battle/animation_dummy");
 			}
 
-			if (!string.IsNullOrEmpty(skillEffect))
+			if (!string.IsNullOrEmpty(skillEffect) && dynamicAssetDictionary.Contains(skillEffect))
 			{
-				// The indexer throws if the key is missing; this class does not check for it
-				// first.
+				// Only names present as keys in the dictionary are looked up and preloaded.
 				skillEffect = dynamicAssetDictionary[skillEffect].ToString();
 				AssetManager.AssetBundlePreLoadObject(skillEffect, AssetManager.AssetBundleNameToVersion(skillEffect), "Effect", "Dummy/Battle/effect_dummy");
 			}

@@ -98,7 +98,7 @@ namespace Evmelio.DataModel.Battle
 				AssetManager.AssetBundlePreLoadObject(cameraAnimationPath, AssetManager.AssetBundleNameToVersion(modelAnimationPath), "Animation", "Dummy/Battle/animation_dummy");
 			}
 
-			// Unlike SequenceAttack0, a skill effect key that is not in the dictionary is skipped.
+			// A skill effect key that is not in the dictionary is skipped.
 			if (!string.IsNullOrEmpty(skillEffect) && dynamicAssetDictionary.Contains(skillEffect))
 			{
 				skillEffect = dynamicAssetDictionary[skillEffect].ToString();
