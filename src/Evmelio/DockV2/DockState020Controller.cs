@@ -107,8 +107,7 @@ namespace Evmelio.DockV2
                     party_flag = 0;
                     _leftArrowSprite.SetActive(true);
                     _rightArrowSprite.SetActive(false);
-                    // Only a switch back to attack refreshes the lower list and cost label. The
-                    // switch to defense changes only the flag and arrows.
+                    // A switch of party refreshes the lower list and cost label.
                     DownIconSetting();
                     PartyCostSetting();
                 }
@@ -117,6 +116,8 @@ namespace Evmelio.DockV2
                 party_flag = 1;
                 _leftArrowSprite.SetActive(false);
                 _rightArrowSprite.SetActive(true);
+                DownIconSetting();
+                PartyCostSetting();
             }
 	    }
 
