@@ -42,6 +42,7 @@ namespace Evmelio.DockV2
 		private int _maxScrollY;
 		private float _scrollRateY;
 		private float _lastScrollValue;
+		private bool _started;
 		private Unit[] _unitDatas;
 
 		// Events
@@ -61,7 +62,7 @@ namespace Evmelio.DockV2
 				uiScrollView.panel.SetRect(0, 0, value, h);
 				uiScrollView.panel.clipOffset = cor;
 				uiScrollView.transform.localPosition = Vector3.zero;
-				uiBackgroundWidget.width = (int)w;
+				uiBackgroundWidget.width = (int)value;
 			}
 		}
 		public override float height
@@ -75,7 +76,7 @@ namespace Evmelio.DockV2
 				uiScrollView.panel.SetRect(cor.x, cor.y, w, value);
 				uiScrollView.panel.clipOffset = cor;
 				uiScrollView.transform.localPosition = Vector3.zero;
-				uiBackgroundWidget.height = (int)h;
+				uiBackgroundWidget.height = (int)value;
 			}
 		}
 
@@ -98,6 +99,10 @@ namespace Evmelio.DockV2
 		{
 			AddEventListener(UnitScrollViewEventState.OnScrollLeastItemCulled, OnScrollLeastItemCulled);
 			AddEventListener(UnitScrollViewEventState.OnScrollMostItemCulled, OnScrollMostItemCulled);
+			if (_started)
+			{
+				EventDelegate.Add(uiScrollView.verticalScrollBar.onChange, OnScrollValueChanged);
+			}
 		}
 
 		protected void OnDisable()
@@ -132,10 +137,10 @@ namespace Evmelio.DockV2
 
 		protected void Start()
 		{
-			if (!useMockData)
+			if (useMockData)
 			{
+				_unitDatas = this.MockBuildUnitData(unitCount);
 			}
-			_unitDatas = this.MockBuildUnitData(unitCount);
 
 			float contentWidth = width - margin.x - margin.z;
 			float contentHeight = height - margin.y - margin.w;
@@ -182,11 +187,7 @@ namespace Evmelio.DockV2
 					// ドラッグ＆ドロップ
 					if (dragDropEnabled)
 					{
-						// DragStart and Drop are already registered above for every icon, so with
-						// drag-and-drop on these handlers are added a second time and each fires
-						// twice.
-						unitIconView.AddEventListener(Evmelio.Event.UnitIconViewClickEventState.DragStart, OnDragStartItem);
-						unitIconView.AddEventListener(Evmelio.Event.UnitIconViewClickEventState.Drop, OnDropItem);
+						// DragStart and Drop are already registered above for every icon.
 					}
 					x += spaceX;
 				}
@@ -223,6 +224,7 @@ namespace Evmelio.DockV2
 
 			// イベントを登録.
 			EventDelegate.Add(uiScrollView.verticalScrollBar.onChange, OnScrollValueChanged);
+			_started = true;
 		}
 
 		public override void UpdateView(object model_)
@@ -271,6 +273,8 @@ namespace Evmelio.DockV2
 				}
 				_lastBottomIndex = _bottomIndex;
 			}
+			_lastTopIndex = _topIndex;
+			_lastBottomIndex = _bottomIndex;
 			_lastScrollValue = value;
 		}
 
