@@ -78,6 +78,7 @@ namespace Evmelio.Dominate
             // List<TileModel>をColumn数ごとに分割し、それぞれを横方向、Column分割数を縦方向のIndexにして配置する
             System.IDisposable tilesDisposable;
             _currentTiles = GenerateTileViewList(model, out tilesDisposable);
+            SetOnClickTile(OnClickTile);
             // The leader view gets the same tile list so it can position squads on the views just
             // created.
             _leaderView.Tiles = _currentTiles;
@@ -129,8 +130,8 @@ namespace Evmelio.Dominate
         }
 
         /// <summary>
-        /// Handlers only reach tiles that already exist; a new map creates new tiles, which get no
-        /// handler until OnClickTile is set to a different value.
+        /// Handlers only reach tiles that already exist; a new map reapplies the current handler
+        /// to the tiles it creates.
         /// </summary>
         private void SetOnClickTile(Action<TileModel> onClickTile)
         {
@@ -162,12 +163,12 @@ namespace Evmelio.Dominate
 
         /// <summary>
         /// Runs on each tween step and pushes the current value to the leader view and every tile;
-        /// it assumes a map has already built _currentTiles.
+        /// tiles are skipped until a map has built _currentTiles.
         /// </summary>
         private void OnViewValueUpdate()
         {
             _leaderView.AnimationValue = _animationValue;
-            _currentTiles.ForEach(tile => tile.AnimationValue = _animationValue);
+            if (_currentTiles != null) _currentTiles.ForEach(tile => tile.AnimationValue = _animationValue);
         }
     }
 }
