@@ -61,9 +61,11 @@ namespace Evmelio.Dominate
                     .AddOnValueChangeEvent(OnChangeViewMode, this)
             );
 
-            // This subscription is not added to _disposable, so it stays alive when another model
+            // This subscription is added to _disposable, so it is released when another model
             // arrives.
-            model.IsCurrent.AddOnValueChangeEvent(v => _currentMark.SetActive(v), this);
+            _disposable.Add(
+                model.IsCurrent.AddOnValueChangeEvent(v => _currentMark.SetActive(v), this)
+            );
             // The mark shows when every slot is empty or has HP at most 0; with no units at all
             // All returns true, so the mark shows.
             _extinctionMark.SetActive
