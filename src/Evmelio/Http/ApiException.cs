@@ -22,13 +22,14 @@ namespace Evmelio.Http
     }
     
     /// <summary>
-    /// Error stays null here, so reading Type or DisplayMessage on this instance throws.
+    /// Error is an empty Error here so Type and DisplayMessage do not dereference null.
     /// </summary>
     public ApiException(int reqId, int code, string message)
       : base(message)
     {
       RequestId = reqId;
       Code = code;
+      Error = new Error();
     }
     
     public ApiException(int reqId, int code, string message, Exception cause)
@@ -36,6 +37,7 @@ namespace Evmelio.Http
     {
       RequestId = reqId;
       Code = code;
+      Error = new Error();
     }
     
     public ApiException(int reqId, int appCode, int code, string message)
@@ -44,6 +46,7 @@ namespace Evmelio.Http
       RequestId = reqId;
       AppCode = appCode;
       Code = code;
+      Error = new Error();
     }
 
     public ApiException(int reqId, int code, Error err)
