@@ -105,6 +105,7 @@ namespace Evmelio.Manager.Battle
         bool _isShortenEnabled;
         UnityEngine.GameObject _srcExplosionEffect;
         float attackFinishedDelay;
+        Coroutine _sequenceCoroutine;
 
         private static readonly Dictionary<Int32, String> CoroutineNameDic = new Dictionary<Int32, String>
 		{
@@ -911,7 +912,11 @@ namespace Evmelio.Manager.Battle
             }
 
             // シーケンスを止める
-            StopCoroutine(StartSequence());
+            if (_sequenceCoroutine != null)
+            {
+                StopCoroutine(_sequenceCoroutine);
+                _sequenceCoroutine = null;
+            }
             Evmelio.DataModel.Battle.SequenceBase seqBase = SingletonMonoBehaviour<BattleSequenceManager>.Instance.PeekSequenceBase();
             //技演出中にスキップ 
             if (seqBase.type == "before_skill")
@@ -1087,7 +1092,7 @@ namespace Evmelio.Manager.Battle
 
             yield return new WaitForSeconds(BattleController.Instance.skipGradiation.duration / 2);
             // Playback starts again from the item at the skip stop point.
-            StartCoroutine(StartSequence());
+            _sequenceCoroutine = StartCoroutine(StartSequence());
         }
 
         public IEnumerator SkipAllSeachAndCalcSequence()
@@ -1181,7 +1186,7 @@ namespace Evmelio.Manager.Battle
             }
 
             yield return new WaitForSeconds(BattleController.Instance.skipGradiation.duration / 2);
-            StartCoroutine(StartSequence());
+            _sequenceCoroutine = StartCoroutine(StartSequence());
         }
 
         string GetCoroutineNameBySequence(SequenceBase seqBase_)
@@ -1252,7 +1257,7 @@ namespace Evmelio.Manager.Battle
             isAllSkippingEnable = true;
             // The head is peeked, not dequeued. StartSequence will run it next.
             previousSequenceBase = BattleSequenceManager.Instance.PeekSequenceBase();
-            StartCoroutine(Instance.StartSequence());
+            _sequenceCoroutine = StartCoroutine(Instance.StartSequence());
         }
 
         public void PlayBattleCompleteAnimation()
