@@ -237,7 +237,8 @@ namespace Evmelio.Manager.Battle
 
 				// The meta goes into the cache before any download starts, so later calls for the
 				// same asset take the cached branch.
-				AddMetaCache(hashId, metaInfo, soundEventList);
+				if(!_MetaCache.ContainsKey(hashId))
+					AddMetaCache(hashId, metaInfo, soundEventList);
 
 				modelAssetName           = metaInfo.ModelAssetName;
 				TextureAsset[] textureAssetList	= metaInfo.TextureAssetList;
@@ -336,7 +337,7 @@ namespace Evmelio.Manager.Battle
 				Meta meta = _MetaCache[hashId];
 				modelAssetName = meta.ModelAssetName;
 			} 
-			else 
+			else if(abreq != null) 
 			{
 				// Get meta data from AssetBundle
 				TextAsset metaData = abreq.asset as TextAsset;
@@ -344,7 +345,8 @@ namespace Evmelio.Manager.Battle
 				Dictionary<string, string> dynamicAssetDictionary = metaInfo.DynamicAssetDictionary;
 				Dictionary<string, AnimationEvent[]> soundEventList = ParseSoundEventData (metaInfo);
 
-				AddMetaCache(hashId, metaInfo, soundEventList);
+				if(!_MetaCache.ContainsKey(hashId))
+					AddMetaCache(hashId, metaInfo, soundEventList);
 
 				modelAssetName           = metaInfo.ModelAssetName;
 				TextureAsset[] textureAssetList	= metaInfo.TextureAssetList;
