@@ -222,7 +222,7 @@ namespace Evmelio.Manager.Battle
 				if(unscaledTime - times[i] > MAX_LIFE_SPAN) 
 				{
 					int id = ids[i];
-					if(TransformCache.ContainsKey(id)) 
+					if(TransformCache.ContainsKey(id) && ActiveDic[id].Count == 0) 
 					{
 						List< Transform > removeList_ = TransformCache[id];
 						TransformCache.Remove(id);
