@@ -27,6 +27,7 @@ namespace Evmelio.MyPage.View
 
         #region Protected members
         protected PilotView[] _pilotViews;
+        protected Sequence _showSequence;
         #endregion Protected members
 
         #region Public functions
@@ -36,6 +37,13 @@ namespace Evmelio.MyPage.View
             ForceInfo forceInfo = index.force_info;
             Unit[] units = forceInfo.units;
             int unitsLength = units.Length;
+            if (_pilotViews != null)
+            {
+                for (int i = 0; i < _pilotViews.Length; i++)
+                {
+                    UnityEngine.Object.Destroy(_pilotViews[i].gameObject);
+                }
+            }
             // Index i matches the carousel page index, so ChangeIndex can use the carousel indices
             // directly.
             _pilotViews = new PilotView[unitsLength];
@@ -87,7 +95,7 @@ namespace Evmelio.MyPage.View
             // Fades the whole panel, so all portraits fade together.
             _uiPanel.alpha = 0.0f;
 
-            Sequence sequence = DOTween.Sequence()
+            _showSequence = DOTween.Sequence()
                 .Insert(0, DOTween.To(() =>
                 {
                     return _uiPanel.alpha;
@@ -105,6 +113,11 @@ namespace Evmelio.MyPage.View
 
         public void Hide(float delay_ = 0.0f)
         {
+            if (_showSequence != null)
+            {
+                _showSequence.Kill();
+                _showSequence = null;
+            }
             _uiPanel.alpha = 1.0f;
 
             Sequence sequence = DOTween.Sequence()
