@@ -291,6 +291,11 @@ namespace DG.Tweening
 			t.KillNow ();
 		}
 
+		public static bool IsActive (this Tween t)
+		{
+			return !t.killed;
+		}
+
 		public static bool IsPlaying (this Tween t)
 		{
 			return t.playing && !t.complete && !t.killed;

@@ -29,6 +29,7 @@ namespace Evmelio.MyPage.View
 
         #region Private members
         private Unit _unit;
+        private Sequence _sequence;
         #endregion Private members
 
         #region Public functions
@@ -49,6 +50,7 @@ namespace Evmelio.MyPage.View
             else
             {
                 _uiWidget.alpha = 0.0f;
+                gameObject.SetActive(true);
                 StartCoroutine(LoadTexture(_unit.pilot_id.ToString(), _uiTexture));
             }
         }
@@ -69,10 +71,14 @@ namespace Evmelio.MyPage.View
 
         public void SetVisible(bool isVisible_)
         {
+            if (_sequence != null && _sequence.IsActive())
+            {
+                _sequence.Kill();
+            }
             // A request to show a unit without a pilot takes the hide branch, so nothing appears.
             if(isVisible_ && _unit.pilot_id != 0)
             {
-                Sequence sequence = DOTween.Sequence()
+                _sequence = DOTween.Sequence()
                     .Insert(0, _uiWidget.transform.DOLocalMoveX(POSITION_X_SHOW, 0.4f).SetEase(Ease.OutCubic))
                     .Insert(0, DOTween.To(() =>
                     {
@@ -87,7 +93,7 @@ namespace Evmelio.MyPage.View
             {
                 // The hide slide is 0.3 s against 0.4 s for the show slide, so the outgoing
                 // portrait is gone before the new one settles.
-                Sequence sequence = DOTween.Sequence()
+                _sequence = DOTween.Sequence()
                     .Insert(0, _uiWidget.transform.DOLocalMoveX(POSITION_X_HIDE, 0.3f).SetEase(Ease.OutCubic))
                     .Insert(0, DOTween.To(() =>
                     {
