@@ -13,6 +13,7 @@ namespace Evmelio.MyPage.View
         #region Private members
         private const float SHOW_POSITION_X = 0.0f;
         private const float HIDE_POSITION_X = 30.0f;
+        private Sequence _showSequence;
         #endregion Private members
 
         #region Public members
@@ -44,7 +45,7 @@ namespace Evmelio.MyPage.View
 
             _uiWidget.alpha = 0.0f;
 
-            Sequence sequence = DOTween.Sequence()
+            _showSequence = DOTween.Sequence()
                 .Insert(0, transform.DOLocalMoveX(SHOW_POSITION_X, 0.2f).SetEase(Ease.OutExpo))
                 .Insert(0, DOTween.To(() =>
                 {
@@ -65,6 +66,11 @@ namespace Evmelio.MyPage.View
         {
             // Hide only fades out over 0.15 s and does not slide back to the hidden X, so Show
             // snaps the position itself.
+            if (_showSequence != null)
+            {
+                _showSequence.Kill();
+                _showSequence = null;
+            }
             _uiWidget.alpha = 1.0f;
 
             Sequence sequence = DOTween.Sequence()
