@@ -100,7 +100,9 @@ namespace Evmelio.Rebuild
 		public void OnItemCancelButtonClick()
 		{
 			_selectedItem = null;
+			RebuildSceneManager.SetStateData(_state, KEY_SELECTED_ITEM, null);
 			_rebuildItemListObject.gameObject.SetActive(false);
+			_uiSelectItemButton.SetActive(_uiNoItemFound.activeSelf == false);
 		}
 
 		public void OnItemSelectButtonClick()
@@ -158,14 +160,22 @@ namespace Evmelio.Rebuild
 
 		/// <summary>
 		/// Builds the slots, the percentage text and the navigator after the state's enter
-		/// animation ends. It adds icons without removing old ones, so it relies on running once
-		/// per entry.
+		/// animation ends. It removes the icons of an earlier entry before adding new ones.
 		/// </summary>
 		protected void OnAnimationFinished()
 		{
 			var response = ApiManager.GetResponse<Index>();
 			var buildNo = RebuildSceneManager.GetSelectedBuildNo();
 			int idx = 0;
+
+			for (int i = 0; i < _unitIconViews.Length; ++i)
+			{
+				if (_unitIconViews[i] != null)
+				{
+					Destroy(_unitIconViews[i].gameObject);
+					_unitIconViews[i] = null;
+				}
+			}
 
 			_selectedItem = RebuildSceneManager.GetStateData(_state, KEY_SELECTED_ITEM) as Item;
 			if (_selectedItem != null)
@@ -322,9 +332,10 @@ namespace Evmelio.Rebuild
 					}
 					_lbPercentage.text = string.Format("SR　{0}％　　SR＋　{1}％", rarity4_percentage * 100, rarity5_percentage * 100 );
 
-					// If no scene 1 line passes, the pool is empty and indexing it throws.
+					// If no scene 1 line passes, the pool is empty and no navigator line is loaded.
 					dialogIndex = UnityEngine.Random.Range(0, randomDialogues.Count);
 
+					if (randomDialogues.Count > 0)
 					AssetManager.LoadCacheOrDownLoadObject(
 						string.Format("card/gasha/gasha_{0}.png", randomDialogues[dialogIndex].img),
 						(int)AssetManager.ASSET_LOAD_INFO.ASSET_GAW,
