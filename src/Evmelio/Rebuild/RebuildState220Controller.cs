@@ -326,7 +326,7 @@ namespace Evmelio.Rebuild
 
 		void OnDestroy()
 		{
-			DockResponseManager.units = temp_units;
+			if (temp_units != null) DockResponseManager.units = temp_units;
 			DockResponseManager.rebuild_units = null;
 			RebuildSceneManager.RemoveAnimationFinishListener(RebuildSceneManager.STATE.STATE_220, OnAnimationFinished);
 		}
@@ -382,9 +382,9 @@ namespace Evmelio.Rebuild
 			foreach (var icon in list_icons)
 			{
 				icon.gameObject.transform.Find("ChkFrame").gameObject.SetActive(false);
-				// Clears inside the loop, so with no tagged icons the selection is not cleared.
-				sort_objs.Clear();
 			}
+			// Clears after the loop, so the selection is cleared even with no tagged icons.
+			sort_objs.Clear();
 
 			total_price = 0;
 			total_select_count = 0;
