@@ -84,8 +84,8 @@ namespace Evmelio.Rebuild
 		{		
 			var rebuildIndex 			= response_ as Api.Rebuild.Index;
             long buildNo                = RebuildSceneManager.GetSelectedBuildNo()-1;
-            // buildNo is zero-based here; an out-of-range dock gives null, which the status check
-            // below then dereferences.
+            // buildNo is zero-based here; an out-of-range dock gives null, which skips the
+            // countdown below.
             var rebuild                 = rebuildIndex.rebuild.Length == 0 || buildNo >= rebuildIndex.rebuild.Length ? null : rebuildIndex.rebuild[buildNo];
 			// Only the first shortening item is shown.
 			var shortenItem				= rebuildIndex.shorten_item.Length > 0 ? rebuildIndex.shorten_item[0] : null;
@@ -102,7 +102,7 @@ namespace Evmelio.Rebuild
 			}
 
 			// Statuses 1 and 2 are the ones that get a countdown.
-			if(rebuild.status == 1 || rebuild.status == 2)
+			if(rebuild != null && (rebuild.status == 1 || rebuild.status == 2))
 			{
 				int rebuildNo			= rebuild.rebuild_no;
 				DateTime serverTime		= RebuildSceneManager.GetServerTime();
