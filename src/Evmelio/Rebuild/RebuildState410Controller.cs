@@ -159,7 +159,7 @@ namespace Evmelio.Rebuild
                 _itemName.text = string.Format("{0}を使用する", rebuildIndex.shorten_item[0].item_name);
             }
 
-			if(rebuild.status == 1 || rebuild.status == 2)
+			if(rebuild != null && (rebuild.status == 1 || rebuild.status == 2))
 			{
 				int rebuildNo			= rebuild.rebuild_no;
 				DateTime serverTime		= RebuildSceneManager.GetServerTime();
