@@ -131,6 +131,8 @@ namespace Evmelio.Rebuild
             Api.Rebuild.Rebuild rebuild     = rebuildIndex.rebuild.Length == 0 || buildNo >= rebuildIndex.rebuild.Length ? null : rebuildIndex.rebuild[buildNo];
 			Api.Rebuild.Item[] inventory_item				= rebuildIndex.items;
 			Api.Rebuild.ShortenItem[] shorten_item 			= rebuildIndex.shorten_item;
+			if(rebuild == null)
+				return;
 			if(rebuild.status == 1 || rebuild.status == 2)
 			{
 				int rebuildNo			= rebuild.rebuild_no;
@@ -167,7 +169,7 @@ namespace Evmelio.Rebuild
 			var rebuildIndex 			    = ApiManager.GetResponse<Api.Rebuild.Index> ();
             long buildNo                    = RebuildSceneManager.GetSelectedBuildNo()-1;
             Api.Rebuild.Rebuild rebuild     = rebuildIndex.rebuild.Length == 0 || buildNo >= rebuildIndex.rebuild.Length ? null : rebuildIndex.rebuild[buildNo];
-			if(rebuild.status == 0)
+			if(rebuild != null && rebuild.status == 0)
 			{
 				// For status 0 the border's bottom anchor is moved and the anchors reapplied,
 				// since the time panel is hidden.
