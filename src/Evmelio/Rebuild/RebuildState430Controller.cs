@@ -107,7 +107,7 @@ namespace Evmelio.Rebuild
             SpriteBlueBorder.gameObject.SetActive(true);
             // Statuses 1 and 2 get a live countdown and status 0 hides the time row. Any other
             // status shows the details without either.
-            if (_rebuild.status == 1 || _rebuild.status == 2)
+            if (_rebuild != null && (_rebuild.status == 1 || _rebuild.status == 2))
             {
                 int rebuild_no = _rebuild.rebuild_no;
                 DateTime currentServerTime = RebuildSceneManager.GetServerTime();
@@ -120,7 +120,7 @@ namespace Evmelio.Rebuild
                 InvokeRepeating(INVOKE_UPDATE_REST_TIME, 0f, 1.0f);
                 LabelDuration.gameObject.SetActive(true);
             }
-            if (_rebuild.status == 0)
+            if (_rebuild != null && _rebuild.status == 0)
             {
                 GameObjectTimeDuration.SetActive(false);
                 // The table is repositioned so the remaining rows close the gap left by the hidden
@@ -142,7 +142,7 @@ namespace Evmelio.Rebuild
             long strSelectedBuildNo = RebuildSceneManager.GetSelectedBuildNo() - 1;
             Api.Rebuild.Rebuild _rebuild = (indexResponse.rebuild.Length != 0 && strSelectedBuildNo < indexResponse.rebuild.Length) ? indexResponse.rebuild[strSelectedBuildNo] : null;
 
-            if (_rebuild.status == 0)
+            if (_rebuild != null && _rebuild.status == 0)
             {
                 SpriteBlueBorder.bottomAnchor.Set(0.5f, 49);
                 SpriteBlueBorder.ResetAnchors();
