@@ -51,6 +51,13 @@ namespace Evmelio.Rebuild
             // number is past the end of the array.
             long strSelectedBuildNo = RebuildSceneManager.GetSelectedBuildNo() - 1;
             Api.Rebuild.Rebuild currentRebuild = (indexResponse.rebuild.Length != 0 && strSelectedBuildNo < indexResponse.rebuild.Length) ? indexResponse.rebuild[strSelectedBuildNo] : null;
+            if (currentRebuild == null)
+            {
+                RootDetails.SetActive(false);
+                ButtonBuyGP.gameObject.SetActive(false);
+                ButtonUnlock.gameObject.SetActive(false);
+                return;
+            }
 
             RootDetails.SetActive(true);
             LabelInventoryGP.text = indexResponse.gp.ToString();
