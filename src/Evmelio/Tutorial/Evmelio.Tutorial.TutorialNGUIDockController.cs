@@ -226,10 +226,14 @@ namespace Evmelio.Tutorial {
                         }
                     }
                     else if (PopupMessage != null) {
-                        // If PopupMessage[0][0] is empty no popup opens and nothing re-enables
-                        // input, so this state stays locked until NextSubState or Hide is called
-                        // from elsewhere.
-                        if (!string.IsNullOrEmpty(PopupMessage[0][0])) {
+                        // If PopupMessage[0][0] is empty no popup opens and input is unlocked at
+                        // once, as in the dialogue branch.
+                        if (string.IsNullOrEmpty(PopupMessage[0][0])) {
+                            TutorialNewManager.HideAllDialogue();
+                            SetSubstatesIndicator(SubState, true);
+                            EnableNGUIInput(true);
+                        }
+                        else {
                             TutorialNewManager.ShowInfoPopup(
                                 PopupMessage[0][0],
                                 () => {
@@ -273,7 +277,12 @@ namespace Evmelio.Tutorial {
                         }
                     }
                     else if (PopupMessage != null) {
-                        if (!string.IsNullOrEmpty(PopupMessage[1][0])) {
+                        if (string.IsNullOrEmpty(PopupMessage[1][0])) {
+                            TutorialNewManager.HideAllDialogue();
+                            SetSubstatesIndicator(SubState, true);
+                            EnableNGUIInput(true);
+                        }
+                        else {
                             TutorialNewManager.ShowInfoPopup(
                                 PopupMessage[1][0],
                                 () => {
@@ -319,7 +328,12 @@ namespace Evmelio.Tutorial {
                         }
                     }
                     else if (PopupMessage != null) {
-                        if (!string.IsNullOrEmpty(PopupMessage[2][0])) {
+                        if (string.IsNullOrEmpty(PopupMessage[2][0])) {
+                            TutorialNewManager.HideAllDialogue();
+                            SetSubstatesIndicator(SubState, true);
+                            EnableNGUIInput(true);
+                        }
+                        else {
                             TutorialNewManager.ShowInfoPopup(
                                 PopupMessage[2][0],
                                 () => {
@@ -365,11 +379,15 @@ namespace Evmelio.Tutorial {
                         }
                     }
                     else if (PopupMessage != null) {
-                        // The state-3 popup text is read from PopupMessage[4], not [3], so a popup
-                        // array for this screen needs at least five entries.
-                        if (!string.IsNullOrEmpty(PopupMessage[4][0])) {
+                        // The state-3 popup text is read from PopupMessage[3].
+                        if (string.IsNullOrEmpty(PopupMessage[3][0])) {
+                            TutorialNewManager.HideAllDialogue();
+                            SetSubstatesIndicator(SubState, true);
+                            EnableNGUIInput(true);
+                        }
+                        else {
                             TutorialNewManager.ShowInfoPopup(
-                                PopupMessage[4][0],
+                                PopupMessage[3][0],
                                 () => {
                                     TutorialNewManager.HideAllDialogue();
 
@@ -384,18 +402,18 @@ namespace Evmelio.Tutorial {
                     TutorialNewManager.PlaySFX();
                     break;
                 // Any SubState past 3 ends the tutorial step: input stays off, and the callback
-                // runs at most once because it is cleared right after.
+                // runs at most once because it is cleared before it runs.
                 default:
                     EnableNGUIInput(false, false);
 
                     if (finishedCallback != null) {
-                        // The callback runs before the sound effect and before the field is
-                        // cleared, so a callback that calls Show again gets its new callback
-                        // overwritten with null.
-                        finishedCallback();
+                        // The field is cleared before the callback runs, so a callback that
+                        // calls Show again keeps its new callback.
+                        UnityAction callback = finishedCallback;
+                        finishedCallback = null;
+                        callback();
                         TutorialNewManager.PlaySFX();
                     }
-                    finishedCallback = null;
                     break;
             }
         }
