@@ -88,8 +88,7 @@ namespace Evmelio.Tutorial
             foreach (var dialog in dialogue)
             {
                 // Null and empty lines are dropped, so scenarios can be shorter than dialogue. If
-                // every line is empty, scenarios is empty and StartDialogue will index past its
-                // end.
+                // every line is empty, scenarios is empty and StartDialogue shows no line.
                 if (!string.IsNullOrEmpty(dialog)) arr.Add(dialog);
             }
             this.scenarios = arr.ToArray();
@@ -100,7 +99,8 @@ namespace Evmelio.Tutorial
             this.currentLine = 0;
             this.timeUntilDisplay = 0f;
             this.timeElapsed = 1f;
-            // Images is not null-checked here, unlike the single Image in the other overload.
+            // A null Images array is skipped, like the single Image in the other overload.
+            if (Images != null)
             for (int i = 0; i < Images.Length; i++)
             {
                 // worldPositionStays false keeps each image's local layout under RootImages.
@@ -214,6 +214,12 @@ namespace Evmelio.Tutorial
         public void StartDialogue()
         {
             currentLine = 0;
+            if (this.scenarios.Length == 0)
+            {
+                currentText = string.Empty;
+                this.lastUpdateCharacter = -1;
+                return;
+            }
             // currentLine is incremented after use, so it always points at the next line that has
             // not been shown yet.
             currentText = HyphenationJpn.GetFormatedText(uiTextRect, uiText, this.scenarios[this.currentLine]);
@@ -238,10 +244,10 @@ namespace Evmelio.Tutorial
             // EndCallback is cleared so a second tap does not run it twice.
             if (this.currentLine >= this.scenarios.Length && IsCompleteDisplayText)
             {
-                if (EndCallback != null)
-                    EndCallback();
-
+                var callback = EndCallback;
                 EndCallback = null;
+                if (callback != null)
+                    callback();
 
                 // 決定効果音を鳴らす
                 TutorialNewManager.PlaySFX();
