@@ -46,14 +46,15 @@ namespace Evmelio.Tutorial
 
         void OnTalkFlowFinished()
         {
-            if (this.EndCallback != null)
-                this.EndCallback();
+            UnityAction callback = this.EndCallback;
             this.EndCallback = null;
             for (int i = 0; i < ImageObjects.Length; i++)
             {
                 ImageObjects[i].transform.SetParent(this.ImageObjectsParent);
                 ImageObjects[i].SetActive(false);
             }
+            if (callback != null)
+                callback();
         }
 
         public void Next()
