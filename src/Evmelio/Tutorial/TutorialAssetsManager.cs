@@ -15,6 +15,7 @@ namespace Evmelio.Tutorial
     public class TutorialAssetsManager : MonoBehaviour
     {
         private static int loadCount = 0;
+        private int _pendingLoads = 0;
         private Dictionary<string, Texture2D> _poolTexture = new Dictionary<string, Texture2D>();
         private string[] texturePath = {
             "card/home/home_",
@@ -68,6 +69,8 @@ namespace Evmelio.Tutorial
         /// </summary>
         void OnDestroy()
         {
+            loadCount -= _pendingLoads;
+            _pendingLoads = 0;
             ClearMemory();
             _poolTexture = null;
             _Instance = null;
@@ -130,6 +133,7 @@ namespace Evmelio.Tutorial
             else
             {
                 loadCount++;
+                _pendingLoads++;
                 return CheckLoadTexture(unitId, texturePattern, (Texture2D texture) =>
                 {
                     if (texture == null)
@@ -190,6 +194,7 @@ namespace Evmelio.Tutorial
             else
             {
                 loadCount++;
+                _pendingLoads++;
                 StartCoroutine(CheckLoadTexture(unitId, texturePattern, (Texture2D texture) =>
                 {
                     if (texture == null)
@@ -248,6 +253,7 @@ namespace Evmelio.Tutorial
             else
             {
                 loadCount++;
+                _pendingLoads++;
                 StartCoroutine(CheckLoadTexture(url, (Texture2D texture) =>
                 {
                     if (texture == null)
@@ -306,6 +312,7 @@ namespace Evmelio.Tutorial
             else
             {
                 loadCount++;
+                _pendingLoads++;
                 StartCoroutine(CheckLoadTexture(url, (Texture2D texture) =>
                 {
                     if (texture == null)
@@ -394,10 +401,12 @@ namespace Evmelio.Tutorial
                                                     // so isLoad returns to false once all requests have
                                                     // answered.
                                                     loadCount--;
+                                                    _pendingLoads--;
                                                 };
             req.FailRequestEvent += (IServerRequest request, string reason) =>
                                 {
                                     loadCount--;
+                                    _pendingLoads--;
                                     Debug.LogError("Error " + reason);
                                     Callback(null);
                                 };
