@@ -257,16 +257,23 @@ namespace Evmelio.Tutorial
                                 string error_message1 = stat1["error_message"] as string;
                                 Debug.Log("CreateNameScript : Error Code : " + error_code1 + " ErrorMessage : " + error_message1);
                                 SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
+                                is_error = true;
+                                is_errorMsg = ErrorConst.EC_UNKNOWN + System.Environment.NewLine + System.Environment.NewLine
+                                + "( Error code : " + error_code1 + " )" + System.Environment.NewLine + error_message1;
+                                SetErrorPanel();
                             }
                         };
 
-                        // A failed advance request only logs and dismisses the overlay. It shows
-                        // no error panel.
+                        // A failed advance request logs, dismisses the overlay and shows the
+                        // connection message on the error panel.
                         nextstep.FailRequestEvent += delegate(IServerRequest requestForCallBack, string reasonForCallBack)
                         {
                             string reason = "CreateNameScript : Communication Failed! Reason : " + reasonForCallBack;
                             Debug.Log(reason);
                             SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
+                            is_error = true;
+                            is_errorMsg = ErrorConst.EC_CONNECT;
+                            SetErrorPanel();
                         };
                         nextstep.SuppressAllError();
                         StartCoroutine(nextstep.Request());
