@@ -49,13 +49,14 @@ namespace Evmelio.Tutorial
             PanelRect.localScale = new Vector3(1, 0, 1);
 
             MessageText.text = string.Empty;
-            if(Callback != null)
-            {
-                Callback.Invoke();
-            }
-            // Cleared after invoking, so a second Close without a new Init does not run the
+            UnityEngine.Events.UnityAction pending = Callback;
+            // Cleared before invoking, so a second Close without a new Init does not run the
             // callback twice.
             Callback = null;
+            if(pending != null)
+            {
+                pending.Invoke();
+            }
         }
     }
 }
