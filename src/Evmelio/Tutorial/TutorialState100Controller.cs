@@ -81,6 +81,7 @@ namespace Evmelio.Tutorial
 
         public void OnResponse(ResponseBase _response)
         {
+            ApiManager.RemoveResponseListener<LimitBreak>(OnResponse);
             LimitBreak result = _response as LimitBreak;
             if (result.error.error_code == 0)
             {
