@@ -190,7 +190,7 @@ namespace Evmelio.Util
 		
 		/// <summary>
 		/// Stops every slot, unloads every tracked bundle and empties the queue. JobRequest slots
-		/// keep their request objects, so GetEmptyJobIndex finds no free slot afterwards.
+		/// are cleared, so GetEmptyJobIndex finds every slot free afterwards.
 		/// </summary>
 		public static void AbortAll() 
 		{
@@ -201,6 +201,7 @@ namespace Evmelio.Util
 					req.Abort();
 				}
 			}
+			Array.Clear(JobRequest, 0, JobRequest.Length);
 			
 			// unload bundle
 			foreach (KeyValuePair<string, BundleLoaderRequest> kv in LoadingKeyMap)
@@ -259,7 +260,10 @@ namespace Evmelio.Util
 					if (  JobRequest[ActiveJobIndex] != null ) {
 						// Invoke to the Process which caused the error
 						BundleLoaderRequest req = JobRequest[ActiveJobIndex];
-						req.callback(req);
+						if (req.callback != null)
+						{
+							req.callback(req);
+						}
 						
 						Abort(req.id );
 					}
