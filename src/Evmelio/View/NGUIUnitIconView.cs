@@ -143,10 +143,17 @@ namespace Evmelio.View {
             
             // The sequence fades alpha from 0 to 1 over 0.4 s. AutoKill is off so it can be
             // restarted for every new unit.
+            EnsureSequence();
+            
+        }
+
+        private void EnsureSequence() {
+            if(_seq != null) {
+                return;
+            }
             _seq = DOTween.Sequence();
             _seq.Insert(0, DOTween.To(() => _uiWidget.alpha, (val) => _uiWidget.alpha = val, 1.0f, 0.4f)
                     .SetEase(Ease.OutExpo)).OnComplete(OnDOTweenComplete).SetAutoKill(false);
-            
         }
 
 
@@ -194,6 +201,7 @@ namespace Evmelio.View {
             
             // The fade is rewound and held at alpha 0; it plays only after the texture callback,
             // so the icon never appears without its picture.
+            EnsureSequence();
             _seq.Restart(true, -1);
             _seq.Pause();
             _uiWidget.alpha = 0;
