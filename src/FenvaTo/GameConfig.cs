@@ -156,7 +156,7 @@ namespace FenvaTo
       UNITY_SHORT_VERSION = Regex.Match(UserUnityVersion, @"^(\d+\.\d+)").Groups[1].Value;
 
       if(string.IsNullOrEmpty(_AssetBaseDir)) {
-        _AssetBaseDir = string.Format("unity/{0}/", string.Join("/", UNITY_SHORT_VERSION.Split(new char[]{'.'})));
+        _AssetBaseDir = string.Join("/", UNITY_SHORT_VERSION.Split(new char[]{'.'}));
         Debug.LogWarning(string.Format("some how _AssetBaseDir is null.  Setting _AssetBaseDir to [{0}]", _AssetBaseDir));
         AssetBundleDomain = _AssetBundleDomain;
       }
