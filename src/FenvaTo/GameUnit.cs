@@ -62,7 +62,7 @@ namespace FenvaTo {
 		public int m_forceID;
 		public int m_leaderID;
 		public int m_role;
-		private GameUnitData uData;
+		private GameUnitData uData = new GameUnitData();
 		public GameUnitData[] m_forceUnits;
 		protected UISprite joint;
 		protected List<UISprite> reticles = new List<UISprite>();
@@ -239,7 +239,7 @@ namespace FenvaTo {
 	            foreach (UIWidget widget in widgets) {
 	                // Widgets lower on the screen (smaller y) get higher depths, so nearer units
 	                // draw above farther ones. Example: y = 120 gives depth 4880.
-	                widget.depth = -(int)model.transform.localPosition.y + 5000;
+	                widget.depth = -(int)newPos.y + 5000;
 	            }
 
 	            Transform trans = transform.Find(model.name + "/standby");
@@ -418,7 +418,7 @@ namespace FenvaTo {
 		public void SetJoint(bool enabled) { joint.enabled = enabled; HOTween.From(joint, 0.3f, "color", Color.clear); }
 		public void SetJoint(bool enabled, float angle) { SetJoint(enabled); 
 				
-			joint.transform.localRotation = Quaternion.Euler(new Vector3(0,0,90));
+			joint.transform.localRotation = Quaternion.Euler(new Vector3(0,0,angle));
 		}
 
 		public void SetBossSymbol( bool enable ) {
