@@ -79,16 +79,21 @@ namespace FenvaTo.ServerRequest
         {
             string key = url;
 
-            // Polls once per frame; if the first coroutine is stopped before Unlock, the key stays
-            // locked and later requests wait forever.
+            // Polls once per frame until the key is free; the key is released when the request
+            // ends, throws or its enumerator is disposed.
             while (Lock(key) == false)
             {
                 yield return null;
             }
 
-            yield return base.Request(post);
-
-            Unlock(key);
+            try
+            {
+                yield return base.Request(post);
+            }
+            finally
+            {
+                Unlock(key);
+            }
         }
 
         private static bool Lock(string key)
