@@ -51,7 +51,14 @@ namespace FenvaTo.ServerRequest
 		public static void SetCookie(Cookie cookie)
 		{
 			Debug.Log("Set Cookie [" + cookie.Name + "]");
-			GetInstance().cookies.Add(cookie);
+			if (string.IsNullOrEmpty(cookie.Domain))
+			{
+				GetInstance().cookies.Add(new Uri(GameConfig.ServerDomain), cookie);
+			}
+			else
+			{
+				GetInstance().cookies.Add(cookie);
+			}
 		}
 
 		// 警告：以下関数は PHPSESSID を初期化するため、オンライン状態でコールしたら再接続不可
