@@ -2182,9 +2182,9 @@ public class GameBoard : GLMonoBehaviour
 			{
 				force.effect_rate = new string[symbolCount];
 				force.effect_rate[0] = force.strength_rate.ToString();
-				force.effect_rate[1] = force.life_rate.ToString();
-				force.effect_rate[2] = force.move_increase.ToString();
-				force.effect_rate[3] = force.speed_rate.ToString();
+				if (symbolCount > 1) force.effect_rate[1] = force.life_rate.ToString();
+				if (symbolCount > 2) force.effect_rate[2] = force.move_increase.ToString();
+				if (symbolCount > 3) force.effect_rate[3] = force.speed_rate.ToString();
 			}
 		}
 
@@ -2385,8 +2385,8 @@ public class GameBoard : GLMonoBehaviour
 		}
 		children.ForEach(child => Destroy(child));
 
-		Start();
 		gameStarted = false;
+		Start();
 	}
 
 
