@@ -125,7 +125,7 @@ public class GameCamera : MonoBehaviour
 			// Rebuilds the rotation from yaw plus this frame's orbit and the clamped pitch, which
 			// also drops any roll.
 			Quaternion rotation = Quaternion.Euler(0, y, 0) * Quaternion.Euler(0, orbitSpeedY, 0);
-            Quaternion clampedRot = Quaternion.Euler(Mathf.Clamp(x, minRotX, maxRotX), 0, 0);
+            Quaternion clampedRot = Quaternion.Euler(Mathf.Clamp(x + orbitSpeedX, minRotX, maxRotX), 0, 0);
             transform.rotation = rotation * clampedRot;
 
             // For example, zoomSpeed 1000 at 60 fps widens the FOV by about 0.17 degrees per
