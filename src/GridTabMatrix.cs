@@ -74,13 +74,13 @@ public class GridTabMatrix : UIGrid
             if (activeTab != null)
             {
                 // If the tab is open and is not our exception, then close it!
-                if (activeTab.IsActive && activeTab.Label != exception.Label)
+                if (activeTab.IsActive && (exception == null || activeTab.Label != exception.Label))
                 {
                     activeTab.Contract();
                 }
 
                 // Else if the active tab is our exception and is not opened, then open it.
-                else if (activeTab.Label == exception.Label && !activeTab.IsActive)
+                else if (exception != null && activeTab.Label == exception.Label && !activeTab.IsActive)
                 {
                     activeTab.Expand();
                 }
