@@ -17,6 +17,7 @@ public class HelthBerContloller : MonoBehaviour {
 	// ロード時に初期化
 	public void InitStatus()
 	{
+		_nowHP = 100;
 		_slider.value = 1f;
 	}
 
