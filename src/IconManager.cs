@@ -63,9 +63,8 @@ public class IconManager : MonoBehaviour {
 					}
 				}
 
-				// A unit can match several tags, so the "all" and type branches break after adding
-				// it. The "100" to "103" branches do not break, so the same unit can be added more
-				// than once when several of those tags are saved.
+				// A unit can match several tags, so the "all", type and "100" to "103" branches
+				// break after adding it.
 				foreach(string _s in strArray){
 					if(_s == "all"){
 						list.Add(unit);
@@ -94,11 +93,11 @@ public class IconManager : MonoBehaviour {
 						if(otherSkills.Count > 0){
 							foreach(IDictionary skill in otherSkills){
 								foreach(IDictionary _skill in unit["skills"] as IList){
-									if(skill["skill_id"].ToString()==_skill["skill_id"].ToString()){
+									if(skill["skill_id"].ToString()==_skill["skill_id"].ToString() && !list.Contains(unit)){
 										list.Add(unit);
-										// This break leaves only the inner loop, so a unit that
-										// shares several skills with the scene's skill list is
-										// added once per shared skill.
+										// This break leaves only the inner loop; the Contains
+										// check keeps a unit that shares several skills with the
+										// scene's skill list in the list once.
 										break;
 									}
 								}
@@ -107,20 +106,24 @@ public class IconManager : MonoBehaviour {
 					} else if (_s == "100") {								// 特殊武器
 						if (unit.Contains("special_effects")) {
 							list.Add(unit);
+							break;
 						}
 					} else if(_s == "101") {								// 覚醒条件を満たすユニット
 						if (GAWUtils.CanUnitAwake(unit)) {
 							list.Add(unit);
+							break;
 						}
 					} else if (_s == "103"){								// 覚醒済みユニット
 						int awake_count = unit.Contains("awake_count") ? GAWUtils.GetInt(unit, "awake_count") : 0;
 						if (awake_count > 0) {
 							list.Add(unit);
+							break;
 						}
 					} else if (_s == "102"){								// 特殊覚醒(超デルタ、デッドフラッグ)
 						int ms_skill = unit.Contains("skill_ms") ? GAWUtils.GetInt(unit, "skill_ms"): 0;
 						if (ms_skill != 0) {
 							list.Add(unit);
+							break;
 						}
 					} else if(unit["ms_type"].ToString()==_s){
 						list.Add(unit);
@@ -173,9 +176,9 @@ public class IconManager : MonoBehaviour {
 						if(otherSkills.Count > 0){
 							foreach(IDictionary skill in otherSkills){
 								foreach(IDictionary _skill in unit["skills"] as IList){
-									// Unlike the unit branch, this check keeps each pilot in the
-									// list once and leaves out the pilot currently held as
-									// up_unit.
+									// As in the unit branch, this check keeps each pilot in the
+									// list once; it also leaves out the pilot currently held
+									// as up_unit.
 									if(skill["skill_id"].ToString()==_skill["skill_id"].ToString() && !list.Contains(unit) && unit["user_unit_id"].ToString() != id){
 										list.Add(unit);
 										break;
