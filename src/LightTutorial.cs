@@ -75,6 +75,8 @@ public class LightTutorial : MonoBehaviour
 	protected virtual IEnumerator LoadTutorialTextures()
 	{
 		LoadingManager.Instance.Show(null, null, GameConfig.PREFAB_BASE_PATH + "HaroNowLoadingPrefab", false, true, 60);
+		// Wait one frame so a path set right after instantiation is seen.
+		yield return null;
 		// An empty or unset middle path falls back to the dock tutorial folder.
 		var path = string.IsNullOrEmpty(_middlePath) ? MIDDLE_PATH : _middlePath;
 		for(int i = 0; i < tutorialTextures.Length; i++){
