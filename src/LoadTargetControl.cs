@@ -105,6 +105,7 @@ public class LoadTargetControl : SingletonMonoBehaviour<LoadTargetControl> {
 
             if (string.IsNullOrEmpty (targetScheme)) {	
                 Debug.LogError("LoadTargetControl: targetScheme is null or empty!");
+                transitioning = false;
 			} 
 			//Webスキームの場合
 			else if (targetScheme.StartsWith (SCHEME_WEB_VIEW)) {
