@@ -67,12 +67,12 @@ public class MSSaleSceneManager : MonoBehaviour {
 		// Each tab has its own filter, sort key and direction. sortChg defaults to 1, which means
 		// descending.
 		if(PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab",0) == 0){
-			sortType = PlayerPrefs.GetString(Application.loadedLevelName + "MsSortinfo1");
+			sortType = PlayerPrefs.GetString(Application.loadedLevelName + "MsSortinfo1", "all");
 			sortInt = PlayerPrefs.GetInt(Application.loadedLevelName + "MsSortInt",0);
 			sortChg = PlayerPrefs.GetInt(Application.loadedLevelName + "MsSortChgInt",1);
 		}
 		else if( PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab",0) == 1 ) {
-			sortType = PlayerPrefs.GetString(Application.loadedLevelName + "PilotSortinfo1");
+			sortType = PlayerPrefs.GetString(Application.loadedLevelName + "PilotSortinfo1", "all");
 			sortInt = PlayerPrefs.GetInt(Application.loadedLevelName + "PilotSortInt",0);
 			sortChg = PlayerPrefs.GetInt(Application.loadedLevelName + "PilotSortChgInt",1);
 		}
