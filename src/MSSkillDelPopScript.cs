@@ -81,9 +81,9 @@ public class MSSkillDelPopScript : MonoBehaviour {
 		}
 
 		// This reads the "ms" entry before the null check on skill_delete_items further down, so
-		// that check never guards this line.
-		IDictionary skillItem = DockResponseManager.skill_delete_items["ms"] as IDictionary;
-		deleteMSSkillItemCount = int.Parse (skillItem ["count"].ToString ());
+		// it checks for missing item data itself and counts that as zero items.
+		IDictionary skillItem = DockResponseManager.skill_delete_items != null ? DockResponseManager.skill_delete_items["ms"] as IDictionary : null;
+		deleteMSSkillItemCount = skillItem != null ? int.Parse (skillItem ["count"].ToString ()) : 0;
 		string itemMessageTmp = itemMessage;
 		if (DockResponseManager.skill_delete_items != null) {
             IDictionary skill_delete_item = DockResponseManager.skill_delete_items["ms"] as IDictionary;
