@@ -104,11 +104,11 @@ public class MissionDownIconScript : MonoBehaviour {
 	}
 
 	public void ChkRelease(){
-		// A clone that was never dragged is thrown away on release. The original's Lock is set
-		// active here as well.
+		// A clone that was never dragged is thrown away on release. The original's Lock is
+		// cleared here as well.
 		if(cloneIconGameObject != null){
 				if(!UICamera.currentTouch.dragStarted){
-					transform.Find("Lock").transform.gameObject.SetActive(true);
+					transform.Find("Lock").transform.gameObject.SetActive(false);
 					NGUITools.Destroy(cloneIconGameObject);
 				}
 			cloneIconGameObject = null;
