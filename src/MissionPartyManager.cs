@@ -1098,6 +1098,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         };
         request.FailRequestEvent += (loginRequest, reason) => {
             //サーバ接続失敗
+            SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
             ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
         };
 
