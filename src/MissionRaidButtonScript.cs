@@ -199,10 +199,11 @@ public class MissionRaidButtonScript : MissionButtonScript
 			goRaidIconGroup.SetActive(true);
 			UIGrid objgrid = goRaidIconGroup.GetComponent<UIGrid>();
 			// アイコンコンテナの生成
-			if (null == _raidIconViewList) {
-				// Icon views are created only on the first call. A later call with more raids than
-				// the first would index past the end of this cache.
-				_raidIconViewList = new RaidIconView[max];
+			if (null == _raidIconViewList || _raidIconViewList.Length < max) {
+				// Icon views are created when needed; the cache grows when a later call has more
+				// raids than before.
+				idx = (null == _raidIconViewList) ? 0 : _raidIconViewList.Length;
+				System.Array.Resize(ref _raidIconViewList, max);
 				
 				for (; idx < max; ++idx) {
 					GameObject raidboss = NGUITools.AddChild(goRaidIconGroup, pfRaidIconView);
@@ -221,8 +222,12 @@ public class MissionRaidButtonScript : MissionButtonScript
 				d.is_destroyed = m.hp == 0 ? 1 : 0;
 				// Each icon is paired with the raid at the same index, so the grid must keep
 				// insertion order (sorting None below).
+				_raidIconViewList[idx].gameObject.SetActive(true);
 				_raidIconViewList[idx].UpdateView(m);
 				_raidBossInfoDataList[idx] = d;
+			}
+			for (; idx < _raidIconViewList.Length; ++idx) {
+				_raidIconViewList[idx].gameObject.SetActive(false);
 			}
 			//sorting none Raidgrid
 			objgrid.sorting = UIGrid.Sorting.None;
