@@ -178,7 +178,7 @@ public class MixAnimationManager : MonoBehaviour
 		req.SuccessRequestEvent += (request, response) => {
 			AssetBundle bundleTex = response as AssetBundle;
 			// Counted before the null check, so a null bundle still counts toward the two loads,
-			// but on that path neither callback nor index runs.
+			// and on that path the callback or index still runs.
 			loadEndCount++;
 			if (bundleTex != null)
 			{
@@ -200,10 +200,27 @@ public class MixAnimationManager : MonoBehaviour
 			else
 			{
 				Debug.LogError("Error asset budle != null is false url: " + url);
+				if (callback != null)
+				{
+					callback();
+				}
+				else
+				{
+					animator.SetInteger("index", 1);
+				}
 			}
 		};
 		req.FailRequestEvent += (request, reason) => {
 			Debug.LogError("Error " + reason);
+			loadEndCount++;
+			if (callback != null)
+			{
+				callback();
+			}
+			else
+			{
+				animator.SetInteger("index", 1);
+			}
 		};
 		StartCoroutine(req.Request(null));
 	}
@@ -249,6 +266,15 @@ public class MixAnimationManager : MonoBehaviour
 		};
 		req.FailRequestEvent += (request, reason) => {
 			Debug.Log("Error " + reason);
+			loadEndCount++;
+			if (callback != null)
+			{
+				callback();
+			}
+			else
+			{
+				animator.SetInteger("index", 1);
+			}
 		};
 		StartCoroutine(req.Request(null));
 	}
@@ -292,6 +318,15 @@ public class MixAnimationManager : MonoBehaviour
 		};
 		req.FailRequestEvent += (request, reason) => {
 			Debug.Log("Error " + reason);
+			loadEndCount++;
+			if (callback != null)
+			{
+				callback();
+			}
+			else
+			{
+				animator.SetInteger("index", 3);
+			}
 		};
 		StartCoroutine(req.Request(null));
 	}
