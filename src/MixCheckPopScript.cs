@@ -1572,9 +1572,22 @@ public class MixCheckPopScript : MonoBehaviour {
             // MSの場合、ベース機体がMAXスキル持ちか判断する
             IDictionary dumyUnit = GameObject.Find("DockMSMixSceneScript").GetComponent<DockMSMixSceneManager>().dumy_unit;
             IList dumySkills = dumyUnit["skills"] as IList;
-            // An MS base with every skill slot filled never sends an inherited skill. A pilot base
-            // always may, since PilotSetting has already blocked the full case.
+            // An MS base with every skill slot filled sends an inherited skill only when it already
+            // has one of that name. A pilot base always may, since PilotSetting has already blocked
+            // the full case.
             isMaxSkill = (GAWUtils.GetInt(dumyUnit, "max_skill") == dumySkills.Count) ? true : false;
+            IDictionary pickedSkill = materialUnitSkillMap != null ? materialUnitSkillMap[slotId] as IDictionary : null;
+            if (isMaxSkill && pickedSkill != null)
+            {
+                foreach (IDictionary baseSkill in dumySkills)
+                {
+                    if (baseSkill["name"].ToString().Equals(pickedSkill["name"]))
+                    {
+                        isMaxSkill = false;
+                        break;
+                    }
+                }
+            }
         }
 
 
