@@ -250,6 +250,7 @@ public class MobileSuitModel
 		// Any previous instance is destroyed so a reload does not leave two models under parent;
 		// Destroy on a null model is a no-op.
 		UnityEngine.Object.Destroy(model);	// ロードし直したいので古いのはデストロイする
+		staticObjectDictionary.Clear();
 
 		model = GameObject.Instantiate(original);		
 		model.transform.parent = parent.transform;
