@@ -15,7 +15,7 @@ namespace Momo.Util
 		/// <summary>
 		/// デバイス空きメモリ容量を取得します。（単位：byte）
 		/// </summary>
-		public static uint GetDeviceFreeMemorySize()
+		public static long GetDeviceFreeMemorySize()
 		{
 			AndroidJavaObject memoryInfo;
 			// The using blocks release the Java references once the value has been read.
@@ -32,7 +32,7 @@ namespace Momo.Util
 				return 0;
 			}
 			// This value is in bytes. The disk queries below return megabytes.
-			return (uint)memoryInfo.Get<long> ("availMem"); 
+			return memoryInfo.Get<long> ("availMem"); 
 		}
 
 
