@@ -55,18 +55,24 @@ namespace Momo.Util
 		IEnumerator CoOpen<T>( string name, UnityAction<DialogBase> callbackAfter ) where T : DialogBase
 		{
 			GameObject go = null;
+			DialogBase dialog = null;
 
 			// The pool key is the hash of typeof(T), which must match the runtime type hash
-			// InitPool used, so T must be the exact class of a listed prefab. CoOpenDone stores
-			// the spawned dialog in _dialog before the next line reads it.
-			yield return StartCoroutine( PoolManager.Instance.CoSpawn<DialogBase>( typeof(T).GetHashCode(), trans, CoOpenDone ) );
+			// InitPool used, so T must be the exact class of a listed prefab. The spawn callback
+			// stores the spawned dialog in dialog before the next line reads it.
+			yield return StartCoroutine( PoolManager.Instance.CoSpawn<DialogBase>( typeof(T).GetHashCode(), trans, d => dialog = d ) );
 
-			go = _dialog.gameObject;
+			if( dialog == null )
+			{
+				yield break;
+			}
+
+			go = dialog.gameObject;
 
 			int instanceId = go.GetInstanceID();
 
 			RectTransform rectT = go.GetComponent<RectTransform>();
-			Transform t = _dialog.trans;
+			Transform t = dialog.trans;
 
 			t.SetParent( Instance._poolT );
 			t.localPosition = Vector3.zero;
@@ -76,16 +82,16 @@ namespace Momo.Util
 			rectT.offsetMax = Vector2.zero;
 
 			// Dictionary.Add throws if this instance id is already tracked.
-			_dialogDic.Add( instanceId, _dialog );
+			_dialogDic.Add( instanceId, dialog );
 			_activeCount++;
 
 			if( callbackAfter != null )
 			{
-				callbackAfter( _dialog );
+				callbackAfter( dialog );
 			}
 
 			// callbackAfter runs before Open, so callers can set up the dialog before it shows.
-			_dialog.Open();
+			dialog.Open();
 
 			// null out
 			_dialog = null;
