@@ -72,9 +72,9 @@ namespace Momo.Util
 			if( _pool.ContainsKey( id ) )
 			{
 				list = _pool[ id ];
-				count = list.Count;
+				count = list.Count + _activeDic[ id ].Count;
 
-				if( count <= size )
+				if( count >= size )
 				{
 					return id;
 				}
@@ -95,8 +95,11 @@ namespace Momo.Util
 				t.trans.SetParent( _poolT );
 				list.Add( t );
 			}
-			_pool.Add( id, list );
-			_activeDic.Add( id, new List<UnityEngine.Object>() );
+			_pool[ id ] = list;
+			if( !_activeDic.ContainsKey( id ) )
+			{
+				_activeDic.Add( id, new List<UnityEngine.Object>() );
+			}
 
 			return id;
 		}
