@@ -19,6 +19,7 @@ namespace Momo.View.SQLite
         // === private === //
         private object[] _cacheModel = null;
         private int _index = 0;
+        private int _selectedRowIndex = 0;
 
         // === methods === //
         public void RemoveAllListeners()
@@ -42,8 +43,8 @@ namespace Momo.View.SQLite
         }
 
         /// <summary>
-        /// The row is redrawn only when a different array instance is passed. If the same array
-        /// comes back with a new index or selection, nothing changes, including the highlight.
+        /// The row is redrawn only when a different array instance, index or selection is passed.
+        /// If the same array comes back with the same index and selection, nothing changes.
         /// </summary>
         public void UpdateView(int index_, object[] row_, int count_ = 0, int selectedRowIndex_ = 0)
         {
@@ -51,12 +52,13 @@ namespace Momo.View.SQLite
             {
                 return;
             }
-            if (row_ == _cacheModel)
+            if (row_ == _cacheModel && index_ == _index && selectedRowIndex_ == _selectedRowIndex)
             {
                 return;
             }
             _index = index_;
             _cacheModel = row_;
+            _selectedRowIndex = selectedRowIndex_;
 
             string s = string.Empty;
             // Only string cells are shown; cells of other types are skipped. count_ must not be
