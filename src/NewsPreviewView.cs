@@ -129,16 +129,20 @@ public class NewsPreviewView : MonoBehaviour {
                     texture.gameObject.SetActive(true);
                     texture.gameObject.name = string.Format("{0}texture", _count++);
 
-                    _nodeCount++;
+                    var src = node_.GetAttributeValue("src", null);
+                    if (src != null)
+                    {
+                        _nodeCount++;
 
-                    DowloadImage(node_.Attributes["src"].Value, texture, OnCompleteCreateView);
+                        DowloadImage(src, texture, OnCompleteCreateView);
+                    }
                 }
                 break;
 
             // A link attaches to the most recent image button, then clears it, so each image takes
             // at most one link.
             case "a":
-                if (_lastBtn != null)
+                if (_lastBtn != null && node_.Attributes["href"] != null)
                 {
                     EventDelegate.Add(_lastBtn.onClick, new EventDelegate(
                                           (() => OnClickBanner(node_.Attributes["href"].Value))
@@ -151,7 +155,7 @@ public class NewsPreviewView : MonoBehaviour {
             case "span":
                 // Rewrites the span as NGUI colour markup, e.g. class "clr_red" gives
                 // "[ff0000]text[-]".
-                node_.InnerHtml = string.Format("[{0}]{1}[-]", ToColor(node_.Attributes["class"].Value), node_.InnerText);
+                node_.InnerHtml = string.Format("[{0}]{1}[-]", ToColor(node_.GetAttributeValue("class", string.Empty)), node_.InnerText);
 
                 if (isSingleNode_) {
                     CreateLabelView(parentT_, node_.InnerText);
@@ -242,10 +246,14 @@ public class NewsPreviewView : MonoBehaviour {
         var serverRequest = ServerRequest.Create(FenvaTo.GameConfig.ServerDomain + file, FenvaTo.ServerRequest.ResponseType.Texture);
 				serverRequest.SuccessRequestEvent += ((FenvaTo.ServerRequest.IServerRequest request, object response) => {
 					Texture2D texture2D = response as Texture2D;
-					// A failed or non-texture response never calls the action, so the pending
-					// count stays above zero.
+					// A non-texture response still calls the action, so the pending count can
+					// reach zero.
 					if (texture2D == null)
 					{
+						if (action != null)
+						{
+							action();
+						}
 						return;
 					}
 					uiTexutre.mainTexture = texture2D;
@@ -259,6 +267,10 @@ public class NewsPreviewView : MonoBehaviour {
 				});
 				serverRequest.FailRequestEvent += ((FenvaTo.ServerRequest.IServerRequest request, string reason) => {
 					Debug.Log("Event Banner Download (" + file + ") Failed : " + reason);
+					if (action != null)
+					{
+						action();
+					}
 				});
 				StartCoroutine(serverRequest.Request(null));
     }
