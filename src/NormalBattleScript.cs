@@ -65,8 +65,9 @@ public class NormalBattleScript : MonoBehaviour {
 			
 			FenvaTo.GameUnit ld_unit = (load_idx == 0) ? unit : unit.prey;
 			// Allies always go to slot 0 and the opponent to slot 1, whichever side attacked. If
-			// both units are on the same team, slot 1 is left null.
+			// both units are on the same team, the second one takes the remaining slot.
 			int _idx = ld_unit.team == OCC_TYPE.ALLY ? 0 : 1;
+			if (m_response.forces[_idx] != null) _idx = 1 - _idx;
 			
 			m_response.forces[_idx] = new NormalBattleForcesData();
 			
