@@ -306,7 +306,7 @@ namespace NorviVel.Event
 
             self.AddOnValueChangeEvent(v =>
             {
-                if (skipCount > skip)
+                if (skipCount >= skip)
                 {
                     result.Value = v;
                 }
@@ -325,7 +325,7 @@ namespace NorviVel.Event
             {
                 if (!isStart)
                 {
-                    isStart = selector(v);
+                    isStart = !selector(v);
                 }
                 if(isStart)
                 {
@@ -343,7 +343,7 @@ namespace NorviVel.Event
 
             self.AddOnValueChangeEvent(v =>
             {
-                if (takeCount <= take)
+                if (takeCount < take)
                 {
                     result.Value = v;
                 }
@@ -362,7 +362,7 @@ namespace NorviVel.Event
             {
                 if (!isFinish)
                 {
-                    isFinish = selector(v);
+                    isFinish = !selector(v);
                 }
                 if(!isFinish)
                 {
