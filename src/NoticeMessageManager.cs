@@ -125,13 +125,13 @@ public class NoticeMessageManager : Evmelio.View.BaseNGUIView
     /// <param name="model_">Model.</param>
     public override void UpdateView(object model_)
     {
-        // The first call wins and every later call returns at once, so a newer Index response
-        // never replaces the notices already cycling.
+        // The first call with an Index model wins and every later call returns at once, so a newer
+        // Index response never replaces the notices already cycling.
         if ( isGetIndexResp ) {
             return;
         }
 
-        isGetIndexResp = true;
+        isGetIndexResp = model_ is Evmelio.Api.User.Index;
 
         Evmelio.Api.User.Index res = model_ as Evmelio.Api.User.Index;
 
