@@ -312,6 +312,7 @@ public class NowLoadingPopup : AbstractPopup
         // ロード画面が出ているのにタイムアウトになってしまったときはそのままエラー。
         if (this.isShowing) {
             this.countdownLabelTweener.PlayReverse();
+            this.timeoutEvent.Invoke();
 
             // On the Login scene the error callback also dismisses the loading screen.
             if(Application.loadedLevelName == "Login") {
