@@ -579,7 +579,9 @@ public class ObjectMS {
 		}
 
 		string[][] strList = ParseMetaData( metaInfo );
-		AddMetaCache( hashMetaId, metaInfo, dynamicAssetDictionary, strList, animationType );
+		if( !_MetaCache.ContainsKey( hashMetaId ) ) {
+			AddMetaCache( hashMetaId, metaInfo, dynamicAssetDictionary, strList, animationType );
+		}
 		SetMetaInfo( strList );
 	}
 
