@@ -77,9 +77,10 @@ public class ObjectPoolManager : SingletonMonoBehaviour<ObjectPoolManager>
 	
 	public static void Despawn(int key, Transform trans)
 	{
-		// ActiveDic is not touched here. AllModelDisable clears each active list itself after
-		// returning its transforms.
+		// The transform is removed from ActiveDic here. AllModelDisable also clears each active
+		// list itself after returning its transforms.
 		trans.parent = PoolT;
+		ActiveDic[key].Remove(trans);
 		TransformCache[key].Add(trans);
 	}
 	
@@ -90,7 +91,7 @@ public class ObjectPoolManager : SingletonMonoBehaviour<ObjectPoolManager>
 			int key = pair.Key;
 			List<Transform> val = pair.Value;
 			
-			foreach(Transform t in val)
+			foreach(Transform t in val.ToArray())
 			{
 				Despawn(key, t);
 			}
