@@ -12,7 +12,7 @@ public class ObjectPreLoadManager : MonoBehaviour
 
 	/// <summary>
 	/// Readiness flags. Models are keyed by positionInt and steps by sequence index. Entries are
-	/// only ever added as true and are never cleared here.
+	/// only ever added as true; step flags are cleared when a new sequence starts.
 	/// </summary>
 	private static Dictionary<int, bool>	isModelReady	= new Dictionary<int, bool>();
 	private static Dictionary<int, bool>	isSequenceReady	= new Dictionary<int, bool>();
@@ -33,6 +33,7 @@ public class ObjectPreLoadManager : MonoBehaviour
 	public static void InitSequence(IList sequenceList)
 	{
 		_sequenceIndex = 0;
+		isSequenceReady.Clear();
 		_localSequenceList = sequenceList;
 		// Started by name so SkipSequence can stop it with StopCoroutine(string).
 		instance.StartCoroutine("RunSequence");
