@@ -69,7 +69,7 @@ public class OpeningSceneManager : MonoBehaviour
 	private void finalize()
 	{
 		// Clearing is_fix first stops repeated clicks from sending more requests; after a server
-		// failure nothing sets it again.
+		// failure it is set again so a later click retries.
 		this.is_fix = false;
 
 		ServerRequestJson sceneRequest = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + "/api/tutorial/start/next/Opening", ResponseType.Text, 0,30.0f, true);
@@ -89,11 +89,13 @@ public class OpeningSceneManager : MonoBehaviour
 			{
 				string error_message_s = error_scene["error_message"] as string;
 				Debug.Log("OpeningSceneManager : Error Code : " + error_code_scene + " ErrorMessage : " + error_message_s );
+				this.is_fix = true;
 			}
 		};
 		sceneRequest.FailRequestEvent += (request, reason) =>
 		{
 			Debug.Log("OpeningSceneManager : Communication Failed! Reason : " + reason);
+			this.is_fix = true;
 		};
 		StartCoroutine(sceneRequest.Request());
 	}
