@@ -394,14 +394,17 @@ public class PilotSelectDialog : MonoBehaviour {
 
                 UILabel totalCostLabel = statusWindowTransform.Find("TotalCost").GetComponent<UILabel>();
 				// The breakdown is shown only when pilot_cost is present and not "0". The
-				// int.Parse below still needs pilot_cost to be present.
+				// int.Parse below runs only when pilot_cost is present.
 				if(unit["pilot_cost"] != null && !unit["pilot_cost"].ToString().Equals("0")){
                     totalCostLabel.text = string.Format("{0}", unit["total_cost"]) + "(" + string.Format("{0}", unit["ms_cost"]) + "+" + string.Format("{0}", unit["pilot_cost"]) + ")";
 				}else{
 					totalCostLabel.text = unit["total_cost"].ToString();
 				}
                 this.ms_cost = int.Parse(unit["ms_cost"].ToString());
-                this.pilot_cost = int.Parse(unit["pilot_cost"].ToString());
+                if (unit["pilot_cost"] != null)
+                {
+                    this.pilot_cost = int.Parse(unit["pilot_cost"].ToString());
+                }
 
                 statusWindowTransform.Find("Movement").GetComponent<UILabel>().text = string.Format("{0}", unit["movement"]);
                 statusWindowTransform.Find("MSFrame/Type").GetComponent<UISprite>().spriteName = ImageUtil.GetSpriteNameByRangeType(unit["ms_type"].ToString());
