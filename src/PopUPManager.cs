@@ -41,6 +41,7 @@ public class PopUPManager : MonoBehaviour {
 	
 
 	private IEnumerator LoadBgImages() {
+		SettingPopupModeAnimation popup = settingPopup;
 		
 		// Overwrites the stored available list only when the set of paths changed, keeping
 		// PlayerPrefs writes to a minimum.
@@ -58,6 +59,9 @@ public class PopUPManager : MonoBehaviour {
 			                         typeof(Texture), 
 				(downloadObject, info) => {
 					//----ロード完了時のコールバック----
+					if (popup == null) {
+						return;
+					}
 					if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK) {
 						Debug.LogError ("---------- LoadMetaData_CallBack error ----------");
 						Debug.LogError ("    statusCode:" + info.statusCode);
@@ -70,12 +74,12 @@ public class PopUPManager : MonoBehaviour {
 				
 				
 				            		Texture thumbnail = downloadObject as Texture;
-			            		Background bgThumbnail = Instantiate<Background>(settingPopup.BgThumbnail);
+			            		Background bgThumbnail = Instantiate<Background>(popup.BgThumbnail);
 			            		bgThumbnail.name = bgData.name;
 			            		bgThumbnail.thumbnailLoadingPass =  bgData.thumbnailLoadingPass;
 			            		bgThumbnail.backgroundLoadingPass = bgData.backgroundLoadingPass;
 			            		bgThumbnail.gameObject.GetComponent<UITexture>().mainTexture = thumbnail;
-			            		bgThumbnail.transform.parent = settingPopup.FieldWrap.transform;
+			            		bgThumbnail.transform.parent = popup.FieldWrap.transform;
 			            		bgThumbnail.transform.localScale = new Vector3(1f,1f,1f);
 			            		// Thumbnails sit 300 units apart along X in load order, e.g. third
 			            		// one at 600.
@@ -87,20 +91,26 @@ public class PopUPManager : MonoBehaviour {
 			            		} else {
 			            			bgThumbnail.NewPop.SetActive(true);
 			            		}
-			            		settingPopup.BgThumbnailList.Add(bgThumbnail);
+			            		popup.BgThumbnailList.Add(bgThumbnail);
 			            		Xpos += 300;
 						},
 				null,
 				null,
 				"Dummy/Battle/texture_dummy"
 			);
+			if (popup == null) {
+				yield break;
+			}
 		
 		}
 		// Runs after every thumbnail is placed so centering can find the last-viewed one among
 		// them.
-		settingPopup.FieldCenterOnChild.onCenter = FieldSelect;
+		popup.FieldCenterOnChild.onCenter = FieldSelect;
 		//----最後に見たFieldを指定する----
-		settingPopup.FieldCenterOnChild.CenterOn(GetFirstField(settingPopup.BgThumbnailList,PlayerPrefs.GetString("LastFieldName")));
+		Transform firstField = GetFirstField(popup.BgThumbnailList,PlayerPrefs.GetString("LastFieldName"));
+		if (firstField != null) {
+			popup.FieldCenterOnChild.CenterOn(firstField);
+		}
 	}
 	
 	private void PushLeftFiledSelectButton() {
@@ -113,7 +123,10 @@ public class PopUPManager : MonoBehaviour {
 		
 		// Steps from the stored last field, not from what is centered now, so it depends on
 		// LastFieldName being kept current.
-		settingPopup.FieldCenterOnChild.CenterOn(GetLeftTranceform(settingPopup.BgThumbnailList,SaveBgData.GetLastField()));
+		Transform target = GetLeftTranceform(settingPopup.BgThumbnailList,SaveBgData.GetLastField());
+		if (target != null) {
+			settingPopup.FieldCenterOnChild.CenterOn(target);
+		}
 	}
 	
 	private void PushRightFiledSelectButton() {
@@ -122,11 +135,14 @@ public class PopUPManager : MonoBehaviour {
 			return;
 		}
 		
-		settingPopup.FieldCenterOnChild.CenterOn(GetRightTranceform(settingPopup.BgThumbnailList,SaveBgData.GetLastField()));
+		Transform target = GetRightTranceform(settingPopup.BgThumbnailList,SaveBgData.GetLastField());
+		if (target != null) {
+			settingPopup.FieldCenterOnChild.CenterOn(target);
+		}
 	}
 	
 	/// <summary>
-	/// Clamps at the ends: on the last item it returns that same item. Throws if no item matches
+	/// Clamps at the ends: on the last item it returns that same item. Returns null if no item matches
 	/// name.
 	/// </summary>
 	public Transform GetRightTranceform(List<Background> bgList, string name) {
@@ -141,6 +157,9 @@ public class PopUPManager : MonoBehaviour {
 					returnBG = bgList[i];
 				}
 			}
+		}
+		if (returnBG == null) {
+			return null;
 		}
 			
 
@@ -163,13 +182,16 @@ public class PopUPManager : MonoBehaviour {
 				}
 			}
 		}
+		if (returnBG == null) {
+			return null;
+		}
 		
 		return returnBG.gameObject.transform;
 	}
 	
 	/// <summary>
-	/// If several entries share the path the last one wins; throws when none match, e.g. an empty
-	/// LastFieldName.
+	/// If several entries share the path the last one wins; returns null when none match, e.g. an
+	/// empty LastFieldName.
 	/// </summary>
 	private Transform GetFirstField(List<Background> bgList, string name) {
 		
@@ -181,6 +203,9 @@ public class PopUPManager : MonoBehaviour {
 			}
 		}
 		
+		if (returnBG == null) {
+			return null;
+		}
 		settingPopup.FieldName.text = returnBG.name;
 		return returnBG.gameObject.transform;
 	}
