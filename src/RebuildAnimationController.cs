@@ -113,8 +113,8 @@ public class RebuildAnimationController : MonoBehaviour
         CallbackAnimationEnded = callback;
         MSData = data;
 
-        // The loading overlay is dismissed only inside the success callback, so a failed image
-        // load leaves it showing.
+        // The loading overlay is dismissed inside the success callback, or when the image load
+        // fails.
         Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab");
         StartCoroutine(LoadMSTexture(() =>
         {
@@ -198,6 +198,11 @@ public class RebuildAnimationController : MonoBehaviour
         req.FailRequestEvent += (FenvaTo.ServerRequest.IServerRequest request, string reason) =>
         {
             Debug.Log("Error " + reason);
+            Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
+            if (CallbackAnimationEnded != null)
+            {
+                CallbackAnimationEnded();
+            }
         };
         StartCoroutine(req.Request());
     }
