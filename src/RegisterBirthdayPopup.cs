@@ -46,23 +46,19 @@ public class RegisterBirthdayPopup : MonoBehaviour {
     /// </summary>
     private void RefreshDateValue()
     {
-        if (int.TryParse(yearInput.label.text, out _yearValue))
-        {
-             _yearValue = Mathf.Clamp(_yearValue, MIN_YEAR, MAX_YEAR);
-             yearInput.label.text = _yearValue.ToString();
-             yearInput.value = _yearValue.ToString();
-        }
+        int.TryParse(yearInput.label.text, out _yearValue);
+        _yearValue = Mathf.Clamp(_yearValue, MIN_YEAR, MAX_YEAR);
+        yearInput.label.text = _yearValue.ToString();
+        yearInput.value = _yearValue.ToString();
 
-        if (int.TryParse(monthInput.label.text, out _monthValue))
-        {
-            _monthValue = Mathf.Clamp(_monthValue, MIN_MON, MAX_MON);
-            monthInput.label.text = _monthValue.ToString();
-            monthInput.value = _monthValue.ToString();
-        }
+        int.TryParse(monthInput.label.text, out _monthValue);
+        _monthValue = Mathf.Clamp(_monthValue, MIN_MON, MAX_MON);
+        monthInput.label.text = _monthValue.ToString();
+        monthInput.value = _monthValue.ToString();
 
         string currentDayString = dayInput.label.text;
-        // When a TryParse fails, it writes 0 into the out field. A year or month of 0 makes
-        // DaysInMonth throw here.
+        // When a TryParse fails, it writes 0 into the out field; the clamp above raises a year or
+        // month of 0 to its minimum, so DaysInMonth receives a valid date here.
         int currenMonthDayCount = DateTime.DaysInMonth(_yearValue, _monthValue);
         if (int.TryParse(currentDayString, out _dayValue))
         {
