@@ -84,8 +84,8 @@ public class RelativeCollider : MonoBehaviour
 	{
 		_collider = GetComponent<BoxCollider>();
 		
-		// A new trigger BoxCollider is added only when the object has no collider of any kind.
-		if (GetComponent<Collider>() == null) {
+		// A new trigger BoxCollider is added only when the object has no BoxCollider.
+		if (_collider == null) {
 			_collider = gameObject.AddComponent<BoxCollider>();
 			_collider.isTrigger = true;
 		}
