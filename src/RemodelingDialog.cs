@@ -215,7 +215,9 @@ public class RemodelingDialog : MonoBehaviour{
 		if (unit.skills.Length > 0)
 		{
 			int skillCount = 0;
+			int normalCount = 0;
 			foreach (var ary in unit.skills) {
+				skillCount = normalCount;
 				if(ary.skill_type!=0)
 				{
 					skillCount = 0;
@@ -227,6 +229,10 @@ public class RemodelingDialog : MonoBehaviour{
 							break;
 						}
 						skillCount++;
+					}
+					if(skillCount>=max_skill)
+					{
+						continue;
 					}
 				}
 
@@ -258,7 +264,7 @@ public class RemodelingDialog : MonoBehaviour{
 
 				if(ary.skill_type==0)
 				{
-					skillCount++;
+					normalCount++;
 				}
 			}
 		}
