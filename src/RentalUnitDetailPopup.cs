@@ -158,7 +158,17 @@ public class RentalUnitDetailPopup : MonoBehaviour
         Dictionary<string, object> ms_params = new Dictionary<string, object>();
         ms_params.Add("unit_id", dockUnitIcon_.unitId);
         Dictionary<string, object> pilot_params = new Dictionary<string, object>();
-        pilot_params.Add("pilot_id", dockUnitIcon_.unitData[ "pilot_id" ]);
+        // The unit's pilot_id is the pilot's user_unit_id. The image needs the pilot's master unit_id.
+        object pilotImageId = dockUnitIcon_.unitData[ "pilot_id" ];
+        foreach (IDictionary pilot in DockResponseManager.pilots)
+        {
+            if (pilot["user_unit_id"].ToString() == string.Format("{0}", pilotImageId))
+            {
+                pilotImageId = pilot["unit_id"];
+                break;
+            }
+        }
+        pilot_params.Add("pilot_id", pilotImageId);
         dockImage.SetDataFromJson(ms_params, _goMSImage, DockImage.For.MS);
         dockImage.SetDataFromJson(pilot_params, _goPilotImage, DockImage.For.PILOT);
 
