@@ -647,7 +647,7 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
 
 			yield return 0;
 			yield return new WaitForEndOfFrame (); // 重要
-			tex.ReadPixels (new Rect (0, 0, Screen.width, Screen.height), 0, 0);
+			tex.ReadPixels (new Rect (0, 0, tex.width, tex.height), 0, 0);
 
 			// Builds the path itself instead of using filePath. Both strings have to stay the
 			// same.
@@ -664,8 +664,7 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
 
 				// 5Mb以下であれば終了
 				if (filaInfo.Length > 1024 * 1024 * 5) {
-					tex.width = tex.width / 2;
-					tex.height = tex.height / 2;
+					tex.Resize (tex.width / 2, tex.height / 2);
 					captureFlag = false;
 				} else {
 					captureFlag = true;
@@ -674,14 +673,16 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
 		}
 		yield return 0;
 		//Android対応
-		AndroidJavaClass player = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = player.GetStatic<AndroidJavaObject> ("currentActivity");
-		AndroidJavaObject context = activity.Call<AndroidJavaObject> ("getApplicationContext");
-		using (AndroidJavaClass movePhotoDCIM = new AndroidJavaClass ("com.photo.MovePhotoDCIM")) {
-			movePhotoDCIM.CallStatic ("WriteImageToDCIM", new object[] {
-				filePath,
-				context
-			});
+		if (Application.platform == RuntimePlatform.Android) {
+			AndroidJavaClass player = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject activity = player.GetStatic<AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject context = activity.Call<AndroidJavaObject> ("getApplicationContext");
+			using (AndroidJavaClass movePhotoDCIM = new AndroidJavaClass ("com.photo.MovePhotoDCIM")) {
+				movePhotoDCIM.CallStatic ("WriteImageToDCIM", new object[] {
+					filePath,
+					context
+				});
+			}
 		}
 		StartCoroutine (WaitCreateFile ());
 	}
@@ -730,6 +731,9 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
 		// エラーで無ければ
 		if (response_.error.error_code != 0 && !System.String.IsNullOrEmpty (response_.error.error_message)) {
 			Debug.LogError ("コンテスト開催情報取得 error");
+			CreateControllerDialog ("エラーが発生しました。");
+			ERROREnd ();
+			EndSNSPopup ();
 		} else if (!System.String.IsNullOrEmpty (result.phrase_text)) {
 			commentPhrase = result.phrase_text;
 			// Any value other than 0 for contest_is_held counts as a contest being held.
@@ -739,6 +743,10 @@ public class SNSController : Evmelio.Common.SingletonMonoBehaviour<SNSController
                 contestTitle = result.contest.name;
             }
 			this.ViewerContestPostPopup ( isContestMode );
+		} else {
+			CreateControllerDialog ("エラーが発生しました。");
+			ERROREnd ();
+			EndSNSPopup ();
 		}
 	}
 

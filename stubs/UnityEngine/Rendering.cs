@@ -13,7 +13,7 @@ namespace UnityEngine
 
 		public int height { get { return heightValue; } set { Resize (widthValue, value); } }
 
-		internal virtual void Resize (int w, int h) { widthValue = w; heightValue = h; }
+		public virtual void Resize (int w, int h) { widthValue = w; heightValue = h; }
 	}
 
 	// Pixels are kept for real (read, written, packed, encoded); nothing is uploaded to a GPU.
@@ -30,7 +30,7 @@ namespace UnityEngine
 
 		internal Texture2D () : this (2, 2) { }
 
-		internal override void Resize (int w, int h)
+		public override void Resize (int w, int h)
 		{
 			widthValue = w;
 			heightValue = h;
