@@ -312,7 +312,7 @@ public class Sequence_attack : SequenceBase
             if (OptionScript.CurrentBattle3dAnimationState == OptionScript.Battle3dAnimationState.Full)
             {
                 AssetManager.AssetBundlePreLoadObject(
-                    targetMS.getModelAnimationList(0),
+                    targetMS.getModelAnimationList(targetMS.isFriend ? 0 : 1),
                     AssetManager.AssetBundleNameToVersion(targetMS.getModelAnimationList(targetMS.isFriend ? 0 : 1)),
                     "Animation",
                     "Dummy/Battle/animation_dummy"
