@@ -238,12 +238,12 @@ public class SortManager : MonoBehaviour {
 			else if (labelSortNameArr[num].ToString() == "攻撃優先") 
 			{
 				// 攻撃優先
-				PlayerPrefs.SetInt(Application.loadedLevelName + "MsInfoInt", 9);
+				PlayerPrefs.SetInt(Application.loadedLevelName + "MsInfoInt", Application.loadedLevelName == "DockPartySetting" ? 9 : 0);
 			} 
 			else if (labelSortNameArr[num].ToString() == "防衛優先") 
 			{
 				// 防衛優先
-				PlayerPrefs.SetInt(Application.loadedLevelName + "MsInfoInt", 10);
+				PlayerPrefs.SetInt(Application.loadedLevelName + "MsInfoInt", Application.loadedLevelName == "DockPartySetting" ? 10 : 0);
 			}
 			else
 			{
