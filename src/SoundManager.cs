@@ -196,6 +196,7 @@ public class SoundManager
 		{
 			_currentBGM.Stop();
 		}
+		_currentBGM = null;
 	}
 
 	/// <summary>
