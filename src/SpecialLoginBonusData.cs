@@ -103,7 +103,7 @@ public class SpecialLoginBonusData : MonoBehaviour
 
     /// <summary>
     /// Each section must be present and non-empty, and stamp_index must parse to zero or more. Only
-    /// null input and a missing next_scene stop the checks early; other failures are recorded and
+    /// null or non-object input and a missing next_scene stop the checks early; other failures are recorded and
     /// checking goes on.
     /// </summary>
     private void ValidationCheck(string jsonData)
@@ -117,6 +117,11 @@ public class SpecialLoginBonusData : MonoBehaviour
 
         //データの格納
         IDictionary dict = MiniJSON.Json.Deserialize(jsonData) as IDictionary;
+        if (dict == null)
+        {
+            data.isInvalid = true;
+            return;
+        }
 
         //エラー
         if(dict.Contains("error")) {
