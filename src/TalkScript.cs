@@ -150,6 +150,10 @@ public class TalkScript : MonoBehaviour {
 
 						is_start_speech = false;
 				} else {
+						// 立ち絵の退場演出中は進めない
+						if (list.Count > 0) {
+								return;
+						}
 						// 次のトークへ
 						if (now_window < window_num - 1) {
 								++now_window;
