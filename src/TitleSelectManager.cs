@@ -9,6 +9,7 @@ public class TitleSelectManager : MonoBehaviour
 {
     public GameObject TitleSelectPrefab;
     private GameObject TitleSelectScene;
+    private GameObject m_TitleSelectAsset;
     public GameObject BriefingPrefab;
     public GameObject BriefingScene;
     public GameObject ButtonPrefab;
@@ -36,6 +37,7 @@ public class TitleSelectManager : MonoBehaviour
         // it there.
         SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
         m_instance = this;
+        m_TitleSelectAsset = TitleSelectPrefab;
     }
 
     IEnumerator Start()
@@ -65,8 +67,7 @@ public class TitleSelectManager : MonoBehaviour
                 TitleSelectScene.transform.localPosition = new Vector3(0, 0, 0);
                 TitleSelectScene.transform.localScale = new Vector3(1, 1, 1);
                 // From here on TitleSelectPrefab points at the live scene instance, not the asset.
-                // Later Instantiate calls and the position reads in ToBriefing and SetNewMission
-                // use this object.
+                // The position reads in ToBriefing and SetNewMission use this object.
                 TitleSelectPrefab = TitleSelectScene;
                 SelectButton = (GameObject)Instantiate(ButtonPrefab);
                 SelectRaidButton = (GameObject)Instantiate(ButtonRaidPrefab);
@@ -99,7 +100,8 @@ public class TitleSelectManager : MonoBehaviour
 
     public void ToTitleSelect()
     {
-        TitleSelectScene = (GameObject)Instantiate(TitleSelectPrefab);
+        TitleSelectScene = (GameObject)Instantiate(m_TitleSelectAsset);
+        TitleSelectPrefab = TitleSelectScene;
         TitleSelectScene.transform.parent = UIRoot;
         TitleSelectScene.transform.localPosition = new Vector3(0, 0, 0);
         TitleSelectScene.transform.localScale = new Vector3(1, 1, 1);
