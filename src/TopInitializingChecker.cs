@@ -29,8 +29,7 @@ public class TopInitializingChecker : SingletonBehaviour<TopInitializingChecker>
 
         progressBar.QueueingCompleteEvent += OnComplete;
 
-        // On a queue failure the retry button re-runs OnComplete instead of the download, so the
-        // next scene opens anyway.
+        // On a queue failure the retry button restarts the download.
         progressBar.QueueingFailEvent += ((ServerRequestPool pool) =>
         {
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
@@ -81,7 +80,8 @@ public class TopInitializingChecker : SingletonBehaviour<TopInitializingChecker>
     void RetryAssetBundleReload() {
         wwwErrorObjectButton.onClick.Clear();
         wwwErrorObject.SetActive(false);
-        OnComplete();
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
+        StartCoroutine("DownloadAssetBundle");
     }
 
     IEnumerator DownloadAssetBundle()
