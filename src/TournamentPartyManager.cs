@@ -280,7 +280,7 @@ public class TournamentPartyManager : MissionPartyManager
 		ResetSlots ();
 
 		var partyIndex = 0;
-		foreach (IDictionary o in DockResponseManager.party) {
+		foreach (IDictionary o in DockResponseManager.tournament_parties) {
 			SetPartyLeaderUnitIdStr (partyIndex, o ["leader_unit"].ToString ());
 			partyIndex++;
 		}
