@@ -323,6 +323,7 @@ public class TournamentSceneManager : AbstractSceneController
 		_state = State.BEST32;
 		// Switching to best-32 always starts again at block 1.
 		_block = 1;
+		SetBlockInfo();
 		Setup();
 	}
 
