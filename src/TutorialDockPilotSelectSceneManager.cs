@@ -27,6 +27,8 @@ public class TutorialDockPilotSelectSceneManager : AbstractDockSceneController
     public IDictionary up_unit;
     IList OriginalUnits;
     IList OriginalPilots;
+    IDictionary OriginalUser;
+    IList OriginalParty;
     public List<IDictionary> units_db = new List<IDictionary>();
     public List<IDictionary> pilots_db = new List<IDictionary>();
 
@@ -112,9 +114,10 @@ public class TutorialDockPilotSelectSceneManager : AbstractDockSceneController
     {
         // ユーザー情報を書き戻し
         DockResponseManager.units = OriginalUnits;
-        // Only units and pilots are restored; user and party keep the sample values set during
-        // setup.
+        // Units, pilots, user and party are all restored to the values captured during setup.
         DockResponseManager.pilots = OriginalPilots;
+        DockResponseManager.user = OriginalUser;
+        DockResponseManager.party = OriginalParty;
     }
 
     /**
@@ -133,6 +136,8 @@ public class TutorialDockPilotSelectSceneManager : AbstractDockSceneController
         // The originals must be captured before the overwrite below, or OnDestroy would write the
         // sample lists back.
         OriginalPilots = DockResponseManager.pilots;
+        OriginalUser = DockResponseManager.user;
+        OriginalParty = DockResponseManager.party;
 
         DockResponseManager.user = infodatas["user"] as IDictionary;
         // アイコンとパイロットの取得設定と個別情報ダイアログの管理点を修正
