@@ -113,9 +113,8 @@ public class TutorialSceneMissionScript : SceneMissionScript
 			
 			if (EffectSymbolCount > 0)
 			{
-				// Indices 0 to 3 are always written, so any force with one to three effect symbols
-				// throws IndexOutOfRangeException here.
-				force.effect_rate = new string[EffectSymbolCount];
+				// Indices 0 to 3 are always written, so the array holds at least four entries.
+				force.effect_rate = new string[Mathf.Max(EffectSymbolCount, 4)];
 				force.effect_rate[0] = force.strength_rate.ToString();
 				force.effect_rate[1] = force.life_rate.ToString();
 				force.effect_rate[2] = force.move_increase.ToString();
