@@ -748,7 +748,7 @@ public class TutorialTalkScript : TalkScript {
 		TutorialInduceCamera induceCameraScript = Instantiate(this.tutorialCameraPrefab) as TutorialInduceCamera;
 		induceCameraScript.originButtonParent = buttonInduced.transform.parent;
 		induceCameraScript.induceButton = buttonInduced;
-		induceCameraScript.induceButton.gameObject.layer = induceCameraScript.induceButton.transform.parent.gameObject.layer;
+		induceCameraScript.induceButton.gameObject.layer = induceCameraScript.induceRootGameObject.layer;
 		StartCoroutine(this.RerenderGameObject(induceCameraScript.induceButton.gameObject));
 
 		// The widget depth is saved before the sprites below raise it to 9 and 10, because
@@ -764,8 +764,8 @@ public class TutorialTalkScript : TalkScript {
 				sprite.depth = 9;
 			}
 		}
-		// Reparenting happens after the layer and depth are recorded and read from the original
-		// parent; ResetChanged moves the button back to originButtonParent and takes the layer
+		// Reparenting happens after the depth is recorded and the layer is taken from the induce
+		// root; ResetChanged moves the button back to originButtonParent and takes the layer
 		// from that parent again.
 		buttonInduced.transform.parent = induceCameraScript.induceRootGameObject.transform;
 
