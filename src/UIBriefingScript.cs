@@ -1026,7 +1026,7 @@ public class UIBriefingScript : MonoBehaviour
             // A state of 0 means the unit cannot sortie at all; the dialog lets the player choose
             // between the formation screen (answer 1) and staying here (answer 2), and Update acts
             // on that answer.
-            if(m_response.sortie[i].state == 0)
+            if(m_response.sortie[i].state == 0 && briefing_scene_state != BriefingSceneState.eErrorMessage_1)
             {/* state=0のMSが含まれていたら、出撃することができない(TITLINEの地形がわからないため選択できないMS) */
                 var dialog_obj = Instantiate(m_dialogPrefab);
                 dialog_obj.OpenMessageBoxDialog("MSに地形適性がありません。\nこのままでは出撃不可能です。\nＭＡＰ戦用編成画面に移動しますか？\n\n", () => {
@@ -1043,7 +1043,8 @@ public class UIBriefingScript : MonoBehaviour
             {/* ただし、一部選択不可のパターンは主任にアンケートをとると地形適性無し MSで出てくるときもするし、そのままでも出撃したいときには、そのままでも出撃できるようにしてあるためそのまま出撃させるようにする。 */
                 // Once a state-0 unit has set eErrorMessage_1, a later state-1 unit opens no
                 // second dialog, so the player sees only the stronger warning.
-                if(briefing_scene_state != BriefingSceneState.eErrorMessage_1)
+                if(briefing_scene_state != BriefingSceneState.eErrorMessage_1 && briefing_scene_state != BriefingSceneState.eErrorMessage_2
+                   && Array.FindIndex(m_response.sortie, 0, sortie_cnt, s => s.state == 0) < 0)
                 {
                     var dialog_obj = Instantiate(m_dialogPrefab);
                     dialog_obj.OpenMessageBoxDialog("一部のMSは地形適性が無いため\n戦闘に参加できません。\nこのまま出撃しますか？\n\n", () => {
@@ -1065,7 +1066,7 @@ public class UIBriefingScript : MonoBehaviour
         }
 
         // BPチェック
-        if( TitleSceneScript.mRaidType > 0 && !HasEnoughBP() )
+        if( briefing_scene_state == BriefingSceneState.eMain && TitleSceneScript.mRaidType > 0 && !HasEnoughBP() )
         {
             MissionItem[] items = m_response.items;
             int itemCount = (items != null) ? items.Length : 0;
@@ -1218,7 +1219,7 @@ public class UIBriefingScript : MonoBehaviour
 
 	/// <summary>
 	/// Sends the create request directly with a form carrying the current API nonce. On success it
-	/// goes to the mission only if the reply contains a nonce; a reply without one does nothing.
+	/// goes to the mission only if the reply contains a nonce; a reply without one shows an error and goes home.
 	/// </summary>
 	public void ToNextForcing()
     {
@@ -1269,6 +1270,18 @@ public class UIBriefingScript : MonoBehaviour
                 }
                 else
                 {
+                    var dialog_obj3 = Instantiate(m_dialogPrefab);
+                    dialog_obj3.OpenMessageBoxDialog (MESSAGE_BP_ERROR, () => {
+                        Destroy (dialog_obj3.gameObject);
+
+                        /* ダイアログでOKを押したらブリーフィングページ自体をはきする。元の画面に戻目。 */
+                        GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().m_prevBackCB = () =>
+                        {
+                            Destroy(TitleSelectManager.Instance.m_TitleBriefingRoot.gameObject);
+                        };
+
+                        GameObject.Find("UpbarRoot(Clone)").GetComponent<UpperBarJSON>().ToHome();
+                    });
                 }
             }
 
