@@ -254,6 +254,7 @@ else
         m_itemExplainText = new string[itemObjects.Length];
 
         // 説明文とアイテム画像を格納.
+        foreach (Transform child in m_scrollGrid.transform) Destroy(child.gameObject);
         m_scrollItems = new GameObject[itemObjects.Length];
 
         for (int i = 0; i < itemObjects.Length; i++)
@@ -264,8 +265,8 @@ else
             // ラベルセット.
             m_confirmlabel.text = m_itemExplainText[m_itemIndex];
 
-            // Entries are added to the grid as children; entries from an earlier open are not
-            // removed here.
+            // Entries are added to the grid as children; entries from an earlier open are
+            // removed before the loop.
             m_scrollItems[i] = (GameObject)Instantiate(m_scrollItemPrefab);
             // 子要素として認識させる.
             m_scrollItems[i].transform.parent = m_scrollGrid.transform;
