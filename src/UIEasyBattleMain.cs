@@ -187,7 +187,7 @@ public class UIEasyBattleMain : MonoBehaviour
                 Object.Destroy(force.gameObject);
             }
             m_forces = null;
-            m_step = 6;
+            m_step = -1;
             break;
         default:
             break;
