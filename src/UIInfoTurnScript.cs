@@ -56,8 +56,8 @@ public class UIInfoTurnScript : MonoBehaviour
 		for (int u = 0; u < units.Count; u++)
 		{
 			GameUnit unit = units[u];
-			// Evaluated before the null check, so a null unit entry throws here.
-			float hpRate = GetForceHpRate(unit);
+			// A null unit entry gets no rate.
+			float hpRate = (unit != null) ? GetForceHpRate(unit) : 0f;
 
 			if(unit != null && unit.Life > 0f)
 			{
@@ -174,7 +174,7 @@ public class UIInfoTurnScript : MonoBehaviour
 	{
 		foreach (GameUnit unit in units)
 		{
-			if (unit.m_forceID == forceId) return unit;
+			if (unit != null && unit.m_forceID == forceId) return unit;
 		}
 		return null;
 	}
