@@ -324,7 +324,7 @@ public class UIResultScript : MonoBehaviour
 			}
 
             // point_bonuses and next_bonus stay null when their key is absent. The raid path
-            // null-checks point_bonuses but reads next_bonus.Length directly.
+            // null-checks both.
             if (jsonDict.Contains("point_bonuses"))
             {
                 IList bonusesJson = jsonDict["point_bonuses"] as IList;
@@ -594,9 +594,8 @@ public class UIResultScript : MonoBehaviour
     }
     private void Initialize()
     {
-        // The error dialog is shown only when there is both a code and a message. A code with an
-        // empty message falls through to the normal flow.
-        if (m_response.error.error_code != 0 && m_response.error.error_message != string.Empty)
+        // The error dialog is shown whenever there is a non-zero error code.
+        if (m_response.error.error_code != 0)
         {
             m_step = RESULT_STEP.STEP_ERROR_MESSAGE;
             dialog_script = GameObject.Instantiate(prefab_error_dialog) as UIDialogScript;
@@ -835,9 +834,9 @@ public class UIResultScript : MonoBehaviour
             var view = NGUITools.AddChild(goRaidBonusIconContainer, pfRaidBonusIconView).GetComponent<RaidBonusItemIconView>();
             view.depth = 110;
             view.makePixelPerfect = true;
-            // next_bonus must be non-null here. It is null when the response had no next_bonus
+            // next_bonus is null when the response had no next_bonus
             // key.
-            if (m_response.next_bonus.Length > 0)
+            if (m_response.next_bonus != null && m_response.next_bonus.Length > 0)
             {
                 view.UpdateView(m_response.next_bonus[0]);
             }
@@ -909,7 +908,7 @@ public class UIResultScript : MonoBehaviour
 
 		string pointName = m_response.event_point.pt_name;
 
-        if (m_response.next_bonus.Length > 0)
+        if (m_response.next_bonus != null && m_response.next_bonus.Length > 0)
         {
             lbRaidNextItemInfo.text = string.Format("{0}x{1}",
                 m_response.next_bonus[0].name,
