@@ -217,12 +217,15 @@ public class UIRewardDetailsWindow : MonoBehaviour
 
         int y = 0;
 
-        // Adds up one widget height per table child, taking widgets in hierarchy order from
-        // GetComponentsInChildren. This order also includes nested widgets, so it need not line up
-        // with the children.
+        // Adds up the height of each table child's own widget, skipping children that have no
+        // widget.
         for (int i = 0; i < dataDisplayTable.transform.childCount; i++)
         {
-            y += widgets[i].height;
+            UIWidget childWidget = dataDisplayTable.transform.GetChild(i).GetComponent<UIWidget>();
+            if (childWidget != null)
+            {
+                y += childWidget.height;
+            }
         }
 
         // Divides by totalBonuses, which is at least 1 here thanks to the early return above.
