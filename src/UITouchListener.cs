@@ -163,7 +163,7 @@ public class UITouchListener : MonoBehaviour
 			tempSprite.transform.parent = lowHit.collider.transform;
 			tempSprite.transform.localScale = Vector3.one * 0.75f;
 			tempSprite.transform.position = lowHit.point;
-			tempSprite.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+			tempSprite.transform.localRotation = Quaternion.identity;
 			tempSprite.GetComponent<UISprite>().color = buttons[0].GetComponentInChildren<UISprite>().color;
 			
 			// The sequence destroys the temporary sprite when it finishes, so each miss leaves
