@@ -61,12 +61,22 @@ public class UITurnOrderItemScript : MonoBehaviour
     {
       textureId = texturePilotId;
     }
+    // Stored before the load starts, so the load's callback can tell whether its ID is still
+    // the one asked for.
+    if (kind == TEX_KIND.TEX_UNIT)
+    {
+      textureUnitId = unitId;
+    }
+    else
+    {
+      texturePilotId = unitId;
+    }
     if (gameObject.activeInHierarchy && textureId != unitId)
     {
       if (kind == TEX_KIND.TEX_UNIT)
       {
         // StopCoroutine with a new iterator matches no running load, so an earlier load may still
-        // finish after this one.
+        // finish after this one; its callback then leaves the texture alone.
         StopCoroutine(LoadBackgroundTexture(kind, transform.Find("ms_thu").GetComponent<UITexture>(), unitId));
         StartCoroutine(LoadBackgroundTexture(kind, transform.Find("ms_thu").GetComponent<UITexture>(), unitId));
       }
@@ -75,15 +85,6 @@ public class UITurnOrderItemScript : MonoBehaviour
         StopCoroutine(LoadBackgroundTexture(kind, transform.Find("Pilot").GetComponent<UITexture>(), unitId));
         StartCoroutine(LoadBackgroundTexture(kind, transform.Find("Pilot").GetComponent<UITexture>(), unitId));
       }
-    }
-		
-    if (kind == TEX_KIND.TEX_UNIT)
-    {
-      textureUnitId = unitId;
-    }
-    else
-    {
-      texturePilotId = unitId;
     }
 	}
 
@@ -123,6 +124,8 @@ public class UITurnOrderItemScript : MonoBehaviour
     UnityEngine.Events.UnityAction<object, ConnectResponceInfo> callback = (obj, info) =>
     {
       Texture2D newTexture = obj as Texture2D;
+      // A load for an ID that is no longer the one asked for does not overwrite the texture.
+      if (textureId != ((kind == TEX_KIND.TEX_UNIT) ? textureUnitId : texturePilotId)) return;
       textureObject.mainTexture = newTexture; 
     };
 
