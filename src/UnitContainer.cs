@@ -723,9 +723,10 @@ public class UnitContainer : MonoBehaviour {
 	        this.unitEffectList.Remove( skillName );
 	    }
 	    
-	    // The icon hides once no effects are left. The rotation timer is not cancelled here.
+	    // The icon hides and the rotation timer stops once no effects are left.
 	    if( this.unitEffectList.Count <= 0 )
 	    {
+	        this.CancelInvoke("RotationStatusIcon");
 	        this.skillSprite.gameObject.SetActive(false);
 	    }
 	}
