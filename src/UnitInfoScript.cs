@@ -133,7 +133,7 @@ public class UnitInfoScript : MonoBehaviour
 		// and the others fill 1, 2, ... in order, so slot count equals the member count.
 		unitData = new GameUnitData[gameUnit.m_forceUnits.Length];
 
-		int child_no = 1;
+		int child_no = Array.Exists( gameUnit.m_forceUnits, u => u.m_unit_id == gameUnit.m_leaderID ) ? 1 : 0;
 		int leader_no = -1;	// リーダーの番号
 		
 		// Always walks all UNIT_MAX tabs so unused tabs get disabled and marked loaded; members
@@ -156,8 +156,8 @@ public class UnitInfoScript : MonoBehaviour
 				// ユニット情報取得
 				GameUnitData unit_data = gameUnit.m_forceUnits[loop_count];
 				
-				// If no member matches the leader id, child numbers start at 1, so slot 0 stays
-				// null and the last member's index reaches Length, past the end of unitData.
+				// If no member matches the leader id, child numbers start at 0, so the first
+				// member takes slot 0.
 				unitData[no] = unit_data;
 
 				now_hp += unit_data.m_life;
