@@ -37,5 +37,27 @@ namespace Game.Tests
 				Assert.Null (trigger.targetMaterials [1].mainTexture);
 			}
 		}
+
+		// A load asked for without a callback still ends, so a later load of the same bundle gets its asset.
+		[Fact]
+		public void ALoadWithoutCallbackEndsSoALaterLoadOfTheSameBundleGetsItsAsset ()
+		{
+			Host.Reset ();
+			AssetManager.ClearCache ();
+			using (var server = new FakeServer ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				server.On ("/bg_c.unity3d", "bundle");
+				var texture = new Texture2D (4, 4);
+				Resources.Supplied ["bg_c.unity3d"] = texture;
+				AssetManager.LoadCacheOrDownLoadObject ("bg_c", 1, typeof (Material));
+				Host.RunUntilIdle (600);
+				object loaded = null;
+				AssetManager.LoadCacheOrDownLoadObject ("bg_c", 1, typeof (Material), (obj, info) => loaded = obj);
+				Host.RunUntilIdle (600);
+
+				Assert.Same (texture, loaded);
+				Resources.Supplied.Remove ("bg_c.unity3d");
+			}
+		}
 	}
 }
