@@ -89,5 +89,31 @@ namespace Game.Tests
 			Assert.Equal ("ミッションでは部隊を動かして敵を倒すよ。", briefing.label_text.text);
 			briefing.openingEnd ();
 		}
+
+		// A finalize that the server refuses after the last line is sent again on the next click.
+		[Fact]
+		public void ARefusedFinalizeAfterTheLastLineIsSentAgainOnTheNextClick ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = server.Url;
+				server.On ("/api/tutorial/start/next/Briefing", "{\"error\":{\"error_code\":1,\"error_message\":\"busy\"},\"next_scene\":\"\"}");
+				GameObject holder = new GameObject ("Briefing", typeof (Animator));
+				holder.SetActive (false);
+				var briefing = TitleTests.Wire (holder.AddComponent<BriefingScene> ());
+				holder.SetActive (true);
+				// The last line of the last image, shown in full, with clicks on as the animator's event leaves them.
+				Wire.Set (briefing, "index", Wire.Get<int> (briefing, "dataCount") - 1);
+				Wire.Set (briefing, "serifIndex", Wire.Get<int> (briefing, "serifLength") - 1);
+				AutoTextInput.is_start_speech = false;
+				briefing.openingEnd ();
+				holder.SendMessage ("OnClick");
+				Host.RunUntilIdle (300);
+				holder.SendMessage ("OnClick");
+				Host.RunUntilIdle (300);
+
+				Assert.Equal (2, server.Requests.Count (r => r.Key == "/api/tutorial/start/next/Briefing"));
+			}
+		}
 	}
 }
