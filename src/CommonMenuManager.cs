@@ -315,14 +315,17 @@ public class CommonMenuManager : MonoBehaviour
         }
         int schemeLen = "gundamaw://".Length;
         string tmp    = url.Substring(schemeLen, url.Length - schemeLen);
-        // A URL with no "?" gives -1 here, and the Substring on the next line then throws.
         int paramPos  = tmp.IndexOf("?");
+        if (paramPos < 0)
+        {
+            paramPos = tmp.Length;
+        }
         string endPoint      = tmp.Substring(0, paramPos);
         string endPointStart = "gundamaw://" + endPoint + "?code=";
         int startLen  = endPointStart.Length;
         // The code is taken from the full url after "?code=". The prefix length is measured
         // against the original string, not tmp.
-        string code   = url.Substring(startLen, url.Length - startLen);
+        string code   = startLen <= url.Length ? url.Substring(startLen, url.Length - startLen) : "";
         string target = "/" + endPoint + "/" + code;
 
         LoadTargetControl.LoadTarget("webview:" + target);
