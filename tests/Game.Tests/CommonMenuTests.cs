@@ -40,5 +40,21 @@ namespace Game.Tests
 			Assert.Equal (new [] { "WebView", "HomeScene", "TitleSelect0618" }, Host.ScenesRequested);
 			ApiManager.SetResponse<Evmelio.Api.User.Index> (null);
 		}
+
+		// A link without a query, like the one in ConnectBUNDAIID's comment, opens its page in the web view.
+		[Fact]
+		public void ALinkWithoutAQueryOpensItsPageInTheWebView ()
+		{
+			Host.Reset ();
+			Wire.LoadingPopup ();
+			var holder = new GameObject ("CommonMenu");
+			holder.SetActive (false);
+			var bar = holder.AddComponent<CommonMenuManagerForAll> ();
+			bar.ConnectBUNDAIID ("gundamaw://mshorizon");
+			Host.RunUntilIdle (100);
+
+			Assert.StartsWith (WebViewController.Host + "/mshorizon/?", WebViewController.LoadingURL);
+			Assert.Equal (new [] { "WebView" }, Host.ScenesRequested);
+		}
 	}
 }
