@@ -230,13 +230,13 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 	}
 
 	private void SetupList () {
+		StatusSetting ();
 		// The awake scene shares this manager but skips the material list and only requests the
 		// awake preview.
 		if (Application.loadedLevelName == "DockMSAwake") {
 			RequestAwake ();
 			return;
 		}
-		StatusSetting ();
 		GameObject manager = GameObject.Find("ListManager");
 
 		UIDraggablePanel2 scrollView = GameObject.Find("UnitScrollView").GetComponent<UIDraggablePanel2>();
