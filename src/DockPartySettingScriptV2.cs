@@ -166,6 +166,8 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 	{		
 		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 		string url = "/api/user/index"; 		//UserInfo
+		int prev_cost_attack = party_cost_attack;
+		int prev_cost_defense = party_cost_defense;
 
 
 		//通信処理（Party情報取得）
@@ -186,7 +188,7 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 		}
 		ServerRequestJson request = ServerRequest.NewJsonRequest(GameConfig.ServerDomain + url, ResponseType.Text);
 		// Loading is dismissed before the error check, so an error response also clears the
-		// overlay. Unlike Awake, no error dialog is shown here.
+		// overlay. An error response shows the error and restores the previous cost limits.
 		request.SuccessRequestEvent += (ServerRequestJson req, IDictionary jsonResponse) => {
 			LoadingManager.Instance.Dismiss();
 
@@ -197,6 +199,10 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
             DockResponseManager.m_response.error.error_code = (int)(long)error["error_code"];
             DockResponseManager.m_response.error.error_message = (string)error["error_message"];
             if(DockResponseManager.m_response.error.error_code != 0 && DockResponseManager.m_response.error.error_message != string.Empty){
+                party_cost_attack = prev_cost_attack;
+                party_cost_defense = prev_cost_defense;
+                PartyCostSetting();
+                ErrorManager.Instance.ShowError(DockResponseManager.m_response.error.error_code, DockResponseManager.m_response.error.error_message, null, string.Empty);
                 return;
             }
 
