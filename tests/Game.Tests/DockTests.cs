@@ -161,6 +161,18 @@ namespace Game.Tests
 				Assert.Equal ("900", attackSum.text);
 				Assert.Equal ("40", cost.text);
 				Assert.Equal ("900", ((IDictionary)DockResponseManager.party_attack [0]) ["power"].ToString ());
+
+				// A cost the server rejects shows its error and keeps the last accepted cost.
+				ErrorTests.ErrorPopupPrefab ();
+				Wire.LoadingPopup ();
+				server.On ("/api/dock/party/attack", "{\"error\":{\"error_code\":101,\"error_message\":\"cost\"}}");
+				screen.GetPartyInfoWithCost ("30");
+				Host.RunUntilIdle (300);
+				screen.PartyCostSetting ();
+
+				NoErrors ();
+				Assert.Contains (UnityEngine.Object.FindObjectsOfType<ErrorPopup> (), p => p.IsShowing);
+				Assert.Equal ("40", cost.text);
 			}
 		}
 	
