@@ -323,6 +323,10 @@ public class DropCheckManager : MonoBehaviour
                                     num++;
                                 }
                             }
+                            if (num > max_skill_slot)
+                            {
+                                continue;
+                            }
                         }
 
                         Transform skill = baseTransform.Find("SkillPanel" + String.Format("{0}", num));
