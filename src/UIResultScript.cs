@@ -1206,7 +1206,9 @@ public class UIResultScript : MonoBehaviour
         GameObject firstClrBonusAnimRoot = transform.Find("ReleaseStage").gameObject;
         Destroy(firstClrBonusAnimRoot, 0.2f);
 
-        StartCoroutine(WaitNextStatus(0.4f, RESULT_STEP.STEP_EVENT_POINT_OPEN));
+        RESULT_STEP nextStep = (TitleSceneScript.mRaidType > 0) ? RESULT_STEP.STEP_RAID_RESULT_OPEN
+            : (m_response.complete_bonuses.Length > 0 ? RESULT_STEP.STEP_COMPLETE_BONUS_OPEN : RESULT_STEP.STEP_EVENT_POINT_OPEN);
+        StartCoroutine(WaitNextStatus(0.4f, nextStep));
     }
 
     private void FinishDropCompletionBonus()
