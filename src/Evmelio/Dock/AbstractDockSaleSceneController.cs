@@ -55,8 +55,8 @@ namespace Evmelio.Dock
             GameObject[] objs = GameObject.FindGameObjectsWithTag("MSListIcon");
             foreach (GameObject obj in objs) {
                 obj.gameObject.transform.Find("ChkFrame").gameObject.SetActive(false);
-                sort_objs.Clear();
             }
+            sort_objs.Clear();
 
             total_price = 0;
             total_select_count = 0;
