@@ -51,6 +51,7 @@ namespace Evmelio.View
         protected float _gridCellWidth;
         protected int _maxUnitCount;
         protected IndexChangeEvent _onIndexChange = new IndexChangeEvent();
+        protected Sequence _showSequence;
         #endregion Private members
 
         #region Public functions
@@ -214,7 +215,7 @@ namespace Evmelio.View
             // starting point.
             _uiWidget.alpha = 0.0f;
 
-            Sequence sequence = DOTween.Sequence()
+            _showSequence = DOTween.Sequence()
                 .Insert(0, DOTween.To(() =>
                 {
                     return _uiWidget.alpha;
@@ -233,6 +234,11 @@ namespace Evmelio.View
 
         public void Hide(float delay_ = 0.0f)
         {
+            if (_showSequence != null)
+            {
+                _showSequence.Kill();
+                _showSequence = null;
+            }
             // Starts from fully opaque. The object stays active once the fade finishes.
             _uiWidget.alpha = 1.0f;
 
