@@ -34,5 +34,26 @@ namespace Game.Tests
 			Assert.Equal (new [] { 0f, 0f, 1f }, shown.Select (v => Wire.Get<UIWidget> (v, "_uiWidget").alpha));
 			Assert.False (shown [1].gameObject.activeSelf);
 		}
+
+		[Fact]
+		public void ARefreshedPilotGroupDropsTheEarlierPortraits ()
+		{
+			Host.Reset ();
+			var index = Evmelio.Api.Utils.DecodeJson<Evmelio.Api.User.Index> ("{\"error\":{\"error_code\":0,\"error_message\":\"\"},"
+				+ "\"force_info\":{\"units\":[{\"unit_id\":1,\"pilot_id\":5},{\"unit_id\":3,\"pilot_id\":7}]}}");
+			var pilot = Wire.Make<PilotView> ();
+			var assets = new GameObject ("assets");
+			assets.SetActive (false);
+			pilot.transform.SetParent (assets.transform);
+			var pilots = Wire.Make<PilotGroupView> ("_pfPilotView", pilot.gameObject);
+
+			pilots.UpdateView (index);
+			Host.RunUntilIdle (60);
+			PilotView[] first = Wire.Get<PilotView[]> (pilots, "_pilotViews");
+			pilots.UpdateView (index);
+			Host.RunUntilIdle (60);
+
+			Assert.True (first.All (v => v == null));
+		}
 	}
 }
