@@ -484,7 +484,7 @@ public class ObjectMS {
         effect_pos_x = int.Parse( mssparam[7] );  // effect_pos_x:ボスエフェクト 出現座標（x軸）
         effect_pos_y = int.Parse( mssparam[8] );  // effect_pos_y:ボスエフェクト 出現座標（y軸）
         arm_type = int.Parse( mssparam[9] );  // arm_type    :アームタイプ（０：腕はずし無し、１：腕あり、２：腕なしのみボス演出あり）
-        effect_rotate = float.Parse( mssparam[10] ); // effect_rotate    :ボスエフェクト 角度
+        effect_rotate = float.Parse( mssparam[10], System.Globalization.CultureInfo.InvariantCulture ); // effect_rotate    :ボスエフェクト 角度
         isRaid = mssparam[11];           // isRaid : レイド判定（0:レイド以外＋ボス演出なし、1:レイド以外＋ボス演出あり、2:レイド）
         hasPilot = mssparam[12];           // hasPilot : パイロット存在判定
         attack_se = int.Parse( mssparam[13] );  // 攻撃時の効果音番号(2桁)
