@@ -22,5 +22,21 @@ namespace Game.Tests
 			GameBoard.CleanUp ();
 			Assert.False (Pool.ContainsKey (7));
 		}
+
+		[Fact]
+		public void ALifeSpanCleanUpKeepsAPoolWhoseModelIsStillOut ()
+		{
+			Host.Reset ();
+			Pool.InitPool (8, new GameObject ("ms"), 2);
+			Transform t = Pool.Spawn (8);
+			t.parent = null;
+			while (Time.unscaledTime <= Pool.MAX_LIFE_SPAN + 1) Host.RunFrame ();
+			Pool.ClearObjectsByLifeSpan ();
+
+			Pool.Despawn (8, t);
+			Assert.Same (Pool.PoolT, t.parent);
+			Assert.Equal (1, Pool.Count (8));
+			GameBoard.CleanUp ();
+		}
 	}
 }
