@@ -22,6 +22,7 @@ namespace Evmelio.Tutorial.StartBonus
         private GameObject newTab;
         [SerializeField]
         private UISprite bonusCharSprite;
+        private Sequence _showSequence;
 
         public AnimationDoneEvent onAnimationDone = new AnimationDoneEvent();
 
@@ -143,8 +144,8 @@ namespace Evmelio.Tutorial.StartBonus
         public void Show(float delay_ = 0)
         {
             _uiWidget.alpha = 0.0f;
-            var seq = DOTween.Sequence();
-            seq.Insert(0.0f, DOTween.To(() => _uiWidget.alpha, (val) =>
+            _showSequence = DOTween.Sequence();
+            _showSequence.Insert(0.0f, DOTween.To(() => _uiWidget.alpha, (val) =>
             {
                 _uiWidget.alpha = val;
             }, 1.0f, 0.2f).SetEase(Ease.OutExpo)).AppendCallback(() =>
@@ -155,6 +156,11 @@ namespace Evmelio.Tutorial.StartBonus
 
         public void Hide(float delay_ = 0)
         {
+            if (_showSequence != null)
+            {
+                _showSequence.Kill();
+                _showSequence = null;
+            }
             _uiWidget.alpha = 1.0f;
             var seq = DOTween.Sequence();
             seq.Insert(0.0f, DOTween.To(() => _uiWidget.alpha, (val) =>
