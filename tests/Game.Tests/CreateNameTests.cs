@@ -59,5 +59,34 @@ namespace Game.Tests
 				Assert.Equal (new [] { "Opening" }, Host.ScenesRequested);
 			}
 		}
+
+		// The tutorial's name screen: when the step after the name change fails, the error panel says so, and its Back
+		// lets the player confirm again.
+		[Fact]
+		public void TutorialNameShowsTheErrorWhenTheNextStepFailsAndCanBeConfirmedAgain ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.ServerDomain = server.Url;
+				GameConfig.AssetBundleDomain = "http://assets.game-server.example";
+				server.On ("/api/user/change_name", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
+				server.On ("/api/tutorial/start/next/CreateName", "{\"error\":{\"error_code\":500,\"error_message\":\"busy\"}}");
+				TitleTests.LoadingPopup ();
+				var script = Wire.Make<Evmelio.Tutorial.TutorialCreateName> ();
+				Host.RunFrame ();
+				Wire.Get<UnityEngine.UI.Text> (script, "m_inputText").text = "Amuro";
+				script.ClickButton_InputPanel_OK ();
+				script.ClickButton_ConfirmPanel_OK ();
+				Host.RunUntilIdle (600);
+				Assert.True (Wire.Get<GameObject> (script, "m_errorPanel").activeSelf);
+
+				script.ClickButton_ErrorPanel_Back ();
+				server.On ("/api/tutorial/start/next/CreateName", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
+				script.ClickButton_InputPanel_OK ();
+				script.ClickButton_ConfirmPanel_OK ();
+				Host.RunUntilIdle (600);
+				Assert.True (Wire.Get<GameObject> (script, "m_completePanel").activeSelf);
+			}
+		}
 	}
 }
