@@ -20,6 +20,7 @@ namespace Evmelio.DockV2
 		/// </summary>
 		public static int LoadCount { get { return loadCount; } }
 		private static int loadCount = 0;
+		private int _pendingLoads = 0;
 
 		/// <summary>
 		/// True while any download is still pending.
@@ -65,6 +66,8 @@ namespace Evmelio.DockV2
 		private Dictionary<string, Texture2D> _poolTexture = new Dictionary<string, Texture2D>();
 
 		private void OnDestroy() {
+			loadCount -= _pendingLoads;
+			_pendingLoads = 0;
 			ClearMemory();
 			_poolTexture = null;
 			_Instance = null;
@@ -121,6 +124,7 @@ namespace Evmelio.DockV2
 			{
 				// Counted before the coroutine starts so isLoad becomes true at once.
 				loadCount += 1;
+				_pendingLoads += 1;
 				StartCoroutine(CheckLoadTexture(unitId, texturePattern, delegate (Texture2D texture) {
 					if (texture == null)
 					{
@@ -171,6 +175,7 @@ namespace Evmelio.DockV2
 			else
 			{
 				loadCount += 1;
+				_pendingLoads += 1;
 				StartCoroutine(CheckLoadTexture(url, delegate (Texture2D texture) {
 					if (texture == null)
 					{
@@ -257,9 +262,11 @@ namespace Evmelio.DockV2
 				// Runs on both branches so every successful response balances the earlier
 				// increment.
 				--loadCount;
+				--_pendingLoads;
 			};
 			req.FailRequestEvent += delegate(FenvaTo.ServerRequest.IServerRequest request, string reason) {
 				--loadCount;
+				--_pendingLoads;
 				UnityEngine.Debug.LogError("Error " + reason);
 				Callback.Invoke(null);
 			};
