@@ -69,6 +69,43 @@ namespace Game.Tests
 			}
 		}
 
+		// A talk flow whose end opens the next flow on the same window: the next flow keeps its image and reports its own end.
+		[Fact]
+		public void AFlowOpenedAtTheEndOfAnotherShowsItsImageAndReportsItsEnd ()
+		{
+			Host.Reset ();
+			var talk = Wire.Make<TalkController> ();
+			Wire.Set (talk, "animator", talk.gameObject.AddComponent<Animator> ());
+			var flow = new GameObject ("TalkFlow").AddComponent<TalkFlowController> ();
+			GameObject first = new GameObject ("First"), second = new GameObject ("Second");
+			bool ended = false;
+			flow.OpenTalkFlow ("A", new [] { first }, new [] { "one" }, () => flow.OpenTalkFlow ("A", new [] { second }, new [] { "two" }, () => ended = true, talk), talk);
+			for (int line = 0; line < 2; line++) {
+				talk.StartDialogue ();
+				for (int i = 0; i < 30; i++) Host.RunFrame ();
+				talk.SetNextLine ();
+				if (line == 0) Assert.True (second.activeSelf);
+			}
+			Assert.True (ended);
+		}
+
+		// The texture holders go with their scene while a texture is still loading: the steps that wait for the loads go on.
+		[Fact]
+		public void LoadsPendingWhenTheTextureHolderGoesNoLongerCount ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				TutorialAssetsManager.Instance.SetTexture ("card/gasha/gasha_pending.png", (UnityEngine.UI.Image)null);
+				Evmelio.DockV2.DockV2AssetsManager.Instance.SetTexture ("card/gasha/gasha_pending_v2.png", (UITexture)null);
+				Assert.True (TutorialAssetsManager.isLoad && Evmelio.DockV2.DockV2AssetsManager.isLoad);
+				Object.DestroyImmediate (TutorialAssetsManager.Instance.gameObject);
+				Object.DestroyImmediate (Evmelio.DockV2.DockV2AssetsManager.Instance.gameObject);
+				Assert.False (TutorialAssetsManager.isLoad);
+				Assert.False (Evmelio.DockV2.DockV2AssetsManager.isLoad);
+			}
+		}
+
 		[Fact]
 		public void StartBonusClaimsTheClearedMissionsAndTheAllClearRewardThenShowsThem ()
 		{
