@@ -27,7 +27,7 @@ namespace Evmelio.Tutorial
         {
             this.Name = name;
             this.Dialogues = dialogues;
-            this.ImageObjects = listImages;
+            this.ImageObjects = listImages ?? new GameObject[0];
             this.index = 0;
             this.EndCallback = endCallback;
             // The first image's parent is remembered as the return parent for all images. This
