@@ -28,6 +28,17 @@ namespace Game.Tests
 				Frames.Until (() => bosses.All (b => b.uiTexture.mainTexture != null));
 				Assert.All (bosses, b => Assert.NotNull (b.uiTexture.mainTexture));
 
+				// The same button shown again with a third boss, then with the two again.
+				var info = Wire.Get<Evmelio.ApiData.StageRaidInfo> (button, "_stageInfo");
+				Evmelio.ApiData.RaidBoss[] two = info.raids;
+				Resources.Supplied ["mypage_83.unity3d"] = new Texture2D (2, 2);
+				info.raids = two.Concat (new [] { new Evmelio.ApiData.RaidBoss { raid_boss_id = 83, hp = 25, hp_max = 100 } }).ToArray ();
+				button.UpdateView (info);
+				Assert.Equal (new [] { 0.5f, 0f, 0.25f }, button.goRaidIconGroup.GetComponentsInChildren<Evmelio.View.RaidIconView> ().Select (b => b.spHpFg.fillAmount));
+				info.raids = two;
+				button.UpdateView (info);
+				Assert.Equal (new [] { 0.5f, 0f }, button.goRaidIconGroup.GetComponentsInChildren<Evmelio.View.RaidIconView> ().Select (b => b.spHpFg.fillAmount));
+
 				button.ToNext ();
 				Host.RunFrame ();
 				Assert.NotNull (GameObject.Find ("Briefing(Clone)"));
