@@ -39,6 +39,24 @@ namespace Game.Tests
 			}
 		}
 
+		// A session cookie set without a domain attribute is kept for the server and sent back.
+		[Fact]
+		public void CookieWithoutDomainIsSentBack ()
+		{
+			Host.Reset ();
+			ServerRequest.ClearCookie ();
+			using (var server = new FakeServer ()) {
+				GameConfig.ServerDomain = server.Url;
+				server.Headers ["Set-Cookie"] = "sid=abc; path=/";
+				server.On ("/api/a", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
+				Run (ServerRequest.NewJsonRequest (GameConfig.ServerDomain + "/api/a"));
+				Run (ServerRequest.NewJsonRequest (GameConfig.ServerDomain + "/api/a"));
+
+				Assert.Equal ("sid=abc", server.Cookies [1]);
+				ServerRequest.ClearCookie ();
+			}
+		}
+
 		[Fact]
 		public void SkippedFailureIsSentUpToTheMax ()
 		{
