@@ -33,6 +33,18 @@ namespace Game.Tests
 			Assert.Null (GameObject.Find ("WebViewPopupPrefab(Clone)"));
 		}
 
+		// An empty scheme is refused, and a later link still loads its scene.
+		[Fact]
+		public void EmptySchemeDoesNotBlockTheNextLink ()
+		{
+			Host.Reset ();
+			LoadTargetControl.LoadTarget (null);
+			LoadTargetControl.LoadTarget ("MyPage", false, false, false);
+			Host.RunUntilIdle (20);
+
+			Assert.Equal (new [] { "MyPage" }, Host.ScenesRequested);
+		}
+
 		[Fact]
 		public void WebViewSceneLoadsTheLinkWithTheSessionAndThePagesPresentMessageOpensPresents ()
 		{
