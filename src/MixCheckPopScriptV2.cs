@@ -1112,9 +1112,21 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 		{
 			IDictionary dumyUnit = this.dockMSMixSceneManagerV2.dumy_unit;
 			IList base_skills = dumyUnit["skills"] as IList;	// pilot_skills
-			// A base MS whose skills already fill max_skill sends no skill slot, even if a skill
-			// was picked. The pilot tab never sends one.
+			// A base MS whose skills already fill max_skill sends a skill slot only when the picked
+			// skill shares a name with one it has. The pilot tab never sends one.
 			check = GAWUtils.GetInt(dumyUnit, "max_skill") == base_skills.Count ? true : false;
+			IDictionary pickedSkill = materialUnitSkillMap != null ? materialUnitSkillMap[slotId] as IDictionary : null;
+			if(check && pickedSkill != null)
+			{
+				foreach(IDictionary b_skill in base_skills)
+				{
+					if(((object)b_skill["name"].ToString()).Equals(pickedSkill["name"]))
+					{
+						check = false;
+						break;
+					}
+				}
+			}
 		}
 		
 		if(materialUnitSkillMap!=null && !check)
