@@ -42,6 +42,29 @@ namespace Game.Tests
 			}
 		}
 
+		// Mobile suit images that fail to download still count as loaded: the mix animation starts
+		// without them.
+		[Fact]
+		public void TheMixAnimationStartsWhenTheMobileSuitImagesFailToDownload ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				Evmelio.Tutorial.TutorialNewManager.MixResultResponse = null;
+				MixAnimationManager.isValid = true;
+				MixAnimationManager.mixType = DockConfig.MixType.MIX_TYPE_MS;
+				MixAnimationManager.baseUnitId = "100";
+				MixAnimationManager.materialUnitId = "200";
+				Animator animator = new GameObject ("animator").AddComponent<Animator> ();
+				animator.enabled = false;
+				Wire.Make<MixAnimationManager> ("animator", animator);
+				Host.RunUntilIdle (300);
+
+				Assert.True (animator.enabled);
+				Assert.Equal (1, animator.GetInteger ("index"));
+			}
+		}
+
 		// The result's level-up animation loops once per level gained: each cycle's end tells the animator the
 		// levels left, down to 0, which ends the loop.
 		[Fact]
