@@ -29,5 +29,23 @@ namespace Game.Tests
 				Assert.Contains (server.Requests, r => r.Key == "/api/news/index/2");
 			}
 		}
+
+		// A preview whose image fails to download is still finished: its callback runs.
+		[Fact]
+		public void APreviewWhoseImageFailsToDownloadStillFinishes ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = server.Url;
+				var preview = Wire.Make<NewsPreviewView> ();
+				var html = "<div>Sale</div><img src=\"/news/sale.png\">";
+				bool finished = false;
+				preview.Setup (new Evmelio.Api.News.NewsData { preview = System.Convert.ToBase64String (System.Text.Encoding.UTF8.GetBytes (html)) }, () => finished = true);
+				Host.RunUntilIdle (300);
+
+				Assert.Contains (server.Requests, r => r.Key == "/news/sale.png");
+				Assert.True (finished);
+			}
+		}
 	}
 }
