@@ -273,8 +273,10 @@ public class UIEasyBattleMain : MonoBehaviour
 			for( int i = 0 ; i < 2 ; ++ i )
 			{
 				SpriteForce target_force = (i == 0)? unit : prey;
-				// Allies always go to slot 0, whichever side attacked.
+				// Allies always go to slot 0, whichever side attacked; if both are on the same team,
+				// the second one takes the remaining slot.
 				int index = (target_force.team == OCC_TYPE.ALLY)? 0 : 1;
+				if (m_response.forces[index] != null) index = 1 - index;
 				m_response.forces[index] = new EasyBattleForcesData();
 				m_response.forces[index].is_attack = target_force == unit;
 				m_response.forces[index].unit = new EasyBattleUnitData[target_force.Units.Length];
@@ -312,6 +314,7 @@ public class UIEasyBattleMain : MonoBehaviour
             {
                 GameUnit target_force = (i == 0) ? unit : unit.prey;
                 int index = (target_force.team == OCC_TYPE.ALLY) ? 0 : 1;
+                if (m_response.forces[index] != null) index = 1 - index;
                 m_response.forces[index] = new EasyBattleForcesData();
                 m_response.forces[index].is_attack = target_force == unit;
                 m_response.forces[index].unit = new EasyBattleUnitData[target_force.m_forceUnits.Length];
