@@ -245,15 +245,15 @@ public class DockRemodelingManager : MonoBehaviour
 		if (skill.Length > 0)
 		{
 			int skillCount = 0;
+			int normalCount = 0;
 			foreach (var ary in unit.skills)
 			{
+				skillCount = normalCount;
 				// A typed skill is placed in the first slot whose title matches its type; the slot
 				// is zeroed so a second skill of the same type takes the next match.
 				if(ary.skill_type!=0)
 				{
 					skillCount = 0;
-					// If no title matches, skillCount ends at max_skill, which must still be a
-					// valid panel index.
 					for(int i=0;i<max_skill;i++)
 					{
 						if(skillTitle[skillCount]==ary.skill_type)
@@ -262,6 +262,10 @@ public class DockRemodelingManager : MonoBehaviour
 							break;
 						}
 						skillCount++;
+					}
+					if(skillCount>=max_skill)
+					{
+						continue;
 					}
 				}
 
@@ -292,11 +296,10 @@ public class DockRemodelingManager : MonoBehaviour
 				statusWindow.skillPanels[skillCount].skillNextLevelBar.value = (float)(nowExp / nextLevelSkillSum);
 				statusWindow.skillPanels[skillCount].nextSkillLabel.text = nextLevelSkill.ToString();
 
-				// Untyped skills fill slots in order, advancing only after they are drawn; a typed
-				// skill in between resets the count to the matched slot.
+				// Untyped skills fill slots in order, advancing only after they are drawn.
 				if(ary.skill_type==0)
 				{
-					skillCount++;
+					normalCount++;
 				}
 			}
 		}
