@@ -1,3 +1,4 @@
+using System.Linq;
 using FenvaTo;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,36 @@ namespace Game.Tests
 				Assert.Equal (2, server.Requests.Count);
 				Assert.Equal ("Complete", Wire.Get<UILabel> (bar, "stateLabel").text);
 				Assert.Equal ("100.00 / 100%", Wire.Get<UILabel> (bar, "progressLabel").text);
+			}
+		}
+
+		// A bundle that failed is fetched again when the player presses retry, and only then does the next scene load.
+		[Fact]
+		public void RetryFetchesTheFailedBundleAgainBeforeTheNextScene ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				// The bundle is missing and its status line (the STATUS header) reads as a server error.
+				server.Headers ["Status"] = "HTTP/1.1 503 Service Unavailable";
+				TitleTests.LoadingPopup ();
+				TopInitializer.IsLoaded = true;
+				TopInitializer.metaVersionDictionary = new System.Collections.Hashtable { { "a", "1" } };
+				TopInitializingChecker.NextScene = "unity:HomeScene";
+				Wire.Make<LoadingProgresBar> ();
+				var checker = Wire.Make<TopInitializingChecker> ();
+				Host.RunUntilIdle (300);
+				Assert.True (checker.wwwErrorObject.activeSelf);
+
+				server.Headers.Clear ();
+				server.On ("a.unity3d", "bundle");
+				EventDelegate.Execute (checker.wwwErrorObjectButton.onClick);
+				Host.RunUntilIdle (300);
+
+				TopInitializer.IsLoaded = false;
+				TopInitializer.metaVersionDictionary = null;
+				Assert.Equal (2, server.Requests.Count (r => r.Key.EndsWith ("/a.unity3d")));
+				Assert.Equal ("HomeScene", Host.ScenesRequested.Single ());
 			}
 		}
 	}
