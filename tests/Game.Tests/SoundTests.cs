@@ -37,6 +37,21 @@ namespace Game.Tests
 			}
 		}
 
+		// Music stopped and asked for again at once plays again.
+		[Fact]
+		public void StoppedMusicAskedAgainPlaysAgain ()
+		{
+			Host.Reset ();
+			var clip = new AudioClip { name = "bgm" };
+			var first = SoundManager.Instance.PlayBGM (clip);
+			SoundManager.Instance.StopBGM ();
+			var second = SoundManager.Instance.PlayBGM (clip);
+			Host.RunUntilIdle (10);
+
+			Assert.False (ReferenceEquals (first, second));
+			Assert.True (second.GetComponent<AudioSource> ().isPlaying);
+		}
+
 		// Stopping the sound effects stops every one that plays, and the BGM goes on.
 		[Fact]
 		public void StoppingTheSoundEffectsStopsEachOneThatPlays ()
