@@ -139,6 +139,9 @@ public class TutorialTalkScript : TalkScript {
 		{
 			if (this.isItInducing || this.isPlayingAction)
 				return;
+			// 立ち絵の退場演出中は進めない
+			if (this.list.Count > 0)
+				return;
 
 			this.ShowNextTalk();
 			this.DoActionOfTutorialTalk();
