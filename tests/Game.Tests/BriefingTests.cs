@@ -72,6 +72,36 @@ namespace Game.Tests
 			}
 		}
 
+		// A unit that cannot take part is told; sortieing anyway sends the create, and a reply without a nonce
+		// (an error) shows the error dialog instead of leaving the screen with every button off.
+		[Fact]
+		public void ForcedCreateReplyWithoutANonceShowsTheErrorDialog ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				server.On (".unity3d", "");
+				Resources.Supplied ["aw2_bgm01.unity3d"] = new AudioClip { name = "AW2_BGM01" };
+				server.On ("/api/mission/briefing/index/t4/2/", "{\"nonce\":\"b\",\"error\":{\"error_code\":0,\"error_message\":\"\"},\"user\":{\"name\":\"A\",\"level\":3,\"energy\":9,\"energy_max\":20,\"attack_energy\":1,"
+					+ "\"attack_energy_max\":40,\"defense_energy\":1,\"defense_energy_max\":2,\"exp\":5,\"next_level_exp\":9,\"friend\":0,\"friend_max\":5,\"yeen\":100},\"mission_name\":\"M\","
+					+ "\"conditions\":{\"win\":\"Beat all\",\"lose\":\"All down\",\"mission_level\":7,\"sortie_int\":2,\"wave\":1,\"stage_bg\":1,\"field\":0},\"enemies\":[{\"ms\":5,\"pilot\":0}],"
+					+ "\"sorties\":[{\"ms\":3,\"pilot\":0,\"state\":1}],\"exclude_units\":[]}");
+				server.On ("/api/mission/main/create/t4/2/", "{\"error\":{\"error_code\":500,\"error_message\":\"\"}}");
+				TitleSelectManager manager = TitleTests.TitleSelect (server, TitleTests.Title (4, TitleTests.Stage (1) + "," + TitleTests.Stage (2)));
+				manager.BriefingPrefab = BriefingScreen ();
+				GameObject.Find ("Scroll View/Grid").GetComponentsInChildren<MissionButtonScript> ().Single (b => b.StageInfo.stage_id == 2).ToNext ();
+				Host.RunUntilIdle (300);
+				foreach (var shown in Object.FindObjectsOfType<UIDialogScript> ().Where (d => d.m_singlePanel.activeSelf)) shown.OKButtonCB ();
+				Host.RunFrame ();
+
+				var briefing = Object.FindObjectOfType<UIBriefingScript> ();
+				briefing.ToNext ();
+				Object.FindObjectsOfType<UIDialogScript> ().Single (d => d.m_confirmPanel.activeSelf).OKButtonCB ();
+				Host.RunUntilIdle (300);
+				Assert.Contains (server.Requests, r => r.Key == "/api/mission/main/create/t4/2/");
+				Assert.StartsWith ("通信エラー", Object.FindObjectsOfType<UIDialogScript> ().Single (d => d.m_singlePanel.activeSelf).m_singleLabel.text);
+			}
+		}
+
 		// The tutorial's briefing shows its shipped lines: the name and first image at once, the first line typed out
 		// once the animator's event hands the text label on.
 		[Fact]
