@@ -168,7 +168,7 @@ public class ChronicleState200Controller : BaseAnimatedStateViewController
 
 
 			// エラー
-			if( this._response.error.error_code != 0 && this._response.error.error_message != string.Empty ){
+			if( this._response.error.error_code != 0 ){
 				m_step = RESULT_STEP.STEP_ERROR_MESSAGE;
 				dialog_script = (UIDialogScript)GameObject.Instantiate(prefab_error_dialog);
 				dialog_script.OpenMessageBoxDialog( this._response.error.error_message + "\n\n", () => {
@@ -387,7 +387,7 @@ public class ChronicleState200Controller : BaseAnimatedStateViewController
 				RaidBonusItemIconView model = NGUITools.AddChild( goRaidBonusIconContainer , pfRaidBonusIconView ).GetComponent<RaidBonusItemIconView>();
 				model.depth = 110;
 				model.makePixelPerfect = true;
-				if( this._response.next_bonus.Length > 0 )
+				if( this._response.next_bonus != null && this._response.next_bonus.Length > 0 )
 				model.UpdateView( this._response.next_bonus[0] );
 				else
 				lbNoBonus.gameObject.SetActive(true);
@@ -475,7 +475,7 @@ bool closed = false;
 			string pointName = this._response.event_point.pt_name;
 			
 			
-			if( _response.next_bonus.Length > 0 ) {
+			if( _response.next_bonus != null && _response.next_bonus.Length > 0 ) {
 				lbRaidNextItemInfo.text = string.Format( "{0}x{1}", _response.next_bonus[0].name , _response.next_bonus[0].count );
 				// The remaining points are measured from the post-battle total to the next reward
 				// threshold. For example, a threshold of 1200 after reaching 1000 shows 200.
