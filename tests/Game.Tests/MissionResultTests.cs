@@ -63,6 +63,31 @@ namespace Game.Tests
 			}
 		}
 
+		// A result with an error code but an empty message shows the error dialog; it does not go on with the
+		// forces that an error reply leaves out.
+		[Fact]
+		public void ResultWithAnErrorCodeAndNoMessageShowsTheErrorDialog ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				TitleTests.LoadingPopup ();
+				server.On ("/api/mission/main/result", "{\"error\":{\"error_code\":500,\"error_message\":\"\"}}");
+				TitleTests.UpperBar ();
+				var root = new GameObject ("ResultRoot");
+				root.SetActive (false);
+				var result = root.AddComponent<UIResultScript> ();
+				result.m_response = new UIResultScript.ResultResponse { forces = new UIResultScript.ResultForcesData[0], drops = new UIResultScript.ResultDrops[0] };
+				result.prefab_error_dialog = BriefingTests.Dialog ();
+				result.m_rootObject = root;
+				root.SetActive (true);
+				Host.RunUntilIdle (300);
+
+				Assert.Equal (UIResultScript.RESULT_STEP.STEP_ERROR_MESSAGE, result.m_step);
+				Assert.Single (Object.FindObjectsOfType<UIDialogScript> (), d => d.m_singlePanel.activeSelf);
+			}
+		}
+
 		// A drop's box opens to its detail, which stays up until the screen is tapped; then the result moves on.
 		[Fact]
 		public void DropDetailClosesOnATap ()
