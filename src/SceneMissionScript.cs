@@ -306,7 +306,7 @@ public class SceneMissionScript : MonoBehaviour
 			int effect_count = force.effect_symbols.Length;
 			if (effect_count > 0)
 			{
-				force.effect_rate = new string[effect_count];
+				force.effect_rate = new string[Mathf.Max(effect_count, 4)];
 				force.effect_rate[0] = force.strength_rate.ToString();
 				force.effect_rate[1] = force.life_rate.ToString();
 				force.effect_rate[2] = force.move_increase.ToString();
@@ -1087,12 +1087,11 @@ public class SceneMissionScript : MonoBehaviour
 				m_enemyLeaderID = force.leader_unit;
 			}
 
-			// The four entries are filled by position. Any force with at least one effect symbol
-			// must have four or more symbols, or index 1 to 3 will throw. The same rule holds in
-			// UpdateMissionDataByRetryResponse.
+			// The four entries are filled by position, so the array holds at least four entries,
+			// as in UpdateMissionDataByRetryResponse.
 			if (effect_count > 0)
 			{
-				force.effect_rate = new string[effect_count];
+				force.effect_rate = new string[Mathf.Max(effect_count, 4)];
 				force.effect_rate[0] = force.strength_rate.ToString();
 				force.effect_rate[1] = force.life_rate.ToString();
 				force.effect_rate[2] = force.move_increase.ToString();
