@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Pool = Evmelio.Manager.Battle.ObjectPoolManager;
@@ -37,6 +38,21 @@ namespace Game.Tests
 			Assert.Same (Pool.PoolT, t.parent);
 			Assert.Equal (1, Pool.Count (8));
 			GameBoard.CleanUp ();
+		}
+
+		// A model given back leaves the active list, so disabling all models does not give it back
+		// twice: the pool holds each model once and no two spawns get the same one.
+		[Fact]
+		public void AModelGivenBackIsPooledOnceAfterAllModelsAreDisabled ()
+		{
+			Host.Reset ();
+			global::ObjectPoolManager.UnInit ();
+			global::ObjectPoolManager.InitPool (8, new GameObject ("ms"), 2);
+			Transform t = global::ObjectPoolManager.Spawn (8);
+			global::ObjectPoolManager.Despawn (8, t);
+			global::ObjectPoolManager.AllModelDisable ();
+
+			Assert.Equal (new [] { "ms_1", "ms_0" }, global::ObjectPoolManager.TransformCache [8].Select (m => m.name));
 		}
 	}
 }
