@@ -1,1143 +1,820 @@
-////////////////////////////////////////////////////////////////////////////////
-///
-/// チュートリアル（召喚完了後）
-///用の会話イベントを管理するスクリプト.
-///
-/// TutorialTalkScript.cs
-///
-////////////////////////////////////////////////////////////////////////////////
 using UnityEngine;
 using System.Collections;
-using System;
 using System.Collections.Generic;
-using FenvaTo;
+using Gamelogic.Grids;
 
-///////////////////////////////////////////////////////////////////////////////
-// TutorialJSONData
-//  JSONのデータを保持するDataClass
-///////////////////////////////////////////////////////////////////////////////
-public class TutorialJSONData : ScriptableObject {
-	/// <summary>
-	/// This holds no reply unless the asset assigns one.
-	/// </summary>
-	public string[] TUTORIAL_BATTLE_INFO_JSON;
+/// <summary>
+/// チュートリアルのトーク表示クラス
+/// </summary>
+public class TutorialTalkScript : TalkScript {
+
+	#region - Declaration For Child Prefab
 
 	/// <summary>
-	/// These are canned server replies that the lesson uses in place of real requests. Each array
-	/// entry is one full reply in JSON text.
+	/// The arrow prefab.
 	/// </summary>
-	public string[] TUTORIAL_TITLE_JSON = { @"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 33,
-        ""energy_max"": 33,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 27,
-        ""next_level_exp"": 30,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""campaigns"": null,
-    ""missions"": [
-        {
-            ""symbol"": ""gundam"",
-            ""name"": ""機動戦士ガンダム"",
-            ""title_bg"": ""ms_gundam"",
-            ""title_logo"": ""logo_gundam"",
-            ""recent_stage_id"": 25,
-            ""stages"": [
-                {
-                    ""stage_id"": 1,
-                    ""stage_name"": ""チュートリアル"",
-                    ""mission_level"": 1,
-                    ""gain_exp"": 3,
-                    ""use_energy"": 3,
-                    ""is_new"": 0,
-                    ""field"": 0
-                }
-            ]
-        }
-    ],
-    ""executing_mission"": false,
-    ""information"": []
-}
-" };
-
-	public string[] TUTORIAL_BRIEFING_JSON = { @"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 33,
-        ""energy_max"": 33,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 27,
-        ""next_level_exp"": 30,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""mission_name"": ""チュートリアル"",
-    ""conditions"": {
-        ""win"": ""敵の全滅"",
-        ""lose"": ""味方の全滅"",
-        ""mission_level"": 1,
-        ""sortie_int"": 2,
-        ""wave"": 0,
-        ""stage_bg"": 100,
-        ""field"": 0
-    },
-    ""enemies"": [
-        {
-            ""ms"": 4005,
-            ""pilot"": 0
-        },
-		{
-            ""ms"": 4005,
-			""pilot"": 0
-        }
-    ],
-    ""sorties"": [
-        {
-            ""sortie_no"": 1,
-            ""ms"": 3180,
-            ""pilot"": 0,
-            ""state"": 2
-        },
-		{
-            ""sortie_no"": 2,
-            ""ms"": 3001,
-			""pilot"": 0,
-            ""state"": 2
-        }
-    ],
-    ""exclude_units"": []
-}
-"};
-
-	public string[] TUTORIAL_MISSION_INFO_JSON = { @"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 33,
-        ""energy_max"": 33,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 27,
-        ""next_level_exp"": 30,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""items"": [
-        {
-            ""item_id"": 1,
-            ""item_name"": ""行動EN回復パック"",
-            ""item_count"": 33
-        }
-    ],
-    ""mission"": {
-        ""mission_id"": 10618,
-        ""status"": 0,
-        ""turn"": 0,
-        ""action_order"": [
-            38309,
-            38310
-        ],
-        ""moved"": [
-            38309,
-            38310
-        ],
-        ""wave"": 0,
-        ""stage_bg"": 100,
-        ""area_x"": 9,
-        ""area_y"": 12,
-        ""use_energy"": 3,
-        ""drops"": []
-    },
-    ""forces"": [
-        {
-            ""force_id"": 38309,
-            ""group_id"": 1,
-            ""leader_unit"": 3180,
-            ""status"": 2,
-			""effect_symbols"": [
-                0,
-                0,
-                0,
-                0
-            ],
-			""force_skill"": {},
-            ""position"": {
-                ""x"": 7,
-                ""y"": -3
-            },
-            ""action_speed"": 23,
-            ""move"": 1,
-            ""command"": 1,
-            ""role"": 0,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""unit_id"": 3180,
-                    ""name"": ""ガンダム"",
-                    ""level"": 2,
-                    ""count"": 2,
-                    ""warrior_type"": 5,
-                    ""position"": 1,
-                    ""strength"": 158177,
-                    ""max_life"": 82657,
-                    ""life"": 82657,
-                    ""skills"": [
-                        {
-                            ""skill_id"": 13,
-                            ""skill_name"": ""回避ブースト"",
-                            ""skill_level"": 2,
-                            ""skill_exp"": 30
-                        }
-                    ],
-                    ""pilot"": {
-                        ""unit_id"": 100056,
-                        ""name"": ""アムロ・レイ"",
-                        ""count"": 0,
-                        ""level"": 1,
-                        ""strength_rate"": ""162.35"",
-                        ""life_rate"": ""145.81"",
-                        ""matching_num"": 3,
-                        ""skills"": [
-                            {
-                                ""skill_id"": 1041,
-                                ""skill_name"": ""ニュータイプ"",
-                                ""skill_level"": 10,
-                                ""skill_exp"": 1000
-                            }
-                        ]
-                    }
-                }
-            ]
-        },
-        {
-            ""force_id"": 38310,
-            ""group_id"": 2,
-            ""leader_unit"": 4005,
-            ""status"": 2,
-			""effect_symbols"": [
-                0,
-                0,
-                0,
-                0
-            ],
-			""force_skill"": {},
-            ""position"": {
-                ""x"": 4,
-                ""y"": 3
-            },
-            ""action_speed"": 20,
-            ""move"": 1,
-            ""command"": 1,
-            ""role"": 1,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""unit_id"": 4005,
-                    ""name"": ""ザクII"",
-                    ""level"": 1,
-                    ""count"": 0,
-                    ""warrior_type"": 2,
-                    ""position"": 3,
-                    ""strength"": 7500,
-                    ""max_life"": 8500,
-                    ""life"": 8500,
-                    ""skills"": [],
-                    ""pilot"": {
-                        ""unit_id"": 100008,
-                        ""name"": ""ジーン"",
-                        ""count"": 0,
-                        ""level"": 1,
-                        ""strength_rate"": ""105.00"",
-                        ""life_rate"": ""105.00"",
-                        ""matching_num"": 2,
-                        ""skills"": []
-                    }
-                }
-            ]
-        }
-    ],
-    ""command_list"": [
-        1,
-        2
-    ],
-    ""conditions"": {
-        ""win"": ""敵の全滅"",
-        ""lose"": ""味方の全滅""
-    },
-    ""conversation"": []
-}
-" };
+	public UITexture arrowPrefab;
 
 	/// <summary>
-	/// There is one reply per scripted turn, in playback order. Reordering the entries changes
-	/// which fight the lesson shows at each step.
+	/// The tutorial induce camera prefab.
 	/// </summary>
-	public string[] TUTORIAL_AFTER_TURN_JSON = { @"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""verify"": 1,
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 24,
-        ""energy_max"": 36,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 12,
-        ""next_level_exp"": 50,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""level_up_flag"": 0,
-    ""drops"": [
-        {
-            ""drop_rarity"": 1,
-            ""drop_count"": 1,
-            ""force_id"": 38309
-        }
-    ],
-    ""forces"": [
-        {
-            ""force_id"": 38309,
-            ""group_id"": 1,
-            ""leader_unit"": 3207,
-            ""status"": 2,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 82657
-                }
-            ]
-        },
-        {
-            ""force_id"": 38310,
-            ""group_id"": 2,
-            ""leader_unit"": 4005,
-            ""status"": 10,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 0
-                }
-            ]
-        }
-    ],
-    ""mission"": {
-        ""mission_id"": 10618,
-        ""status"": 0,
-        ""turn"": 3,
-        ""moved"": [
-            38309,
-            38310
-        ],
-        ""wave"": 1,
-        ""wave_flag"": 1,
-        ""drops"": [
-            1
-        ]
-    },
-    ""battles"": {
-        ""short_battle"": [
-            {
-                ""log_id"": 23022,
-                ""attack_force_id"": 38309,
-                ""defense_force_id"": 38310,
-                ""damages"": [
-                    {
-                        ""force_id"": 38309,
-                        ""damage"": 459
-                    },
-                    {
-                        ""force_id"": 38310,
-                        ""damage"": 10000
-                    }
-                ],
-                ""destroy"": [
-                    38310
-                ],
-                ""side_attack_flag"": 0
-            }
-        ]
-    },
-    ""wave_forces"": [
-        {
-            ""force_id"": 38311,
-            ""group_id"": 2,
-            ""leader_unit"": 4005,
-            ""status"": 2,
-			""effect_symbols"": [
-                0,
-                0,
-                0,
-                0
-            ],
-            ""position"": {
-                ""x"": 5,
-                ""y"": 1
-            },
-            ""action_speed"": 15,
-            ""move"": 3,
-            ""command"": 1,
-            ""role"": 1,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""unit_id"": 4005,
-                    ""name"": ""ザクII"",
-                    ""level"": 1,
-                    ""count"": 0,
-                    ""warrior_type"": 2,
-                    ""position"": 3,
-                    ""strength"": 7500,
-                    ""max_life"": 8500,
-                    ""life"": 8500,
-                    ""skills"": []
-                }
-            ]
-        },
-		{
-            ""force_id"": 38312,
-            ""group_id"": 1,
-            ""leader_unit"": 3001,
-            ""status"": 2,
-			""effect_symbols"": [
-                0,
-                0,
-                0,
-                0
-            ],
-            ""position"": {
-                ""x"": 6,
-                ""y"": 1
-            },
-            ""action_speed"": 1,
-            ""move"": 1,
-            ""command"": 1,
-            ""role"": 1,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""unit_id"": 3001,
-                    ""name"": ""ジム"",
-                    ""level"": 1,
-                    ""count"": 0,
-                    ""warrior_type"": 2,
-                    ""position"": 3,
-                    ""strength"": 7000,
-                    ""max_life"": 7500,
-                    ""life"": 8500,
-                    ""skills"": []
-                }
-            ]
-        }
-    ]
-}
-",@"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""verify"": 1,
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 24,
-        ""energy_max"": 36,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 12,
-        ""next_level_exp"": 50,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""level_up_flag"": 0,
-    ""drops"": [
-        {
-            ""drop_rarity"": 1,
-            ""drop_count"": 1,
-            ""force_id"": 38309
-        }
-    ],
-    ""forces"": [
-        {
-            ""force_id"": 38309,
-            ""group_id"": 1,
-            ""leader_unit"": 3207,
-            ""status"": 2,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 82657
-                }
-            ]
-        },
-        {
-            ""force_id"": 38311,
-            ""group_id"": 2,
-            ""leader_unit"": 4005,
-            ""status"": 2,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 7000
-                }
-            ]
-        },
-		{
-            ""force_id"": 38312,
-            ""group_id"": 1,
-            ""leader_unit"": 4005,
-            ""status"": 2,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 3000
-                }
-            ]
-        }
-    ],
-    ""mission"": {
-        ""mission_id"": 10618,
-        ""status"": 0,
-        ""turn"": 3,
-        ""moved"": [],
-        ""wave"": 0,
-        ""wave_flag"": 0,
-        ""drops"": [
-            1
-        ]
-    },
-    ""battles"": {
-        ""short_battle"": [
-            {
-                ""log_id"": 23022,
-                ""attack_force_id"": 38311,
-                ""defense_force_id"": 38312,
-                ""damages"": [
-                    {
-                        ""force_id"": 38311,
-                        ""damage"": 1000
-                    },
-                    {
-                        ""force_id"": 38312,
-                        ""damage"": 1000
-                    }
-                ],
-                ""destroy"": [],
-                ""side_attack_flag"": 0
-            },
-			{
-                ""log_id"": 23022,
-                ""attack_force_id"": 38312,
-                ""defense_force_id"": 38311,
-                ""damages"": [
-                    {
-                        ""force_id"": 38311,
-                        ""damage"": 1000
-                    },
-                    {
-                        ""force_id"": 38312,
-                        ""damage"": 1000
-                    }
-                ],
-                ""destroy"": [],
-                ""side_attack_flag"": 0
-            }
-        ]
-    },
-    ""wave_forces"": []
-}
-",
-@"
-{
-    ""nonce"": ""cc2672077c"",
-    ""error"": {
-        ""error_code"": 0,
-        ""error_message"": """"
-    },
-    ""verify"": 1,
-    ""user"": {
-        ""name"": ""アムロ・レイ"",
-        ""level"": 1,
-        ""energy"": 24,
-        ""energy_max"": 36,
-        ""attack_energy"": 30,
-        ""attack_energy_max"": 30,
-        ""defense_energy"": 27,
-        ""defense_energy_max"": 27,
-        ""exp"": 12,
-        ""next_level_exp"": 50,
-        ""friend"": 0,
-        ""friend_max"": 0,
-        ""yeen"": 0,
-        ""param_point"": 3
-    },
-    ""level_up_flag"": 0,
-    ""drops"": [
-        {
-            ""drop_rarity"": 1,
-            ""drop_count"": 1,
-            ""force_id"": 38309
-        }
-    ],
-    ""forces"": [
-        {
-            ""force_id"": 38309,
-            ""group_id"": 1,
-            ""leader_unit"": 3207,
-            ""status"": 2,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 82657
-                }
-            ]
-        },
-        {
-            ""force_id"": 38311,
-            ""group_id"": 2,
-            ""leader_unit"": 4005,
-            ""status"": 10,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 0
-                }
-            ]
-        },
-		{
-            ""force_id"": 38312,
-            ""group_id"": 1,
-            ""leader_unit"": 3001,
-            ""status"": 10,
-            ""units"": [
-                {
-                    ""force_unit_id"": 1,
-                    ""life"": 5000
-                }
-            ]
-        }
-    ],
-    ""mission"": {
-        ""mission_id"": 10618,
-        ""status"": 0,
-        ""turn"": 3,
-        ""moved"": [
-            38309,
-            38310
-        ],
-        ""wave"": 0,
-        ""wave_flag"": 0,
-        ""drops"": [
-            1
-        ]
-    },
-    ""battles"": {
-        ""short_battle"": [
-            {
-                ""log_id"": 23022,
-                ""attack_force_id"": 38309,
-                ""defense_force_id"": 38311,
-                ""damages"": [
-                    {
-                        ""force_id"": 38309,
-                        ""damage"": 459
-                    },
-                    {
-                        ""force_id"": 38310,
-                        ""damage"": 10000
-                    }
-                ],
-                ""destroy"": [
-                    38311
-                ],
-                ""side_attack_flag"": 1
-            }
-        ]
-    },
-    ""wave_forces"": []
-}
-" };
+	public TutorialInduceCamera tutorialCameraPrefab;
 
 	/// <summary>
-	/// This is empty, so any code indexing into it must check its length first.
+	/// The black effect prefab, TEMP.
 	/// </summary>
-	public string[] TUTORIAL_SIDE_ATTACK_JSON = {
-	};
+	public UITexture blackEffectPrefab;
 
 	/// <summary>
-	/// This is the canned result-screen reply shown at the end of the lesson battle.
+	/// The black effect original depth.
 	/// </summary>
-	public string[] TUTORIAL_RESULT_JSON = { @"
-{
-    ""bonus_exp"": 0, 
-    ""drops"": [
-        {
-            ""detail"": {
-                ""count"": 1, 
-                ""drop_id"": 3180, 
-                ""is_new"": 0, 
-                ""name"": ""ガンダム"", 
-                ""rarity"": 1, 
-                ""status"": {
-                    ""after_attack"": 9467, 
-                    ""after_count"": 16, 
-                    ""after_defense"": 17448, 
-                    ""after_exp"": 70, 
-                    ""after_level"": 1, 
-                    ""before_attack"": 9388, 
-                    ""before_count"": 15, 
-                    ""before_defense"": 17300, 
-                    ""before_exp"": 60, 
-                    ""before_level"": 1
-                }
-            }, 
-            ""rarity"": 2, 
-            ""type"": 1
-        },
-		{
-            ""detail"": {
-                ""count"": 1, 
-                ""drop_id"": 3001, 
-                ""is_new"": 0, 
-                ""name"": ""ジム"", 
-                ""rarity"": 1, 
-                ""status"": {
-                    ""after_attack"": 9467, 
-                    ""after_count"": 16, 
-                    ""after_defense"": 17448, 
-                    ""after_exp"": 70, 
-                    ""after_level"": 1, 
-                    ""before_attack"": 9388, 
-                    ""before_count"": 15, 
-                    ""before_defense"": 17300, 
-                    ""before_exp"": 60, 
-                    ""before_level"": 1
-                }
-            }, 
-            ""rarity"": 2, 
-            ""type"": 1
-        }
-    ], 
-    ""error"": {
-        ""error_code"": 0, 
-        ""error_message"": """"
-    }, 
-    ""forces"": [
-        {
-            ""force_id"": 38309, 
-            ""leader_unit"": 3180, 
-            ""units"": [
-                {
-                    ""after_exp"": 8, 
-                    ""before_exp"": 8, 
-                    ""count"": 2, 
-                    ""level"": 1, 
-                    ""level_up_number"": 0, 
-                    ""max_level"": 100, 
-                    ""max_life"": 53052, 
-                    ""name"": ""ガンダム"", 
-                    ""pilot"": {
-                        ""after_exp"": 0, 
-                        ""before_exp"": 0, 
-                        ""count"": 0, 
-                        ""level"": 1, 
-                        ""level_up_number"": 0, 
-                        ""life_rate"": ""145.80"", 
-                        ""max_level"": 600, 
-                        ""name"": ""アムロ・レイ"", 
-                        ""strength_rate"": ""162.35"", 
-                        ""unit_id"": 100056
-                    }, 
-                    ""strength"": 91775, 
-                    ""unit_id"": 3180, 
-                    ""warrior_type"": 5
-                }
-            ]
-        },
-		{
-            ""force_id"": 38311, 
-            ""leader_unit"": 3001, 
-            ""units"": [
-                {
-                    ""after_exp"": 8, 
-                    ""before_exp"": 8, 
-                    ""count"": 2, 
-                    ""level"": 1, 
-                    ""level_up_number"": 0, 
-                    ""max_level"": 100, 
-                    ""max_life"": 7000, 
-                    ""name"": ""ジム"", 
-                    ""strength"": 1000, 
-                    ""unit_id"": 3001, 
-                    ""warrior_type"": 5
-                }
-            ]
-        }
-    ], 
-    ""information"": [], 
-    ""side_attack_count"": 0, 
-    ""user"": {
-        ""attack_energy"": 30, 
-        ""attack_energy_max"": 30, 
-        ""defense_energy"": 27, 
-        ""defense_energy_max"": 27, 
-        ""energy"": 36, 
-        ""energy_max"": 36, 
-        ""exp"": 0, 
-        ""friend"": 0, 
-        ""friend_max"": 0, 
-        ""level"": 1, 
-        ""level_up_number"": 0, 
-        ""name"": ""アムロ・レイ"", 
-        ""next_level_exp"": 50, 
-        ""param_point"": 3, 
-        ""yeen"": 0
-    }
-}
-" };
-
-}
-#region チュートリアル会話用データクラス
-
-///////////////////////////////////////////////////////////////////////////////
-// TutorialTalkInfo
-//  チュートリアルトーク情報クラス
-///////////////////////////////////////////////////////////////////////////////
-public class TutorialTalkInfo : TalkInfo
-{
-	/// <summary>
-	/// The kind of action tied to this line, copied from the conversation's type when the talk is
-	/// opened.
-	/// </summary>
-	public int type;
-}
-
-///////////////////////////////////////////////////////////////////////////////
-// TutorialConversation
-//  チュートリアル会話データ
-///////////////////////////////////////////////////////////////////////////////
-public class TutorialConversation : MissionConversation {
-	//  会話の種類
-	public int type;
-}
-
-#endregion
-
-///////////////////////////////////////////////////////////////////////////////
-// TutorialManagerScript
-//  チュートリアルのマネージャークラス
-///////////////////////////////////////////////////////////////////////////////
-public class TutorialManagerScript : MonoBehaviour {
-    /// <summary>
-    /// The prefab used to create the talk window the first time it opens.
-    /// </summary>
-    public TutorialTalkScript m_tutorialTalkPrefab;
-	///////////////////////////////////////////////////////////////////////////
-	// メンバ変数.
-	///////////////////////////////////////////////////////////////////////////
-	[HideInInspector] public TutorialTalkScript m_tutorialTalk;
-	/// <summary>
-	/// This is filled by LoadTutorialTalk, one entry per line in the loaded list.
-	/// </summary>
-	[HideInInspector] public TutorialConversation[] tutorialConversation; //  チュートリアル全般の会話データ
-	[HideInInspector] public TutorialConversation[] tutorialSelectConversation; //  タイトル選択画面での会話データ
-	[HideInInspector] public TutorialConversation[] tutorialMaianConversation; //  ブリーフィング画面での会話データ
-	[HideInInspector] public TutorialConversation[] tutorialLevelUpConversation; //  レベルアップ画面での会話データ
-
-	///////////////////////////////////////////////////////////////////////////
-	// 会話用キャラクター画像のダウンロード用.
-	///////////////////////////////////////////////////////////////////////////
-	private string[]    m_tutorialCharacter;
-	/// <summary>
-	/// This is the index of the speaker whose portrait is loaded next. It is shared by both request
-	/// handlers, so only one load should run at a time.
-	/// </summary>
-	private int         m_tutorialCharacterIndex;
-	/// <summary>
-	/// Holds one entry per talk line, in the same order as the conversation array. It is read by
-	/// index when the talk window is built.
-	/// </summary>
-	private Texture2D[] m_tutorialCharacterFaceTextures; //  キャラ画像情報.
+	protected int blackEffectOriginalDepth;
 
 	/// <summary>
-	/// Loaded from Resources in LoadTutorialTalk. This stays null until that method has run.
+	/// The origin OnClick event sequences.
 	/// </summary>
-	private TutorialJSONData tutorialJSONData;	//	チュートリアルで使う擬似的なJSON.
+	protected System.Collections.Generic.List<EventDelegate> originOnClick;
 
 	/// <summary>
-	/// This field is overwritten inside LoadTutorialTalk, so any handler assigned before that call
-	/// is replaced.
+	/// Button which is induced. But not to get focused.
 	/// </summary>
-	public Action onCompletedDownloadingCharacterFaceTexture; //	キャラクター会話画像をローディング完了後に呼び出される.
-	public Action onCompletedAllTutorial; //	全てのチュートリアルが完了後に呼ばれる.
-	public Action onProceedNextAction; //	大きな演出(バトル、マップの移動など)を飛ばしたときに呼ばれる.
+	protected UIButton buttonIsInduced;
+
+	#endregion - Declaration For Child Prefab
+
 	/// <summary>
-	/// Like the download handler, this is overwritten by LoadTutorialTalk.
+	/// The black effect.
 	/// </summary>
-	public Action onAfterProceedNextAction; //	大きな演出を飛ばした後に呼ばれる.
-	public Action onBefore3DBattle; //	3Dバトルが始まる前に呼ばれる.
-	public Action onAfter3DBattle; //	3Dバトルが終わった後に呼ばれる.
-	public Action onBeforeEasyBattle; //	簡易バトルが始まる前に呼ばれる.
-	public Action onAfterEasyBattle; //	簡易バトルが終わった後に呼ばれる.
-	void Start () {
-	}
+	protected UITexture blackEffect;
 
-	///////////////////////////////////////////////////////////////////////////
-	// プロパティ
-	///////////////////////////////////////////////////////////////////////////
-	public TutorialJSONData TutorialJSONData {
-		// Returns null before LoadTutorialTalk is called, or when the asset is missing or isn't a
-		// TutorialJSONData.
-		get { return tutorialJSONData; }
-	}
+	/// <summary>
+	/// The arrow texture.
+	/// </summary>
+	protected UITexture arrowTexture;
 
-	///////////////////////////////////////////////////////////////////////////
-	// パブリック関数
-	///////////////////////////////////////////////////////////////////////////
-	public void LoadTutorialTalk() {
-		
-		//	チュートリアルローディング完了後の処理.
-		onCompletedDownloadingCharacterFaceTexture = () => {
-			// Called after each portrait load. The index moves on to the next speaker before the
-			// talk window opens, so a later load reads the next image title. ReloadTexture sets it
-			// back to zero.
-			m_tutorialCharacterIndex++;
-			// The talk window is built from all conversation entries every time a load completes.
-			// Entries whose portrait has not loaded yet get a null texture.
-			OpenTutorialTalk();
-		};
+	/// <summary>
+	/// The game objects not induced.
+	/// </summary>
+	protected GameObject[] gameObjectsNotInduced;
 
-		// This handler runs after a large effect is skipped. It clears the talk's playing flag
-		// before pressing skip, so the skip is not blocked by an action still counted as running.
-		onAfterProceedNextAction = () => {
-			// Skipping can happen before the talk window exists. In that case there is nothing to
-			// advance.
-			if(m_tutorialTalk == null) return;
-			m_tutorialTalk.isPlayingAction = false;
-			m_tutorialTalk.PressSkipButton();
-		};
-		
-		// jsonファイルの読み込み.
-		tutorialJSONData = Resources.Load("TutorialJSONData") as TutorialJSONData;
-		
-		// 会話データの読み込み.
-		TutorialTalkList tutorialTalkList;
-		// The new-player title select scene uses its own line list. Every other scene uses the
-		// default one.
-		if(Application.loadedLevelName == "StartBonus_TutorialTitleSelect") {
-			tutorialTalkList = Resources.Load("NewTutorialTalkList") as TutorialTalkList;
-		}else {
-			tutorialTalkList = Resources.Load("TutorialTalkList") as TutorialTalkList;
+	/// <summary>
+	/// The talk_info.
+	/// </summary>
+	protected TutorialTalkInfo[] talk_info;
+
+	/// <summary>
+	/// The json data index.
+	/// </summary>
+	protected int jsonDataIndex = 0;
+
+	/// <summary>
+	/// チュートリアル中のアクション種別, General & Battle.
+	/// </summary>
+	private TUTORIAL_TYPE _currentTutorialType;
+	public TUTORIAL_TYPE currentTutorialType {
+		get {
+			return this._currentTutorialType; 
 		}
-		// All per-line arrays share the message count as their length. The name, actionType and
-		// imageTitle lists must have at least that many entries, or the loop below throws.
-		m_tutorialCharacterIndex      = 0;
-		m_tutorialCharacter           = new string[tutorialTalkList.Message.Count]; //	キャラクター名
-		m_tutorialCharacterFaceTextures = new Texture2D[tutorialTalkList.Message.Count]; //	キャラクター会話画像
-		tutorialConversation           = new TutorialConversation[tutorialTalkList.Message.Count];
-		for (int i = 0; i < tutorialTalkList.Message.Count; i++) {
-			tutorialConversation[i]          = new TutorialConversation();
-			// The id is the position in the list, so lines play in list order.
-			tutorialConversation[i].id       = i;                                          // 会話順
-			// The action type is stored as text in the list asset and converted here. A value that
-			// isn't a number makes Convert throw a FormatException.
-			tutorialConversation[i].type     = Convert.ToInt32(tutorialTalkList.actionType[i]); // 会話の種類
-			// Every tutorial line uses timing 1 (a line spoken at the start), whatever its action
-			// type.
-			tutorialConversation[i].timing   = 1;   // セリフの出るタイミング(0:待機中, 1:開始時セリフ, 2:攻撃時, 3:防御時, 4:撃破時, 5:被撃墜時, 6:勝った時, 7:負けた時)
-			tutorialConversation[i].name     = tutorialTalkList.name[i];                   // 喋る人.
-			m_tutorialCharacter[i]           = tutorialTalkList.imageTitle[i];             // キャラの名前.
-			tutorialConversation[i].img      = tutorialTalkList.imageTitle[i];             // ポートレイト用画像
-			tutorialConversation[i].speech   = tutorialTalkList.Message[i];                // セリフ
-		}
-		
-		//	キャラクター挿絵のロード開始
-		StartCoroutine(LoadCharacterFaceTexture(onCompletedDownloadingCharacterFaceTexture));
 	}
 
 	/// <summary>
-	/// Resets to the first speaker and reloads, finishing only when the load coroutine returns. The
-	/// download itself completes later, through the callbacks.
+	/// チュートリアルインデックス
 	/// </summary>
-	public IEnumerator ReloadTexture() {
-		m_tutorialCharacterIndex = 0;
-		yield return StartCoroutine(LoadCharacterFaceTexture(onCompletedDownloadingCharacterFaceTexture));
+	public int TalkIndex {
+		get {
+			return this.now_window;
+		}
+		set {
+			this.now_window = value;
+		}
 	}
 
-	///////////////////////////////////////////////////////////////////////////
-	// パブリック関数
-	///////////////////////////////////////////////////////////////////////////
-	
-	//  会話を表示する関数.
-	public void ShowTutorialTalk() {
-		// Show and hide only toggle the child named "Camera". The talk object itself stays alive,
-		// so its state and current line are kept.
-		if(m_tutorialTalk == null) return;
-		// Find returns null if the prefab has no child named "Camera", and this line then throws.
-		m_tutorialTalk.transform.Find("Camera").gameObject.SetActive(true);
-	}
-	
-	//  会話を非表示にする関数.
-	public void HideTutorialTalk() {
-		if(m_tutorialTalk == null) return;
-		m_tutorialTalk.transform.Find("Camera").gameObject.SetActive(false);
+	/// <summary>
+	/// Gets or sets a value indicating whether this <see cref="TutorialTalkScript"/> is playing action.
+	/// </summary>
+	/// <value><c>true</c> if is playing action; otherwise, <c>false</c>.</value>
+	public bool isPlayingAction { get; set; }
+
+	/// <summary>
+	/// Gets or sets a value indicating whether this <see cref="TutorialTalkScript"/> is it inducing.
+	/// </summary>
+	/// <value><c>true</c> if is it inducing; otherwise, <c>false</c>.</value>
+	public bool isItInducing { get; set; }
+
+	/// <summary>
+	/// Gets or sets a value indicating whether this <see cref="TutorialTalkScript"/> is it entering battle.
+	/// </summary>
+	/// <value><c>true</c> if is it entering battle; otherwise, <c>false</c>.</value>
+	public bool isItEnteringBattle { get; set; }
+
+	/// <summary>
+	/// Start this instance.
+	/// </summary>
+	protected override void Start() {
+		base.Start();
+		// The named object is redrawn once on start in the same way as an induced button.
+		GameObject boo = GameObject.Find("en_ber");
+		StartCoroutine(this.RerenderGameObject(boo));
 	}
 
-	#region 非公開関数
+	/// <summary>
+	/// Pressed skip button.
+	/// チュートリアルだから、ボタン押したときに強制的に終了するじゃないが、チュートリアルの終了でもない
+	/// </summary>
+	public override void PressSkipButton() {
+		// While text is still typing, the first press only completes the line; the action runs on
+		// that press unless a button is being induced or an action is playing.
+		if (this.is_start_speech)
+		{
+			this.ForceShowingCurrentTalk();
+		
+			// Any induced button or running action blocks the skip button, so the scripted flow
+			// waits for the player's press or the action's callback.
+			if (this.isItInducing || this.isPlayingAction)
+				return;
 
-	//	会話時に必要なキャラクター顔画像.
-	IEnumerator LoadCharacterFaceTexture(Action callBackAnonymousMethod)
-	{
-		// Bundle requests must wait until Unity's cache system is ready, so this polls once per
-		// frame before building the request.
-		while(!Caching.ready) {
-			yield return null;
+			this.DoActionOfTutorialTalk();
+		}
+		else
+		{
+			if (this.isItInducing || this.isPlayingAction)
+				return;
+			// 立ち絵の退場演出中は進めない
+			if (this.list.Count > 0)
+				return;
+
+			this.ShowNextTalk();
+			this.DoActionOfTutorialTalk();
+		}
+	}
+
+	/// <summary>
+	/// チュートリアルトーク表示生成
+	/// </summary>
+	/// <param name="talkInfo">トーク情報.</param>
+	public void Create(TutorialTalkInfo[] talkInfo) {
+		this.window_num = talkInfo.Length;
+		// The array is copied, so later changes to the caller's array do not alter the running
+		// tutorial.
+		this.talk_info = (TutorialTalkInfo[])talkInfo.Clone();
+		this.talkInfo = this.talk_info;
+		this.SetSpeechInfo(this.now_window);
+	}
+
+	/// <summary>
+	/// チュートリアルで各々電灯装置のフィールド変更をリセットする
+	/// </summary>
+	protected void ResetChanged() {
+		if(is_start_speech){
+			this.ForceShowingCurrentTalk();
 		}
 
-		// The path is built from the current speaker's image title, e.g. a title "abc" gives
-		// "card/gasha/gasha_abc.png". The index must be inside the array, so this needs at least
-		// one talk line.
-		FenvaTo.ServerRequest.BundleFileRequest req = new FenvaTo.ServerRequest.BundleFileRequest(
-			GameConfig.AssetHome,
-			new BundleFileInfo(
-				BundleFileInfo.BundleType.Image,
-				"card/gasha/gasha_" + m_tutorialCharacter[m_tutorialCharacterIndex] + ".png",
-				1
-				)
-			);
+		this.isItInducing = false;
+		// The induce camera is found by its clone name, so this only undoes an InduceButton made
+		// from tutorialCameraPrefab; if none exists the button and its handlers are left as they
+		// are.
+		GameObject induceCamera = GameObject.Find("TutorialCameraRoot(Clone)");
+		if (induceCamera) {
+			TutorialInduceCamera script = induceCamera.GetComponent<TutorialInduceCamera>();
+			script.induceButton.transform.parent = script.originButtonParent;
+			// The layer is read from the restored parent, so the parent must be set back first or
+			// the button would keep the induce camera's layer.
+			script.induceButton.gameObject.layer = script.induceButton.transform.parent.gameObject.layer;
+			script.induceButton.gameObject.GetComponent<UIWidget>().depth = this.blackEffectOriginalDepth;
+			// This puts back the exact list saved in InduceButton, dropping the tutorial delegate;
+			// originOnClick is then cleared so a later reset has nothing left to reapply.
+			script.induceButton.onClick = this.originOnClick;
+			this.originOnClick = null;
+			DestroyImmediate(induceCamera);
+		}
+	}
 
-		// アセットバンドルを読み込む
-		req.SuccessRequestEvent += (request, response) =>
+	/// <summary>
+	/// Finish this instance.
+	/// @hack このクラスは抽象クラスでないと思うfinish処理だけそのクラスにオーバーライドすると考えるのは目的逆。
+	/// </summary>
+	protected override void Finish() {
+		// The window is hidden before the callback so the callback sees the talk closed; the
+		// object is destroyed last.
+		this.talk_window.SetActive(false);
+		// トーク終了時呼ばれるコールバック
+		if(this.m_finishTalk != null)
 		{
-			// A request can report success and still return something other than an AssetBundle.
-			// That case falls back to the stock portrait, the same as a failed request.
-			AssetBundle bundle = response as AssetBundle;
-			if(bundle == null)
-			{
-				// 文字列からキャラの画像の読み込み.
-				m_tutorialCharacterFaceTextures[m_tutorialCharacterIndex] = Resources.Load("Texture/Mission/Pilot/100000") as Texture2D;
+			this.m_finishTalk();
+		}
+		GameObject.Destroy(this.gameObject);
+	}
+
+	/// <summary>
+	/// Forces the showing current talk.
+	/// </summary>
+	private void ForceShowingCurrentTalk() {
+		// The full text is shown at once by setting the shown character count to the text length.
+		this.disp_char_num = this.speech_text.Length;
+		string str = this.speech_text.Substring(0, this.disp_char_num);
+		this.transform.Find("Camera").Find("talk_window").Find("Label_talk_1").GetComponent<UILabel>().text = str;
+		this.is_start_speech = false;
+	}
+
+	/// <summary>
+	/// Shows the current talk.
+	/// </summary>
+	private void ShowCurrentTalk() {
+		// This reads the previous entry, so it must not run on index 0; ShowNextTalk always
+		// increments first.
+		if (this.talk_info[this.now_window].pilot_name == this.talk_info[this.now_window - 1].pilot_name) {
+			this.SetSpeechInfo(this.now_window);
+			this.SpeechStart();
+		}
+		else {
+			this.PilotOut();
+		}
+	}
+
+	/// <summary>
+	/// 次のトークを表示する。
+	/// </summary>
+	public void ShowNextTalk() {
+		// Going past the last entry ends the talk scene instead of reading outside the array.
+		if(this.now_window < this.window_num - 1) {
+			this.now_window++;
+			this.ShowCurrentTalk();
+		}
+		else {
+			this.FinishTalkScene();
+		}
+	}
+
+	/// <summary>
+	/// 現在のトークについて、行うアクションを実行する。
+	/// </summary>
+	public void DoActionOfTutorialTalk() {
+		TutorialTalkInfo talkInfo = this.talk_info[this.now_window];
+		this._currentTutorialType = (TUTORIAL_TYPE)talkInfo.type;
+
+		switch(this._currentTutorialType) {
+		case TUTORIAL_TYPE.NORMAL:
+			// Show talk window.
+			this.transform.Find("Camera").gameObject.SetActive(true);
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_STAGE_SELECT_BUTTON:
+			// Induce button.
+			EventDelegate stageSelectButtonOnClick = new EventDelegate(() => {
+				this.ResetChanged();
+				this.isPlayingAction = false;
+
+				if (TitleSelectManager.Instance) {
+					UIButton briefingStartButton = TitleSelectManager.Instance.BriefingScene.GetComponent<TutorialUIBriefingScript>().m_startButton;
+					briefingStartButton.enabled = false;
+				}
+
+				StartCoroutine(this.Delay(1.0f));
+			});
+			TutorialTitleSceneScript.stageSelectButton.enabled = true;
+			this.InduceButton(Vector3.zero, TutorialTitleSceneScript.stageSelectButton, stageSelectButtonOnClick);
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_MISSION_START_BUTTON:
+			this.transform.Find("Camera").gameObject.SetActive(false);
+			// Induce button.
+			if (TitleSelectManager.Instance) {
+				UIButton startButton = TitleSelectManager.Instance.BriefingScene.GetComponent<TutorialUIBriefingScript>().m_startButton;
+				startButton.enabled = true;
+				EventDelegate startButtonOnClick = new EventDelegate(() => {
+					startButton.enabled = false;
+					this.ResetChanged();
+				});
+				this.InduceButton(new Vector3(0.0f, -380.0f, 0.0f), startButton, startButtonOnClick);
 			}
-			else
-			{
-				// Only the first asset in the bundle is used as the portrait. The bundle is
-				// expected to hold a single image.
-				UnityEngine.Object[] assets = bundle.LoadAllAssets();
-
-				// アセットバンドルのファイルを戻す
-				m_tutorialCharacterFaceTextures[m_tutorialCharacterIndex] = assets[0] as Texture2D;
-				// Unload(false) releases the bundle but keeps the loaded assets alive. The texture
-				// stored in the slot above stays usable after this call; passing true would
-				// destroy it.
-				bundle.Unload(false);
-			}
-
-			// The callback runs only after the face texture slot for the current index has been
-			// filled, either from the bundle or from the stock portrait. Code that reads the
-			// texture array in this callback can rely on that slot being set.
-			callBackAnonymousMethod();
-		};
-
-		// アセットバンドル読み込みエラー時
-		req.FailRequestEvent += (request, reason) =>
-		{
-			// When the request fails, the stock portrait from Resources takes the slot, so the
-			// dialogue never shows an empty image for this speaker.
-			m_tutorialCharacterFaceTextures[m_tutorialCharacterIndex] = Resources.Load("Texture/Mission/Pilot/100000") as Texture2D;
-
-			// Both the success and failure paths end in the same callback, so the talk window
-			// opens even when the download fails. Don't return early from either handler, or the
-			// lesson would never open its dialogue.
-			callBackAnonymousMethod();
-		};
-
-		// The request is started as its own coroutine without waiting, so this method returns at
-		// once. Completion is signalled only through the handlers above.
-		StartCoroutine(req.Request(null));
-	}
-
-	//	会話開始時に呼ばれる関数.
-	private void OpenTutorialTalk() {
-		var talkInfo = new List<TutorialTalkInfo>();
-		for (int i = 0; i < tutorialConversation.Length; i++) {
-			var tutorialTalkInfo = new TutorialTalkInfo();
-			tutorialTalkInfo.pilot_texture_2d = m_tutorialCharacterFaceTextures[i];
-			tutorialTalkInfo.pilot_name = tutorialConversation[i].name;
-			tutorialTalkInfo.speech_info = tutorialConversation[i].speech;
-			tutorialTalkInfo.type = tutorialConversation[i].type;
-			talkInfo.Add (tutorialTalkInfo);
-		}
+			break;
 		
-		//	会話開始
-		if (talkInfo.Count > 0) {
-			// The talk window is created once and then reused. Later calls rebuild its contents
-			// instead of creating another window.
-			if(m_tutorialTalk == null) {
-				m_tutorialTalk = Instantiate(m_tutorialTalkPrefab) as TutorialTalkScript;
+		case TUTORIAL_TYPE.REQUIRE_PUSH_TURN_BUTTON:
+			this.isPlayingAction = true;
+			this.transform.Find("Camera").gameObject.SetActive(false);
+
+			// Induce button.
+			TutorialUIMissionMainScript missionMainScript = (TutorialUIMissionMainScript)SceneMissionScript.Instance.m_missionMainUI;
+			EventDelegate singunButtonOnClick = new EventDelegate(() => {
+				this.ResetChanged();
+				this.isPlayingAction = false;
+			});
+			this.InduceButton(new Vector3(0.0f, -340.0f, 0.0f), missionMainScript.m_singunButton, singunButtonOnClick);
+
+			SceneMissionScript.Instance.m_missionMainUI.m_mainGameFrame.SetActive(true);
+			SceneMissionScript.Instance.m_missionMainUI.Suspend = true;
+			SceneMissionScript.Instance.m_missionMainUI.m_singunButton.isEnabled = true;
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_ACTION_TYPE_BUTTON:
+			this.isPlayingAction = true;
+			this.transform.Find("Camera").gameObject.SetActive(false);
+
+			// Induce button.
+			UIPlayTween actionPlayTween = SceneMissionScript.Instance.m_missionMainUI.m_actionAttackButton.GetComponent<UIPlayTween>();
+			actionPlayTween.onFinished.Add(new EventDelegate(() => {
+				// The delegate removes itself as the last entry of onFinished, so it runs once;
+				// this assumes nothing else was added to that list after it.
+				actionPlayTween.onFinished.RemoveAt(actionPlayTween.onFinished.Count - 1);
+				TutorialUIMissionMainScript missionMainScript1 = (TutorialUIMissionMainScript)SceneMissionScript.Instance.m_missionMainUI;
+				missionMainScript1.EnableTouchingActionType();
+
+				// The attack button is induced only after the action type tween finishes, so the
+				// arrow and overlay appear once the button has settled in place.
+				EventDelegate actionAttackButtonOnClick = new EventDelegate(() => {
+					SceneMissionScript.Instance.m_missionMainUI.Suspend = true;
+					missionMainScript1.DisableTouchingActionType();
+					this.ResetChanged();
+					this.isPlayingAction = false;
+					this.StartCoroutine(this.Delay(1.0f));
+				});
+				this.InduceButton(new Vector3(-215.0f, -380.0f, 0.0f), missionMainScript1.m_actionAttackButton.GetComponent<UIButton>(), actionAttackButtonOnClick);
+			}));
+			SceneMissionScript.Instance.m_missionMainUI.SetActionType(FenvaTo.OperateType.ATTACK, true);
+			SceneMissionScript.Instance.m_missionMainUI.m_singunButton.isEnabled = false;
+			break;
+		
+		case TUTORIAL_TYPE.NEXT_TURN:
+			GameObject tutorialManagerNextTurn = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerNextTurn) {
+				this.isPlayingAction = true;
+				TutorialManagerScript scriptNextTurn = tutorialManagerNextTurn.GetComponent<TutorialManagerScript>();
+				scriptNextTurn.HideTutorialTalk();
+
+				// Next turn.
+				SceneMissionScript.Instance.m_gameBoard.NextTurn();
 			}
-			// This is set on every open, so a handler assigned to onCompletedAllTutorial after
-			// loading still reaches the talk window the next time it opens.
-			m_tutorialTalk.m_finishTalk = onCompletedAllTutorial; //  会話終了時の処理
-			m_tutorialTalk.Create(talkInfo.ToArray());
-			// Talk playback starts from index 1.
-			m_tutorialTalk.StartTalkEvent(1);
+			break;
+		
+		case TUTORIAL_TYPE.CHANGE_ACTION_TYPE:
+			GameObject tutorialManagerChangeActionType = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerChangeActionType) {
+				this.isPlayingAction = true;
+				TutorialManagerScript tutorialManager = tutorialManagerChangeActionType.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				SceneMissionScript.Instance.m_missionMainUI.SetActionType(FenvaTo.OperateType.DONT_ATTACK, true);
+
+				UIPlayTween playTween = SceneMissionScript.Instance.m_missionMainUI.m_actionAttackButton.GetComponent<UIPlayTween>();
+				playTween.onFinished.Add(new EventDelegate(() => {
+					// As in the attack step, the handler removes itself on first run so switching
+					// the action type again does not advance the talk a second time.
+					playTween.onFinished.RemoveAt(playTween.onFinished.Count - 1);
+					SceneMissionScript.Instance.m_missionMainUI.Suspend = true;
+					this.isPlayingAction = false;
+					tutorialManager.ShowTutorialTalk();
+
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+				}));
+			}
+			break;
+		
+		case TUTORIAL_TYPE.ENABLE_MANUAL_MOVE:
+			break;
+		
+		case TUTORIAL_TYPE.ENABLE_ACTION_TYPE_BUTTON:
+			break;
+		
+		case TUTORIAL_TYPE.DISABLE_ACTION_TYPE_BUTTON:
+			break;
+		
+		case TUTORIAL_TYPE.LEVELUP_AUTOMATIC_POINT:
+			GameObject tutorialManagerLevelupAutomaticPoint = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerLevelupAutomaticPoint) {
+				TutorialManagerScript tutorialManager = tutorialManagerLevelupAutomaticPoint.GetComponent<TutorialManagerScript>();
+				this.ShowNextTalk();
+				this.DoActionOfTutorialTalk();
+			}
+			break;
+		
+		case TUTORIAL_TYPE.SHOW_LEVELUP_EVENT:
+			GameObject tutorialManagerShowLevelupEvent = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerShowLevelupEvent) {
+				this.isPlayingAction = true;
+				TutorialManagerScript tutorialManager = tutorialManagerShowLevelupEvent.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				SceneMissionScript.Instance.ExecuteResponse.level_up_flag = 1;
+			}
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_CLOSE_LEVELUP_WINDOW:
+            SceneMissionScript.Instance.ExecuteResponse.level_up_flag = 0;
+
+			GameObject assignmentRoot = GameObject.Find("AssignmentRoot(Clone)");
+			if (assignmentRoot) {
+				this.isPlayingAction = true;
+				AssignmentScript assignmentScript = assignmentRoot.GetComponent<AssignmentScript>();
+				assignmentScript.m_main.GetComponent<TutorialAssignmentMainScript>().leaveItButton.enabled = false;
+				assignmentScript.m_main.GetComponent<TutorialAssignmentMainScript>().closeButton.enabled = true;
+				EventDelegate closeButtonOnClick = new EventDelegate(() => {
+					this.ResetChanged();
+					assignmentScript.Finish();
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+					this.isPlayingAction = false;
+				});
+				this.InduceButton(new Vector3(0.0f, -200.0f, 0.0f), assignmentScript.m_main.GetComponent<TutorialAssignmentMainScript>().closeButton, closeButtonOnClick);
+			}
+			break;
+		
+		case TUTORIAL_TYPE.BEFORE_3D_BATTLE:
+			// To stop displaying tutorial talk.
+			this.ResetChanged();
+
+			// チュートリアルはマニュアルモードなら選択カーソルをうまく作られないので通常変更する。
+			PlayerPrefs.SetInt("BattleMode", (int)BaseActionSelection.BATTLE_MODE.NORMAL);
+			PlayerPrefs.Save();
+
+			GameObject tutorialManagerBefore3DBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerBefore3DBattle) {
+				TutorialManagerScript tutorialManager = tutorialManagerBefore3DBattle.GetComponent<TutorialManagerScript>();
+				// The earlier callback is cleared first so only the talk advance set here runs
+				// when the battle starts.
+				tutorialManager.onAfterProceedNextAction = null;
+
+				tutorialManager.onBefore3DBattle = () => {
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+
+					// 3D戦闘が始まったら、吹き出しを表示する。
+					tutorialManager.ShowTutorialTalk();
+                    isPlayingAction = false;
+				};
+
+				// 3D戦闘が始まる前は、吹き出しを表示しないようにする。
+				tutorialManager.HideTutorialTalk();
+
+                // 3Dバトル関連の終了のときに不具合が生じないようにこのタイミングでtrueにしておく。
+                this.isItEnteringBattle = false;
+				this.isPlayingAction = true;
+
+				// jsonDataIndex only goes up, so each battle step takes the next scripted result
+				// in turn; once the array runs out the dummy response is left unchanged.
+				if (this.jsonDataIndex < tutorialManager.TutorialJSONData.TUTORIAL_AFTER_TURN_JSON.Length) {
+					// Apply JSON for dummy battle data to next proceeding.
+					TutorialGameBoard.tutorialJSONDummyResponse = tutorialManager.TutorialJSONData.TUTORIAL_AFTER_TURN_JSON[this.jsonDataIndex++];
+				}
+			}
+			break;
+		
+		case TUTORIAL_TYPE.ENTER_3D_BATTLE:
+			// 3D戦闘が始まる直前まで行くことを表示する5
+			GameObject tutorialManagerEnter3DBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerEnter3DBattle) {
+				this.isPlayingAction = true;
+				this.isItEnteringBattle = true;
+				TutorialManagerScript tutorialManager = tutorialManagerEnter3DBattle.GetComponent<TutorialManagerScript>();
+				tutorialManager.onBefore3DBattle = null;
+				
+				// After 3D battle.
+				tutorialManager.onAfter3DBattle = () => {
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+
+					tutorialManager.ShowTutorialTalk();
+					this.isPlayingAction = false;
+				};
+
+				tutorialManager.HideTutorialTalk();
+			}
+			break;
+		
+		case TUTORIAL_TYPE.AFTER_3D_BATTLE:
+			GameObject tutorialManagerAfter3DBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerAfter3DBattle) {
+				TutorialManagerScript tutorialManager = tutorialManagerAfter3DBattle.GetComponent<TutorialManagerScript>();
+				tutorialManager.onAfter3DBattle = null;
+
+				// The scripted result and the stored battles are cleared so the next turn does not
+				// replay this battle's data.
+				TutorialGameBoard.tutorialJSONDummyResponse = null;
+				SceneMissionScript.Instance.ExecuteResponse.battles = null;
+				// An empty array is used rather than null for the wave forces.
+				SceneMissionScript.Instance.ExecuteResponse.wave_forces = new Evmelio.Api.Common.Force[0];
+
+				SceneMissionScript.Instance.m_missionMainUI.m_mainGameFrame.SetActive(true);
+				SceneMissionScript.Instance.m_missionMainUI.Suspend = true;
+				SceneMissionScript.Instance.m_missionMainUI.SetActionType(FenvaTo.OperateType.DONT_ATTACK, true);
+
+				// After battle, enable to attack only by player.
+				TutorialGameBoard tutorialGameBoard = ((SceneMissionScript.Instance.m_gameBoard as TutorialGameBoard));
+				tutorialGameBoard.SetEnableOnlyPlayerAttack(true);
+			}
+			break;
+		
+		case TUTORIAL_TYPE.BEFORE_EASY_BATTLE:
+			// To stop displaying tutorial talk.
+			this.ResetChanged();
+			// チュートリアルはマニュアルモードなら選択カーソルをうまく作られないので通常変更する。
+			PlayerPrefs.SetInt("BattleMode", (int)BaseActionSelection.BATTLE_MODE.NORMAL);
+			PlayerPrefs.Save();
+			
+			GameObject tutorialManagerBeforeEasyBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerBeforeEasyBattle) {
+				this.isItEnteringBattle = false;
+				this.isPlayingAction = true;
+				TutorialManagerScript tutorialManager = tutorialManagerBeforeEasyBattle.GetComponent<TutorialManagerScript>();
+				tutorialManager.onAfterProceedNextAction = null;
+
+				tutorialManager.onBefore3DBattle = () => {
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+				};
+				
+				// 3D戦闘が始まる前は、吹き出しを表示しないようにする。
+				tutorialManager.HideTutorialTalk();
+				
+				SceneMissionScript.Instance.m_missionMainUI.m_mainGameFrame.SetActive(true);
+				SceneMissionScript.Instance.m_missionMainUI.Suspend = false;
+				
+				if (this.jsonDataIndex < tutorialManager.TutorialJSONData.TUTORIAL_AFTER_TURN_JSON.Length) {
+					// Apply JSON for dummy battle data to next proceeding.
+					TutorialGameBoard.tutorialJSONDummyResponse = tutorialManager.TutorialJSONData.TUTORIAL_AFTER_TURN_JSON[this.jsonDataIndex++];
+				}
+			}
+			break;
+		
+		case TUTORIAL_TYPE.ENTER_EASY_BATTLE:
+			// 3D戦闘が始まる直前まで行くことを表示する5
+			GameObject tutorialManagerEnterEasyBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerEnterEasyBattle) {
+				this.isPlayingAction = true;
+				this.isItEnteringBattle = true;
+				TutorialManagerScript tutorialManager = tutorialManagerEnterEasyBattle.GetComponent<TutorialManagerScript>();
+				tutorialManager.onBefore3DBattle = null;
+				
+				// After 3D battle.
+				tutorialManager.onAfter3DBattle = () => {
+					tutorialManager.ShowTutorialTalk();
+					this.ShowNextTalk();
+					this.DoActionOfTutorialTalk();
+					this.isPlayingAction = false;
+				};
+				
+				tutorialManager.HideTutorialTalk();
+			}
+			break;
+		
+		case TUTORIAL_TYPE.AFTER_EASY_BATTLE:
+			GameObject tutorialManagerAfterEasyBattle = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerAfterEasyBattle) {
+				TutorialManagerScript tutorialManager = tutorialManagerAfterEasyBattle.GetComponent<TutorialManagerScript>();
+				tutorialManager.onAfter3DBattle = null;
+				TutorialGameBoard.tutorialJSONDummyResponse = null;
+				SceneMissionScript.Instance.ExecuteResponse.battles = null;
+				SceneMissionScript.Instance.ExecuteResponse.wave_forces = new Evmelio.Api.Common.Force[0];
+			}
+			break;
+		
+		case TUTORIAL_TYPE.SIDE_ATTACK_BATTLE:
+			TutorialGameBoard.tutorialJSONDummyResponse = null;
+			SceneMissionScript.Instance.ExecuteResponse.battles = null;
+			SceneMissionScript.Instance.ExecuteResponse.wave_forces = new Evmelio.Api.Common.Force[0];
+			break;
+		
+		case TUTORIAL_TYPE.REINFORCE_ENEMY:
+
+			break;
+		
+		case TUTORIAL_TYPE.COMPLETE_MISSION:
+			GameObject tutorialManagerCompleteMission = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerCompleteMission) {
+				this.isPlayingAction = true;
+				SceneMissionScript.Instance.m_missionMainUI.m_mainGameFrame.SetActive(false);
+				SceneMissionScript.Instance.m_missionMainUI.Suspend = true;
+
+				TutorialManagerScript tutorialManager = tutorialManagerCompleteMission.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				TutorialGameBoard tutorialGameBoard = ((SceneMissionScript.Instance.m_gameBoard as TutorialGameBoard));
+				tutorialGameBoard.CompleteMission();
+			}
+			break;
+		
+		case TUTORIAL_TYPE.MANUEL_MOVE:
+			GameObject tutorialManagerManuelMove = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerManuelMove) {
+				this.isPlayingAction = true;
+				SceneMissionScript.Instance.m_missionMainUI.IsActiveArea = true;
+				TutorialManagerScript tutorialManager = tutorialManagerManuelMove.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				TutorialGameBoard tutorialGameBoard = ((SceneMissionScript.Instance.m_gameBoard as TutorialGameBoard));
+				tutorialGameBoard.SetEnableManualMove(true);
+				tutorialGameBoard.AdoptCurrentOrderToUnits((int)FenvaTo.UNIT_STATE.ATTACK);
+				tutorialGameBoard.SetEnableOnlyPlayerAttack(true);
+				tutorialGameBoard.cameraControl.transform.localPosition = new Vector3(0.7f, 0.0f, -0.7f);
+				tutorialGameBoard.cameraControl.myCamera.transform.localPosition = new Vector3(0.0f, 740.0f, -470.0f);
+				tutorialGameBoard.cameraControl.myCamera.fieldOfView = 80f;
+				
+				// Manage each units to induce user's manual sytled order.
+				FlatHexPoint manualPoint = new FlatHexPoint(-99, -99);
+				FlatHexPoint enemyPoint = new FlatHexPoint(-99, -99);
+				List<FenvaTo.GameUnit> units = tutorialGameBoard.GetOrderedUnits();
+				foreach(FenvaTo.GameUnit unit in units) {
+					TutorialGameUnit tutorialGameUnit = (unit as TutorialGameUnit);
+
+					// Player forces.
+					if (tutorialGameUnit.team == OCC_TYPE.ALLY && tutorialGameUnit.m_forceID == 38309) {
+						// Set destination and show cursor and arrow.
+						FlatHexPoint destination = new FlatHexPoint(5, 1);
+						HexCell hexCell = tutorialGameBoard.GetHexGridOfCell(destination);
+						tutorialGameUnit.dest = new FlatHexPoint(-99, -99);
+						tutorialGameUnit.targetType = OCC_TYPE.NOBODY;
+						tutorialGameUnit.m_direction.IsPathFix = true;
+						tutorialGameUnit.m_direction.SetColor(Color.blue);
+						tutorialGameUnit.m_direction.SetEndPos(tutorialGameUnit.transform.localPosition);
+						tutorialGameUnit.m_direction.SetTargetObject(null);
+						tutorialGameUnit.ShowSelectCursorCB(Vector3.zero, false);
+						// The old target's cursor for this unit is removed before prey is cleared,
+						// since after clearing that target can no longer be reached.
+						if (tutorialGameUnit.prey != null) {
+							tutorialGameUnit.prey.DelShowCursorCB(unit);
+						}
+						tutorialGameUnit.prey = null;
+						tutorialGameUnit.ShowInduceCell(hexCell.transform.localPosition);
+						tutorialGameUnit.Speed = 30;
+						tutorialGameUnit.Locomotion = 2;
+						manualPoint = tutorialGameUnit.CurrentPosition;
+					}
+					// Enemy forces.
+					else if (tutorialGameUnit.team == OCC_TYPE.ENEMY && tutorialGameUnit.m_forceID == 38311) {
+						enemyPoint = tutorialGameUnit.CurrentPosition;
+					}
+				}
+				tutorialGameBoard.ShowManualCursor(manualPoint, enemyPoint);
+
+				SceneMissionScript.Instance.m_missionMainUI.Suspend = false;
+				SceneMissionScript.Instance.m_missionMainUI.m_singunButton.isEnabled = false;
+			}
+			break;
+		
+		case TUTORIAL_TYPE.SHOW_TALK_AFTER_ACTION:
+			
+			break;
+		
+		case TUTORIAL_TYPE.COMPLETE_TUTORIAL:
+			// Make tutorial talk disabled.
+			this.isPlayingAction = true;
+			this.FinishTalkScene();
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_NEXT:
+			GameObject tutorialManagerRequirePushNext = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerRequirePushNext) {
+				TutorialManagerScript tutorialManager = tutorialManagerRequirePushNext.GetComponent<TutorialManagerScript>();
+
+				tutorialManager.HideTutorialTalk();
+
+				GameObject uiRoot = GameObject.Find("UI Root");
+				TutorialUIResultScript resultScript = uiRoot.transform.Find("ResultRoot").GetComponent<TutorialUIResultScript>();
+				resultScript.m_block_item_open = true;
+				
+				// Induce button.
+				UIButton resultNextButton = resultScript.next_button.transform.Find("next_buttun").GetComponent<UIButton>();
+				resultNextButton.enabled = true;
+				EventDelegate resultNextButtonOnClick = new EventDelegate(() => {
+					this.ResetChanged();
+					this.isPlayingAction = false;
+				});
+				this.InduceButton(new Vector3(0.0f, -400.0f, 0.0f), resultNextButton, resultNextButtonOnClick);
+			}
+			break;
+		
+		case TUTORIAL_TYPE.HIDE_WINDOW_AND_DELAY:
+			break;
+		
+		case TUTORIAL_TYPE.HIDE_WINDOW:
+			GameObject tutorialManagerHideWindow = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerHideWindow) {
+				GameObject uiRoot = GameObject.Find("UI Root");
+				TutorialManagerScript tutorialManager = tutorialManagerHideWindow.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				TutorialUIResultScript resultScript = uiRoot.transform.Find("ResultRoot").GetComponent<TutorialUIResultScript>();
+				resultScript.m_block_item_open = false;
+			}
+			break;
+		
+		case TUTORIAL_TYPE.REQUIRE_PUSH_ASSIGN_POINT_BUTTON:
+			this.transform.Find("Camera").gameObject.SetActive(false);
+			this.isPlayingAction = true;
+			GameObject assignRoot = GameObject.Find("AssignmentRoot(Clone)");
+			UIButton assignNotButton = assignRoot.GetComponent<TutorialAssignmentScript>().m_main.GetComponent<TutorialAssignmentMainScript>().leaveItButton;
+			assignNotButton.enabled = true;
+            EventDelegate assignNotButtonOnClick = new EventDelegate(() => {
+                this.ResetChanged();
+                this.ShowNextTalk();
+                this.DoActionOfTutorialTalk();
+            });
+			this.InduceButton(new Vector3(0.0f, -120.0f, 0.0f), assignNotButton, assignNotButtonOnClick);
+			break;
+		
+		case TUTORIAL_TYPE.REPOSITION_UNIT_FOR_SIDE_ATTACK:
+			GameObject tutorialManagerForSideAttack = GameObject.Find("TutorialManager(Clone)");
+			if (tutorialManagerForSideAttack) {
+				TutorialManagerScript tutorialManager = tutorialManagerForSideAttack.GetComponent<TutorialManagerScript>();
+				tutorialManager.HideTutorialTalk();
+
+				TutorialGameBoard.tutorialJSONDummyResponse = tutorialManager.TutorialJSONData.TUTORIAL_SIDE_ATTACK_JSON[0];
+			}
+			break;
 		}
 	}
 
-	//	会話終了時に呼ばれる関数.
-	private void CloseTutorialTalk() {
+	#region - Inducing
+
+	/// <summary>
+	/// Inducing the player to what button we want to push.
+	/// </summary>
+	/// <param name="buttonInduced">A button which user is induced</param>
+	private void InduceButton(Vector3 arrowPosition, UIButton buttonInduced, EventDelegate clickDelegate) {
+		this.isPlayingAction = true;
+		this.isItInducing = true;
+
+		// Only one button can be induced at a time: a second call before ResetChanged overwrites
+		// originOnClick and blackEffectOriginalDepth, and the first button's handlers and depth
+		// can no longer be restored.
+		this.originOnClick = buttonInduced.onClick;
+		if (clickDelegate != null) {
+			// The copy is taken so the button's own handlers stay in originOnClick untouched;
+			// ResetChanged puts that list back, so adding to it directly would leave the tutorial
+			// delegate on the button after the step ends.
+			List<EventDelegate> newOnClick = new List<EventDelegate>(this.originOnClick);
+			newOnClick.Add(clickDelegate);
+			buttonInduced.onClick = newOnClick;
+		}
+
+		// Decorate induce camera.
+		TutorialInduceCamera induceCameraScript = Instantiate(this.tutorialCameraPrefab) as TutorialInduceCamera;
+		induceCameraScript.originButtonParent = buttonInduced.transform.parent;
+		induceCameraScript.induceButton = buttonInduced;
+		induceCameraScript.induceButton.gameObject.layer = induceCameraScript.induceRootGameObject.layer;
+		StartCoroutine(this.RerenderGameObject(induceCameraScript.induceButton.gameObject));
+
+		// The widget depth is saved before the sprites below raise it to 9 and 10, because
+		// ResetChanged writes this value back to the button's widget when the step ends.
+		this.blackEffectOriginalDepth = induceCameraScript.induceButton.gameObject.GetComponent<UIWidget>().depth;
+		foreach (UISprite sprite in buttonInduced.GetComponentsInChildren<UISprite>()) {
+			// The button's own sprite gets 10 and its child sprites 9, so the child artwork draws
+			// just under the button face while the button sits above the dark overlay.
+			if (sprite.gameObject == buttonInduced.gameObject) {
+				sprite.depth = 10;
+			}
+			else {
+				sprite.depth = 9;
+			}
+		}
+		// Reparenting happens after the depth is recorded and the layer is taken from the induce
+		// root; ResetChanged moves the button back to originButtonParent and takes the layer
+		// from that parent again.
+		buttonInduced.transform.parent = induceCameraScript.induceRootGameObject.transform;
+
+		// Show arrow.
+		induceCameraScript.arrowGameObject.transform.position = new Vector3(arrowPosition.x, arrowPosition.y, arrowPosition.z);
+		TweenPosition arrowTween = induceCameraScript.arrowGameObject.AddComponent<TweenPosition>();
+		// The arrow bobs between 30 units above its set position and the position itself; for the
+		// stage select step, set at zero, it loops from (0, 30, 0) down to (0, 0, 0) every 0.6
+		// seconds.
+		arrowTween.from = new Vector3(induceCameraScript.arrowGameObject.transform.position.x, induceCameraScript.arrowGameObject.transform.position.y + 30, induceCameraScript.arrowGameObject.transform.position.z);
+		arrowTween.to = induceCameraScript.arrowGameObject.transform.position;
+		arrowTween.duration = 0.6f;
+		arrowTween.style = UITweener.Style.Loop;
+		arrowTween.Play();
 	}
-	
-	#endregion
+
+	/// <summary>
+	/// 動いていたオブジェクトを再表示させるためのコルーチン
+	/// </summary>
+	private IEnumerator RerenderGameObject(GameObject gameObject) {
+		gameObject.SetActive(false);
+		// Deactivating and reactivating after a short wait makes the object draw again after its
+		// layer or parent changed.
+		yield return new WaitForSeconds(0.0001f);
+		gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Delay the specified time.
+	/// </summary>
+	/// <param name="time">Time.</param>
+	private IEnumerator Delay(float time) {
+		// isPlayingAction is held true during the wait so skip presses are ignored, then set back
+		// to its value before the wait.
+		bool originIsPlayingAction = this.isPlayingAction;
+		GameObject tutorialGameObject = GameObject.Find("UITutorialCVPrefab(Clone)");
+		// If the tutorial prefab is not found, nothing happens and the next talk is not shown.
+		if (tutorialGameObject) {
+			this.isPlayingAction = true;
+			tutorialGameObject.transform.Find("Camera").gameObject.SetActive(false);
+			yield return new WaitForSeconds(time);
+			tutorialGameObject.transform.Find("Camera").gameObject.SetActive(true);
+			this.ShowNextTalk();
+			this.isPlayingAction = originIsPlayingAction;
+		}
+	}
+
+	#endregion - Inducing
 }
