@@ -407,29 +407,29 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 			return null;
 		}
 
-		string middleFilePathKballle = string.Empty;
+		string middlePath = string.Empty;
 		if (middleFilePath == null)
 		{
 			// With no path given, the folder comes from the asset type. Any other type leaves it
 			// empty, so the URL gets "AssetHome/name.unity3d" with a leading slash.
 			if (type == typeof(AnimationClip)) {
-				middleFilePathKballle = KEY_ANIMATION;
+				middlePath = KEY_ANIMATION;
 			} else if (type == typeof(TextAsset)) {
-				middleFilePathKballle = KEY_META;
+				middlePath = KEY_META;
 			} else if (type == typeof(AudioClip)) {
-				middleFilePathKballle = KEY_SOUND;
+				middlePath = KEY_SOUND;
 			} else if (type == typeof(Texture)) {
-				middleFilePathKballle = KEY_TEXTURE;
+				middlePath = KEY_TEXTURE;
 			} else if (type == typeof(GameObject)) {
-				middleFilePathKballle = KEY_EFFECT;
+				middlePath = KEY_EFFECT;
 			}
 		}
 		else
 		{
-			middleFilePathKballle = middleFilePath;
+			middlePath = middleFilePath;
 		}
 
-		string url = FenvaTo.GameConfig.AssetHome + middleFilePathKballle + "/" + assetName + BUNDLE_SUFFIX;
+		string url = FenvaTo.GameConfig.AssetHome + middlePath + "/" + assetName + BUNDLE_SUFFIX;
 		// The key is the string hash of the full URL, so two requests for the same bundle through
 		// the same path share one event and one download. Different strings can still give equal
 		// hashes.
@@ -448,7 +448,7 @@ public class AssetManager : SingletonMonoBehaviour<AssetManager> {
 		
 		e.AddListener(callback_);
 		_EventsDic.Add(key, e);
-		return Instance.StartCoroutine(Instance.AssetBundleLoadChacheOrDownload(url, assetName, bundleInObjectName, version, type, callback_, userInfo, dataLossPath, middleFilePathKballle,e));
+		return Instance.StartCoroutine(Instance.AssetBundleLoadChacheOrDownload(url, assetName, bundleInObjectName, version, type, callback_, userInfo, dataLossPath, middlePath,e));
 	}
 
 	private IEnumerator WaitUntilLoad(int key_)
