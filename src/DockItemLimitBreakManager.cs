@@ -145,7 +145,7 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 		DockItemLimitBreakSaveValue.instance.OriginalMaxLevel = int.Parse(unit.max_level.ToString());
 
 		//// レアリティ
-		string buf = ((int)unit.rarity).ToString ();
+		string buf = unit.rarity.ToString ();
 		// A rarity with no case here, such as 11 or 12, leaves the sprite it had before.
 		switch (buf) {
 		case "1":	// 通常1
@@ -189,7 +189,7 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 
 		for (int i = 0; i < int.Parse(unit.limitover_part.ToString ()); i++) {
 			int memoryNumber = i + 1;
-			pilotStatusWindow.limitList [i].spriteName = "ico_limit_v" + ((int)memoryNumber).ToString ();
+			pilotStatusWindow.limitList [i].spriteName = "ico_limit_v" + memoryNumber.ToString ();
 		}
 
 		// 攻撃力
@@ -262,13 +262,13 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 		dockImage.SetDataFromJson(args , ms_frame,  DockImage.For.MS);
 
 		// ms_unit_id keeps the unit id as a string for use outside this method.
-		ms_unit_id = ( (int)unit.unit_id).ToString ();
+		ms_unit_id = unit.unit_id.ToString ();
 
 		// 名前
 		statusWindow.nameLabel.text = unit.ms_name.ToString();
 
 		// レアリティ
-		statusWindow.msFrameRarity.spriteName = ImageUtil.GetSpriteNameByRarity(( (int)unit.rarity).ToString());
+		statusWindow.msFrameRarity.spriteName = ImageUtil.GetSpriteNameByRarity(unit.rarity.ToString());
 
 		// 現在レベル
 		DockItemLimitBreakSaveValue.instance.OriginalMaxLevel = int.Parse(unit.max_level.ToString());
@@ -291,7 +291,7 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 
 		for (int i = 0; i < limitCount; i++) {
 			int memoryNumber = i + 1;
-			statusWindow.limitList [i].spriteName = "ico_limit_v" + ((int)memoryNumber).ToString ();
+			statusWindow.limitList [i].spriteName = "ico_limit_v" + memoryNumber.ToString ();
 		}
 
 		// 必要パーツ数計算
