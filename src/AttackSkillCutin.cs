@@ -116,7 +116,7 @@ public class AttackSkillCutin : MonoBehaviour {
 	private void boe(object obj, ConnectResponceInfo info) {
 
 		// これはエラー
-		if( 0 != info.statusCode ) {
+		if( ConnectResponceInfo.STATUS_CODE.OK != info.statusCode ) {
 			Debug.LogWarning("---------- LoadMetaData_CallBack error ----------");
 			Debug.LogWarning("    statusCode:" + info.statusCode);
 			Debug.LogWarning("    infoText:" + info.infoText);
