@@ -36,7 +36,7 @@ public class Charactor2dController : MonoBehaviour
         {
             // A non-zero status is only logged; a delivered texture is still applied and the
             // object is shown either way.
-            if (0 != (int)info.statusCode)
+            if (ConnectResponceInfo.STATUS_CODE.OK != info.statusCode)
             {
                 Debug.LogWarning("---------- LoadMetaData_CallBack error ----------");
                 Debug.LogWarning("    statusCode:" + info.statusCode);
