@@ -1199,7 +1199,7 @@ public class DisplayControlManager : MonoBehaviour
             // this is explosion sound.
             unitContainer.SetDamagePoint(damagePoint);
             SoundManager.playSE(GetStatusToSefileName(SEType.HIT, attackMobileSuit.attack_se));
-            if ((int)info.statusCode != 0)
+            if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
             {
                 Debug.LogError("---------- LoadMetaData_CallBack error ----------");
                 Debug.LogError("    statusCode:" + info.statusCode);
@@ -1231,7 +1231,7 @@ public class DisplayControlManager : MonoBehaviour
             unitContainer.DeadContainer();
             SoundManager.playSE("exp_m");
             _bgShakeSkill.Play("bg_shake_skill");
-            if ((int)info.statusCode != 0)
+            if (info.statusCode != ConnectResponceInfo.STATUS_CODE.OK)
         {
             Debug.LogError("---------- LoadMetaData_CallBack error ----------");
             Debug.LogError("    statusCode:" + info.statusCode);
