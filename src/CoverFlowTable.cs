@@ -36,7 +36,7 @@ public class CoverFlowTable : MonoBehaviour
 		}
 		
 		// 0 means horizontal movement, anything else is treated as vertical.
-		direction = (int)scrollView.movement == 0 ? 0 : 1;
+		direction = scrollView.movement == UIScrollView.Movement.Horizontal ? 0 : 1;
 	}
 	
 	private void Start()
