@@ -227,10 +227,10 @@ public class DockMSDetailPopupScriptV2 : AbstractDetailPopupController
 		{
 			levelLabel.text = string.Format("{0}", _unit["level"]) + "/" + string.Format("{0}", _unit["max_level"]);
 			// Exp is treated as a percentage: exp 30 gives label 70 and bar 0.30.
-			int overJu = 100 - int.Parse(_unit["exp"].ToString());
-			int jikkyou = int.Parse(_unit["exp"].ToString());
-			nextLevelLabel.text = overJu.ToString();
-			nextLevelBar.value = (float)jikkyou/100;
+			int nextExp = 100 - int.Parse(_unit["exp"].ToString());
+			int exp = int.Parse(_unit["exp"].ToString());
+			nextLevelLabel.text = nextExp.ToString();
+			nextLevelBar.value = (float)exp/100;
 			string[] limitStrings = ImageUtil.GetLimitList(int.Parse(_unit["limitover_part"].ToString()));
 			// Assumes limitSprite has at least as many entries as GetLimitList returns.
 			for(int i = 0; i< limitStrings.Length; i++)
