@@ -440,8 +440,8 @@ public class DockMissionLeaderChgPopScript : MonoBehaviour
 				string parentName = AtkIcon.transform.parent.parent.parent.name;
 				// Party objects are named Party1, Party2, ...; the number minus one is the
 				// zero-based party index.
-				var partomNumber = int.Parse (parentName.Replace ("Party", string.Empty)) - 1;
-				MissionPartyManager.Instance.SetPartyLeaderUnitIdStr (partomNumber, user_unit_id);
+				var partyIndex = int.Parse (parentName.Replace ("Party", string.Empty)) - 1;
+				MissionPartyManager.Instance.SetPartyLeaderUnitIdStr (partyIndex, user_unit_id);
 			}
 		}
 		GameObject.Find ("MissionPartyManager").GetComponent<MissionPartyManager> ().SetParty ();
