@@ -339,11 +339,11 @@ public class DisplayControlManager : MonoBehaviour
         string cameraAnimationFileName = attackObjMS.getCameraAnimationList(attackObjMS.isFriend?0:1);
         string modelAnimationFileName = string.Empty;
         
-        if(attackObjMS.getAnimationType() == 1)
+        if(attackObjMS.getAnimationType() == (long)AnimationType.ActionAnimation)
         {
             modelAnimationFileName = attackObjMS.getModelAnimationList(attackObjMS.isFriend? 0 : 1);
         }
-        else if(attackObjMS.getAnimationType() == 2){
+        else if(attackObjMS.getAnimationType() == (long)AnimationType.CameraAnimation){
             // animation_type:2 defult animation then.
         }
         object cameraAnimObject = AssetManager.AssetBundleLoad(cameraAnimationFileName);
