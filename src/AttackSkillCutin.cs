@@ -113,7 +113,7 @@ public class AttackSkillCutin : MonoBehaviour {
 		this.gameObject.SetActive(false);
 	}
 
-	private void boe(object obj, ConnectResponceInfo info) {
+	private void OnCharactorImageLoaded(object obj, ConnectResponceInfo info) {
 
 		// これはエラー
 		if( ConnectResponceInfo.STATUS_CODE.OK != info.statusCode ) {
