@@ -23,8 +23,7 @@ public sealed class BundleVersion
 
     public static string GetAppVersionName()
     {
-        string versionName = GetVersionName();
-        return versionName;
+        return GetVersionName();
     }
 
     /// <summary>
