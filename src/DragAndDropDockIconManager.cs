@@ -189,7 +189,7 @@ public class DragAndDropDockIconManager : MonoBehaviour
    				if (slot_A == null) continue;
    				Transform transform_A = slot_A.transform;
    				Transform _Lock_A = transform_A.Find ("Impossible");
-   				Transform _Grtansform_A  = transform_A.Find ("Grid");
+   				Transform _Grid_A  = transform_A.Find ("Grid");
    				GameObject slot_B = GameObject.Find(String.Format("Party{0}/Slot_B{1}", k,i));
    				Transform transform_B = slot_B.transform;
    				Transform _Lock_B = transform_B.Find ("Impossible");
@@ -198,17 +198,17 @@ public class DragAndDropDockIconManager : MonoBehaviour
    				// Every slot is unlocked first, then relocked by type, so no lock is left over
    				// from an earlier drag.
    				_Lock_A.gameObject.SetActive (false);
-   				_Grtansform_A.gameObject.SetActive (true);
+   				_Grid_A.gameObject.SetActive (true);
     
    				_Lock_B.gameObject.SetActive (false);
    				_Grid_B.gameObject.SetActive (true);
     
    				// Type 4 cannot enter an empty A slot, and types 2 and 5 cannot enter an empty B
    				// slot. Occupied slots stay open.
-   				if(data.MSType == 4 && _Grtansform_A.childCount == 0)
+   				if(data.MSType == 4 && _Grid_A.childCount == 0)
    				{
    					_Lock_A.gameObject.SetActive (true);
-   					_Grtansform_A.gameObject.SetActive (false);
+   					_Grid_A.gameObject.SetActive (false);
    				}
  
    				if(data.MSType == 2 || data.MSType == 5)
