@@ -238,8 +238,7 @@ public class DockPartySettingScript : AbstractDockSceneController
 		// Stops the ShowSpecialEffets loops, whose icons are about to be destroyed.
 		StopAllCoroutines();
 		GameObject[] array = GameObject.FindGameObjectsWithTag("AtkIcon");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in array)
 		{
 			if (party_flag == 0)
 			{
