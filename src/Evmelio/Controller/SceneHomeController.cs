@@ -182,7 +182,7 @@ namespace Evmelio.Controller
                 303,
                 101
             });
-            yield return (object)req;
+            yield return req;
         }
 
         protected void OnUserIndexResponse(ResponseBase response_)
@@ -211,7 +211,7 @@ namespace Evmelio.Controller
             {
                 if (DockResponseManager.needToGetUnitsData)
                 {
-                    yield return (object)ApiManager.GetUnitIndex();
+                    yield return ApiManager.GetUnitIndex();
                 }
                 bool itemInUse = false;
                 Evmelio.Api.Common.Officer[] array = user_index.officer;
@@ -242,7 +242,7 @@ namespace Evmelio.Controller
                 eventManager.SetBagdeCount(eventBadgeCounter.countEvent);
                 // Waits for the flicker view to finish filling before subscribing to index
                 // changes, so the pilot group only follows swipes made after setup.
-                yield return (object)_flickerView.UpdateViewAsync(user_index);
+                yield return _flickerView.UpdateViewAsync(user_index);
                 _flickerView.AddEventListener(OnIndexChange);
                 _pilotGroupView.UpdateView(user_index);
                 bool isStartBonusAvailable = false;
@@ -308,7 +308,7 @@ namespace Evmelio.Controller
                 // finishes before the overlay is dismissed.
                 if (user_index.error.error_code == 101)
                 {
-                    yield return (object)SceneManager.LoadSceneAsync("LoginBonus", LoadSceneMode.Additive);
+                    yield return SceneManager.LoadSceneAsync("LoginBonus", LoadSceneMode.Additive);
                 }
                 _isEnd = true;
                 LoadingManager.Instance.Dismiss();
