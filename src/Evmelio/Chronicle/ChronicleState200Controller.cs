@@ -704,7 +704,7 @@ bool closed = false;
 					// raises OnFinishedEvent. The screen takes the points from the up-bar.
 					this.up_bar.GetComponentInParent<UpperBarJSON>().paramPoint = this._response.user.param_point;
 					GameObject assignment = (GameObject)GameObject.Instantiate( this.prefab_assignment );
-					AssignmentScript script = (AssignmentScript)assignment.GetComponent<AssignmentScript>();
+					AssignmentScript script = assignment.GetComponent<AssignmentScript>();
 					script.OnFinishedEvent += FinishClearBounus;							
 				}
 				else
