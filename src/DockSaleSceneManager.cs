@@ -29,7 +29,7 @@ public class DockSaleSceneManager : AbstractDockSaleSceneController
 	//Debug用
 	private void SetForDev()
 	{
-		object textAsset = (object)Resources.Load("Dummy/Dock/dock_dummy", typeof(TextAsset));
+		object textAsset = Resources.Load("Dummy/Dock/dock_dummy", typeof(TextAsset));
 		TextAsset ta = (TextAsset)textAsset;
 		Debug.Log (ta.text);
 		IDictionary jsonResponse = MiniJSON.Json.Deserialize(ta.text) as IDictionary;
