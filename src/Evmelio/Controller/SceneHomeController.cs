@@ -179,8 +179,8 @@ namespace Evmelio.Controller
             // for itself.
             Coroutine req = ApiManager.StartRequest<Evmelio.Api.User.Index>(null, null, true, true, false, true, new int[2]
             {
-                303,
-                101
+                ErrorManager.ERROR_CODE_SEE_OTHER,
+                ErrorManager.ERROR_CODE_LOGIN_BONUS
             });
             yield return req;
         }
@@ -202,7 +202,7 @@ namespace Evmelio.Controller
             _noticeMessageView.UpdateView(user_index);
             // Error 303 with a next scene redirects at once, skipping the rest of home setup;
             // _isEnd stays false and the loading overlay is not dismissed here.
-            if (user_index.error.error_code == 303 && !string.IsNullOrEmpty(user_index.next_scene))
+            if (user_index.error.error_code == ErrorManager.ERROR_CODE_SEE_OTHER && !string.IsNullOrEmpty(user_index.next_scene))
             {
                 // The third argument is false only for "unity:LoginBonusSpecial".
                 LoadTargetControl.LoadTarget(next_scene, true, !next_scene.Equals("unity:LoginBonusSpecial"));
@@ -306,7 +306,7 @@ namespace Evmelio.Controller
                 }
                 // Error 101 loads the LoginBonus scene additively on top of home, and the load
                 // finishes before the overlay is dismissed.
-                if (user_index.error.error_code == 101)
+                if (user_index.error.error_code == ErrorManager.ERROR_CODE_LOGIN_BONUS)
                 {
                     yield return SceneManager.LoadSceneAsync("LoginBonus", LoadSceneMode.Additive);
                 }
