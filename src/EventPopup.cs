@@ -172,7 +172,7 @@ public class EventPopup : AbstractPopup
 			// blank.
 			if (texture == null)
 			{
-				ErrorManager.Instance.ShowError(301, "Texture was not found");
+				ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_WARNING, "Texture was not found");
 				return;
 			}
 
@@ -180,11 +180,11 @@ public class EventPopup : AbstractPopup
 		};
 		request.FailRequestEvent += (IServerRequest request_, string reason) =>
 		{
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += (IServerRequest request_) =>
 		{
-			ErrorManager.Instance.ShowError(301, "Time out");
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_WARNING, "Time out");
 		};
 		StartCoroutine(request.Request());
 	}
