@@ -168,7 +168,7 @@ public class DockPRSellPopupManagerV2 : MonoBehaviour
 
 		request.FailRequestEvent += (loginRequest, reason) =>
 		{
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 
 		// sell_targets is an array holding the single stored id; a non-numeric id makes long.Parse

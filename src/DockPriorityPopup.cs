@@ -106,7 +106,7 @@ public class DockPriorityPopup : MonoBehaviour {
 			
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason) {
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		
 		// Values are read from the Number labels, so they must parse as integers. user_unit_id

@@ -144,7 +144,7 @@ public class DockPriorityPopupV2 : MonoBehaviour
 
 		request.FailRequestEvent += (loginRequest, reason) =>
 		{
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		
 		// Both priorities are parsed from the labels, so the labels must already hold whole

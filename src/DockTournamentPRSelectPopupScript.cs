@@ -190,7 +190,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
         // cannot be confirmed.
         request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
             closeButton.isEnabled = true;
             cancelButton.isEnabled = true;
         };
@@ -306,7 +306,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
             }
         };
 
-        request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason) { SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason); };
+        request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason) { SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason); };
 
         // This sends the priorities last set by showSliderCount. They remain 0 unless a slider has
         // moved, and SetPriorityPop sets both sliders to 0 each time it opens.
@@ -482,7 +482,7 @@ public class DockTournamentPRSelectPopupScript : MonoBehaviour
         // stay disabled, and the error dialog closes or redirects instead.
         request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
             closeButton.isEnabled = true;
             cancelButton.isEnabled = true;
             decideButton.isEnabled = true;

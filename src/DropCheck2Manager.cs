@@ -146,7 +146,7 @@ public class DropCheck2Manager : MonoBehaviour {
             FenvaTo.ServerRequest.IServerRequest loginRequest
             , string reason)
         {
-            Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+            Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         // A user_unit_id of 0 with the pilot's id asks the server to take that pilot off its unit.

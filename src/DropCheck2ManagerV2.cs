@@ -138,7 +138,7 @@ public class DropCheck2ManagerV2 : MonoBehaviour
 
 		request.FailRequestEvent += (loginRequest, reason) =>
 		{
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 
 		// user_unit_id is sent as 0 and pilot_user_unit_id holds the stored id of the pilot being

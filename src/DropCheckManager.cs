@@ -182,7 +182,7 @@ public class DropCheckManager : MonoBehaviour
         mypageRequest.FailRequestEvent +=
         (loginRequest, reason) =>
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         var dict_input = new Dictionary<string, object>();

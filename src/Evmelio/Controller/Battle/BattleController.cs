@@ -283,7 +283,7 @@ namespace Evmelio.Controller.Battle
 					_maUnitIds = list.ToArray();
 				};
 				req.FailRequestEvent += ( loginRequest , reason ) => {
-					SingletonMonoBehaviour<ErrorManager>.Instance.ShowError( -1, reason, null, string.Empty);
+					SingletonMonoBehaviour<ErrorManager>.Instance.ShowError( ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 				};
 				yield return StartCoroutine (req.Request ());
 			}
