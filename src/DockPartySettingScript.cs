@@ -93,7 +93,7 @@ public class DockPartySettingScript : AbstractDockSceneController
 			PlayerPrefs.SetString("dock_scene_last_visited", Application.loadedLevelName);
 			GameObject.Find("DockPartySettingRoot/Button").transform.Find("LeftArrowSprite").gameObject.SetActive(value: true);
 			GameObject.Find("DockPartySettingRoot/Button").transform.Find("RightArrowSprite").gameObject.SetActive(value: false);
-			PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 0);
+			PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.MsList);
 			string path = "/api/user/index";
 			path = "/api/dock/party/all";
 			// Unit and pilot lists are requested only when DockResponseManager says they are

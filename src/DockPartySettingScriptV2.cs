@@ -77,7 +77,7 @@ public class DockPartySettingScriptV2 : AbstractDockSceneController
 		RightArrowSprite.gameObject.SetActive(false);
 		
 		//ドック画面オープン(再スタート)時はMS一覧を常に「始動度順」で開始。
-		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 0);
+		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.MsList);
 
 		//通信処理（ドック画面情報取得）
 		string url = "/api/user/index";

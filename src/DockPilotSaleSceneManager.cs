@@ -63,7 +63,7 @@ public class DockPilotSaleSceneManager : AbstractDockSaleSceneController {
 		/* ***** End デバッグコード *****/
 
 		//ソート条件格納
-		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 1);
+		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.PilotList);
 
 		// The loading overlay shown here is not dismissed in this class on the request path, only
 		// in Start when no fetch is needed.

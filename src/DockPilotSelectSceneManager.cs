@@ -105,7 +105,7 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 		/* ***** End デバッグコード *****/
 		
 		//ソート条件格納
-		PlayerPrefs.SetInt (Application.loadedLevelName + "ms_tab", 1);
+		PlayerPrefs.SetInt (Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.PilotList);
 
 		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
 
@@ -452,7 +452,7 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 		string user_unit_id = obj.transform.Find ("user_unit_id").GetComponent<UILabel> ().text;
 		
 		PlayerPrefs.SetString("dock_user_unit_id", user_unit_id);
-		PlayerPrefs.SetInt (Application.loadedLevelName + "ms_tab", 1);
+		PlayerPrefs.SetInt (Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.PilotList);
 		
 		Instantiate (msPilotDetailedPrefab);
 	}

@@ -47,7 +47,7 @@ public class DockSaleSceneManager : AbstractDockSaleSceneController
 		}
 
 		// Resets the saved tab for this scene to the first tab.
-		PlayerPrefs.SetInt( Application.loadedLevelName+"ms_tab",0 );
+		PlayerPrefs.SetInt( Application.loadedLevelName+"ms_tab",(int)GameDataConstant.ListTab.MsList );
 
 		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 		

@@ -67,7 +67,7 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 		// main処理
 
 		// 開いていたタブの設定
-		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 1);
+		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.PilotList);
 
 		// ローディング表示
 		LoadingManager.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true);
@@ -399,7 +399,7 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 		
 		PlayerPrefs.SetString("dock_user_unit_id", user_id);
 		// 開いていたタブの設定
-		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", 1);
+		PlayerPrefs.SetInt(Application.loadedLevelName + "ms_tab", (int)GameDataConstant.ListTab.PilotList);
 		
 		Instantiate(msPilotDetailedPrefab);
 	}
