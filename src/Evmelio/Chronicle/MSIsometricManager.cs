@@ -342,8 +342,8 @@ namespace Evmelio.Chronicle
                 int y = i / source.height;
                 // Exact colour comparison is used, so any anti-aliased or tinted background pixel
                 // also counts as part of the model.
-                bool isTransparent = pix[i] != RenderCamera.backgroundColor;
-                if (isTransparent == true)
+                bool isModelPixel = pix[i] != RenderCamera.backgroundColor;
+                if (isModelPixel == true)
                 {
                     minx = (minx == -1 || minx > x) ? x : minx;
                     miny = (miny == -1 || miny > y) ? y : miny;
