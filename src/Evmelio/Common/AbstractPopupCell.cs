@@ -15,8 +15,7 @@ namespace Evmelio.Common
         public Tweener GetShowMotion()
         {
             widget.alpha = 0.0f;
-            Tweener tweener = HOTween.To(widget, 0.2f, "alpha", (object)1);
-            return tweener;
+            return HOTween.To(widget, 0.2f, "alpha", 1);
         }
     }
 }
