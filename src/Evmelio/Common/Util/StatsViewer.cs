@@ -28,8 +28,7 @@ namespace Evmelio.Common.Util
             {
                 DontDestroyOnLoad(go);
             }
-            StatsViewer sc = go.AddComponent<StatsViewer>();
-            return sc;
+            return go.AddComponent<StatsViewer>();
         }
 
         public static void Destroy()
