@@ -102,7 +102,7 @@ namespace Evmelio.Dialog
             // These plugin values are in bytes and are converted to megabytes below; the system
             // memory values above are already in megabytes.
             float appMemory = (float)Momo.Util.DeviceInfoPlugin.GetDeviceActiveMemorySize();
-            float rizeMemory = (float)(Momo.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize());
+            float freeMemory = (float)(Momo.Util.DeviceInfoPlugin.GetDeviceFreeMemorySize());
             float diskSpace = (float)(Momo.Util.DeviceInfoPlugin.GetFreeDiskSpace());
             float diskUsage = (float)(Momo.Util.DeviceInfoPlugin.GetTotalDiskSpace());
             float expFree = (float)(Momo.Util.DeviceInfoPlugin.GetExternalFreeDiskSpace());
@@ -110,7 +110,7 @@ namespace Evmelio.Dialog
 
             // Example: 268435456 bytes / 1024 / 1024 = 256 mb.
             appMemory = appMemory / 1024.0f / 1024.0f;
-            rizeMemory = rizeMemory / 1024.0f / 1024.0f;
+            freeMemory = freeMemory / 1024.0f / 1024.0f;
             diskSpace = diskSpace / 1024.0f / 1024.0f;
             diskUsage = diskUsage / 1024.0f / 1024.0f;
             expFree = expFree / 1024.0f / 1024.0f;
@@ -118,13 +118,13 @@ namespace Evmelio.Dialog
 
             // Used memory is derived as total minus free; e.g. 4096 total and 1024 free gives 3072
             // used and a rate of 0.75.
-            var totalUsage = size - rizeMemory;
+            var totalUsage = size - freeMemory;
             var totalRate = totalUsage / (float)size;
             // App share of total memory; e.g. 256 of 4096 is 0.0625, shown as 6 %.
             var versaRate = appMemory / (float)size;
 
             uiLabel.text = string.Format("memory\n{0} mb\nvram\n{1} mb", size, videoMemorySize);
-            lbMemorySize.text = string.Format("{0:F0}", rizeMemory);
+            lbMemorySize.text = string.Format("{0:F0}", freeMemory);
             uiMemoryInUse.text = string.Format("app used {0:F0} % / Total used {1:F0} %", versaRate * 100.0f, totalRate * 100.0f);
             lbMemoryInfo.text = string.Format("{0:F1} / {1:F0} / {2} mb", appMemory, totalUsage, size);
             // Rates are in 0..1, the range NGUI fillAmount expects.
