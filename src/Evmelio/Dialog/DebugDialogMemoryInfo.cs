@@ -121,14 +121,14 @@ namespace Evmelio.Dialog
             var totalUsage = size - freeMemory;
             var totalRate = totalUsage / (float)size;
             // App share of total memory; e.g. 256 of 4096 is 0.0625, shown as 6 %.
-            var versaRate = appMemory / (float)size;
+            var appRate = appMemory / (float)size;
 
             uiLabel.text = string.Format("memory\n{0} mb\nvram\n{1} mb", size, videoMemorySize);
             lbMemorySize.text = string.Format("{0:F0}", freeMemory);
-            uiMemoryInUse.text = string.Format("app used {0:F0} % / Total used {1:F0} %", versaRate * 100.0f, totalRate * 100.0f);
+            uiMemoryInUse.text = string.Format("app used {0:F0} % / Total used {1:F0} %", appRate * 100.0f, totalRate * 100.0f);
             lbMemoryInfo.text = string.Format("{0:F1} / {1:F0} / {2} mb", appMemory, totalUsage, size);
             // Rates are in 0..1, the range NGUI fillAmount expects.
-            uiBar.fillAmount = versaRate;
+            uiBar.fillAmount = appRate;
             uiBarTotal.fillAmount = totalRate;
 
             lbStrageInfo.text = string.Format("{0:F1} / {1:F0} {2}", diskUsage - diskSpace, diskUsage, unit);
