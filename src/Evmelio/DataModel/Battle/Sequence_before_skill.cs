@@ -46,8 +46,8 @@ namespace Evmelio.DataModel.Battle
 			{
 				hasPilot = int.Parse(paramArray[7]);
 			}
-			var race3d = MobileSuitManager.GetCharacter3dControllerByPositionId(unitID);
-			var dynamicAssetDictionary = race3d.GetDynamicAssetDictionary();
+			var msObject = MobileSuitManager.GetCharacter3dControllerByPositionId(unitID);
+			var dynamicAssetDictionary = msObject.GetDynamicAssetDictionary();
 			// A missing key throws; the "as" cast gives null when the stored value is not a
 			// string.
 			string skillEffect = dynamicAssetDictionary[skil_effect_1] as string;
