@@ -1062,8 +1062,8 @@ namespace Evmelio.Manager.Battle
                 else if (seqBase.type == "dead")
                 {
                     Sequence_dead deadSequence = (Sequence_dead)seqBase;
-                    MSObject dodadMSObject = MobileSuitManager.GetCharacter3dControllerByPositionId(deadSequence.unitID);
-                    UnitContainer unitContainer = UnitContainerController.ReturnUnitContainer(dodadMSObject.positionInt);
+                    MSObject deadMSObject = MobileSuitManager.GetCharacter3dControllerByPositionId(deadSequence.unitID);
+                    UnitContainer unitContainer = UnitContainerController.ReturnUnitContainer(deadMSObject.positionInt);
                     unitContainer.DeadContainer();
                 }
                     //移動演出中にスキップ
@@ -1152,8 +1152,8 @@ namespace Evmelio.Manager.Battle
                 else if (seqBase.type == "dead")
                 {
                     Sequence_dead deadSequence = (Sequence_dead)seqBase;
-                    MSObject dodadMSObject = MobileSuitManager.GetCharacter3dControllerByPositionId(deadSequence.unitID);
-                    UnitContainer unitContainer = UnitContainerController.ReturnUnitContainer(dodadMSObject.positionInt);
+                    MSObject deadMSObject = MobileSuitManager.GetCharacter3dControllerByPositionId(deadSequence.unitID);
+                    UnitContainer unitContainer = UnitContainerController.ReturnUnitContainer(deadMSObject.positionInt);
                     unitContainer.DeadContainer();
                 }
                     //移動演出中にスキップ
