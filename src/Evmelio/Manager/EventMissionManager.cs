@@ -206,9 +206,9 @@ namespace Evmelio.Manager
                             return int.Parse(data["x"].ToString()) == destinationPoint.X && int.Parse(data["y"].ToString()) == destinationPoint.Y;
                         } else if (action["action_type"] == "wait") {
                             int actionForceId = int.Parse(action["force_id"].ToString());
-                            foreach (var eee in _units) {
-                                if (Convert.ToInt32(eee.Force.force_id) == actionForceId) {
-                                    var priorPoint = MapConversion(eee.transform.localPosition);
+                            foreach (var waitingUnit in _units) {
+                                if (Convert.ToInt32(waitingUnit.Force.force_id) == actionForceId) {
+                                    var priorPoint = MapConversion(waitingUnit.transform.localPosition);
 
                                     if (priorPoint.X == destinationPoint.X && priorPoint.Y == destinationPoint.Y) {
                                         return true;
@@ -228,9 +228,9 @@ namespace Evmelio.Manager
                             return int.Parse(data["x"].ToString()) == destinationPoint.X && int.Parse(data["y"].ToString()) == destinationPoint.Y;
                         } else if (action["action_type"] == "wait") {
                             int actionForceId = int.Parse(action["force_id"].ToString());
-                            foreach (var eee in _units) {
-                                if (Convert.ToInt32(eee.Force.force_id) == actionForceId) {
-                                    var priorPoint = MapConversion(eee.transform.localPosition);
+                            foreach (var waitingUnit in _units) {
+                                if (Convert.ToInt32(waitingUnit.Force.force_id) == actionForceId) {
+                                    var priorPoint = MapConversion(waitingUnit.transform.localPosition);
 
                                     if (priorPoint.X == destinationPoint.X && priorPoint.Y == destinationPoint.Y) {
                                         return true;
@@ -334,9 +334,9 @@ namespace Evmelio.Manager
 					SpriteForce opposite = null;
 					var data = actionDictionary["action_data"] as Dictionary<string, object>;
 					var targetId = int.Parse(data["target"].ToString());
-					foreach(var eee in _units){
-						if(eee.Force.force_id == targetId){
-							opposite = eee;
+					foreach(var candidate in _units){
+						if(candidate.Force.force_id == targetId){
+							opposite = candidate;
 							break;
 						}
 					}
@@ -445,9 +445,9 @@ namespace Evmelio.Manager
 					SpriteForce opposite = null;
 					var data = actionDictionary["action_data"] as Dictionary<string, object>;
 					var targetId = int.Parse(data["target"].ToString());
-					foreach(var eee in _units){
-						if(eee.Force.force_id == targetId){
-							opposite = eee;
+					foreach(var candidate in _units){
+						if(candidate.Force.force_id == targetId){
+							opposite = candidate;
 							break;
 						}
 					}
