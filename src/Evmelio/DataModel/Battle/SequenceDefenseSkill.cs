@@ -21,9 +21,9 @@ public class SequenceDefenseSkill : SequenceBase {
 
         // Needs at least four comma-separated fields; fewer throw IndexOutOfRangeException, and a
         // non-integer unit id throws FormatException.
-        unitID                    = int.Parse( (string)splitStr[ 1 ] );
-        skil_name					= (string)splitStr[ 2 ];
-        skil_effect_name			= (string)splitStr[ 3 ];
+        unitID                    = int.Parse( splitStr[ 1 ] );
+        skil_name					= splitStr[ 2 ];
+        skil_effect_name			= splitStr[ 3 ];
     }
 }
 }
