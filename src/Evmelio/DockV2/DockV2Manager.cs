@@ -50,8 +50,7 @@ namespace Evmelio.DockV2
 					GameObject	_go = Instantiate(_obj) as GameObject;
 					GameObject.DontDestroyOnLoad(_go);
 					_go.name	= "_" + name;
-					var _state_handler = _go.GetComponent<DockV2Manager>();
-					instance = _state_handler;
+					instance = _go.GetComponent<DockV2Manager>();
 				}
 				return instance as DockV2Manager; 
 			}
