@@ -818,7 +818,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         this.StopAllCoroutines();
         this.partyUserUnitIds.Clear();
 
-        List<List<GameObject>> allhugugbjects = new List<List<GameObject>>();
+        List<List<GameObject>> forwardSlotGrids = new List<List<GameObject>>();
         foreach (IDictionary party_ in DockResponseManager.party) {
             string party_no = party_["party_no"].ToString();
             int partyAUnitCount = 0;
@@ -836,7 +836,7 @@ public class MissionPartyManager : AbstractDockSceneController {
                 tempList.Add(upGrid);
             }
             // Only the forward slot grids are passed to the console.
-            allhugugbjects.Add(tempList);
+            forwardSlotGrids.Add(tempList);
             foreach (long user_unit_id in units_["back"] as IList) {
                 string Path = string.Format("Party{0}/Slot_B{1}/Grid", party_no, partyBUnitCount + 1);
                 GameObject upGrid = GameObject.Find(Path);
@@ -853,7 +853,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         }
 
 
-        this._dockMissionPartyConsole.SetSlot(allhugugbjects);
+        this._dockMissionPartyConsole.SetSlot(forwardSlotGrids);
     }
 
 
