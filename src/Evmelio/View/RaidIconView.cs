@@ -35,7 +35,7 @@ namespace Evmelio.View {
 			RaidBoss _model = model as RaidBoss;
             
 			float rate = (float)_model.hp / (float)_model.hp_max;
-			float orateg = rate;
+			float rawRate = rate;
 			Color32 clra = _clrHigh;
 			Color32 clrb = _clrMid;
 			if (rate < 0.5f) {
@@ -47,7 +47,7 @@ namespace Evmelio.View {
 			rate *= 2.0f;
             
 			// The fill uses the raw ratio; only the colour uses the rescaled rate.
-			this.spHpFg.fillAmount = orateg;
+			this.spHpFg.fillAmount = rawRate;
 			this.spHpFg.color = Color32.Lerp(clrb, clra, rate);
 		
 			// A new grayscale material is created each time a defeated boss is shown.
