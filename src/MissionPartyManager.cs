@@ -668,30 +668,30 @@ public class MissionPartyManager : AbstractDockSceneController {
             if (unit_ != null) {
                 //PartyIDを判別し、配列に格納する
                 if (unitIcon.transform.parent.parent.parent.name == "Party1") {
-                    valueArrayCost_1[0] += int.Parse((string)unit_["total_cost"].ToString());
-                    valueArrayMovementCost[0] += float.Parse((string)unit_["movement"].ToString());
-                    valueArrayPower_1[0] += int.Parse((string)unit_["power"].ToString());
-                    valueArrayDefense_1[0] += int.Parse((string)unit_["defense"].ToString());
-                    valueArraySpeed_1[0] += int.Parse((string)unit_["speed"].ToString());
-                    valueArrayMovementRate_1[0] += float.Parse((string)unit_["movement"].ToString());
+                    valueArrayCost_1[0] += int.Parse(unit_["total_cost"].ToString());
+                    valueArrayMovementCost[0] += float.Parse(unit_["movement"].ToString());
+                    valueArrayPower_1[0] += int.Parse(unit_["power"].ToString());
+                    valueArrayDefense_1[0] += int.Parse(unit_["defense"].ToString());
+                    valueArraySpeed_1[0] += int.Parse(unit_["speed"].ToString());
+                    valueArrayMovementRate_1[0] += float.Parse(unit_["movement"].ToString());
                 } else if (unitIcon.transform.parent.parent.parent.name == "Party2") {
-                    valueArrayCost_1[1] += int.Parse((string)unit_["total_cost"].ToString());
-                    valueArrayMovementCost[1] += float.Parse((string)unit_["movement"].ToString());
-                    valueArrayPower_1[1] += int.Parse((string)unit_["power"].ToString());
-                    valueArrayDefense_1[1] += int.Parse((string)unit_["defense"].ToString());
-                    valueArraySpeed_1[1] += int.Parse((string)unit_["speed"].ToString());
-                    valueArrayMovementRate_1[1] += float.Parse((string)unit_["movement"].ToString());
+                    valueArrayCost_1[1] += int.Parse(unit_["total_cost"].ToString());
+                    valueArrayMovementCost[1] += float.Parse(unit_["movement"].ToString());
+                    valueArrayPower_1[1] += int.Parse(unit_["power"].ToString());
+                    valueArrayDefense_1[1] += int.Parse(unit_["defense"].ToString());
+                    valueArraySpeed_1[1] += int.Parse(unit_["speed"].ToString());
+                    valueArrayMovementRate_1[1] += float.Parse(unit_["movement"].ToString());
                 } else if (unitIcon.transform.parent.parent.parent.name == "Party3") {
-                    valueArrayCost_1[2] += int.Parse((string)unit_["total_cost"].ToString());
-                    valueArrayMovementCost[2] += float.Parse((string)unit_["movement"].ToString());
-                    valueArrayPower_1[2] += int.Parse((string)unit_["power"].ToString());
-                    valueArrayDefense_1[2] += int.Parse((string)unit_["defense"].ToString());
-                    valueArraySpeed_1[2] += int.Parse((string)unit_["speed"].ToString());
-                    valueArrayMovementRate_1[2] += float.Parse((string)unit_["movement"].ToString());
+                    valueArrayCost_1[2] += int.Parse(unit_["total_cost"].ToString());
+                    valueArrayMovementCost[2] += float.Parse(unit_["movement"].ToString());
+                    valueArrayPower_1[2] += int.Parse(unit_["power"].ToString());
+                    valueArrayDefense_1[2] += int.Parse(unit_["defense"].ToString());
+                    valueArraySpeed_1[2] += int.Parse(unit_["speed"].ToString());
+                    valueArrayMovementRate_1[2] += float.Parse(unit_["movement"].ToString());
                 }
 
                 // Summed over all squads, because the cost limit applies to the whole formation.
-                total_cost += int.Parse((string)unit_["total_cost"].ToString());
+                total_cost += int.Parse(unit_["total_cost"].ToString());
             }
 
             // Runs once for each icon, in every squad, even when the unit lookup fails. Only the
@@ -1617,7 +1617,7 @@ public class MissionPartyManager : AbstractDockSceneController {
             DockResponseManager.mission_parties = jsonResponse["mission_parties"] as IList;
             
             DockResponseManager.needToGetUnitsData = false;
-            var partyList = (DockResponseManager.mission_parties as IList);
+            var partyList = DockResponseManager.mission_parties;
             int partyCount = partyList.Count;
             this._powers = new int[partyCount];
         } else {
