@@ -293,7 +293,7 @@ public class MSSaleSceneManager : MonoBehaviour {
 				}
 			}
 
-			((UILabel)msIconObj.transform.Find("user_unit_id").GetComponent<UILabel>()).text = baseMsId;
+			msIconObj.transform.Find("user_unit_id").GetComponent<UILabel>().text = baseMsId;
 
 			// This dictionary goes to DockImage. It holds "unit_id" for the unit art and
 			// "pilot_id" for the pilot art.
@@ -312,7 +312,7 @@ public class MSSaleSceneManager : MonoBehaviour {
 				}
 				// Pilot cards dim the unit art so the pilot stands out.
 				Color col = new Color(0.27058825f,0.27058825f,0.27058825f,1.0f);
-				((UITexture)msIconObj.transform.Find("MS").GetComponent<UITexture>()).color = col;
+				msIconObj.transform.Find("MS").GetComponent<UITexture>().color = col;
 				// On the pilot tab, attack and defense are shown as percentages, because these
 				// values are the pilot's own numbers.
 				priAtkSub = unit["attack"].ToString() + "%";
@@ -322,11 +322,11 @@ public class MSSaleSceneManager : MonoBehaviour {
 			}
 
 			//相性表示
-			((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star0";
+			msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star0";
 			if(tabInt == 0){
 				// A pilot_id of "0" means no pilot is assigned.
 				if(pilotId != "0"){
-					((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star1";
+					msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star1";
 					foreach( IDictionary pilot in DockResponseManager.pilots){
 						if(pilot["user_unit_id"].ToString() == pilotId){
 							jsonDict.Add("pilot_id",pilot["unit_id"]);
@@ -343,13 +343,13 @@ public class MSSaleSceneManager : MonoBehaviour {
 								if(pilotMatch["ms_id"].ToString() == unit["unit_id"].ToString()){
 									switch(pilotMatch["match"].ToString()){
 									case "0" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star0";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star0";
 										break;
 									case "2" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star2";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star2";
 										break;
 									case "3" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star3";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star3";
 										break;
 									}
 									break;
@@ -371,19 +371,19 @@ public class MSSaleSceneManager : MonoBehaviour {
 
 					foreach( IDictionary msUnit in DockResponseManager.units){
 						if(unit["ms_id"].ToString() == msUnit["user_unit_id"].ToString()){
-							((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star1";
+							msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star1";
 							foreach( IDictionary pilotMatch in (IList)unit["pilot_matches"]){
 								if(pilotMatch["ms_id"].ToString() == msUnit["unit_id"].ToString()){
 
 									switch(pilotMatch["match"].ToString()){
 									case "0" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star0";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star0";
 										break;
 									case "2" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star2";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star2";
 										break;
 									case "3" :
-										((UISprite)msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>()).spriteName = "ico_fit_star3";
+										msIconObj.transform.Find("MatchInfo").GetComponent<UISprite>().spriteName = "ico_fit_star3";
 										break;
 									}
 									break;
@@ -398,29 +398,29 @@ public class MSSaleSceneManager : MonoBehaviour {
 			//レアリティ
 			switch(rarity){
 				case "1" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_n";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_n";
 					break;
 				case "2" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_np";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_np";
 					break;
 				case "3" :
 				case "4" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_r";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_r";
 					break;
 				case "5" :
 				case "6" :
 				case "7" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_rp";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_rp";
 					break;
 				case "8" :
 				case "9" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_sr";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_sr";
 					break;
 				case "10" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_srp";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_srp";
 					break;
 				case "13" :
-					((UISprite)msIconObj.transform.Find("Rarity").GetComponent<UISprite>()).spriteName = "ico_rearity_ur";
+					msIconObj.transform.Find("Rarity").GetComponent<UISprite>().spriteName = "ico_rearity_ur";
 					break;
 			}
 
@@ -428,65 +428,65 @@ public class MSSaleSceneManager : MonoBehaviour {
 				//タイプ
 				switch(msType){
 					case "2":
-						((UISprite)msIconObj.transform.Find("Type").GetComponent<UISprite>()).spriteName = "ico_type_srt";
+						msIconObj.transform.Find("Type").GetComponent<UISprite>().spriteName = "ico_type_srt";
 						break;
 					case "3":
-						((UISprite)msIconObj.transform.Find("Type").GetComponent<UISprite>()).spriteName = "ico_type_mid";
+						msIconObj.transform.Find("Type").GetComponent<UISprite>().spriteName = "ico_type_mid";
 						break;
 					case "4":
-						((UISprite)msIconObj.transform.Find("Type").GetComponent<UISprite>()).spriteName = "ico_type_lng";
+						msIconObj.transform.Find("Type").GetComponent<UISprite>().spriteName = "ico_type_lng";
 						break;
 					case "5":
-						((UISprite)msIconObj.transform.Find("Type").GetComponent<UISprite>()).spriteName = "ico_type_fgt";
+						msIconObj.transform.Find("Type").GetComponent<UISprite>().spriteName = "ico_type_fgt";
 						break;
 					case "6":
-						((UISprite)msIconObj.transform.Find("Type").GetComponent<UISprite>()).spriteName = "ico_type_oth";
+						msIconObj.transform.Find("Type").GetComponent<UISprite>().spriteName = "ico_type_oth";
 						break;
 				}
 			}
 
 			//レベル
-			((UILabel)msIconObj.transform.Find("LvLabel").GetComponent<UILabel>()).text = "Lv. " + lv + "/" + maxLv;
+			msIconObj.transform.Find("LvLabel").GetComponent<UILabel>().text = "Lv. " + lv + "/" + maxLv;
 
 			//攻撃
 			if(tabInt == 0){
-				((UILabel)msIconObj.transform.Find("AttackLabel").GetComponent<UILabel>()).text = "[ff0000]攻 [-]" + priAtk;
+				msIconObj.transform.Find("AttackLabel").GetComponent<UILabel>().text = "[ff0000]攻 [-]" + priAtk;
 
 				//防御
-				((UILabel)msIconObj.transform.Find("DefenseLabel").GetComponent<UILabel>()).text = "[06a2cb]耐 [-]" + priDef;
+				msIconObj.transform.Find("DefenseLabel").GetComponent<UILabel>().text = "[06a2cb]耐 [-]" + priDef;
 
 				//総合コスト
 				if(pilotCost != "0"){
-					((UILabel)msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>()).text = totalCost + "(" + msCost + "+" + pilotCost + ")";
+					msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>().text = totalCost + "(" + msCost + "+" + pilotCost + ")";
 				}else{
-					((UILabel)msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>()).text = totalCost;
+					msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>().text = totalCost;
 				}
 
 				//ランク
-				((UILabel)msIconObj.transform.Find("LankLabel").GetComponent<UILabel>()).text = "+" + lank;
+				msIconObj.transform.Find("LankLabel").GetComponent<UILabel>().text = "+" + lank;
 			}else{
-				((UILabel)msIconObj.transform.Find("AttackLabel").GetComponent<UILabel>()).text = "[ff0000]攻 [-]" + priAtkSub;
+				msIconObj.transform.Find("AttackLabel").GetComponent<UILabel>().text = "[ff0000]攻 [-]" + priAtkSub;
 				//防御
-				((UILabel)msIconObj.transform.Find("DefenseLabel").GetComponent<UILabel>()).text = "[06a2cb]耐 [-]" + priDefSub;
+				msIconObj.transform.Find("DefenseLabel").GetComponent<UILabel>().text = "[06a2cb]耐 [-]" + priDefSub;
 				//総合コスト
-				((UILabel)msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>()).text = totalCostSub;
+				msIconObj.transform.Find("TotalCostLabel").GetComponent<UILabel>().text = totalCostSub;
 				//ランク
-				((UILabel)msIconObj.transform.Find("LankLabel").GetComponent<UILabel>()).text = "+" + lankSub;
+				msIconObj.transform.Find("LankLabel").GetComponent<UILabel>().text = "+" + lankSub;
 			}
 
 			//移動力
-			((UILabel)msIconObj.transform.Find("MovementLabel").GetComponent<UILabel>()).text = movement;
+			msIconObj.transform.Find("MovementLabel").GetComponent<UILabel>().text = movement;
 
 			//地上適性
 			switch(fieldType){
 			case "0":
-				((UILabel)msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>()).text = "宇宙 / 地上";
+				msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>().text = "宇宙 / 地上";
 				break;
 			case "1":
-				((UILabel)msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>()).text = "地上";
+				msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>().text = "地上";
 				break;
 			case "2":
-				((UILabel)msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>()).text = "宇宙";
+				msIconObj.transform.Find("FieldTypeLabel").GetComponent<UILabel>().text = "宇宙";
 				break;
 			}
 			// Pilots have no ms_type, so the type icon is hidden rather than left showing the
