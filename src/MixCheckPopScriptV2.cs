@@ -957,7 +957,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 		int awake_count = up_unit.Contains("awake_count") ? GAWUtils.GetInt(up_unit, "awake_count") : 0;
 
 		// true:強化 false:保存済み ※ 強化は実行系の機能なのでモデルにはないので常に true を入れておく
-		inputDic["execute"] = (bool)true;
+		inputDic["execute"] = true;
 
 		// ユーザーユニットID
 		string user_unit_id = PlayerPrefs.GetString("dock_user_unit_id", "0");
@@ -966,7 +966,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 
         // The server receives the awakening count this request produces, one above the current
         // count. A missing awake_count counts as 0.
-        inputDic["awake_count"] = (int)(awake_count + 1);
+        inputDic["awake_count"] = awake_count + 1;
 
         string jsonString = Json.Serialize (inputDic);
         WWWForm postData = new WWWForm();
@@ -1079,7 +1079,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
         IDictionary inputDic = new Dictionary<string, object>() { };
         
         // true:強化 false:保存済み ※ 強化は実行系の機能なのでモデルにはないので常に true を入れておきます
-        inputDic["execute"] = (bool)true;
+        inputDic["execute"] = true;
 
         // ユーザーユニットID
 		string user_unit_id = PlayerPrefs.GetString("dock_user_unit_id", "0");
@@ -1104,7 +1104,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 		}
 
         // Zero is sent unless a material skill is chosen and the base still has a free slot.
-        inputDic["move_skill_slot"] = (int)0;
+        inputDic["move_skill_slot"] = 0;
         bool check = false ;
         if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 1) {
 			check = false;
