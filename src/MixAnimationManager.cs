@@ -125,7 +125,7 @@ public class MixAnimationManager : MonoBehaviour
 			{
 				// In the tutorial the material image comes through LoadTutorialMaterial as a
 				// Texture bundle instead of the mobile suit URL.
-				IDictionary result = TutorialNewManager.MixResultResponse as IDictionary;
+				IDictionary result = TutorialNewManager.MixResultResponse;
 				StartCoroutine(LoadMSTexture(DockConfig.DetailTextureURL(baseUnitId),
 					baseMsContainer, "BaseMsImage", () =>
 				{
