@@ -32,7 +32,7 @@ public class MixAnimationCallback : MonoBehaviour
 	public void motionEnd()
 	{
 		Animator anim = GetComponent<Animator>();
-		int index = (int)anim.GetInteger("index");
+		int index = anim.GetInteger("index");
 		// Advances the Animator to the next state; the controller branches on "index".
 		anim.SetInteger("index", ++index);
 	}
