@@ -223,7 +223,7 @@ public class HomeSceneManager : AbstractSceneController
             {
                 isShowStartBonusButton = true;
                 startBonusPanel.CheckBonusActivement(false);
-                object startBonus = (object)jsonResponse["start_bonus"];
+                object startBonus = jsonResponse["start_bonus"];
                 IList ii = startBonus as IList;
                 // These three values carry over between items, so an item missing a key reuses the
                 // previous item's value (e.g. a missing url keeps the last url).
