@@ -303,7 +303,7 @@ namespace FenvaTo {
 			if (modelPrefab) {
 
 				m_forceMain = forceMain;
-				m_forceID = (int)forceMain.force_id;
+				m_forceID = forceMain.force_id;
 				m_leaderID = forceMain.leader_unit;
 				m_role = forceMain.role;
 				id = m_forceID.ToString();
