@@ -835,9 +835,9 @@ public class GameBoard : GLMonoBehaviour
     {
         // This runs at the start of each step's tween. Occupant therefore moves one cell ahead of
         // the sprite, and any drag selection is dropped.
-        List<FlatHexPoint> moves = (List<FlatHexPoint>)((object[])data.parms)[0];
-        int moveIndex = (int)((object[])data.parms)[1];
-        OCC_TYPE occ = (OCC_TYPE)((object[])data.parms)[2];
+        List<FlatHexPoint> moves = (List<FlatHexPoint>)data.parms[0];
+        int moveIndex = (int)data.parms[1];
+        OCC_TYPE occ = (OCC_TYPE)data.parms[2];
 
         if (moveIndex < moves.Count)
         {
