@@ -836,7 +836,7 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
                     //Lvゲージ
                     double skillCurrentExp = Math.Pow(int.Parse(skillParam["level"].ToString()), 2) * 10 + 1;
                     double _nextExp = skillCurrentExp - int.Parse(skillParam["exp"].ToString());
-                    int nowExp = (int)int.Parse(skillParam["exp"].ToString());
+                    int nowExp = int.Parse(skillParam["exp"].ToString());
 
                     skillPanel.Find("NextLevel").GetComponent<UILabel>().text = _nextExp.ToString();
                     skillPanel.Find("SkillNextLevelBar").GetComponent<UISlider>().value = (float)nowExp / (float)skillCurrentExp;
@@ -1032,7 +1032,7 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
             skillPanel.Find("NextLevel"                             ).gameObject.SetActive(true);
             double skillCurrentExp = Math.Pow(int.Parse(skill["level"].ToString()), 2) * 10 + 1;
             double _nextExp = skillCurrentExp - int.Parse(skill["exp"].ToString());
-            int nowExp = (int)int.Parse(skill["exp"].ToString());
+            int nowExp = int.Parse(skill["exp"].ToString());
             string skillNextLv = "[00ffff]" + _nextExp.ToString();
             // Division is done in double, because skillCurrentExp is a double, before casting to
             // float for the slider.
