@@ -313,7 +313,7 @@ public class MobileSuitModel
 		Queue<Queue> commonQueue = new Queue<Queue>();
 		commonQueue.Enqueue(tearureQueue);	// 必ずテクスチャから
 		// May enqueue null; LaodStaticAsset treats a null head as an empty stage.
-		commonQueue.Enqueue((Queue)staticAssetQueue);
+		commonQueue.Enqueue(staticAssetQueue);
 		LoadTextureAsset(commonQueue	);
 		
 		// Set as soon as texture loading has been started, not when it has finished.
