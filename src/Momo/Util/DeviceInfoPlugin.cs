@@ -60,7 +60,7 @@ namespace Momo.Util
 				}
 			}
 			// Divides the native figure by 1024; for example, 204800 becomes 200.
-			return (uint)dirtySize / 1024;
+			return dirtySize / 1024;
 		}
 
 		/// <summary>
