@@ -175,7 +175,7 @@ public class PvpPartyManager : MissionPartyManager
             // An error is shown only when the code is non-zero and the message is non-empty;
             // otherwise the response is treated as success.
             if ((DockResponseManager.m_response.error.error_code != 0) && 
-                ((string)DockResponseManager.m_response.error.error_message != string.Empty))
+                (DockResponseManager.m_response.error.error_message != string.Empty))
             {
                 ErrorManager.Instance.ShowError
                 (
@@ -418,7 +418,7 @@ public class PvpPartyManager : MissionPartyManager
             _leagueTitle.text = LIMITED_BATTLE_TITLE;
             _unitLimitLeague.gameObject.SetActive(true);
             _segmentName.text = segName.ToString();
-            string explainLeageLimit = (string)limitO["description"].ToString();
+            string explainLeageLimit = limitO["description"].ToString();
             _seriesTitle.text = explainLeageLimit;
         }
     }
