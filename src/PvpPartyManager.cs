@@ -198,10 +198,9 @@ public class PvpPartyManager : MissionPartyManager
                 }
 				
                 UnityEngine.GameObject[] array = UnityEngine.GameObject.FindGameObjectsWithTag("AtkIcon");
-                GameObject[] array2 = array;
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < array.Length; j++)
                 {
-                    GameObject obj = array2[j];
+                    GameObject obj = array[j];
                     NGUITools.Destroy(obj);
                 }
                 // Destroy is deferred, so AutoSet waits until the old AtkIcon objects are actually
