@@ -267,8 +267,8 @@ public class PvpPartyManager : MissionPartyManager
     {
         DialogManager.InitWithPrefab();
 
-        GameObject clew = Resources.Load<GameObject>(PATH_VIEW_ACHIEVEMEMT);
-        GameObject clew2 = Resources.Load<GameObject>(PATH_VIEW_ACHIEVEMEMT_BONUS);
+        GameObject achievementViewPrefab = Resources.Load<GameObject>(PATH_VIEW_ACHIEVEMEMT);
+        GameObject weeklyBonusViewPrefab = Resources.Load<GameObject>(PATH_VIEW_ACHIEVEMEMT_BONUS);
         
         DialogScrollable dialog = DialogManager.Open<DialogScrollable>();
         dialog.title = DIALOG_TITLE;
@@ -294,7 +294,7 @@ public class PvpPartyManager : MissionPartyManager
                     foreach (IDictionary item in itemAbility)
                     {
                         int id = int.Parse(item["achieve_id"].ToString());
-                        GameObject go = dialog.AddObject(clew);
+                        GameObject go = dialog.AddObject(achievementViewPrefab);
                         AchievementView view = go.GetComponent<AchievementView>();
                         view.achievementId = id;
                         view.text = item["name"].ToString();
@@ -303,7 +303,7 @@ public class PvpPartyManager : MissionPartyManager
                         // the item has a weekly_bonus key.
                         if (item.Contains("weekly_bonus"))
                         {
-                            GameObject go_w = dialog.AddObject(clew2);
+                            GameObject go_w = dialog.AddObject(weeklyBonusViewPrefab);
                             view_W = go_w.GetComponent<AchievementWeeklyBonusView>();
                             view_W.text = item["effect"].ToString();
                             view_W.isWeeklyBonus = (int.Parse(item["weekly_bonus"].ToString()) > 0);
