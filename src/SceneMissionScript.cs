@@ -1105,7 +1105,7 @@ public class SceneMissionScript : MonoBehaviour
 
 				// Asset lists and preloading are built only when battle objects are cached and the
 				// battle mode is not 2.
-				if (true == GameConfig.CACHE_BATTLE_GAMEOBJECT && (int)OptionScript.CurrentBattleMode != 2)
+				if (true == GameConfig.CACHE_BATTLE_GAMEOBJECT && OptionScript.CurrentBattleMode != 2)
 				{
 					int loadMsID = tmp.unit_id;
 					//MSのモデルデータの読み込みを登録する
@@ -1173,7 +1173,7 @@ public class SceneMissionScript : MonoBehaviour
 			tmpBGMLoaded = true;
 		}
 
-		if (true == GameConfig.CACHE_BATTLE_GAMEOBJECT && (int)OptionScript.CurrentBattleMode != 2)
+		if (true == GameConfig.CACHE_BATTLE_GAMEOBJECT && OptionScript.CurrentBattleMode != 2)
 		{
 			yield return Evmelio.Util.CoroutineUtil.Start(CheckTask(this.m_missionResponse));
 		}
