@@ -210,7 +210,7 @@ public class OptionScript : MonoBehaviour {
 	}
 	public void Select3DBattle()
 	{
-		BattleMode = 0;
+		BattleMode = (int)BaseActionSelection.BATTLE_MODE.NORMAL;
 	}
 	public void SelectImportantBattle()
 	{
