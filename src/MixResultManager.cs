@@ -80,8 +80,7 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
         // pre-fusion unit snapshot. Funds are fixed at 1,000,000,000.
         if (appMain.isStandAlone)
         {
-            object tmpObj = Resources.Load("Dummy/Dock/dummy_mix_result_ms", typeof(TextAsset));
-            TextAsset tmpTa = (TextAsset)tmpObj;
+            TextAsset tmpTa = (TextAsset)Resources.Load("Dummy/Dock/dummy_mix_result_ms", typeof(TextAsset));
 
             DockResponseManager.mixResultResponse = MiniJSON.Json.Deserialize(tmpTa.text) as IDictionary;
             DockResponseManager.user = new Dictionary<string, long>();
