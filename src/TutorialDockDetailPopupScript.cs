@@ -195,8 +195,8 @@ public class TutorialDockDetailPopupScript : MonoBehaviour {
 				// cost labels are never written.
 				if (unit ["ms_type"].ToString () != "6") {
 					//ムウでない場合
-					int nextLevel = 100 - (int)int.Parse (unit ["exp"].ToString ());
-					int nexLevelBar = (int)int.Parse (unit ["exp"].ToString ());
+					int nextLevel = 100 - int.Parse (unit ["exp"].ToString ());
+					int nexLevelBar = int.Parse (unit ["exp"].ToString ());
 
 					UILabel name = statusWindow.Find ("Name").GetComponent<UILabel> ();
 					name.text = unit ["ms_name"].ToString ();
@@ -211,7 +211,7 @@ public class TutorialDockDetailPopupScript : MonoBehaviour {
 					nextLevelSlider.value = (float)nexLevelBar / 100.0f;
 
 					//限界突破
-					int limitover_part = (int)int.Parse (unit ["limitover_part"].ToString ());
+					int limitover_part = int.Parse (unit ["limitover_part"].ToString ());
 					UISprite limit01 = statusWindow.Find ("limit01").GetComponent<UISprite> ();
 					limit01.spriteName = limitover_part >= 1 ? "ico_limit_v1" : "ico_limit_none";
 					UISprite limit02 = statusWindow.Find ("limit02").GetComponent<UISprite> ();
@@ -424,8 +424,8 @@ public class TutorialDockDetailPopupScript : MonoBehaviour {
 				// Pilots of pilot_type "11" skip stats, skills and cost.
 				if (pilot ["pilot_type"].ToString () != "11") {
 					//ハワードでない場合
-					int nextLevel = 100 - (int)int.Parse (pilot ["exp"].ToString ());
-					int nexLevelBar = (int)int.Parse (pilot ["exp"].ToString ());
+					int nextLevel = 100 - int.Parse (pilot ["exp"].ToString ());
+					int nexLevelBar = int.Parse (pilot ["exp"].ToString ());
 
 					var level = statusWindow.Find ("Level").GetComponent<UILabel> ();
 					level.text = pilot ["level"].ToString () + "/" + pilot ["max_level"].ToString ();
@@ -438,7 +438,7 @@ public class TutorialDockDetailPopupScript : MonoBehaviour {
 
 
 					//限界突破
-					int limitover_part = (int)int.Parse (pilot ["limitover_part"].ToString ());
+					int limitover_part = int.Parse (pilot ["limitover_part"].ToString ());
 					UISprite limit01 = statusWindow.Find ("limit01").GetComponent<UISprite> ();
 					limit01.spriteName = limitover_part >= 1 ? "ico_limit_v1" : "ico_limit_none";
 					UISprite limit02 = statusWindow.Find ("limit02").GetComponent<UISprite> ();
