@@ -32,7 +32,7 @@ public class SpecialLoginBonusData : MonoBehaviour
         Dictionary<string, object> dict = MiniJSON.Json.Deserialize(jsonData) as Dictionary<string, object>;
 
         this.SetError (dict ["error"] as IDictionary);
-        this.SetNextScene((string)dict["next_scene"].ToString());
+        this.SetNextScene(dict["next_scene"].ToString());
         this.SetNavigator(dict ["navigator"] as IDictionary);
         this.SetBonusDetail(dict ["bonus_detail"] as IList);
         this.SetStampIndex(Convert.ToInt32(dict ["stamp_index"]));
