@@ -260,7 +260,7 @@ public class UIResultScript : MonoBehaviour
     {
         // Expects a JSON object at the top level. A non-object makes jsonDict null and the next
         // access throws.
-        IDictionary jsonDict = Json.Deserialize((string)(txt.ToString())) as IDictionary;
+        IDictionary jsonDict = Json.Deserialize(txt.ToString()) as IDictionary;
 
         ParseDictionary(jsonDict);
     }
