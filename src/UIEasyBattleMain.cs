@@ -286,8 +286,8 @@ public class UIEasyBattleMain : MonoBehaviour
 					m_response.forces[index].unit[j].unit_id = target_force.Units[j].m_unit_id;
 					m_response.forces[index].unit[j].placement = target_force.Units[j].m_position;
 					m_response.forces[index].unit[j].before_life = target_force.Units[j].m_life;
-					m_response.forces[index].unit[j].after_life = (ExecuteBattleResponse != null) ? GetLifeFromExecuteResponse(ExecuteBattleResponse, (int)target_force.Force.force_id, target_force.Units[j].m_force_unit_id) : 0;
-					m_response.forces[index].unit[j].max_life =  (int)target_force.Units[j].m_max_life;
+					m_response.forces[index].unit[j].after_life = (ExecuteBattleResponse != null) ? GetLifeFromExecuteResponse(ExecuteBattleResponse, target_force.Force.force_id, target_force.Units[j].m_force_unit_id) : 0;
+					m_response.forces[index].unit[j].max_life =  target_force.Units[j].m_max_life;
 					if (target_force.Units[j].rangeType == RangeType.MA)
 					{
 						hasMA = true;
