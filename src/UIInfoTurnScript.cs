@@ -64,7 +64,7 @@ public class UIInfoTurnScript : MonoBehaviour
 				UITurnOrderItemScript turnOrderItem = turnMainObject[p].GetComponent<UITurnOrderItemScript>();
 				m_turnForceID[p] = unit.m_forceID;
 
-				turnOrderItem.LoadTexture(UITurnOrderItemScript.TEX_KIND.TEX_UNIT, (int)unit.m_leaderID);
+				turnOrderItem.LoadTexture(UITurnOrderItemScript.TEX_KIND.TEX_UNIT, unit.m_leaderID);
 
 				for (int i = 0; i < unit.m_forceUnits.Length; i++)
 				{
