@@ -550,14 +550,14 @@ public class UnitInfoScript : MonoBehaviour
 					UnityEngine.Debug.Log("now_id = " + gameUnit.m_forceID + "___prev_id = " + missionMainRes.forces[ loop_count - 1 ].force_id);
 
 					// ひとつ前の部隊を開く
-					gameUnit.m_forceID = (int)missionMainRes.forces[ loop_count - 1 ].force_id;
+					gameUnit.m_forceID = missionMainRes.forces[ loop_count - 1 ].force_id;
 				}
 				else
 				{
 					UnityEngine.Debug.Log("now_id = " + gameUnit.m_forceID + "___prev_id = " + missionMainRes.forces[ pilotSkillsLength-1 ].force_id);
 
 					// 最後の部隊を開く
-					gameUnit.m_forceID = (int)missionMainRes.forces[ pilotSkillsLength-1 ].force_id;
+					gameUnit.m_forceID = missionMainRes.forces[ pilotSkillsLength-1 ].force_id;
 				}
 				
 				// 終了
@@ -586,14 +586,14 @@ public class UnitInfoScript : MonoBehaviour
 					UnityEngine.Debug.Log("now_id = " + gameUnit.m_forceID + "   next_id = " + missionMainRes.forces[ loop_count + 1 ].force_id);
 
 					// ひとつ後の部隊を開く
-					gameUnit.m_forceID = (int)missionMainRes.forces[ loop_count + 1 ].force_id;
+					gameUnit.m_forceID = missionMainRes.forces[ loop_count + 1 ].force_id;
 				}
 				else
 				{
 					UnityEngine.Debug.Log("now_id = " + gameUnit.m_forceID + "   next_id = " + missionMainRes.forces[ 0 ].force_id);
 
 					// 最初の部隊を開く
-					gameUnit.m_forceID = (int)missionMainRes.forces[ 0 ].force_id;
+					gameUnit.m_forceID = missionMainRes.forces[ 0 ].force_id;
 				}
 				
 				// 終了
