@@ -80,11 +80,11 @@ public class TermsOfServiceManager : MonoBehaviour {
 				if (id.text_id <= 1){
 					// text_id is 1-based here; text_id 1 maps to index 0 and has no preceding
 					// item. A text_id of 0 or beyond the list size throws.
-					tearmsOfServiceItems[((int)id.text_id - 1)].SetTexts(body, include_link, link, include_link_offset, null);
+					tearmsOfServiceItems[(id.text_id - 1)].SetTexts(body, include_link, link, include_link_offset, null);
 				}else{
 					// Each item after the first gets the previous item passed along, e.g. text_id
 					// 3 fills index 2 and passes index 1.
-					tearmsOfServiceItems[((int)id.text_id - 1)].SetTexts(body, include_link, link, include_link_offset, tearmsOfServiceItems[((int)id.text_id - 2)]);
+					tearmsOfServiceItems[(id.text_id - 1)].SetTexts(body, include_link, link, include_link_offset, tearmsOfServiceItems[(id.text_id - 2)]);
 				}
 			}else{
 				var body = string.Empty;
