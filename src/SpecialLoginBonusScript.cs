@@ -348,7 +348,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
         {
 	        Transform itemCountObject = iconHolder.Find("ItemCount");
 	        itemCountObject.gameObject.SetActive(true);
-	        UILabel itemCountLabel = (UILabel)itemCountObject.GetComponent<UILabel>();
+	        UILabel itemCountLabel = itemCountObject.GetComponent<UILabel>();
 	        itemCountLabel.text = "x" + itemCount;
 			itemCountLabel.MakePixelPerfect();
 			
