@@ -94,7 +94,7 @@ public class TutorialTitleSceneScript : TitleSceneScript {
             // m_CurrentTitle 0, this makes 3 slots.
             missionButtonClone = new GameObject[missionNum[m_CurrentTitle]];
             titleButtonClone = new GameObject[titleNum];
-            UIGrid grid = missionButtonGrid.GetComponent<UIGrid>() as UIGrid;
+            UIGrid grid = missionButtonGrid.GetComponent<UIGrid>();
             m_MissionGridCellHeight = grid.cellHeight;
 
             //タイトルのボタン生成
