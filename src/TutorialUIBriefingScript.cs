@@ -165,7 +165,7 @@ public class TutorialUIBriefingScript : UIBriefingScript
                     // cannot reach zero early.
                     loadMSPicCount++;
 
-                    UITexture ui_texture_enemy = GameObject.Find("Briefing_enemy").transform.Find("base_" + (i + 1)).Find("ms").GetComponent<UITexture>() as UITexture;
+                    UITexture ui_texture_enemy = GameObject.Find("Briefing_enemy").transform.Find("base_" + (i + 1)).Find("ms").GetComponent<UITexture>();
                     LoadMSPicture(() =>
                     {
                         loadMSPicCount--;
@@ -186,7 +186,7 @@ public class TutorialUIBriefingScript : UIBriefingScript
                     // Pilot 0 means no pilot: nothing is loaded and the silhouette is hidden.
                     if(m_response.enemy[i].pilot != 0) {
                         loadMSPicCount++;
-                        UITexture ui_texture_enemy = GameObject.Find("Briefing_enemy").transform.Find("base_" + (i + 1)).Find("pilot").GetComponent<UITexture>() as UITexture;
+                        UITexture ui_texture_enemy = GameObject.Find("Briefing_enemy").transform.Find("base_" + (i + 1)).Find("pilot").GetComponent<UITexture>();
                         LoadMSPicture(() =>
                         {
                             loadMSPicCount--;
@@ -207,7 +207,7 @@ public class TutorialUIBriefingScript : UIBriefingScript
             for(int i = 0; i < 3; i++) {
                 if(i < sortie_cnt) {
                     loadMSPicCount++;
-                    UITexture ui_texture_sortie = GameObject.Find("Briefing_player").transform.Find("base_" + (i + 1)).Find("ms").GetComponent<UITexture>() as UITexture;
+                    UITexture ui_texture_sortie = GameObject.Find("Briefing_player").transform.Find("base_" + (i + 1)).Find("ms").GetComponent<UITexture>();
                     LoadMSPicture(() =>
                     {
                         loadMSPicCount--;
@@ -244,7 +244,7 @@ public class TutorialUIBriefingScript : UIBriefingScript
                 if(i < sortie_cnt) {
                     if(m_response.sortie[i].pilot != 0) {
                         loadMSPicCount++;
-                        UITexture ui_texture_sortie = GameObject.Find("Briefing_player").transform.Find("base_" + (i + 1)).Find("pilot").GetComponent<UITexture>() as UITexture;
+                        UITexture ui_texture_sortie = GameObject.Find("Briefing_player").transform.Find("base_" + (i + 1)).Find("pilot").GetComponent<UITexture>();
                         LoadMSPicture(() =>
                         {
                             loadMSPicCount--;
