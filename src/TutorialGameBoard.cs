@@ -741,8 +741,7 @@ public class TutorialGameBoard : GameBoard {
         after = new Vector3(before.x + after.x * t, 0, before.z + after.z * t);
         after = base.transform.InverseTransformPoint(after);
 
-        FlatHexPoint mousePoint = map[after];
-        return mousePoint;
+        return map[after];
     }
 
 
