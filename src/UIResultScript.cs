@@ -1244,8 +1244,7 @@ public class UIResultScript : MonoBehaviour
             UIWidget container_widget = container.GetComponent<UIWidget>();
             // The widget width is divided by the scale so its on-screen width stays the same, e.g.
             // width 200 at scale 0.5 becomes 400.
-            int tmp = Mathf.RoundToInt(container_widget.width * (1.0f / sizeModifier));
-            container_widget.width = tmp;
+            container_widget.width = Mathf.RoundToInt(container_widget.width * (1.0f / sizeModifier));
         }
 
         return true;
