@@ -46,7 +46,7 @@ public class SortPop : MonoBehaviour
         // ms_tab selects which prefs set is used: 0 for the unit list, 1 for the pilot list. Any
         // other value leaves str as empty, num as 0 and num2 as 1, so no filter is restored and
         // the order shows as descending.
-        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 0)
+        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
             str = PlayerPrefs.GetString(Application.loadedLevelName + "MsSortinfo1", "0");
             num = PlayerPrefs.GetInt(Application.loadedLevelName + "MsSortInt", 0);
@@ -101,7 +101,7 @@ public class SortPop : MonoBehaviour
             }
             num2 = PlayerPrefs.GetInt(Application.loadedLevelName + "MsSortChgInt", 1);
         }
-        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 1)
+        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
             str = PlayerPrefs.GetString(Application.loadedLevelName + "PilotSortinfo1", "0");
             num = PlayerPrefs.GetInt(Application.loadedLevelName + "PilotSortInt", 0);
@@ -265,7 +265,7 @@ public class SortPop : MonoBehaviour
                 {
                     // The same button saves a different code depending on the tab. This must stay
                     // in step with the restore switch in Start.
-                    if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 0)
+                    if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
                     {
                         str = str + "-6";
                     }
@@ -304,17 +304,17 @@ public class SortPop : MonoBehaviour
                 }
             }
         }
-        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 0)
+        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
             PlayerPrefs.SetString(Application.loadedLevelName + "MsSortinfo1", str);
         }
-        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 1)
+        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
             PlayerPrefs.SetString(Application.loadedLevelName + "PilotSortinfo1", str);
         }
         GameObject[] objArray2 = GameObject.FindGameObjectsWithTag("MSSortInfo2");
         int num = 0;
-        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 0)
+        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
             foreach (GameObject obj3 in objArray2)
             {
@@ -382,7 +382,7 @@ public class SortPop : MonoBehaviour
             }
             PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortInt", num);
         }
-        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 1)
+        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
             foreach (GameObject obj4 in objArray2)
             {
@@ -438,11 +438,11 @@ public class SortPop : MonoBehaviour
         {
             num3 = 1;
         }
-        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 0)
+        if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
             PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortChgInt", num3);
         }
-        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == 1)
+        else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
             PlayerPrefs.SetInt(Application.loadedLevelName + "PilotSortChgInt", num3);
         }
