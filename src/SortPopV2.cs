@@ -321,7 +321,7 @@ public class SortPopV2 : MonoBehaviour
 
         // Builds a filter string such as "-2" or "-6", one "-code" per selected button, which
         // Start later splits on "-".
-        string hensu2 = string.Empty;
+        string sortInfo = string.Empty;
         foreach (var distanceObj in this.distanceBtns)
         {
             if (distanceObj != null && distanceObj.value)
@@ -329,44 +329,44 @@ public class SortPopV2 : MonoBehaviour
                 switch (distanceObj.name)
                 {
                     case ("Kinkyori_btn"):
-                        hensu2 = hensu2 + "-2";
+                        sortInfo = sortInfo + "-2";
                         break;
                     case ("Cyukyori_btn"):
-                        hensu2 = hensu2 + "-3";
+                        sortInfo = sortInfo + "-3";
                         break;
                     case ("Enkyori_btn"):
-                        hensu2 = hensu2 + "-4";
+                        sortInfo = sortInfo + "-4";
                         break;
                     case ("Kakutou_btn"):
-                        hensu2 = hensu2 + "-5";
+                        sortInfo = sortInfo + "-5";
                         break;
                     case ("FightData_btn"):
                         // The same fight-data button saves a different code per tab, so Start must
                         // keep treating 6 and 11 as one button.
-                        hensu2 = hensu2 + (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList
+                        sortInfo = sortInfo + (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList
                             ? "-6"
                             : "-11");
                         break;
                     case ("MA_btn"):
-                        hensu2 = hensu2 + "-7";
+                        sortInfo = sortInfo + "-7";
                         break;
                     case ("MatchData_btn"):
-                        hensu2 = hensu2 + "-99";
+                        sortInfo = sortInfo + "-99";
                         break;
                     case ("SkillData_btn"):
-                        hensu2 = hensu2 + "-98";
+                        sortInfo = sortInfo + "-98";
                         break;
                     case ("Aura_btn"):
-                        hensu2 = hensu2 + "-100";
+                        sortInfo = sortInfo + "-100";
                         break;
                     case ("SkillParts_btn"):
-                        hensu2 = hensu2 + "-102";
+                        sortInfo = sortInfo + "-102";
                         break;
                     case ("Awakeable_btn"):
-                        hensu2 = hensu2 + "-101";
+                        sortInfo = sortInfo + "-101";
                         break;
                     case ("Awaked_btn"):
-                        hensu2 = hensu2 + "-103";
+                        sortInfo = sortInfo + "-103";
                         break;
                     default:
                         Debug.Log("error");
@@ -378,15 +378,15 @@ public class SortPopV2 : MonoBehaviour
         // ソート距離をセット
         if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
-            PlayerPrefs.SetString(Application.loadedLevelName + "MsSortinfo1", hensu2);
+            PlayerPrefs.SetString(Application.loadedLevelName + "MsSortinfo1", sortInfo);
         }
         else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
-            PlayerPrefs.SetString(Application.loadedLevelName + "PilotSortinfo1", hensu2);
+            PlayerPrefs.SetString(Application.loadedLevelName + "PilotSortinfo1", sortInfo);
         }
 
         // If no toggle matches, 0 is saved. When several are on, the last one in the list wins.
-        int hensu1 = 0;
+        int sortInt = 0;
         if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
             foreach (var sortObj in sortObjects)
@@ -396,37 +396,37 @@ public class SortPopV2 : MonoBehaviour
                     switch (sortObj.name)
                     {
                         case ("SortInt1"):
-                            hensu1 = (int)SortBy.Lv;
+                            sortInt = (int)SortBy.Lv;
                             break;
                         case ("SortInt2"):
-                            hensu1 = (int)SortBy.Cost;
+                            sortInt = (int)SortBy.Cost;
                             break;
                         case ("SortInt3"):
-                            hensu1 = (int)SortBy.Id;
+                            sortInt = (int)SortBy.Id;
                             break;
                         case ("SortInt4"):
-                            hensu1 = (int)SortBy.Rarity;
+                            sortInt = (int)SortBy.Rarity;
                             break;
                         case ("SortInt5"):
-                            hensu1 = (int)SortBy.LastGetDateTime;
+                            sortInt = (int)SortBy.LastGetDateTime;
                             break;
                         case ("SortInt6"):
-                            hensu1 = (int)SortBy.MsUpgradeCostAndExpHvAtkPnt;
+                            sortInt = (int)SortBy.MsUpgradeCostAndExpHvAtkPnt;
                             break;
                         case ("SortInt7"):
-                            hensu1 = (int)SortBy.MsUpgradeCostAndExpHvDfsPnt;
+                            sortInt = (int)SortBy.MsUpgradeCostAndExpHvDfsPnt;
                             break;
                         case ("SortInt8"):
-                            hensu1 = (int)SortBy.MsUpgradeCostAndExpHvRcvPnt;
+                            sortInt = (int)SortBy.MsUpgradeCostAndExpHvRcvPnt;
                             break;
                         case ("SortInt9"):
-                            hensu1 = (int)SortBy.Land;
+                            sortInt = (int)SortBy.Land;
                             break;
                         case ("SortInt10"):
-                            hensu1 = (int)SortBy.Space;
+                            sortInt = (int)SortBy.Space;
                             break;
                         case ("SortInt11"):
-                            hensu1 = (int)SortBy.Water;
+                            sortInt = (int)SortBy.Water;
                             break;
                         default:
                             Debug.Log("error");
@@ -435,7 +435,7 @@ public class SortPopV2 : MonoBehaviour
                 }
             }
 
-            PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortInt", hensu1);
+            PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortInt", sortInt);
         }
         else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
@@ -446,25 +446,25 @@ public class SortPopV2 : MonoBehaviour
                     switch (sortObj.name)
                     {
                         case ("SortInt1"):
-                            hensu1 = 0;
+                            sortInt = 0;
                             break;
                         case ("SortInt2"):
-                            hensu1 = 1;
+                            sortInt = 1;
                             break;
                         case ("SortInt3"):
-                            hensu1 = 2;
+                            sortInt = 2;
                             break;
                         case ("SortInt4"):
-                            hensu1 = 3;
+                            sortInt = 3;
                             break;
                         case ("SortInt5"):
-                            hensu1 = 4;
+                            sortInt = 4;
                             break;
                         case ("SortInt6"):
-                            hensu1 = 5;
+                            sortInt = 5;
                             break;
                         case ("SortInt7"):
-                            hensu1 = 6;
+                            sortInt = 6;
                             break;
                         default:
                             Debug.Log("error");
@@ -473,35 +473,35 @@ public class SortPopV2 : MonoBehaviour
                 }
             }
 
-            PlayerPrefs.SetInt(Application.loadedLevelName + "PilotSortInt", hensu1);
+            PlayerPrefs.SetInt(Application.loadedLevelName + "PilotSortInt", sortInt);
         }
 
-        int hensu3 = 0;
+        int sortChgInt = 0;
         // If neither button is active, as during the asc/desc swap animation, 0 is saved.
         if (ascBtn.activeSelf)
         {
-            hensu3 = (int)GameDataConstant.DspListCondition.Asc;
+            sortChgInt = (int)GameDataConstant.DspListCondition.Asc;
         }
         else if (descBtn.activeSelf)
         {
-            hensu3 = (int)GameDataConstant.DspListCondition.Desc;
+            sortChgInt = (int)GameDataConstant.DspListCondition.Desc;
         }
 
         if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.MsList)
         {
-            PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortChgInt", hensu3);
+            PlayerPrefs.SetInt(Application.loadedLevelName + "MsSortChgInt", sortChgInt);
         }
         else if (PlayerPrefs.GetInt(Application.loadedLevelName + "ms_tab") == (int)GameDataConstant.ListTab.PilotList)
         {
-            PlayerPrefs.SetInt(Application.loadedLevelName + "PilotSortChgInt", hensu3);
+            PlayerPrefs.SetInt(Application.loadedLevelName + "PilotSortChgInt", sortChgInt);
         }
 
         // 一覧を更新する
-        var hensu4 = GameObject.Find("ListManager");
-        hensu4.GetComponent<SortManager>().SetLabelSort();
+        var listManager = GameObject.Find("ListManager");
+        listManager.GetComponent<SortManager>().SetLabelSort();
 
-        var iconManager = hensu4.GetComponent<IconManager>();
-        var sortManager = hensu4.GetComponent<SortManager>();
+        var iconManager = listManager.GetComponent<IconManager>();
+        var sortManager = listManager.GetComponent<SortManager>();
         // Builds the list after the prefs above are written; field type is passed in directly.
         var units_sorting_data = iconManager.GetUnitSortData(null, _fieldType).ToList();
         // Init takes the item count, a callback that clears an item's check mark, a callback that
