@@ -125,11 +125,11 @@ public class TutorialDockPilotSelectSceneManager : AbstractDockSceneController
      */
     private void SetDummyTutorialData()
     {
-        // Throws if the resource is missing or is not a TextAsset, since hoge would be null.
+        // Throws if the resource is missing or is not a TextAsset, since jsonData would be null.
         UnityEngine.Object obj0 = Resources.Load("Dummy/Tutorial/tutorial_dock", typeof(TextAsset));
-        TextAsset hoge = (TextAsset)obj0;
+        TextAsset jsonData = (TextAsset)obj0;
 
-        IDictionary infodatas = MiniJSON.Json.Deserialize(hoge.text) as IDictionary;
+        IDictionary infodatas = MiniJSON.Json.Deserialize(jsonData.text) as IDictionary;
 
         // DockResponseManagerの静的フィールドの既存データを書き換え
         OriginalUnits = DockResponseManager.units;

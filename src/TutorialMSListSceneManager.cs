@@ -103,10 +103,10 @@ public class TutorialMSListSceneManager : AbstractDockSceneController
     private void SetDummyTutorialData()
     {
         UnityEngine.Object obj0 = Resources.Load("Dummy/Tutorial/tutorial_dock", typeof(TextAsset));
-        TextAsset hoge = (TextAsset)obj0;
-        Debug.Log(hoge.text);
+        TextAsset jsonData = (TextAsset)obj0;
+        Debug.Log(jsonData.text);
 
-        IDictionary infodatas = MiniJSON.Json.Deserialize(hoge.text) as IDictionary;
+        IDictionary infodatas = MiniJSON.Json.Deserialize(jsonData.text) as IDictionary;
 
         // Captured before overwriting so OnDestroy restores the player's own lists.
         OriginalUnits = DockResponseManager.units;
