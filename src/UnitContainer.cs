@@ -341,15 +341,15 @@ public class UnitContainer : MonoBehaviour {
 	            }
 	            else
 	            {
-	                Texture hoge = downloadObject as Texture;
-	                this.SetUnitTexture(hoge);
+	                Texture downloadedTexture = downloadObject as Texture;
+	                this.SetUnitTexture(downloadedTexture);
 					
 					this.skillSprite.transform.parent.gameObject.SetActive(true);
 					isInitComplete = true;
 					
 					// The texture is pooled after it is applied, so later containers for the same
 					// id and side take the cached branch.
-					BattleController.PoolTexture( hash , hoge );
+					BattleController.PoolTexture( hash , downloadedTexture );
 	            }
 	    
 	        };
@@ -391,12 +391,12 @@ public class UnitContainer : MonoBehaviour {
 	            }
 	            else
 	            {
-	                Texture hoge = downloadObject as Texture;
+	                Texture downloadedTexture = downloadObject as Texture;
 					
 					this.skillSprite.transform.parent.gameObject.SetActive(true);
 					isInitComplete = true;
 					
-					BattleController.PoolTexture( hash , hoge );
+					BattleController.PoolTexture( hash , downloadedTexture );
 	            }
 	    
 	        };
