@@ -259,7 +259,7 @@ public class ChroniclePartyManager : MissionPartyManager
 
 		m_reqGetAutoOrder.FailRequestEvent += new FenvaTo.ServerRequest.BaseServerRequest.FailEventHandler((FenvaTo.ServerRequest.IServerRequest loginRequest, string reason) => {
 			SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		});
 
         WWWForm wwwForm = new WWWForm();

@@ -1235,7 +1235,7 @@ public class DockDetailPopupScript : MonoBehaviour {
         conn.FailRequestEvent += (FenvaTo.ServerRequest.IServerRequest loginRequest, string reason) =>
         {
             //reasonには失敗した原因の文字列が入ります。
-            ErrorManager.Instance.ShowError(-1, reason);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         // user_unit_id is sent as a number; long.Parse throws if the stored id is not numeric.

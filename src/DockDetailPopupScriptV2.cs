@@ -981,7 +981,7 @@ public class DockDetailPopupScriptV2 : MonoBehaviour
 		};
 		serverRequestJson.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 		string input = MiniJSON.Json.Serialize(new Dictionary<string, object>
 		{

@@ -118,7 +118,7 @@ public class DockMSDetailPopupScript : Evmelio.Dock.AbstractDetailPopupControlle
         ana.FailRequestEvent +=
             delegate(IServerRequest loginRequest, string reason)
             {
-                SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null);
+                SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null);
             };
         StartCoroutine(ana.Request());
     }

@@ -157,7 +157,7 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 			SetPageTitle();
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason) {
-			ErrorManager.Instance.ShowError(-1, reason);	
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);	
 		};
 		var input = new Dictionary<string, object>();
 
@@ -556,7 +556,7 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 			LoadingManager.Instance.Dismiss ();
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason) {
-			ErrorManager.Instance.ShowError(-1, reason);	
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);	
 			LoadingManager.Instance.Dismiss ();
 		};
 		string json;

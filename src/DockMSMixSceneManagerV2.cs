@@ -221,7 +221,7 @@ public class DockMSMixSceneManagerV2 : AbstractDockSceneController
         };
         baseRequest.FailRequestEvent += (loginRequest, reason) =>
         {
-            ErrorManager.Instance.ShowError(-1, reason);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         /// アップするユニットのアウェイク体数を取得
@@ -709,7 +709,7 @@ public class DockMSMixSceneManagerV2 : AbstractDockSceneController
         };
 
         baseRequest.FailRequestEvent += (loginRequest, reason) => {
-            ErrorManager.Instance.ShowError(-1, reason);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
             LoadingManager.Instance.Dismiss();
         };
 

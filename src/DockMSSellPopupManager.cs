@@ -144,7 +144,7 @@ public class DockMSSellPopupManager : MonoBehaviour {
         };
         request.FailRequestEvent += (loginRequest, reason) =>
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         Dictionary<string, object> inputDict = new Dictionary<string, object>();

@@ -138,7 +138,7 @@ public class DockMSSellPopupManagerV2 : MonoBehaviour
 		};
 		serverRequestJson.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 		Dictionary<string, object> value = new Dictionary<string, object>();
 		// The stored id is parsed as a long. The default "0" parses, but a non-numeric id throws

@@ -432,7 +432,7 @@ public class DockMixDetailPopupScript : MonoBehaviour {
     // リクエストが失敗した場合のイベント処理
     request.FailRequestEvent += (loginRequest, reason) => {
       // Transport failures use error code -1 so they are shown apart from server error codes.
-      Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+      Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
     };
 
     var data = new Dictionary<string, object>

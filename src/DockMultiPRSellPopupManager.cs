@@ -193,7 +193,7 @@ public class DockMultiPRSellPopupManager : MonoBehaviour
 
 		request.FailRequestEvent += (loginRequest, reason) =>
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 		
 		string inputs = MiniJSON.Json.Serialize (new Dictionary<string, object> () {

@@ -64,7 +64,7 @@ public class DockPRDetailPopupScript : AbstractDetailPopupController {
 		request.FailRequestEvent += (loginRequest, reason) => {
 			// A failed request reports through ErrorManager with code -1, and the history button
 			// state is left unchanged.
-			ErrorManager.Instance.ShowError(-1, reason, (string)null, String.Empty);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, (string)null, String.Empty);
 			return;
 		};
 		StartCoroutine(request.Request(null));

@@ -130,7 +130,7 @@ public class DockPRDetailPopupScriptV2 : Evmelio.Dock.AbstractDetailPopupControl
 		};
 		jsonReq.FailRequestEvent += delegate (IServerRequest loginRequest, string reason)
 		{
-			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 		StartCoroutine(jsonReq.Request());
 

@@ -567,7 +567,7 @@ public class DockPRMixSceneManager : AbstractDockSceneController
 
 		request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 			SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
 		};
 

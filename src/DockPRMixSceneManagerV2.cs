@@ -372,7 +372,7 @@ public class DockPRMixSceneManagerV2 : AbstractDockSceneController
 		};
 		serverRequestJson.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 			SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
 		};
 		// With execute false the server only previews the merge, and the result opens the

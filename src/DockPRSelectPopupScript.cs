@@ -168,7 +168,7 @@ public class DockPRSelectPopupScript : MonoBehaviour
 		// On a transport failure, only close and cancel are re-enabled, so the boarding cannot be
 		// confirmed without a preview.
 		req.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 			closeButton.isEnabled = true;
 			cancelButton.isEnabled = true;
 		};
@@ -267,7 +267,7 @@ public class DockPRSelectPopupScript : MonoBehaviour
 			}
 		};
 		req.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		// The priorities sent are the last values set through showSliderCount.
 		var obj1 = new Dictionary<string, object>() {
@@ -454,7 +454,7 @@ public class DockPRSelectPopupScript : MonoBehaviour
 			}
 		};
 		req.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 			closeButton.isEnabled = true;
 
 			cancelButton.isEnabled = true;

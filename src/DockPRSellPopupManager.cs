@@ -133,7 +133,7 @@ public class DockPRSellPopupManager : MonoBehaviour
 		};
 		loginRequest.FailRequestEvent += delegate(IServerRequest _, string reason)
 		{
-			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
 		// The server takes a list of targets; this popup always sends exactly one, parsed from

@@ -177,7 +177,7 @@ public class GashaPopup : AbstractPopup
 		};
 		request.FailRequestEvent += (IServerRequest request_, string reason) =>
 		{
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += (IServerRequest request_) =>
 		{

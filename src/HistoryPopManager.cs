@@ -77,7 +77,7 @@ public class HistoryPopManager : MonoBehaviour {
 
 		serverRequest.FailRequestEvent += (loginRequest, reason) =>
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 
 		StartCoroutine(serverRequest.Request(null));

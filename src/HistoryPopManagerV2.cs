@@ -94,7 +94,7 @@ public class HistoryPopManagerV2 : MonoBehaviour
 		
 		req.FailRequestEvent += delegate( IServerRequest imReq, string reason )
 		{
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError( -1, reason, null, string.Empty );
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError( ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty );
 		};
 		
 		// call request

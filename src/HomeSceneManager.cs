@@ -102,7 +102,7 @@ public class HomeSceneManager : AbstractSceneController
         request.FailRequestEvent += (req, reason) => {
             this.isError = true;
             SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         // Codes 303 (forced tutorial) and 101 (login bonus) come back as normal responses and are

@@ -123,7 +123,7 @@ public class LightTutorial : MonoBehaviour
 		};
 		req.FailRequestEvent += (IServerRequest request, string reason)=> {
 			LoadingManager.Instance.Dismiss();
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		req.TimeoutEvent += (IServerRequest request) => {
 			LoadingManager.Instance.Dismiss();

@@ -147,7 +147,7 @@ public class MSMixPopScript : MonoBehaviour {
 		
 		request.FailRequestEvent += ((IServerRequest loginRequest, string reason) => {
 
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null);
 		});
 		
 		Dictionary<string, object> dic = new Dictionary<string, object>();

@@ -125,7 +125,7 @@ public class MSPilotTutorial : DisplayDialogScene {
 			request.FailRequestEvent += (req, reason) => {
 				Debug.Log ("failed");
 				//failed
-				SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+				SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 			};
 			StartCoroutine(request.Request());
 			#endregion

@@ -390,6 +390,6 @@ public class MSRemodelingDelPopScript : MonoBehaviour
     /// </summary>
     public void OnDeletePartsRequestFailed(IServerRequest loginRequest, string reason)
     {
-        SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+        SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
     }
 }

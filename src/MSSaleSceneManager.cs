@@ -559,7 +559,7 @@ public class MSSaleSceneManager : MonoBehaviour {
 			);
 		request.FailRequestEvent += (
 			(IServerRequest loginRequest, string reason) => {
-				ErrorManager.Instance.ShowError(-1, reason);
+				ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 				return;
 			}
 			);

@@ -396,6 +396,6 @@ public class MSSkillDelPopScript : MonoBehaviour {
 	public void OnDeleteSkillRequestFailed(FenvaTo.ServerRequest.IServerRequest loginRequest, string reason) {
 		
 		// -1 marks a transport failure rather than a server error code.
-		Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+		Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 	}
 }

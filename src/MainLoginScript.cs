@@ -379,7 +379,7 @@ public class MainLoginScript : AbstractSceneController
 		Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
 		
 		// -1 marks a transport failure, as opposed to a server error code.
-		Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+		Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 	}
 	
 	internal void OnRequestTimeout(FenvaTo.ServerRequest.IServerRequest request)
@@ -643,7 +643,7 @@ public class MainLoginScript : AbstractSceneController
 				}
 			}
 		} else {
-           	Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, "No Login Response!", null, string.Empty);
+           	Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, "No Login Response!", null, string.Empty);
 		}
 
 		// トップBGM再生

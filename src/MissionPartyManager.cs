@@ -1050,7 +1050,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         };
         request.FailRequestEvent += (loginRequest, reason) => {
             //サーバ接続失敗
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         List<object> requestList = new List<object>();
@@ -1099,7 +1099,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         request.FailRequestEvent += (loginRequest, reason) => {
             //サーバ接続失敗
             SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         List<object> requestList = new List<object>();
@@ -1199,7 +1199,7 @@ public class MissionPartyManager : AbstractDockSceneController {
         request.FailRequestEvent += (loginRequest, reason) => {
             //サーバ接続失敗
             SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         StartCoroutine(request.Request());

@@ -1369,7 +1369,7 @@ public class MixCheckPopScript : MonoBehaviour {
         req.FailRequestEvent += delegate (FenvaTo.ServerRequest.IServerRequest loginRequest, string reason)
         {
             Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance
-                .ShowError(-1, reason, null, string.Empty);
+                .ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
             return;
         };
 
@@ -1528,7 +1528,7 @@ public class MixCheckPopScript : MonoBehaviour {
         req.FailRequestEvent += delegate (FenvaTo.ServerRequest.IServerRequest loginRequest, string reason)
         {
             Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance
-                .ShowError(-1, reason, null, string.Empty);
+                .ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
             return;
         };
 		

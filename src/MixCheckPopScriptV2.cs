@@ -948,7 +948,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
 
         request.FailRequestEvent += (IServerRequest loginRequest, string reason) =>
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         // ネットワーク処理
@@ -1072,7 +1072,7 @@ public class MixCheckPopScriptV2 : MonoBehaviour
         
         request.FailRequestEvent += (IServerRequest loginRequest, string reason) =>
         {
-            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+            SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         // ネットワーク処理

@@ -316,12 +316,12 @@ public class NowLoadingPopup : AbstractPopup
 
             // On the Login scene the error callback also dismisses the loading screen.
             if(Application.loadedLevelName == "Login") {
-                Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, string.Empty, "タイムアウトしました。\nタイトル画面に戻ります。\n電波の良い所で再度試して\nください。", () => {
+                Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, string.Empty, "タイムアウトしました。\nタイトル画面に戻ります。\n電波の良い所で再度試して\nください。", () => {
                     Evmelio.Common.SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
                 });
             }
             else {
-                Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, "タイムアウトしました。\nタイトル画面に戻ります。\n電波の良い所で再度試して\nください。", string.Empty, string.Empty);
+                Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, "タイムアウトしました。\nタイトル画面に戻ります。\n電波の良い所で再度試して\nください。", string.Empty, string.Empty);
             }
         }
     }

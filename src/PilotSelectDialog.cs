@@ -189,7 +189,7 @@ public class PilotSelectDialog : MonoBehaviour {
             LoadingManager.Instance.Dismiss();
 
             // Show error.
-            ErrorManager.Instance.ShowError(-1, reason, null);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null);
         };
 
         // Setup timeout request event for error.

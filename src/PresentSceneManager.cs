@@ -231,7 +231,7 @@ public class PresentSceneManager : AbstractSceneController {
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest ,string reason) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += delegate(IServerRequest loginRequest) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
@@ -309,7 +309,7 @@ public class PresentSceneManager : AbstractSceneController {
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest ,string reason) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += delegate(IServerRequest loginRequest) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
@@ -389,7 +389,7 @@ public class PresentSceneManager : AbstractSceneController {
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest ,string reason) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += delegate(IServerRequest loginRequest) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
@@ -438,7 +438,7 @@ public class PresentSceneManager : AbstractSceneController {
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest ,string reason) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += delegate(IServerRequest loginRequest) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
@@ -505,7 +505,7 @@ public class PresentSceneManager : AbstractSceneController {
 		};
 		request.FailRequestEvent += delegate(IServerRequest loginRequest ,string reason) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();
-				SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(-1, reason);
+				SingletonMonoBehaviour <ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 		request.TimeoutEvent += delegate(IServerRequest loginRequest) {
 			SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss();

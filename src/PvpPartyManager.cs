@@ -211,7 +211,7 @@ public class PvpPartyManager : MissionPartyManager
         request.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
         {
             LoadingManager.Instance.Dismiss();
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
         UnityEngine.WWWForm wWWForm = new UnityEngine.WWWForm();
         IDictionary dictionary = new Dictionary<string, object>();

@@ -105,7 +105,7 @@ public class ReaderChgManager : MonoBehaviour
         };
         request.FailRequestEvent += (loginRequest, reason) =>
         {
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
         };
 
         string input = Json.Serialize(new Dictionary<string, object>()

@@ -112,7 +112,7 @@ public class ReaderChgManagerV2 : MonoBehaviour
         };
         // Transport failures are shown with code -1 to set them apart from server error codes.
         req.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
 		// The id is sent as a number; long.Parse throws if the stored string is not numeric.

@@ -100,7 +100,7 @@ public class RegisterBirthdayPopup : MonoBehaviour {
 
             if (!success)
             {
-                ErrorManager.Instance.ShowError(-1, "只今生年月日を登録できません、お手数ですが、後ほど改めて試してください。", null, string.Empty);
+                ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, "只今生年月日を登録できません、お手数ですが、後ほど改めて試してください。", null, string.Empty);
             }
 
             gameObject.SetActive(false);
@@ -109,7 +109,7 @@ public class RegisterBirthdayPopup : MonoBehaviour {
         };
         submitBirthdayRequest.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
         {
-            ErrorManager.Instance.ShowError(-1, reason, null, string.Empty);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 
             gameObject.SetActive(false);
             // b.ファイナライズ

@@ -253,7 +253,7 @@ public class SkillDelPopScript : MonoBehaviour {
 		};
 
 		request.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			ErrorManager.Instance.ShowError(-1, reason);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 		};
 
 		string skillDelParams = MiniJSON.Json.Serialize(new Dictionary<string, object>

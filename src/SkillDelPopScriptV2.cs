@@ -291,7 +291,7 @@ public class SkillDelPopScriptV2 : MonoBehaviour
             }
         };
         req.FailRequestEvent += (IServerRequest loginRequest, string reason) => {
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
 		// The slot is read from the scene label named SkillSlot, so that object must exist and

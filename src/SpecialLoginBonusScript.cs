@@ -477,7 +477,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
 
         request.FailRequestEvent += (req, reason) => {
             // A failed navigator image shows an error, but the talk goes on.
-            ErrorManager.Instance.ShowError(-1, reason);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
         };
 
         BaseServerRequest.RequestEventHandler timeout = (loginRequest) => {
@@ -523,7 +523,7 @@ public class SpecialLoginBonusScript : MonoBehaviour
             }
         };
         request.FailRequestEvent += (req, reason) => {
-            ErrorManager.Instance.ShowError(-1, reason);
+            ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
             // The next scene loads right away, without waiting for the error dialog.
             GoNextScene();
         };

@@ -437,7 +437,7 @@ public class TitleSelectJSON : MonoBehaviour {
 			// 先にオブジェクト削除しないとUIが参照エラーを吐く
 			Destroy(upberjson.gameObject);
 
-			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason , null, string.Empty);
+			Evmelio.Common.SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason , null, string.Empty);
 			// On failure isEnd is never set; callers must watch is_error too or they wait forever.
 			is_error = true;
 		};

@@ -240,7 +240,7 @@ public class TournamentPartyManager : MissionPartyManager
 		request.FailRequestEvent += ( loginRequest, reason) =>
 		{
 			Evmelio.Common.SingletonMonoBehaviour <LoadingManager>.Instance.Dismiss ();
-			Evmelio.Common.SingletonMonoBehaviour <ErrorManager>.Instance.ShowError( -1, reason, null, string.Empty);
+			Evmelio.Common.SingletonMonoBehaviour <ErrorManager>.Instance.ShowError( ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 
 		WWWForm form = new WWWForm ();

@@ -262,7 +262,7 @@ public class TournamentPartyManagerV2 : MissionPartyManager {
 		jsonRequest.FailRequestEvent += delegate(IServerRequest loginRequest, string error)
 		{
 			LoadingManager.Instance.Dismiss();
-			ErrorManager.Instance.ShowError(-1, error);
+			ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, error);
 		};
 
         // 入力内容をセットする

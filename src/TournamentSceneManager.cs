@@ -416,7 +416,7 @@ public class TournamentSceneManager : AbstractSceneController
 		serverRequestJson.FailRequestEvent += delegate(IServerRequest loginRequest, string reason)
 		{
 			SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+			SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
 		};
 		serverRequestJson.TimeoutEvent += delegate(IServerRequest loginRequest)
 		{

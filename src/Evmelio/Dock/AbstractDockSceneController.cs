@@ -79,7 +79,7 @@ namespace Evmelio.Dock
             });
             request.FailRequestEvent += ((IServerRequest loginRequest, string reason) => {
                 SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();
-                SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(-1, reason, null, string.Empty);
+                SingletonMonoBehaviour<ErrorManager>.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason, null, string.Empty);
             });
             request.TimeoutEvent += ((IServerRequest loginRequest) => {
                 SingletonMonoBehaviour<LoadingManager>.Instance.Dismiss();

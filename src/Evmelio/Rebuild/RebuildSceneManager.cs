@@ -276,7 +276,7 @@ namespace Evmelio.Rebuild
 			};
 			requestMyData.FailRequestEvent += delegate (IServerRequest req, string reason) {
 				LoadingManager.Instance.Dismiss();
-				ErrorManager.Instance.ShowError(-1, reason);
+				ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, reason);
 			};
 			requestMyData.SuppressError(new int[] { 303, 101 });
 			StartCoroutine(requestMyData.Request());

@@ -331,7 +331,7 @@ namespace Evmelio.Tutorial.StartBonus
 			{
 				// Dismiss loading
 				LoadingManager.Instance.Dismiss();
-				ErrorManager.Instance.ShowError(-1, string.Empty, reason, () =>
+				ErrorManager.Instance.ShowError(ErrorManager.ERROR_CODE_REQUEST_FAILED, string.Empty, reason, () =>
 				                                {
 					LoadTarget("unity:HomeScene");
 				});
