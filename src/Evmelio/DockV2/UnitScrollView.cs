@@ -185,10 +185,7 @@ namespace Evmelio.DockV2
 					unitIconView.destroyClone = destroyClone;
 
 					// ドラッグ＆ドロップ
-					if (dragDropEnabled)
-					{
-						// DragStart and Drop are already registered above for every icon.
-					}
+					// DragStart and Drop are already registered above for every icon.
 					x += spaceX;
 				}
 				x = margin.x;
@@ -256,6 +253,7 @@ namespace Evmelio.DockV2
 					}
 				}
 				_lastTopIndex = _topIndex;
+				_lastBottomIndex = _bottomIndex;
 			}
 			else
 			{
@@ -271,10 +269,9 @@ namespace Evmelio.DockV2
 						_eventDic[state].Invoke(null);
 					}
 				}
+				_lastTopIndex = _topIndex;
 				_lastBottomIndex = _bottomIndex;
 			}
-			_lastTopIndex = _topIndex;
-			_lastBottomIndex = _bottomIndex;
 			_lastScrollValue = value;
 		}
 
