@@ -64,13 +64,13 @@ namespace Evmelio.MyPage.View
 
         public void Hide(float delay_ = 0.0f)
         {
-            // Hide only fades out over 0.15 s and does not slide back to the hidden X, so Show
-            // snaps the position itself.
             if (_showSequence != null)
             {
                 _showSequence.Kill();
                 _showSequence = null;
             }
+            // Hide only fades out over 0.15 s and does not slide back to the hidden X, so Show
+            // snaps the position itself.
             _uiWidget.alpha = 1.0f;
 
             Sequence sequence = DOTween.Sequence()
