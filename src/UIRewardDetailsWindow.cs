@@ -213,8 +213,6 @@ public class UIRewardDetailsWindow : MonoBehaviour
             dropItems[0].transform.parent.gameObject.SetActive(false);
         }
 
-        UIWidget[] widgets = dataDisplayTable.GetComponentsInChildren<UIWidget>();
-
         int y = 0;
 
         // Adds up the height of each table child's own widget, skipping children that have no
