@@ -34,6 +34,24 @@ namespace Game.Tests
 			return screen;
 		}
 
+		// Stage 2 of title 4 opens its briefing: one own unit of the given sortie state, the units left out for the cost,
+		// and the answer that start's create gets.
+		static void OpenBriefing (FakeServer server, int sortieState, string excludeUnits, string createReply)
+		{
+			server.On (".unity3d", "");
+			// The title music plays on, and the start fades it out before the mission.
+			Resources.Supplied ["aw2_bgm01.unity3d"] = new AudioClip { name = "AW2_BGM01" };
+			server.On ("/api/mission/briefing/index/t4/2/", "{\"nonce\":\"b\",\"error\":{\"error_code\":0,\"error_message\":\"\"},\"user\":{\"name\":\"A\",\"level\":3,\"energy\":9,\"energy_max\":20,\"attack_energy\":1,"
+				+ "\"attack_energy_max\":40,\"defense_energy\":1,\"defense_energy_max\":2,\"exp\":5,\"next_level_exp\":9,\"friend\":0,\"friend_max\":5,\"yeen\":100},\"mission_name\":\"M\","
+				+ "\"conditions\":{\"win\":\"Beat all\",\"lose\":\"All down\",\"mission_level\":7,\"sortie_int\":2,\"wave\":1,\"stage_bg\":1,\"field\":0},\"enemies\":[{\"ms\":5,\"pilot\":0}],"
+				+ "\"sorties\":[{\"ms\":3,\"pilot\":0,\"state\":" + sortieState + "}],\"exclude_units\":[" + excludeUnits + "]}");
+			server.On ("/api/mission/main/create/t4/2/", createReply);
+			TitleSelectManager manager = TitleTests.TitleSelect (server, TitleTests.Title (4, TitleTests.Stage (1) + "," + TitleTests.Stage (2)));
+			manager.BriefingPrefab = BriefingScreen ();
+			GameObject.Find ("Scroll View/Grid").GetComponentsInChildren<MissionButtonScript> ().Single (b => b.StageInfo.stage_id == 2).ToNext ();
+			Host.RunUntilIdle (300);
+		}
+
 		// The stage's briefing is asked for and shown, the units left out for the cost are told; once that is closed,
 		// start creates the mission and the mission stage is loaded.
 		[Fact]
@@ -41,18 +59,7 @@ namespace Game.Tests
 		{
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
-				server.On (".unity3d", "");
-				// The title music plays on, and the start fades it out before the mission.
-				Resources.Supplied ["aw2_bgm01.unity3d"] = new AudioClip { name = "AW2_BGM01" };
-				server.On ("/api/mission/briefing/index/t4/2/", "{\"nonce\":\"b\",\"error\":{\"error_code\":0,\"error_message\":\"\"},\"user\":{\"name\":\"A\",\"level\":3,\"energy\":9,\"energy_max\":20,\"attack_energy\":1,"
-					+ "\"attack_energy_max\":40,\"defense_energy\":1,\"defense_energy_max\":2,\"exp\":5,\"next_level_exp\":9,\"friend\":0,\"friend_max\":5,\"yeen\":100},\"mission_name\":\"M\","
-					+ "\"conditions\":{\"win\":\"Beat all\",\"lose\":\"All down\",\"mission_level\":7,\"sortie_int\":2,\"wave\":1,\"stage_bg\":1,\"field\":0},\"enemies\":[{\"ms\":5,\"pilot\":0}],"
-					+ "\"sorties\":[{\"ms\":3,\"pilot\":0,\"state\":2}],\"exclude_units\":[\"Zaku II\"]}");
-				server.On ("/api/mission/main/create/t4/2/", "{\"nonce\":\"c\",\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
-				TitleSelectManager manager = TitleTests.TitleSelect (server, TitleTests.Title (4, TitleTests.Stage (1) + "," + TitleTests.Stage (2)));
-				manager.BriefingPrefab = BriefingScreen ();
-				GameObject.Find ("Scroll View/Grid").GetComponentsInChildren<MissionButtonScript> ().Single (b => b.StageInfo.stage_id == 2).ToNext ();
-				Host.RunUntilIdle (300);
+				OpenBriefing (server, 2, "\"Zaku II\"", "{\"nonce\":\"c\",\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
 
 				var briefing = Object.FindObjectOfType<UIBriefingScript> ();
 				Assert.Equal (new [] { "Beat all", "All down", "7" }, new [] { briefing.m_winLabel.text, briefing.m_loseLabel.text, briefing.m_missionLevelLabel.text });
@@ -79,17 +86,7 @@ namespace Game.Tests
 		{
 			Host.Reset ();
 			using (var server = new FakeServer ()) {
-				server.On (".unity3d", "");
-				Resources.Supplied ["aw2_bgm01.unity3d"] = new AudioClip { name = "AW2_BGM01" };
-				server.On ("/api/mission/briefing/index/t4/2/", "{\"nonce\":\"b\",\"error\":{\"error_code\":0,\"error_message\":\"\"},\"user\":{\"name\":\"A\",\"level\":3,\"energy\":9,\"energy_max\":20,\"attack_energy\":1,"
-					+ "\"attack_energy_max\":40,\"defense_energy\":1,\"defense_energy_max\":2,\"exp\":5,\"next_level_exp\":9,\"friend\":0,\"friend_max\":5,\"yeen\":100},\"mission_name\":\"M\","
-					+ "\"conditions\":{\"win\":\"Beat all\",\"lose\":\"All down\",\"mission_level\":7,\"sortie_int\":2,\"wave\":1,\"stage_bg\":1,\"field\":0},\"enemies\":[{\"ms\":5,\"pilot\":0}],"
-					+ "\"sorties\":[{\"ms\":3,\"pilot\":0,\"state\":1}],\"exclude_units\":[]}");
-				server.On ("/api/mission/main/create/t4/2/", "{\"error\":{\"error_code\":500,\"error_message\":\"\"}}");
-				TitleSelectManager manager = TitleTests.TitleSelect (server, TitleTests.Title (4, TitleTests.Stage (1) + "," + TitleTests.Stage (2)));
-				manager.BriefingPrefab = BriefingScreen ();
-				GameObject.Find ("Scroll View/Grid").GetComponentsInChildren<MissionButtonScript> ().Single (b => b.StageInfo.stage_id == 2).ToNext ();
-				Host.RunUntilIdle (300);
+				OpenBriefing (server, 1, "", "{\"error\":{\"error_code\":500,\"error_message\":\"\"}}");
 				foreach (var shown in Object.FindObjectsOfType<UIDialogScript> ().Where (d => d.m_singlePanel.activeSelf)) shown.OKButtonCB ();
 				Host.RunFrame ();
 
