@@ -119,6 +119,23 @@ namespace Game.Tests
 			}
 		}
 
+		// The mission start asks the server for the area and stage of the stage that was chosen.
+		[Fact]
+		public void MissionStartAsksForTheChosenAreaAndStage ()
+		{
+			using (FakeServer server = Start ()) {
+				var stage = Wire.Make<Evmelio.Chronicle.State005.StageButton> ("_areaData", new Evmelio.Api.Events.Chronicle.Area { area_id = 3 }, "_stageData", new Evmelio.Api.Events.Chronicle.Stage { stage_id = 5 });
+				var controller = Wire.Make<ChronicleState005Controller> ("_topStageButton", stage);
+
+				controller.OnStartMission ();
+				Frames.Until (() => server.Requests.Count > 0);
+
+				// The request goes unanswered, so the screen's listener is taken off here.
+				((IDictionary)typeof (ApiManager).GetField ("_ResponseEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue (null)).Remove (typeof (Evmelio.Api.Events.Chronicle.Create));
+				Assert.Equal ("/api/event/chronicle/create/3/5/", server.Requests.Single ().Key);
+			}
+		}
+
 		static string Uri (string body) { return System.Uri.UnescapeDataString (body); }
 	}
 }

@@ -340,8 +340,8 @@ namespace Evmelio.Chronicle
 
 		public void OnStartMission()
 		{
-			// Both request arguments are fixed at 1 whatever area or stage was chosen.
-			object[] args = {1,1};
+			// The request asks for the area and stage of the pinned stage that was chosen.
+			object[] args = {_topStageButton.areaData.area_id, _topStageButton.stageData.stage_id};
 			ApiManager.AddResponseListener<Create>(OnCreateResponse);
 			ApiManager.StartRequest<Create> (null, args);
 		}
