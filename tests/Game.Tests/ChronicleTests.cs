@@ -136,6 +136,31 @@ namespace Game.Tests
 			}
 		}
 
+		// A second click before the answer leaves one listener, so the answer changes the state once.
+		[Fact]
+		public void MissionStartClickedTwiceChangesTheStateOnce ()
+		{
+			using (FakeServer server = Start ()) {
+				server.On ("/api/event/chronicle/create/0/0/", "{\"error\":{\"error_code\":0,\"error_message\":\"\"}}");
+				Transform cam1 = new GameObject ("Cam001").transform, cam100 = new GameObject ("Cam100").transform;
+				Wire.Make<ChronicleManager> ("camTargetStates", new [] { STATE.STATE_001, STATE.STATE_100 },
+					"camTargetTransforms", new [] { cam1, cam100 }, "statePrefabs", new [] { null, new GameObject ("state_100") });
+				Host.RunUntilIdle (200);
+				int changes = 0;
+				Application.LogCallback count = (text, stack, type) => { if (text.StartsWith ("ChangeState: ")) changes++; };
+				Application.logMessageReceived += count;
+
+				var button = Wire.Make<Evmelio.Chronicle.State005.MissionStartButton> ("_areaData", new Evmelio.Api.Events.Chronicle.Area (), "_stageData", new Evmelio.Api.Events.Chronicle.Stage ());
+				button.OnClick ();
+				button.OnClick ();
+				Frames.Until (() => changes > 0);
+				Host.RunUntilIdle (200);
+				Application.logMessageReceived -= count;
+
+				Assert.Equal (1, changes);
+			}
+		}
+
 		static string Uri (string body) { return System.Uri.UnescapeDataString (body); }
 	}
 }

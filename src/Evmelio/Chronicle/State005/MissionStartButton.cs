@@ -52,7 +52,9 @@ namespace Evmelio.Chronicle.State005
 			option[0] = this._areaData.area_id;
 			option[1] = this._stageData.stage_id;
 
-			// The listener is added on each click and removed by the response it was added for.
+			// Removing before adding keeps repeated clicks from registering the listener twice;
+			// the response removes it.
+			ApiManager.RemoveResponseListener< Create >( this.OnCreateResponse );
 			ApiManager.AddResponseListener< Create >( this.OnCreateResponse );
 			ApiManager.StartRequest<Create>(null, option, true, true);
 		}
