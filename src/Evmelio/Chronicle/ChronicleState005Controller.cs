@@ -342,13 +342,16 @@ namespace Evmelio.Chronicle
 		{
 			// The request asks for the area and stage of the pinned stage that was chosen.
 			object[] args = {_topStageButton.areaData.area_id, _topStageButton.stageData.stage_id};
+			// Removing before adding keeps repeated starts from registering the listener twice;
+			// the response removes it.
+			ApiManager.RemoveResponseListener<Create>(OnCreateResponse);
 			ApiManager.AddResponseListener<Create>(OnCreateResponse);
 			ApiManager.StartRequest<Create> (null, args);
 		}
 
 		private void OnCreateResponse(ResponseBase response)
 		{
-			// The listener is never removed, so each further start adds another one.
+			ApiManager.RemoveResponseListener<Create>(OnCreateResponse);
 			if (response.error.error_code == 0)
 			{
 				ChronicleManager.ChangeState(ChronicleManager.STATE.STATE_100);
