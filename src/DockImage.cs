@@ -280,8 +280,8 @@ public class DockImage : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clears the URL entry only on success, which releases any LoadTexture waiting on the same
-	/// URL.
+	/// Clears the URL entry on success and on failure, which releases any LoadTexture waiting on
+	/// the same URL.
 	/// </summary>
 	private IEnumerator SetTextureAndRemoveDict(string url, UITexture textureObject)
 	{
@@ -293,6 +293,7 @@ public class DockImage : MonoBehaviour
 			}
 			yield break;
 		}
+		requestIEnumeratorDict.Remove(url);
 		
 		yield return null;
 	}

@@ -309,6 +309,26 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void APortraitWhoseDownloadFailedLoadsWhenAskedForAgain ()
+		{
+			using (FakeServer server = Start ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				var texture = new Texture2D (4, 4);
+				Resources.Supplied ["mypage_107.png.unity3d"] = texture;
+				var images = new GameObject ("DockImageManager").AddComponent<DockImage> ();
+				UITexture ms = Add<UITexture> (new GameObject ("MSFrame"), "MS");
+				images.LoadMSTextures ("107", ms);
+				Host.RunUntilIdle (300);
+				server.On ("/mypage_107.png.unity3d", "bundle");
+
+				images.LoadMSTextures ("107", ms);
+				Host.RunUntilIdle (300);
+
+				Assert.Same (texture, ms.mainTexture);
+			}
+		}
+
+		[Fact]
 		public void TakingThePilotOffAlsoDropsTheUnitsPartyBinding ()
 		{
 			Host.Reset ();
