@@ -104,5 +104,32 @@ namespace Game.Tests
 				Assert.Equal ("Login", Host.ScenesRequested.Last ());
 			}
 		}
+
+		// A refused transfer leaves the user on the confirm step with the session kept for the next try.
+		[Fact]
+		public void RefusedTransferKeepsTheSessionForTheNextTry ()
+		{
+			Host.Reset ();
+			FenvaTo.ServerRequest.ServerRequest.ClearCookie ();
+			using (var server = new FakeServer ()) {
+				server.Headers ["Set-Cookie"] = "sid=abc; path=/";
+				server.On ("/api/user_data_migration_api/migration", "{\"error\":{\"error_code\":1,\"error_message\":\"wrong\"}}");
+				InheritanceManager manager = Screen (server);
+				ErrorTests.ErrorPopupPrefab ();
+				Host.RunUntilIdle (100);
+				manager.ChangeState (8, true);
+				var confirm = (InheritanceState080)manager.inheritanceStates [7];
+				confirm.SendMigration ();
+				Frames.Until (() => UnityEngine.Object.FindObjectsOfType<ErrorPopup> ().Any (p => p.IsShowing));
+				UnityEngine.Object.FindObjectsOfType<ErrorPopup> ().Single (p => p.IsShowing).OnPressedCloseButton ();
+				Host.RunUntilIdle (100);
+				confirm.SendMigration ();
+				Frames.Until (() => server.Requests.Count (r => r.Key.EndsWith ("/migration")) == 2);
+
+				Assert.Equal (InheritanceManager.STATE.State080, manager.nowState);
+				Assert.Equal ("sid=abc", server.Cookies [server.Requests.FindLastIndex (r => r.Key.EndsWith ("/migration"))]);
+				FenvaTo.ServerRequest.ServerRequest.ClearCookie ();
+			}
+		}
 	}
 }

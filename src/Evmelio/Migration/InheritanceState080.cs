@@ -48,16 +48,14 @@ namespace Evmelio.Migration
         {
             LoadingManager.Instance.Dismiss();
 
-            // The install identifier and cookie are cleared as soon as any response arrives,
-            // before the error code is checked.
-            PlayerPrefs.DeleteKey("uniqueInstallationIdentifier");
-            FenvaTo.ServerRequest.ServerRequest.ClearCookie();
-
             ApiManager.RemoveResponseListener<Evmelio.Api.Migration.migration>(OnResponse);
 
-            // Success moves to state 9; on error the user stays on this step.
+            // Success clears the install identifier and cookie and moves to state 9; on error the
+            // user stays on this step with both kept.
             if (_response.error.error_code == 0) 
             {
+                PlayerPrefs.DeleteKey("uniqueInstallationIdentifier");
+                FenvaTo.ServerRequest.ServerRequest.ClearCookie();
                 InheritanceManager.Instance.ChangeState(9, true);
             }
         }
