@@ -213,8 +213,9 @@ public class BackButtonController : SingletonMonoBehaviour<BackButtonController>
 				SingletonMonoBehaviour<LoadingManager>.Instance.Show(null, null, "Prefabs/Common/HaroNowLoadingPrefab", false, true, 60);
 
 				if (!schemeString.StartsWith("http://") && !schemeString.StartsWith("https://")) {
-					WebViewController.LoadingURL = WebViewController.Host + schemeString;
+					schemeString = WebViewController.Host + schemeString;
 				}
+				WebViewController.LoadingURL = schemeString;
 				var async = Application.LoadLevelAsync(arguments[0]);
 
 				yield return async;

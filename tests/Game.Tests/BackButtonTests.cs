@@ -39,5 +39,22 @@ namespace Game.Tests
 			Assert.Equal ("https://other.example/a:b", loaded);
 			Assert.Equal ("WebView", Host.ScenesRequested.Single ());
 		}
+
+		// From another scene, going back to a page with a whole URL opens the web view on that URL.
+		[Fact]
+		public void BackFromAnotherSceneOpensTheWebViewOnTheWholeUrlOfTheEarlierPage ()
+		{
+			Host.Reset ();
+			Wire.LoadingPopup ();
+			UnityEngine.SceneManagement.SceneManager.LoadScene ("MSList");
+			WebViewController.LoadingURL = "http://stale.example/old";
+			BackButtonController back = BackButtonController.Instance;
+			back.Clear ();
+			foreach (string scheme in new [] { "unity:HomeScene", "webview:https://other.example/a", "unity:MSList" }) back.Push (scheme);
+			back.Pop ();
+			Host.RunUntilIdle (100);
+
+			Assert.Equal ("https://other.example/a", WebViewController.LoadingURL);
+		}
 	}
 }
