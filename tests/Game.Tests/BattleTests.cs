@@ -35,6 +35,16 @@ namespace Game.Tests
 			Resources.Supplied.Clear ();
 		}
 
+		// A log line of a type with no step of its own, such as wait, is passed over and the next step comes up.
+		[Fact]
+		public void ALogLineOfATypeWithNoStepIsPassedOver ()
+		{
+			Host.Reset ();
+			BattleSequenceManager.Instance.init (new [] { "wait,1", "turn,2" });
+
+			Assert.Equal ("turn", BattleSequenceManager.Instance.PeekSequenceBase ().type);
+		}
+
 		// The skill cut-in shows the level's tens digit from 10 up, also when the same banner showed a level below
 		// 10 before.
 		[Fact]

@@ -59,7 +59,8 @@ namespace Evmelio.Manager.Battle
 
 			// This stops at the end of the log, so a log with no lines leaves the queue empty.
 			while( SequenceInstanceQueue.Count < QUELE_SIZE && sequenceStrIndex < SequenceStrList.Length ) {
-				SequenceInstanceQueue.Enqueue( ParseAndPreFetch( SequenceStrList[ sequenceStrIndex++ ] ) );
+				SequenceBase sequence = ParseAndPreFetch( SequenceStrList[ sequenceStrIndex++ ] );
+				if( sequence != null ) SequenceInstanceQueue.Enqueue( sequence );
 			}
 		}
 
@@ -70,7 +71,8 @@ namespace Evmelio.Manager.Battle
 		public void ReloadSequence()
 		{
 			while( SequenceInstanceQueue.Count < QUELE_SIZE && sequenceStrIndex < SequenceStrList.Length ) {
-				SequenceInstanceQueue.Enqueue( ParseAndPreFetch( SequenceStrList[ sequenceStrIndex++ ] ) );
+				SequenceBase sequence = ParseAndPreFetch( SequenceStrList[ sequenceStrIndex++ ] );
+				if( sequence != null ) SequenceInstanceQueue.Enqueue( sequence );
 			}
 		}
 
@@ -126,6 +128,7 @@ namespace Evmelio.Manager.Battle
 				case BEFORE_SKILL:
 					result = new Sequence_before_skill();
 					break;
+				case RECOVERY:
 				case ATTACK:
 					// The attack step class is picked by name from the log format, so format 2
 					// builds SequenceAttack2; LogFormatVersion must be set before init, because
@@ -159,10 +162,11 @@ namespace Evmelio.Manager.Battle
 					result = new Sequence_icon_end();
 					break;
 				default:
+					// A type with no step class, such as wait, builds nothing and its line is passed over.
 					result = null;
 					break;
 			}
-			result.initObject( param );
+			if( result != null ) result.initObject( param );
 
 			return result;
 		}
