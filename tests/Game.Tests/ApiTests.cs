@@ -94,6 +94,23 @@ namespace Game.Tests
 			Assert.Equal (GridsManager.FHPOINT_UPPERLEFT, GridsManager.GetRandomEnemyCell ().coordinates);
 		}
 
+		// With every player spawn cell taken there is no cell to give, and the search ends.
+		[Fact]
+		public void GridsManagerGivesNoPlayerCellWhenAllSpawnCellsAreTaken ()
+		{
+			Host.Reset ();
+			var grids = new GameObject ("GridsManager").AddComponent<GridsManager> ();
+			Wire.Set (grids, "_cellPrefab", Wire.Make<HexCell> ());
+			GridsManager.Create (10, 10);
+			Host.RunUntilIdle (300);
+			foreach (FlatHexPoint point in grids.FlatHexGrid)
+				GridsManager.SetOccupant (point, OCC_TYPE.ALLY);
+
+			var search = System.Threading.Tasks.Task.Run (() => GridsManager.GetRandomPlayerCell ());
+			Assert.True (search.Wait (5000));
+			Assert.Null (search.Result);
+		}
+
 		static void LaunchForce (EventMissionManager manager, int id, int group, int speed, FlatHexPoint at)
 		{
 			var force = new Force { force_id = id, group_id = group, action_speed = speed, move = 2, units = new Unit[0] };

@@ -108,11 +108,18 @@ namespace Evmelio.Manager{
 
         /// <summary>
         /// Keeps drawing random points until one holds a free cell. Range's integer upper bound is
-        /// exclusive, so x runs 5..9 and z runs -5..-4, giving ten candidates. The method returns
-        /// only once one of those ten is unoccupied.
+        /// exclusive, so x runs 5..9 and z runs -5..-4, giving ten candidates. If none of the ten
+        /// holds a free cell it returns null, so callers must handle null.
         /// </summary>
         public static HexCell GetRandomPlayerCell() {
-            while (true) {
+            bool isAnyFree = false;
+            for (int x = 5; x < 10; x++) {
+                for (int z = -5; z < -3; z++) {
+                    HexCell cell = instance._flatHexGrid[new FlatHexPoint(x, z)];
+                    isAnyFree = isAnyFree || (cell != null && cell.Occupant == OCC_TYPE.NOBODY);
+                }
+            }
+            while (isAnyFree) {
                 int randX = UnityEngine.Random.Range(5, 10);
                 int randZ = UnityEngine.Random.Range(-5, -3);
                 HexCell outCell = instance._flatHexGrid[new FlatHexPoint(randX, randZ)];
@@ -120,6 +127,7 @@ namespace Evmelio.Manager{
                     return outCell;
                 }
             }
+            return null;
         }
 
         /// <summary>
