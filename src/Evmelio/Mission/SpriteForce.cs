@@ -165,9 +165,8 @@ namespace Evmelio.Mission
 			// The model copies the main camera's rotation so the flat sprite faces the camera.
 			_model.transform.eulerAngles = new Vector3( Camera.main.transform.eulerAngles.x, Camera.main.transform.eulerAngles.y, Camera.main.transform.eulerAngles.z );
 			
-			// If no child light is named "Feet Light", this placeholder is the one recolored and
-			// enabled further down.
-			Light feetLight = new Light();
+			// If no child light is named "Feet Light", none is recolored or enabled further down.
+			Light feetLight = null;
 			foreach( Light light in GetComponentsInChildren<Light>())
 			{
 				// Light range is scaled by the model's world scale so the glow keeps the same size
@@ -218,12 +217,12 @@ namespace Evmelio.Mission
 			NumReticles = 0;
 			team = (OCC_TYPE) forceMain.group_id;
 			
-			if (team == OCC_TYPE.ENEMY)
+			if (feetLight != null && team == OCC_TYPE.ENEMY)
 			{
 				feetLight.color = Color.red;
 				feetLight.enabled = true;
 			}
-			else
+			else if (feetLight != null)
 			{
 				feetLight.color = Color.blue;
 				feetLight.enabled = true;
