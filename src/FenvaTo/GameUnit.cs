@@ -249,7 +249,7 @@ namespace FenvaTo {
 	            }
 	            
 	            //足元ライトの取得
-	            Light imageLight = new Light();
+	            Light imageLight = null;
 	            foreach(Light li in this.GetComponentsInChildren<Light>())
 	            {
 	                li.range *= model.transform.lossyScale.magnitude;
@@ -270,12 +270,12 @@ namespace FenvaTo {
 	                }
 	            }
 	            NumReticles = 0;
-	            if (newTeam == OCC_TYPE.ENEMY)
+	            if (imageLight != null && newTeam == OCC_TYPE.ENEMY)
 	            {
 		            imageLight.color = Color.red;
 		            imageLight.enabled = true;
 	            }
-	            else
+	            else if (imageLight != null)
 	            {
 		            imageLight.color = Color.blue;
 		            imageLight.enabled = true;
@@ -315,7 +315,7 @@ namespace FenvaTo {
 				model.transform.eulerAngles = new Vector3(Camera.main.transform.eulerAngles.x, Camera.main.transform.eulerAngles.y, Camera.main.transform.eulerAngles.z);
 
 				//足元ライトの取得
-				Light imageLight = new Light();
+				Light imageLight = null;
 				foreach(Light li in this.GetComponentsInChildren<Light>())
 				{
 					li.range *= model.transform.lossyScale.magnitude;
@@ -356,12 +356,12 @@ namespace FenvaTo {
 				NumReticles = 0;
 				
 				team = (OCC_TYPE)forceMain.group_id;
-				if (team == OCC_TYPE.ENEMY)
+				if (imageLight != null && team == OCC_TYPE.ENEMY)
 				{
 					imageLight.color = Color.red;
 					imageLight.enabled = true;
 				}
-				else
+				else if (imageLight != null)
 				{
 					imageLight.color = Color.blue;
 					imageLight.enabled = true;
