@@ -91,14 +91,13 @@ public class DockMSDetailPopupScriptV2 : AbstractDetailPopupController
 			rs.error.error_code = (int)(long)dictError["error_code"];
 			rs.error.error_message = (string)dictError["error_message"];
 			Debug.Log("errorCode: "+ (int)rs.error.error_code);
-			if( rs.error.error_code != 0
-				&& rs.error.error_message != string.Empty)
+			if( rs.error.error_code != 0)
 			{
 				SetEnableHistoryButton(false, -1);
 			}
 			else
 			{
-				history_text = jsonResponse["text"]as String;
+				history_text = jsonResponse["text"]as String ?? string.Empty;
 				SetEnableHistoryButton((history_text.Length>0), history_text.Length);
 			}
 

@@ -329,6 +329,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UnitHistoryErrorWithoutAMessageHidesTheHistoryButton ()
+		{
+			using (FakeServer server = Start ()) {
+				server.On ("/api/unit/text/107", "{\"error\":{\"error_code\":101,\"error_message\":\"\"}}");
+				var container = new GameObject ("Container") { tag = "MSDetailContainer" };
+				UIButton history = Add<UIButton> (container, "StatusWindow/History");
+				var popup = Wire.Make<DockMSDetailPopupScriptV2> ("dockState130Controller", null, "historyPrefab", null);
+				popup.GetType ().GetMethod ("HistorySet", BindingFlags.Instance | BindingFlags.NonPublic).Invoke (popup, new object[] { "107" });
+				Host.RunUntilIdle (300);
+
+				NoErrors ();
+				Assert.False (history.gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
 		public void TakingThePilotOffAlsoDropsTheUnitsPartyBinding ()
 		{
 			Host.Reset ();
