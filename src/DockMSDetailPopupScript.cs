@@ -102,7 +102,7 @@ public class DockMSDetailPopupScript : Evmelio.Dock.AbstractDetailPopupControlle
                 response.error.error_code = (int)(long)errors["error_code"];
                 response.error.error_message = (string)errors["error_message"];
                 Debug.Log("errorCode: " + response.error.error_code);
-                if (response.error.error_code != 0 && response.error.error_message != string.Empty)
+                if (response.error.error_code != 0)
                 {
                     SetEnableHistoryButton(false, -1);
                 }
@@ -110,7 +110,7 @@ public class DockMSDetailPopupScript : Evmelio.Dock.AbstractDetailPopupControlle
                 {
                     // 履歴：データ
                     // string が返ってくる
-                    history_text = jsonResponse["text"] as string;
+                    history_text = jsonResponse["text"] as string ?? string.Empty;
 
                     SetEnableHistoryButton(history_text.Length > 0, history_text.Length);
                 }
