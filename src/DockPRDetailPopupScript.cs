@@ -47,14 +47,13 @@ public class DockPRDetailPopupScript : AbstractDetailPopupController {
 			response.error.error_message = (string)error ["error_message"];
 			Debug.Log("errorCode: " + response.error.error_code);
 
-			// A response counts as an error only when the code is nonzero and the message is
-			// non-empty. Either one alone still falls through to read the text.
-			if (response.error.error_code != 0 && response.error.error_message != String.Empty) {
+			// A response counts as an error when the code is nonzero, with or without a message.
+			if (response.error.error_code != 0) {
 				SetEnableHistoryButton (false, -1);
 				return;
 			}
 
-			history_text = jsonResponse["text"] as string;
+			history_text = jsonResponse["text"] as string ?? String.Empty;
 
 			// The history button is enabled only for a non-empty text, and the text length is
 			// passed with it. The error path passes -1 instead.
