@@ -111,16 +111,15 @@ public class DockPRDetailPopupScriptV2 : Evmelio.Dock.AbstractDetailPopupControl
 			
 			Debug.Log("errorCode: " + response.error.error_code);
 			
-			// The request counts as failed only when the code is non-zero and the message is
-			// non-empty; a non-zero code with an empty message still reads "text".
-			if(response.error.error_code != 0 && response.error.error_message != string.Empty)
+			// The request counts as failed when the code is non-zero, with or without a message.
+			if(response.error.error_code != 0)
 			{
 				
 				SetEnableHistoryButton(false, -1);
 				
 			} else{			
 				//history_text  console Instantiateで呼び出し
-				history_text = jsonResponse["text"] as string;			
+				history_text = jsonResponse["text"] as string ?? string.Empty;			
 				// An empty history text disables the button just like an error does.
 				SetEnableHistoryButton(history_text.Length > 0, history_text.Length);
 
