@@ -139,9 +139,8 @@ public class MSRemodelingDelPopScript : MonoBehaviour
             }
         }
 
-        // This line indexes RemodelingParts before the null check that follows, so that check
-        // never guards this read.
-        deleteMSRemodelingItemCount = Int32.Parse(DockResponseManager.RemodelingParts["delete_item_count"].ToString());
+        // Without RemodelingParts no removal item is counted, so the button below stays disabled.
+        deleteMSRemodelingItemCount = DockResponseManager.RemodelingParts != null ? Int32.Parse(DockResponseManager.RemodelingParts["delete_item_count"].ToString()) : 0;
         var message = itemMessage;
         if (DockResponseManager.RemodelingParts != null)
         {

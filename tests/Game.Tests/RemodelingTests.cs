@@ -29,5 +29,25 @@ namespace Game.Tests
 				Assert.Equal ("fast", Wire.Get<UILabel> (detail, "_explainLabel").text);
 			}
 		}
+
+		[Fact]
+		public void PartRemovalPopupWithoutRemovalItemDataOpensWithTheConfirmButtonDisabled ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				PlayerPrefs.SetString ("dock_user_unit_id", "9");
+				DockResponseManager.RemodelingParts = null;
+				var part = new Dictionary<string, object> { { "type", 1L }, { "name", "Armor" }, { "item_id", 41L } };
+				DockResponseManager.units = new List<IDictionary> { new Dictionary<string, object> { { "user_unit_id", "9" }, { "unit_id", 109L }, { "ms_name", "Zaku" }, { "attack_priority", 1L },
+					{ "rarity", 3L }, { "ms_type", 1L }, { "level", 5L }, { "max_level", 40L }, { "exp", 30L }, { "limitover_part", 0L }, { "remodeling_parts", new List<IDictionary> { part } },
+					{ "speed", 3L }, { "movement", 2L }, { "field_type", "1" } } };
+				var popup = Wire.Make<MSRemodelingDelPopScript> ();
+				Host.RunFrame ();
+
+				Assert.Equal ("Zaku", Wire.Get<UILabel> (popup, "msName").text);
+				Assert.False (Wire.Get<UIButton> (popup, "confirmButton").isEnabled);
+			}
+		}
 	}
 }
