@@ -216,9 +216,11 @@ public class DockItemLimitBreakResultManager : MonoBehaviour
 		if (unit.skills.Length > 0)
 		{
 			int no = 0;
+			int normalNo = 0;
 
 			foreach (Evmelio.Api.TrainingItem.Skill skill in unit.skills)
 			{
+				no = normalNo;
 				// Special skills (type other than 0) go to the slot whose title type matches. That
 				// title entry is then zeroed so a second skill of the same type takes the next
 				// matching slot. If none matches, no ends at t_max_skill.
@@ -259,11 +261,11 @@ public class DockItemLimitBreakResultManager : MonoBehaviour
                 statusWindow.skillPanels[no].skillNextLevelBar.value = (float)(gaugeExp / maxExp);
                 statusWindow.skillPanels[no].nextSkillLabel.text = nextExp.ToString();
 
-                // Normal skills (type 0) fill panels in order. no advances only after one is
+                // Normal skills (type 0) fill panels in order. normalNo advances only after one is
                 // placed, so a special skill in between does not consume a normal slot.
                 if (skill.skill_type == 0)
 				{
-					no++;
+					normalNo++;
 				}
 			}
 		}

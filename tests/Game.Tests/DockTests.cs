@@ -83,6 +83,24 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void LimitBreakResultKeepsASpecialSkillListedBeforeANormalOneInItsOwnPanel ()
+		{
+			using (FakeServer server = Start ()) {
+				server.On ("/api/unit/useLimitBreakItem", "{\"error\":{\"error_code\":0,\"error_message\":\"\"},\"unit\":{\"user_unit_id\":7,\"unit_id\":100,\"max_level\":50,\"ms_name\":\"Zaku\",\"movement\":\"3\",\"max_skill\":3,\"awake_count\":2," +
+					"\"skills\":[{\"skill_type\":2,\"name\":\"Boost\",\"level\":1,\"exp\":0},{\"skill_type\":0,\"name\":\"Slash\",\"level\":1,\"exp\":0}]}}");
+				DockResponseManager.units = new List<object> { new Dictionary<string, object> { { "user_unit_id", 7L } } };
+				var save = DockItemLimitBreakSaveValue.instance = new DockItemLimitBreakSaveValue { isMS = true, memory_user_unit_id = 7, OriginalMaxLevel = 40 };
+				save.item_list.Add (new Dictionary<string, int> { { "item_id", 3 }, { "item_num", 1 } });
+				var screen = Wire.Make<DockItemLimitBreakResultManager> ();
+				screen.statusWindow.skillPanels = Wire.Get<SkillPanel[]> (screen, "_skillPanel").ToList ();
+				Host.RunUntilIdle (300);
+
+				NoErrors ();
+				Assert.Equal (new [] { "Slash Lv1", "-", "Boost Lv1" }, screen.statusWindow.skillPanels.Take (3).Select (p => p.skillLabel.text));
+			}
+		}
+	
+		[Fact]
 		public void MultiSaleSendsTheChosenUnitsAndDropsThemFromTheList ()
 		{
 			using (FakeServer server = Start ()) {
