@@ -337,7 +337,9 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 		if (skillData.Count > 0) {
 			// load済みのスキルの位置
 			int currentPanelNum = 0;
+			int normalPanelNum = 0;
 			foreach (Evmelio.Api.TrainingItem.Skill skill in unit.skills) {
+				currentPanelNum = normalPanelNum;
 				// A typed skill goes to the first panel whose title type matches it, and that
 				// entry is then set to 0 so a second skill of the same type takes the next match.
 				if (skill.skill_type != 0) {
@@ -377,10 +379,10 @@ public class DockItemLimitBreakManager : MonoBehaviour {
 
 					statusWindow.skillPanels[currentPanelNum].skillNextLevelBar.value =((float)(memorySkillCost2/skillLevel));
 					statusWindow.skillPanels[currentPanelNum].nextSkillLabel.text = memorySkillCost.ToString();
-				// An untyped skill advances the panel index after it is drawn, so untyped skills
-				// fill panels in order.
+				// An untyped skill advances the untyped panel index after it is drawn, so untyped
+				// skills fill panels in order.
 				if(skill.skill_type == 0){
-					currentPanelNum++;
+					normalPanelNum++;
 				}
 			}
 		}
