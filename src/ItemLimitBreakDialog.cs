@@ -167,7 +167,9 @@ public class ItemLimitBreakDialog : MonoBehaviour
 
 		if(unit.skills.Length > 0){ 
 			int num = 0;
+			int basicNum = 0;
 			foreach (Evmelio.Api.TrainingItem.Skill childs in unit.skills){
+				num = basicNum;
 				if(childs.skill_type != 0){ // 基本スキルでなければタイトル変更
 					num = 0;
 					for (int i = 0; i < panelMaxNum; i++) {
@@ -201,10 +203,10 @@ public class ItemLimitBreakDialog : MonoBehaviour
 				statusWindow.skillPanels[num].skillNextLevelBar.value = (float)((double)oldlevel/nextlevel);
 				statusWindow.skillPanels[num].nextSkillLabel.text = nowlevel.ToString();
 
-				// Basic skills fill panels in order by advancing num themselves; non-basic skills
-				// reset num above, so their order in the array does not matter.
+				// Basic skills fill panels in order by advancing basicNum; non-basic skills reset
+				// num above, so their order in the array does not matter.
 				if(childs.skill_type == 0){ // 基本スキルだったら
-					num++;
+					basicNum++;
 				}
 			}
 		}
