@@ -165,10 +165,12 @@ public class DockRemodelingResultManager : MonoBehaviour
         if (unit.skills.Length > 0)
         {
             int swindex = 0;
+            int untypedIndex = 0;
             foreach (Evmelio.Api.Remodeling.Skill skill in unit.skills)
             {
-                // Untyped skills (type 0) go into the current swindex slot, and the index moves on
-                // after the panel is filled.
+                swindex = untypedIndex;
+                // Untyped skills (type 0) go into the current untypedIndex slot, and that index
+                // moves on after the panel is filled.
                 if (skill.skill_type != 0)
                 {
                     swindex = 0;
@@ -208,7 +210,7 @@ public class DockRemodelingResultManager : MonoBehaviour
 
                 if (skill.skill_type == 0)
                 {
-                    swindex++;
+                    untypedIndex++;
                 }
             }
         }
