@@ -286,7 +286,9 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 				// Skill panels are shown only for rarity above 2.
 				if(skillArr.Count > 0 && rarityvalue > 2){
 					int j =1;
+					int untypedJ =1;
 					foreach (IDictionary S_status in skillArr) {
+						j = untypedJ;
 						// The slot value is parsed but unused; panel placement follows j.
 						int i = int.Parse(S_status["slot"].ToString());
 						if(S_status.Contains("skill_type")){
@@ -324,9 +326,9 @@ public class DockPilotSelectSceneManager : AbstractDockSceneController {
 							TabRoot.Find ("SkillPanel" + string.Format ("{0}", j)+"/SkillNextLevelBar").GetComponent<UISlider> ().value = (float)(exp/MAXexp);
 						}
 
-						// Untyped skills fill panels in order, advancing j only after use.
+						// Untyped skills fill panels in order, advancing untypedJ only after use.
 						if(!S_status.Contains("skill_type")){
-							j++;
+							untypedJ++;
 						}
 
 					}
