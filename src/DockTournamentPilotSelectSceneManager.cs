@@ -240,7 +240,9 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 				//skillsサイズが0でなく、★3以上ならスキル説明を訳す
 				if(skills.Count > 0 && rarity > 2) {
 					int ramda = 1;
+					int untypedRamda = 1;
 					foreach(IDictionary skill in skills) {
+						ramda = untypedRamda;
 						int slot = int.Parse(skill["slot"].ToString());
 						if(skill.Contains("skill_type")){
 							// A typed skill is placed in the first slot whose title type matches,
@@ -267,10 +269,10 @@ public class DockTournamentPilotSelectSceneManager : AbstractDockSceneController
 							StatusWindow.Find ("SkillPanel" + string.Format ("{0}", ramda) + "/NextSkill").GetComponent<UILabel> ().text = next_skill_next_level_exp.ToString ();
 							StatusWindow.Find ("SkillPanel" + string.Format ("{0}", ramda) + "/SkillNextLevelBar").GetComponent<UISlider> ().value = (float)(skill_exp / skill_next_level_exp);
 						}
-						// An untyped skill advances the slot counter only after it is drawn, so
+						// An untyped skill advances its own slot counter only after it is drawn, so
 						// these skills fill the panels in order.
 						if(!skill.Contains("skill_type")){
-							ramda++;
+							untypedRamda++;
 						}
 					}
 				}
