@@ -670,7 +670,9 @@ public class DockPRSelectPopupScript : MonoBehaviour
 
 					if (orderSkill.Count > 0) {
 						int count = 1;
+						int untypedCount = 1;
 						foreach (IDictionary skill in orderSkill) {
+							count = untypedCount;
 							int slot = int.Parse(skill["slot"].ToString());
 							if (skill.Contains("skill_type")) {
 								count = 1;//初期に戻す
@@ -706,10 +708,10 @@ public class DockPRSelectPopupScript : MonoBehaviour
 									skillExplain
 								)
 							);
-							// Untyped skills fill slots in list order. The counter only advances
-							// after an untyped skill has been placed.
+							// Untyped skills fill slots in list order. Their own counter only
+							// advances after an untyped skill has been placed.
 							if (!skill.Contains("skill_type")) {
-								count++;
+								untypedCount++;
 							}
 						}
 					}
