@@ -379,7 +379,9 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 				if (skills.Count > 0)
 				{
 					int slot_id = 1;
+					int untyped_slot_id = 1;
 					foreach(IDictionary skill in skills){
+						slot_id = untyped_slot_id;
 						int slot = int.Parse(skill["slot"].ToString());
 						if( skill.Contains("skill_type") ){
 							// A typed skill goes to the first slot whose type in skillType
@@ -417,10 +419,10 @@ public class DockMSMixSceneManager : Evmelio.Dock.AbstractDockSceneController {
 							s.Find("NextSkill").GetComponent<UILabel>().text = skill_remain_exp.ToString();
 						}
 
-						// Only untyped skills advance slot_id in order. Typed skills pick their
-						// own slot above.
+						// Only untyped skills advance untyped_slot_id in order. Typed skills pick
+						// their own slot above.
 						if( skill.Contains("skill_type") == false){
-							slot_id++;
+							untyped_slot_id++;
 						}
 
 					}
