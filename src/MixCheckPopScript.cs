@@ -810,6 +810,7 @@ public class MixCheckPopScript : MonoBehaviour {
         if (skills.Count > 0)
         {
             int SKILL_COUNT = 1;
+            int UNTYPED_SKILL_COUNT = 1;
             int jdge = 1;
             bool isAwake = GameObject.Find("DockMSMixSceneScript").GetComponent<DockMSMixSceneManager>().awake_executable > 0;
             // Skills are matched with the before state by list position, so upSkills needs at
@@ -818,6 +819,7 @@ public class MixCheckPopScript : MonoBehaviour {
             foreach (IDictionary skill in skills)
             {
                 int slotnumber = int.Parse(skill["slot"].ToString());
+                SKILL_COUNT = UNTYPED_SKILL_COUNT;
                 if (skill.Contains("skill_type"))
                 {
                     SKILL_COUNT = 1;
@@ -899,7 +901,7 @@ public class MixCheckPopScript : MonoBehaviour {
                 // panel above.
                 if (!skill.Contains("skill_type"))
                 {
-                    SKILL_COUNT = SKILL_COUNT + 1;
+                    UNTYPED_SKILL_COUNT = UNTYPED_SKILL_COUNT + 1;
                 }
                 jdge = jdge + 1;
 
