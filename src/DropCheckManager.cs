@@ -284,6 +284,7 @@ public class DropCheckManager : MonoBehaviour
                 //スキル
                 IList skillList = Msresponse["skills"] as IList;
                 int num = 1;
+                int untypedNum = 1;
 
                 int awakCount = 0;
                 if (Msresponse.Contains("awake_count"))
@@ -300,6 +301,7 @@ public class DropCheckManager : MonoBehaviour
                     foreach (IDictionary skills in skillList)
                     {
                         int slot = int.Parse(skills["slot"].ToString());
+                        num = untypedNum;
 
                         if (skills.Contains("skill_type"))
                         {
@@ -340,7 +342,7 @@ public class DropCheckManager : MonoBehaviour
                         // Untyped skills fill panels in response order, one after another.
                         if (!skills.Contains("skill_type"))
                         {
-                            num++;
+                            untypedNum++;
                         }
                     }
                 }
