@@ -327,6 +327,7 @@ public class DropCheck2Manager : MonoBehaviour {
 
                 IList skillChild = child["skills"] as IList;
                 int i = 1;
+                int untypedI = 1;
 
                 //スキル開放数
                 int numReleaseSkill = 0;
@@ -350,6 +351,7 @@ public class DropCheck2Manager : MonoBehaviour {
                             break;
                         }
                         int slot = int.Parse(skillTree["slot"].ToString());
+                        i = untypedI;
 
                         if (skillTree.Contains("skill_type"))
                         {
@@ -380,11 +382,11 @@ public class DropCheck2Manager : MonoBehaviour {
                         _skillPanel[(i - 1)].gameObject.SetActive(true);
                         _skillPanel[(i - 1)].skillLabel.text = (name + "Lv" + level).ToString();
 
-                        // Untyped skills fill panels one by one from where the last skill left
-                        // off.
+                        // Untyped skills fill panels one by one from where the last untyped skill
+                        // left off.
                         if (!skillTree.Contains("skill_type"))
                         {
-                            i++;
+                            untypedI++;
                         }
                     }
                 }
