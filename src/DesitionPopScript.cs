@@ -268,9 +268,11 @@ public class DesitionPopScript : MonoBehaviour
                 if (skills.Count > 0)
                 {
                     int count = 1;
+                    int untypedCount = 1;
                     foreach (IDictionary skl in skills)
                     {
                         int slot = int.Parse(skl["slot"].ToString());
+                        count = untypedCount;
                         
                         if (skl.Contains("skill_type"))
                         {
@@ -306,7 +308,7 @@ public class DesitionPopScript : MonoBehaviour
                         {
                             continue;
                         }
-                        count++;
+                        untypedCount++;
                     }
                 }
 
