@@ -784,8 +784,10 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
         if (skills.Count > 0)
         {
             int j = 1;
+            int untypedJ = 1;
             for (int i = 0; i < skills.Count; i++)
             {
+                j = untypedJ;
                 //mix結果で、skillsの配列が変更されていまうため、一時書き換え
                 IDictionary skillParam = null;
                 // Entries in skills may be dictionaries or plain objects. Objects are turned into
@@ -872,12 +874,12 @@ public class MixResultManager : Evmelio.Dock.AbstractDockSceneController
                     _label.text = "[00ffff]" + _label.text;
                 }
 
-                // Only skills with no skill_type key move j forward by themselves. A skill whose
-                // skill_type is present but 0 or null reuses the current j, so it lands on the
-                // same panel as the previous skill.
+                // Only skills with no skill_type key move untypedJ forward. A skill whose
+                // skill_type is present but 0 or null does not, so the next skill lands on the
+                // same panel.
                 if (!skillParam.Contains("skill_type"))
                 {
-                    j++;
+                    untypedJ++;
                 }
             }
         }
