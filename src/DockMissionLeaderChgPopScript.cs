@@ -316,9 +316,11 @@ public class DockMissionLeaderChgPopScript : MonoBehaviour
 				if (skill.Count > 0) {
 					
 					var count = 1;
+					var untypedCount = 1;
 					
 					foreach (IDictionary sk in skill) {
 						var slot_num = int.Parse(sk["slot"].ToString());
+						count = untypedCount;
 						
 						if (sk.Contains("skill_type")) {
 							// 共通
@@ -358,10 +360,10 @@ public class DockMissionLeaderChgPopScript : MonoBehaviour
 							OnPressedSkillDetailBtn(skillName, skillLevel, skillExp, skillExplain);
 						});
 						
-						// Untyped skills fill panels in order; typed ones reset count, so mixing
-						// both can place two skills in one panel.
+						// Untyped skills fill panels in order with their own counter; typed ones
+						// reset count to their own panel.
 						if (!sk.Contains("skill_type")) {
-							count++;
+							untypedCount++;
 						}
 					}
 				}
