@@ -399,9 +399,11 @@ public class DockDetailPopupScript : MonoBehaviour {
                     if (rarity > 2)
                     {
 						int j = 1;
+						int untypedJ = 1;
                         foreach (IDictionary skill in skills)
                         {
                             int slot = int.Parse(skill["slot"].ToString());
+                            j = untypedJ;
                             if (skill.Contains("skill_type"))
                             {
                                 // A typed skill goes on the first panel whose title type from
@@ -439,7 +441,7 @@ public class DockDetailPopupScript : MonoBehaviour {
 							//　通常のスキルのみを詰める
                             if (!skill.Contains("skill_type"))
                             {
-                                j++;
+                                untypedJ++;
                             }
                         }
                     }
