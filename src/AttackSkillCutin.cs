@@ -47,7 +47,7 @@ public class AttackSkillCutin : MonoBehaviour {
 		}
 
 		// スキルレベルの表示
-		int lv = skillName.IndexOf ("Lv");
+		int lv = string.IsNullOrEmpty (skillName) ? -1 : skillName.IndexOf ("Lv");
 
 		// A result of 0 counts as no level, so a name that starts with "Lv" shows dashes too.
 		if (lv <= 0) {

@@ -58,5 +58,18 @@ namespace Game.Tests
 			Assert.True (cutin._lv10.enabled);
 			Assert.Equal (new [] { "1", "2" }, new [] { cutin._lv10.spriteName, cutin._lv1.spriteName });
 		}
+
+		// A skill cut-in without a skill name shows dashes for the level and is still shown.
+		[Fact]
+		public void ASkillCutInWithoutASkillNameShowsDashesForTheLevel ()
+		{
+			Host.Reset ();
+			var cutin = Wire.Make<AttackSkillCutin> ();
+			cutin.gameObject.SetActive (false);
+			cutin.Init ("", "Amuro", null, true);
+
+			Assert.True (cutin.gameObject.activeSelf);
+			Assert.Equal (new [] { "-", "-" }, new [] { cutin._lv10.spriteName, cutin._lv1.spriteName });
+		}
 	}
 }
