@@ -72,6 +72,10 @@ public class DigiButtonEffect : MonoBehaviour {
 		buttonBackgroundSpriteColors = AcquireHSBColors(buttonBackgroundSprites);
 		buttonForegroundSpriteColors = AcquireHSBColors(buttonForegroundSprites);
 		buttonForegroundLabelColors  = AcquireHSBColors(buttonForegroundLabels);
+		// Caches
+		buttonBackgroundSpriteRGB = AcquireRGBColors(buttonBackgroundSprites);
+		buttonForegroundSpriteRGB = AcquireRGBColors(buttonForegroundSprites);
+		buttonForegroundLabelRGB  = AcquireRGBColors(buttonForegroundLabels);
 		
 		// Movement setup
 		if(Mathf.Abs(xOffset)+Mathf.Abs(yOffset)>0f) { // if any movement is needed
@@ -98,11 +102,6 @@ public class DigiButtonEffect : MonoBehaviour {
 			AddBrightnessToColors(buttonBackgroundSprites, buttonBackgroundSpriteColors);
 			AddBrightnessToColors(buttonForegroundSprites, buttonForegroundSpriteColors, true);
 			AddBrightnessToColors(buttonForegroundLabels,  buttonForegroundLabelColors,  true);
-			
-			// Caches
-			buttonBackgroundSpriteRGB = AcquireRGBColors(buttonBackgroundSprites);
-			buttonForegroundSpriteRGB = AcquireRGBColors(buttonForegroundSprites);
-			buttonForegroundLabelRGB  = AcquireRGBColors(buttonForegroundLabels);
 			
 			if(moveFrame) {
 				AnimateFrame();

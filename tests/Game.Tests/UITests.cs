@@ -31,5 +31,22 @@ namespace Game.Tests
 			picker.SetNumber (max + 1);
 			Assert.Equal (shown, picker.GetNumber ());
 		}
+
+		// When the button effect has played to its end, the sprites have their own colours again.
+		[Fact]
+		public void ButtonEffectGivesTheSpritesBackTheirColoursAtItsEnd ()
+		{
+			Host.Reset ();
+			var effect = Wire.Make<DigiButtonEffect> ("brightnessCurve", new AnimationCurve (new Keyframe { outTangent = 4 }, new Keyframe { time = 1, inTangent = -4 }));
+			var sprite = new GameObject ("Background").AddComponent<UISprite> ();
+			sprite.color = new Color (0.4f, 0.2f, 0.2f, 1f);
+			effect.buttonBackgroundSprites.Add (sprite);
+			Host.RunFrame ();
+
+			effect.PlayAnimation ();
+			for (int i = 0; i < 100 && effect.playing; i++) Host.RunFrame ();
+
+			Assert.Equal (new Color (0.4f, 0.2f, 0.2f, 1f), sprite.color);
+		}
 	}
 }
