@@ -326,7 +326,7 @@ public class TutorialUIBriefingScript : UIBriefingScript
 
     /// <summary>
     /// Loads a unit or pilot image bundle, puts it on base_texture and always calls the callback
-    /// once it succeeds, whether or not a bundle came back.
+    /// once it ends, whether or not a bundle came back.
     /// </summary>
     protected void LoadMSPicture(Action callBackAnonymousMethod, int i, string texture_name, Texture2D texture_2d, UITexture base_texture, TEX_KIND tex_kind)
     {
@@ -379,16 +379,8 @@ public class TutorialUIBriefingScript : UIBriefingScript
         bundleRequest.FailRequestEvent +=
             delegate(FenvaTo.ServerRequest.IServerRequest request, string reason) {
                 Debug.Log ("Error " + reason);
-                // A failure retries with the same arguments with no limit, and the retry's
-                // callback decrements the shared counter itself.
-                this.LoadMSPicture(() =>
-                {
-                    loadMSPicCount--;
-                    if(loadMSPicCount == 0)
-                    {
-                        this.EnableStartButton();
-                    }
-                }, i , texture_name, texture_2d, base_texture, tex_kind);
+                // A failure counts as done too, so the pending count keeps dropping.
+                callBackAnonymousMethod.Invoke();
             };
         StartCoroutine(bundleRequest.Request(null));
     }

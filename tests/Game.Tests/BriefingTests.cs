@@ -16,7 +16,7 @@ namespace Game.Tests
 		}
 
 		// The briefing as its prefab holds it: a base per enemy and per own squad, the labels and buttons, the rewards window.
-		static GameObject BriefingScreen ()
+		static GameObject BriefingScreen (System.Type script = null)
 		{
 			GameObject screen = TitleTests.Prefab ("Briefing");
 			foreach (string side in new [] { "Briefing_enemy", "Briefing_player" }) {
@@ -27,7 +27,7 @@ namespace Game.Tests
 					TitleTests.Child (screen, path + "error/error_message", typeof (UILabel));
 				}
 			}
-			var briefing = TitleTests.Wire (TitleTests.Child (screen, "Script", typeof (UIBriefingScript)).GetComponent<UIBriefingScript> ());
+			var briefing = TitleTests.Wire (TitleTests.Child (screen, "Script", script ?? typeof (UIBriefingScript)).GetComponent<UIBriefingScript> ());
 			briefing.m_rewardsWindow = Wire.Make<UIRewardDetailsWindow> ();
 			briefing.m_rewardsWindow.transform.SetParent (screen.transform);
 			briefing.m_dialogPrefab = briefing.prefab_error_dialog = Dialog ();
@@ -96,6 +96,23 @@ namespace Game.Tests
 				Host.RunUntilIdle (300);
 				Assert.Contains (server.Requests, r => r.Key == "/api/mission/main/create/t4/2/");
 				Assert.StartsWith ("通信エラー", Object.FindObjectsOfType<UIDialogScript> ().Single (d => d.m_singlePanel.activeSelf).m_singleLabel.text);
+			}
+		}
+
+		// The tutorial's briefing turns Start on once each unit image has been asked for, also when none of them is there.
+		[Fact]
+		public void TutorialBriefingTurnsStartOnWhenItsImagesAreMissing ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.ServerDomain = FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				new GameObject ("_AppMain").AddComponent<StubFlgScript> ().isStub = false;
+				TitleTests.UpperBar ();
+				var briefing = Object.Instantiate (BriefingScreen (typeof (TutorialUIBriefingScript))).GetComponentInChildren<TutorialUIBriefingScript> ();
+				Host.RunUntilIdle (300);
+
+				Assert.True (briefing.m_startButton.isEnabled);
+				Assert.Equal (4, server.Requests.Count (r => r.Key.Contains (".png")));
 			}
 		}
 
