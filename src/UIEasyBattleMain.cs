@@ -159,6 +159,7 @@ public class UIEasyBattleMain : MonoBehaviour
             {
                 transform.Find("UI Root (2D)").Find("lose").gameObject.SetActive(true);
                 SoundManager.Instance.LoadAndPlayBGM(SoundDiv.BGM_BATTLE_YOULOSE.GetSoundName(), AudioClipLoader.Instance, 1.0f);
+                m_step = 5;
             }
             if (m_forces[1].IsLose())
             {
@@ -168,8 +169,7 @@ public class UIEasyBattleMain : MonoBehaviour
 
             if (m_forces[1].IsLose())//ゲームオーバーの時はresult画面は出さない
             {
-                // Only a player win moves to 5. After a loss, the step stays at 4 and this case
-                // runs again every frame.
+                // A player win moves to 5 here, as a loss did above, so this case runs once.
                 m_step = 5;
             }
 

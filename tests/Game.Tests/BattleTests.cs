@@ -71,5 +71,22 @@ namespace Game.Tests
 			Assert.True (cutin.gameObject.activeSelf);
 			Assert.Equal (new [] { "-", "-" }, new [] { cutin._lv10.spriteName, cutin._lv1.spriteName });
 		}
+
+		// An easy battle that the ally force lost shows its lose screen and leaves the result step, as a won one does.
+		[Fact]
+		public void ALostEasyBattleShowsTheLoseScreenAndLeavesTheResultStep ()
+		{
+			Host.Reset ();
+			var battle = Wire.Make<UIEasyBattleMain> ("m_response", new UIEasyBattleMain.EasyBattleResponse { forces = new UIEasyBattleMain.EasyBattleForcesData[0] });
+			foreach (string part in new [] { "buttonbase", "win", "lose" }) TitleTests.Child (battle.gameObject, "UI Root (2D)/" + part).SetActive (false);
+			var ally = Wire.Make<EasyBattleForce> ("m_units", new EasyBattleUnit[0]);
+			var enemy = Wire.Make<EasyBattleForce> ("m_units", new [] { Wire.Make<EasyBattleUnit> ("m_unit", new UIEasyBattleMain.EasyBattleUnitData { after_life = 5 }) });
+			Wire.Set (battle, "m_forces", new [] { ally, enemy });
+			battle.m_step = 4;
+			Host.RunFrame ();
+
+			Assert.True (battle.transform.Find ("UI Root (2D)/lose").gameObject.activeSelf);
+			Assert.Equal (5, battle.m_step);
+		}
 	}
 }
