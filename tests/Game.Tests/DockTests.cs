@@ -379,5 +379,25 @@ namespace Game.Tests
 			Assert.Equal (new object[] { 0L, 0L }, new [] { unit ["pilot_id"], pilot ["ms_id"] });
 			Assert.Equal (0L, DockResponseManager.GetPilotIdByUnit (unit));
 		}
+
+		// A viewer map change whose skybox arrives only on the fourth and last pass reports success.
+		[Fact]
+		public void MapChangeLoadedOnTheLastPassReportsSuccess ()
+		{
+			using (var server = Start ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				server.On ("3d_map_moon.unity3d", "bundle");
+				server.On ("rendersetting_moon.unity3d", "bundle");
+				Resources.Supplied ["rendersetting_moon.unity3d"] = Resources.Load ("light", typeof (TextAsset));
+				var loader = Wire.Make<Evmelio.Controller.Common.MSViewLoadingController> ("cameraController", null);
+				bool? loaded = null;
+				loader.StartCoroutine (loader.ChangeMSViewMapData ("moon", ok => loaded = ok));
+				Frames.Until (() => { lock (server.Requests) return server.Requests.Count (r => r.Key.EndsWith ("/skybox_moon.unity3d")) == 3; });
+				server.On ("skybox_moon.unity3d", "bundle");
+				Frames.Until (() => loaded != null);
+
+				Assert.True (loaded);
+			}
+		}
 	}
 }

@@ -275,7 +275,7 @@ namespace Evmelio.Controller.Common
 
             if (endDownloadDelegate != null)
             {
-                if(counter > 3)
+                if(!CheckEndChange())
                 {
                     endDownloadDelegate(false);
                 }
