@@ -399,5 +399,23 @@ namespace Game.Tests
 				Assert.True (loaded);
 			}
 		}
+
+		// A viewer map change to the field already shown keeps its map under the map root.
+		[Fact]
+		public void MapChangeToTheShownFieldKeepsItsMap ()
+		{
+			using (var server = Start ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				server.On (".unity3d", "bundle");
+				Resources.Supplied ["rendersetting_moon.unity3d"] = Resources.Load ("light", typeof (TextAsset));
+				var loader = Wire.Make<Evmelio.Controller.Common.MSViewLoadingController> ("cameraController", null);
+				loader.StartCoroutine (loader.ChangeMSViewMapData ("moon"));
+				Host.RunUntilIdle (300);
+				loader.StartCoroutine (loader.ChangeMSViewMapData ("moon"));
+				Host.RunUntilIdle (300);
+
+				Assert.Equal (1, Wire.Get<GameObject> (loader, "mapRoot").transform.childCount);
+			}
+		}
 	}
 }

@@ -246,9 +246,13 @@ namespace Evmelio.Controller.Common
                 if (!_isDownload3DMap)
                 {
                     // 前に読んだものは消す
-                    foreach (Transform child in mapRoot.transform)
+                    // (not the map shown now, when Load3dMap takes it from its cache again)
+                    if (useFieldName != SaveBgData.GetLastField() || this._backgroundGameObject == null)
                     {
-                        Destroy(child.gameObject);
+                        foreach (Transform child in mapRoot.transform)
+                        {
+                            Destroy(child.gameObject);
+                        }
                     }
                     // The loader is yielded directly rather than started with StartCoroutine. It
                     // is still awaited as a nested coroutine.
