@@ -406,6 +406,7 @@ namespace Evmelio.Controller.Common
             else
             {
                 // ダウンロード部分
+                Coroutine renderSettingInit = null;
                 var renderSettingsDownloadCallBack = new UnityEngine.Events.UnityAction<object, ConnectResponceInfo>(
                        (object obj, ConnectResponceInfo info) =>
                        {
@@ -424,9 +425,9 @@ namespace Evmelio.Controller.Common
                            // the download.
                            _renderSetting = asset.text;
 
-                           // The flag is set only in the completion callback of the async init, so
-                           // it may still be false when this loader coroutine ends.
-                           this.StartCoroutineAsync(RenderSettingManager.InitAsync(_renderSetting, true,
+                           // The flag is set in the completion callback of the async init, which
+                           // this loader coroutine waits for after the download.
+                           renderSettingInit = this.StartCoroutineAsync(RenderSettingManager.InitAsync(_renderSetting, true,
                                 () =>
                                 {
                                     _isDownloadRenderSetteings = true;
@@ -437,6 +438,7 @@ namespace Evmelio.Controller.Common
 
                 yield return AssetManager.LoadCacheOrDownLoadObject(renderSettingName, AssetManager.AssetBundleNameToVersion(renderSettingName),
                     typeof(Material), renderSettingsDownloadCallBack, null, "Meta");
+                yield return renderSettingInit;
             }
         }
 
