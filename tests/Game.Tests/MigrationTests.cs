@@ -105,6 +105,34 @@ namespace Game.Tests
 			}
 		}
 
+		// The password step shows the expiry as year/month/day whatever the device culture.
+		[Fact]
+		public void PasswordStepShowsTheExpiryDateInAnyCulture ()
+		{
+			Host.Reset ();
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			try {
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo ("ja-JP");
+				using (var server = new FakeServer ()) {
+					InheritanceManager manager = Screen (server);
+					Host.RunUntilIdle (100);
+					manager.ChangeState050 ();
+					var step = (InheritanceState050)manager.inheritanceStates [4];
+					foreach (var input in new [] { "passwordInput", "confirmationInput" }) {
+						UIInput field = Wire.Get<UIInput> (step, input);
+						field.onChange.Add (new EventDelegate (step, input == "passwordInput" ? "OnChangeActionPassword" : "OnChangeActionConfirmation"));
+						field.value = "password1";
+					}
+					step.OpenPassCheckDialog ();
+
+					string day = System.DateTime.Now.AddDays (3).ToString ("yyyy'/'MM'/'dd");
+					Assert.Equal (day + "/--:--", Wire.Get<UILabel> (step, "timelimitLabel").text);
+				}
+			} finally {
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 		// A refused transfer leaves the user on the confirm step with the session kept for the next try.
 		[Fact]
 		public void RefusedTransferKeepsTheSessionForTheNextTry ()

@@ -77,10 +77,9 @@ namespace Evmelio.Migration
 
             // 有効期限.
             System.DateTime now = System.DateTime.Now;
-            // Local time plus three days. The date part is the first five characters of the
-            // culture's short date, so the label text depends on the device culture.
+            // Local time plus three days, shown as year/month/day whatever the device culture.
             System.DateTime limit = now.AddDays(3);
-            var temptimelimit = limit.ToString("yyyy/") + limit.ToString("d").Substring(0, 5) + "/" + limit.ToString("--:--");
+            var temptimelimit = limit.ToString("yyyy/MM/dd/--:--", System.Globalization.CultureInfo.InvariantCulture);
             timelimitLabel.text = temptimelimit.ToString();
         }
 
