@@ -127,6 +127,7 @@ namespace Game.Tests
 
 					string day = System.DateTime.Now.AddDays (3).ToString ("yyyy'/'MM'/'dd");
 					Assert.Equal (day + "/--:--", Wire.Get<UILabel> (step, "timelimitLabel").text);
+					Assert.Matches ("^" + day + "/\\d\\d:\\d\\d$", Wire.Get<UILabel> (step, "viewPeriod").text);
 				}
 			} finally {
 				System.Globalization.CultureInfo.CurrentCulture = culture;

@@ -208,7 +208,7 @@ namespace Evmelio.Migration
                 System.DateTime now = System.DateTime.Now;
                 System.DateTime limit = now.AddDays(3);
                 // Same three-day expiry as in OnEnable, here with hour and minute.
-                var timelimit = limit.ToString("yyyy/") + limit.ToString("d").Substring(0, 5) + "/" + limit.ToString("HH:mm");
+                var timelimit = limit.ToString("yyyy/MM/dd/HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                 viewPeriod.text = timelimit.ToString();
 
                 // パスワードの文字数設定
