@@ -609,8 +609,9 @@ public class ObjectMS {
 	// モデルをロードする
 	public IEnumerator LoadModelAsset() {
 
-		// A unit already pooled is spawned from the pool and all three load flags are set at once,
-		// since its textures and effects were applied to the pooled prototype.
+		// A unit already pooled is spawned from the pool and the model and texture flags are set at
+		// once, since its textures are on the shared materials; the pooled clones were made before
+		// any effect was added, so the effects are loaded for it anew.
 		if( ObjectPoolManager.TransformCache.ContainsKey( idInt ) ) {
 			modelT = ObjectPoolManager.Spawn( idInt );
 			model = modelT.gameObject;
@@ -654,7 +655,9 @@ public class ObjectMS {
 			// テクスチャフラグ
 			textureAssetLoadFlg = true;
 			// エフェクトロードフラグ
-			effectAssetLoadFlg = true;
+			Queue<Queue> staQueue = new Queue<Queue>();
+			staQueue.Enqueue( staticAssetList != null ? new Queue( staticAssetList ) : null );
+			LaodStaticAsset( staQueue );
 		} else {
 
 			// モデルアセットCallBack
