@@ -55,11 +55,10 @@ public class MobileSuit : MonoBehaviour {
 
         this.leadMSId = long.Parse(mobileSuitData["leader_user_unit_id"].ToString());
         this.units = mobileSuitData["units"] as IList;
+        this.msIndex = 0;
 
         foreach (IDictionary unit in this.units)
         {
-            // msIndex keeps counting across calls and is never reset, so a second call indexes
-            // past the first list.
             LoadMobileSuitFromAssetsBundle(this.units[this.msIndex++] as IDictionary);
         }
     }

@@ -59,5 +59,23 @@ namespace Game.Tests
 				Assert.False (panel.activeSelf);
 			}
 		}
+
+		// A second load of the unit models with new unit data loads the new units instead of indexing past them.
+		[Fact]
+		public void ASecondUnitModelLoadLoadsTheNewUnits ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				GameConfig.AssetBundleDomain = server.Url;
+				var suits = new GameObject ("MobileSuit").AddComponent<MobileSuit> ();
+				suits.frontMobileSuit = new GameObject ("Front");
+				suits.backwardMobileSuit = new GameObject ("Back");
+				suits.LoadMobileSuit ((System.Collections.IDictionary)MiniJSON.Json.Deserialize ("{\"leader_user_unit_id\":1,\"units\":[{\"user_unit_id\":1,\"unit_id\":11,\"pilot_id\":1}]}"));
+				suits.LoadMobileSuit ((System.Collections.IDictionary)MiniJSON.Json.Deserialize ("{\"leader_user_unit_id\":2,\"units\":[{\"user_unit_id\":2,\"unit_id\":12,\"pilot_id\":2}]}"));
+				Host.RunUntilIdle (300);
+
+				Assert.Contains (server.Requests, r => r.Key.EndsWith ("/meta_12.unity3d"));
+			}
+		}
 	}
 }
