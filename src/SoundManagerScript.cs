@@ -157,8 +157,7 @@ public class SoundManagerScript : SingletonMonoBehaviour<SoundManagerScript>
 	
 	public void PlayBGMonTutorialMission()
 	{
-		// Goes through PlaySE, so the SE setting and the SE player apply, not the BGM ones.
-		PlaySE(BGM_TUTORIAL_MISSION);
+		PlayBGM(BGM_TUTORIAL_MISSION);
 	}
 	
 	public void PlayBGMonTutorialLevelUp()

@@ -37,6 +37,25 @@ namespace Game.Tests
 			}
 		}
 
+		// The tutorial mission music loops as BGM in place of the music that played before.
+		[Fact]
+		public void TheTutorialMissionMusicLoopsAsBgmInPlaceOfTheLast ()
+		{
+			Host.Reset ();
+			using (var server = new FakeServer ()) {
+				FenvaTo.GameConfig.AssetBundleDomain = server.Url;
+				server.On (".unity3d", "");
+				Resources.Supplied ["AW2_BGM08.unity3d"] = new AudioClip { name = "AW2_BGM08" };
+				var last = SoundManager.Instance.PlayBGM (new AudioClip { name = "bgm" });
+				SoundManagerScript.Instance.PlayBGMonTutorialMission ();
+				Host.RunUntilIdle (300);
+
+				SoundController mission = SoundManager.Instance.SoundControllerList.Single (c => c != null);
+				Assert.Equal (new object[] { "AW2_BGM08", true, SoundType.BGM }, new object[] { mission.SoundName, mission.GetComponent<AudioSource> ().loop, mission.SoundType });
+				Assert.True (last == null);
+			}
+		}
+
 		// Music stopped and asked for again at once plays again.
 		[Fact]
 		public void StoppedMusicAskedAgainPlaysAgain ()
