@@ -18,10 +18,10 @@ public class BattleStartSctiptView : MonoBehaviour {
     /// </summary>
     public void PlayBattleStart()
     {
+        gameObject.SetActive(true);
         var anim = gameObject.GetComponent<Animator>();
         anim.SetBool ("isItOpen",true);
 
-        gameObject.SetActive(true);
         // The object is activated before starting the coroutine, since an inactive object cannot
         // run one.
         StartCoroutine("OnStartedAnimation");
