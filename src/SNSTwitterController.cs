@@ -629,15 +629,19 @@ public class SNSTwitterController : MonoBehaviour
                 case "ACCOUNT_NOT_FOUND":
                     CreateTwitterControllerDialog(" 連携エラーが生じました。連携しなおしてください");
 
+                    // The contest popup is gone already and _lastTweet keeps its text.
                     CreateLoginPopup(
-                        photoTweetPopup.transform.parent.gameObject,
+                        this.objectRoot,
                         null,
                         false);
 
-                    Destroy(
-                        photoTweetPopup.gameObject);
+                    if (photoTweetPopup != null)
+                    {
+                        Destroy(
+                            photoTweetPopup.gameObject);
 
-                    _lastTweet = photoTweetPopup.TweetText.text;
+                        _lastTweet = photoTweetPopup.TweetText.text;
+                    }
                     break;
                 case "POST_TEXT_ERROR":
                     CreateTwitterControllerDialog("投稿エラーが発生しました。");
